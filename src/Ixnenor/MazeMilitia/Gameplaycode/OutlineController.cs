@@ -1,0 +1,72 @@
+using UnityEngine;
+using torrelio.ui.mazemilitia;
+
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    /// <summary>
+    /// Shows an outline only after the object has collided, with its width chosen by camera mode.
+    /// </summary>
+    public class OutlineController : MonoBehaviour
+    {
+        public Material outlineMaterial;
+        private bool isCollided = false;
+
+        void OnCameraModeChanged()
+        {
+            SetOutlineWidth(CameraManager.Instance.cameraMode == eCAMERAMODE.ORTHOGRAHPIC ? DataManager.Instance.remoterOutlineOrhoSize : DataManager.Instance.remoterOutlinePerspecSize);
+        }
+
+        void SetOutlineWidth(float width)
+        {
+            outlineMaterial.SetFloat("_Outline", width);
+        }
+
+        void OnEnable()
+        {
+            // Enabling resets to no outline, so a reused object has none until it hits something
+            // again.
+            isCollided = false;
+            SetOutlineWidth(0.0f);
+        }
+
+        void Awake()
+        {
+            if (outlineMaterial == null)
+            {
+                // Needs at least two shared materials. Changing a shared material affects every
+                // renderer that uses it.
+                outlineMaterial = this.GetComponent<Renderer>().sharedMaterials[1];
+            }
+        }
+
+        void Start()
+        {
+            GameManager.cameraModeChanged += OnCameraModeChanged;
+        }
+
+        void OnDestroy()
+        {
+            // The event is static, so unsubscribing stops it from keeping a reference to this
+            // destroyed object.
+            GameManager.cameraModeChanged -= OnCameraModeChanged;
+        }
+
+        void OnBecameInvisible()
+        {
+            SetOutlineWidth(0.0f);
+        }
+
+        void OnBecameVisible()
+        {
+            if (isCollided)
+            {
+                OnCameraModeChanged();
+            }
+        }
+        void OnCollisionEnter(Collision collision)
+        {
+            isCollided = true;
+            OnCameraModeChanged();
+        }
+    }
+}

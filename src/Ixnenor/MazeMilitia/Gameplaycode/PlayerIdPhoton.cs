@@ -1,0 +1,118 @@
+using UnityEngine;
+
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+using Photon;
+using torrelio.ui.mazemilitia;
+
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    public class PlayerIdPhoton : Photon.PunBehaviour, IPlayerIdParticipant
+    {
+        #region IPlayerIdParticipant implementation
+        public int Id {
+            get { return photonView.viewID; }
+        }
+
+        public PlayerIdMediator Mediator {
+            get;
+            set;
+        }
+        public bool IsAI {
+            get;
+            set;
+        }
+
+        public Transform myTransform;
+
+        bool _isLocalPlayer;
+
+        public bool IsLocalPlayer()
+        {
+            return _isLocalPlayer;
+        }
+        #endregion
+
+        #region IPlayerParticipant implementation
+
+        public bool IsServer(){
+            return PhotonNetwork.isMasterClient;
+        }
+
+        #endregion
+
+        string setPlayerAvatarNameMethodName = "SetReceivedPlayerAvatarName";
+        string setPlayerFbIdMethodName = "SetReceivedPlayerFbId";
+        string setPlayerIdMethodName = "SetReceivedPlayerId";
+        string setPlayerNameMethodName = "SetReceivedPlayerName";
+
+        public void SendPlayerAvatarNameClientMethod(string playerAvatarName){
+            if(((IPlayerParticipant)this).IsLocalPlayer()){
+                photonView.RPC(setPlayerAvatarNameMethodName, PhotonTargets.AllBuffered, playerAvatarName);
+            }
+        }
+
+        public void SendPlayerColorClientMethod(Color playerColor){}
+
+        public void SendPlayerFbId(string fbId){
+            if(((IPlayerParticipant)this).IsLocalPlayer()){
+                photonView.RPC(setPlayerFbIdMethodName, PhotonTargets.AllBuffered, fbId);
+            }
+        }
+
+        public void SendPlayerIdClientMethod(int playerId){
+            if(((IPlayerParticipant)this).IsLocalPlayer()){
+                photonView.RPC(setPlayerIdMethodName, PhotonTargets.AllBuffered, playerId);
+            }
+        }
+
+        public void SendPlayerNameClientMethod(string playerName){
+            if(((IPlayerParticipant)this).IsLocalPlayer() || IsServer()){
+                photonView.RPC(setPlayerNameMethodName, PhotonTargets.AllBuffered, playerName);
+            }
+        }
+
+        [PunRPC]
+        public void SetReceivedPlayerAvatarName(string playerAvatarName){
+            if(((IPlayerParticipant)this).IsLocalPlayer()){
+                return;
+            }
+            
+            ((IPlayerIdParticipant)this).Mediator.SetReceivedPlayerAvatarName(playerAvatarName);
+        }
+
+        public void SetReceivedPlayerColor(Color playerColor){}
+
+        [PunRPC]
+        public void SetReceivedPlayerFbId(string fbId){
+            if(((IPlayerParticipant)this).IsLocalPlayer()){
+                return;
+            }
+
+            ((IPlayerIdParticipant)this).Mediator.SetReceivedPlayerFbId(fbId);
+        }
+
+        [PunRPC]
+        public void SetReceivedPlayerId(int playerId){
+            if(((IPlayerParticipant)this).IsLocalPlayer()){
+                return;
+            }
+
+            ((IPlayerIdParticipant)this).Mediator.SetReceivedPlayerId(playerId);
+        }
+
+        [PunRPC]
+        public void SetReceivedPlayerName(string playerName){
+            ((IPlayerIdParticipant)this).Mediator.SetReceivedPlayerName(playerName);
+        }
+
+        void Awake(){
+            myTransform = transform;
+        }
+
+        void Start(){
+            _isLocalPlayer = photonView.isMine;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Has no members, and LNBase never routes requests here.
+/// </summary>
+public class iOSLocalNotification
+{
+}
