@@ -1,0 +1,155 @@
+// The host's commands: call, wait, show and the stand-ins' own commands, on a game started at its first scene.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Assets.SimpleAndroidNotifications;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public class GameHost
+    {
+        public GameHost(string dataPath)
+        {
+            Directory.CreateDirectory(dataPath);
+            Engine.Reset(Path.GetFullPath(dataPath));
+            NotificationManager.CancelAll();
+            Scenes.Register();
+            Engine.LoadSceneNow(Scenes.First);
+            Engine.RunFor(0.1f);
+        }
+
+        public string Execute(string line)
+        {
+            List<string> words = Split(line);
+            try
+            {
+                switch (words[0])
+                {
+                    case "call": return Call(words[1], words[2], words.Skip(3).ToList());
+                    case "wait": Engine.RunFor(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return "waited " + words[1] + " s";
+                    case "show": return Show(words.Count > 1 ? words[1] : null);
+                    case "notifications": return Notifications();
+                    default: return "unknown command: " + words[0];
+                }
+            }
+            catch (Exception e)
+            {
+                return "error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e).Message;
+            }
+        }
+
+        static List<string> Split(string line)
+        {
+            List<string> words = new List<string>();
+            StringBuilder word = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char c in line.Trim())
+            {
+                if (c == '"') { quoted = !quoted; any = true; }
+                else if (c == ' ' && !quoted) { if (any) words.Add(word.ToString()); word.Clear(); any = false; }
+                else { word.Append(c); any = true; }
+            }
+            if (any) words.Add(word.ToString());
+            return words;
+        }
+
+        /// <summary>Finds an object by its hierarchy path from a root, inactive objects included.</summary>
+        public static GameObject Find(string path)
+        {
+            string[] parts = path.Trim('/').Split('/');
+            foreach (GameObject root in Roots())
+            {
+                if (root.name != parts[0]) continue;
+                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+                if (t != null) return t.gameObject;
+            }
+            throw new ArgumentException("no object at " + path);
+        }
+
+        static IEnumerable<GameObject> Roots() { return Engine.Roots(); }
+
+        string Call(string path, string target, List<string> args)
+        {
+            GameObject go = Find(path);
+            int dot = target.LastIndexOf('.');
+            string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+            Component component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName)
+                ?? throw new ArgumentException("no " + typeName + " on " + path);
+            PropertyInfo uiEvent = component.GetType().GetProperty(methodName, BindingFlags.Public | BindingFlags.Instance);
+            if (uiEvent != null && args.Count == 0 && uiEvent.PropertyType.GetMethod("Invoke", Type.EmptyTypes) != null)
+            {
+                uiEvent.PropertyType.GetMethod("Invoke", Type.EmptyTypes).Invoke(uiEvent.GetValue(component), null);
+                Engine.Step();
+                return "called " + target;
+            }
+            MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Count)
+                ?? throw new ArgumentException("no public " + methodName + " with " + args.Count + " arguments on " + typeName);
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] values = new object[args.Count];
+            for (int i = 0; i < args.Count; i++) values[i] = Convert(args[i], parameters[i].ParameterType);
+            object result = method.Invoke(component, values);
+            Engine.Step();
+            return method.ReturnType == typeof(void) ? "called " + target : "called " + target + " -> " + result;
+        }
+
+        static object Convert(string value, Type type)
+        {
+            if (type == typeof(GameObject)) return Find(value);
+            if (typeof(Component).IsAssignableFrom(type)) return Find(value).GetComponent(type);
+            if (type.IsEnum) return Enum.Parse(type, value);
+            return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The screen: the active objects under a path (all scenes' roots by default) and what each UI element shows.</summary>
+        public string Show(string path)
+        {
+            StringBuilder text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");
+            IEnumerable<GameObject> roots = path == null ? Roots() : new[] { Find(path) };
+            foreach (GameObject root in roots) Show(root, 0, text);
+            return text.ToString().TrimEnd();
+        }
+
+        static void Show(GameObject go, int depth, StringBuilder text)
+        {
+            if (!go.activeSelf) return;
+            text.Append(new string(' ', depth * 2)).Append(go.name);
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                string shown = Describe(c);
+                if (shown != null) text.Append(" [").Append(shown).Append(']');
+            }
+            text.Append('\n');
+            foreach (Transform child in go.transform) Show(child.gameObject, depth + 1, text);
+        }
+
+        static string Describe(Component c)
+        {
+            switch (c)
+            {
+                case Text t: return "Text \"" + t.text + "\"";
+                case Image i: return "Image " + (i.sprite != null ? i.sprite.name : "none") + " " + i.color + (i.fillAmount < 1f ? " fill " + i.fillAmount : "");
+                case RawImage r: return "RawImage " + (r.texture != null ? r.texture.name : "none");
+                case Button b: return "Button" + (b.interactable ? "" : " off");
+                case Toggle t: return "Toggle " + (t.isOn ? "on" : "off");
+                case Slider s: return "Slider " + s.value + " of " + s.minValue + ".." + s.maxValue;
+                case InputField f: return "InputField \"" + f.text + "\"";
+                case CanvasGroup g: return "CanvasGroup alpha " + g.alpha;
+                case Transform _: return null;
+                default: return c.GetType().Name;
+            }
+        }
+
+        static string Notifications()
+        {
+            if (NotificationManager.Scheduled.Count == 0) return "no notifications scheduled";
+            return string.Join("\n", NotificationManager.Scheduled.Select(n => n.ToString()));
+        }
+    }
+}

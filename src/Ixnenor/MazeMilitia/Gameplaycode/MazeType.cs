@@ -1,0 +1,7 @@
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    public enum MazeType
+    {
+        warehouse
+    }
+}

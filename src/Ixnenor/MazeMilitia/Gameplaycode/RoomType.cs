@@ -1,0 +1,6 @@
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    public enum RoomType
+    {
+    }
+}

@@ -1,0 +1,28 @@
+// Engine stand-in for UnityEngine.Application and Screen: the data folder the host gives, and plain device values.
+using System;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static string persistentDataPath { get; internal set; } = "data";
+        public static bool isEditor { get { return false; } }
+
+        /// <summary>There is no browser here: the address is printed.</summary>
+        public static void OpenURL(string url) { Console.WriteLine("open url: " + url); }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static float dpi { get; set; } = 320f;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+}

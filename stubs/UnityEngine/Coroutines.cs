@@ -1,0 +1,67 @@
+// Engine stand-in for Unity's coroutine types and yield instructions; Engine runs them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly IEnumerator root;
+        internal readonly string methodName;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal object wait;
+        internal int resumeFrame;
+        internal float resumeTime;
+        internal bool done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            this.owner = owner;
+            root = routine;
+            this.methodName = methodName;
+            if (routine != null) stack.Push(routine);
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public class WaitForSecondsRealtime : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSecondsRealtime(float time) { seconds = time; }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> _predicate;
+        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
+        public override bool keepWaiting { get { return !_predicate(); } }
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> _predicate;
+        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
+        public override bool keepWaiting { get { return _predicate(); } }
+    }
+}

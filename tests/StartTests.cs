@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.SimpleAndroidNotifications;
+using Host;
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public static class Run
+    {
+        /// <summary>Starts the game as the host does, on a fresh data folder unless one is given.</summary>
+        public static GameHost Start(string data = null)
+        {
+            return new GameHost(data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
+        }
+
+        public static GameHost ToMainMenu()
+        {
+            GameHost host = Start();
+            host.Execute("call SelectLanguageBox/OkButton Button.onClick");
+            host.Execute("wait 3");
+            return host;
+        }
+    }
+
+    public class StartTests
+    {
+        [Fact]
+        public void FirstStartPicksALanguageThenOpensTheMainMenuAndLaterStartsSkipThePicker()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            GameHost host = Run.Start(data);
+            Assert.Equal("Logo", SceneManager.GetActiveScene().name);
+            Image french = GameHost.Find("SelectLanguageBox/content/French").GetComponent<Image>();
+            Image english = GameHost.Find("SelectLanguageBox/content/English").GetComponent<Image>();
+            Assert.Equal(Color.green, english.color);
+
+            host.Execute("call SelectLanguageBox/content/French Button.onClick");
+            Assert.Equal(Color.green, french.color);
+            Assert.Equal(Color.white, english.color);
+            Assert.Equal("fr", LocalizationManager.CurrentLanguageCode);
+
+            host.Execute("call SelectLanguageBox/OkButton Button.onClick");
+            Assert.Equal("Logo", SceneManager.GetActiveScene().name);
+            host.Execute("wait 1");
+            Assert.Equal("Mainmenu", SceneManager.GetActiveScene().name);
+            Assert.Equal(0f, GameHost.Find("ScreenFader").GetComponent<CanvasGroup>().alpha);
+
+            Run.Start(data);
+            Assert.Equal("Mainmenu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void MainMenuSchedulesTheLapseRemindersAndAgainOnALanguageChange()
+        {
+            Run.ToMainMenu();
+            Assert.Equal(new[] { 12, 2, 3, 4, 5, 6 }, NotificationManager.Scheduled.Select(n => n.id));
+            Assert.Equal(new[] { 24.0, 48, 72, 96, 240, 480 }, NotificationManager.Scheduled.Select(n => n.delay.TotalHours));
+
+            NotificationManager.Cancel(3);
+            LocalizationManager.SetLanguageAndCode("German", "de");
+            Assert.Equal(new[] { 12, 2, 3, 4, 5, 6 }, NotificationManager.Scheduled.Select(n => n.id));
+        }
+    }
+}
