@@ -26,6 +26,8 @@ namespace Host
         static void Logo()
         {
             Object("DataManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.DataManager>();
+            Object("UpdateChecker").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.UpdateChecker>();
+            Object("AudioManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.AudioManager>();
             Object("ScreenFader", typeof(CanvasGroup)).AddComponent<torrelio.ui.mazemilitia.ScreenFader>().fadeGroup =
                 GameObject.Find("ScreenFader").GetComponent<CanvasGroup>();
 

@@ -5,6 +5,16 @@ namespace Firebase.Analytics
 {
     public static class FirebaseAnalytics
     {
+        public static void LogEvent(string name)
+        {
+            Console.WriteLine("analytics: " + name);
+        }
+
+        public static void LogEvent(string name, string parameterName, long parameterValue)
+        {
+            Console.WriteLine("analytics: " + name + " " + parameterName + "=" + parameterValue);
+        }
+
         public static void LogEvent(string name, string parameterName, string parameterValue)
         {
             Console.WriteLine("analytics: " + name + " " + parameterName + "=" + parameterValue);

@@ -29,6 +29,9 @@ namespace UnityEngine
         /// <summary>Runs once a fixed step, after FixedUpdate (physics).</summary>
         public static event Action FixedStep;
 
+        /// <summary>Plug-ins' own frame work: after every Update, after every LateUpdate, and on Reset.</summary>
+        public static event Action AfterUpdate, AfterLateUpdate, Resetting;
+
         class Invocation { public MonoBehaviour owner; public string method; public float due; public float repeat; }
 
         /// <summary>Clears every object and the clock, and sets the data folder; call before loading the first scene.</summary>
@@ -42,6 +45,7 @@ namespace UnityEngine
             Application.persistentDataPath = dataPath;
             PlayerPrefs.Load();
             SceneManager.Reset();
+            Resetting?.Invoke();
         }
 
         // ---------- objects and life cycle ----------
@@ -437,9 +441,11 @@ namespace UnityEngine
                 ResumeCoroutines(c => c.wait is WaitForFixedUpdate);
             }
             Broadcast("Update");
+            AfterUpdate?.Invoke();
             RunInvokes();
             ResumeCoroutines(ReadyAfterUpdate);
             Broadcast("LateUpdate");
+            AfterLateUpdate?.Invoke();
             ResumeCoroutines(c => c.wait is WaitForEndOfFrame);
             EndOfFrame();
         }

@@ -3,17 +3,70 @@ using UnityEngine;
 namespace torrelio.ui.mazemilitia
 {
 	/// <summary>
-	/// Holds the player's save data for every scene; it is kept across scene loads.
+	/// Holds the player's save data for every scene and is kept across scene loads. Values are
+	/// kept in the Easy Save store, so ES2.Exists sees the same keys. A value saved with
+	/// isCloudValue set is also raised through Gamedata's change event, which the cloud copy
+	/// listens to.
 	/// </summary>
 	public class DataManager : MonoBehaviour
 	{
 		public static DataManager Instance;
-		public GameData Gamedata = new GameData();
+		private GameData _gamedata;
+
+		/// <summary>The save data, read from the store on first use.</summary>
+		public GameData Gamedata
+		{
+			get
+			{
+				if (_gamedata == null)
+				{
+					_gamedata = new GameData();
+					_gamedata.Load(this);
+				}
+				return _gamedata;
+			}
+		}
 
 		protected virtual void Awake()
 		{
 			Instance = this;
 			DontDestroyOnLoad(gameObject);
+		}
+
+		/// <summary>The stored value, or the type's default when the key was never saved.</summary>
+		public T LoadData<T>(string key, bool isCloudValue = false)
+		{
+			return ES2.Exists(key) ? ES2.Load<T>(key) : default(T);
+		}
+
+		public bool HasData(string key)
+		{
+			return ES2.Exists(key);
+		}
+
+		public void SaveData<T>(T value, string key, bool isCloudValue = false)
+		{
+			ES2.Save<T>(value, key);
+			if (isCloudValue)
+				Gamedata.RaiseDataValueChanged(key, value);
+		}
+
+		public void DeleteData(string key, bool isCloudValue = false)
+		{
+			ES2.Delete(key);
+		}
+
+		/// <summary>Saves every value of Gamedata, the diamond and reward flags included.</summary>
+		public void SaveGameData(bool synchronize = true)
+		{
+			Gamedata.Save(this);
+		}
+
+		/// <summary>Saves everything after a purchase: the values and the owned items.</summary>
+		public void OnSaveGameDataEvent()
+		{
+			SaveGameData();
+			Gamedata.SavePlayerItemData();
 		}
 	}
 }

@@ -1,0 +1,27 @@
+// Engine stand-in for UnityEngine.AudioSource: no sound is made; a source plays for its clip's length in game time.
+namespace UnityEngine
+{
+    public sealed class AudioSource : Behaviour
+    {
+        float _playedAt = float.NegativeInfinity;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public float maxDistance { get; set; } = 500f;
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (clip == null || float.IsNegativeInfinity(_playedAt)) return false;
+                return loop || Time.time < _playedAt + clip.length / Mathf.Max(0.01f, Mathf.Abs(pitch));
+            }
+        }
+
+        public void Play() { _playedAt = Time.time; }
+
+        public void Stop() { _playedAt = float.NegativeInfinity; }
+    }
+}
