@@ -1,5 +1,7 @@
 // The scene builders: each creates a scene's objects, adds their components and wires them as the scene file would.
 using System;
+using System.Linq;
+using torrelio.ui.mazemilitia;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
@@ -54,7 +56,75 @@ namespace Host
         static void Mainmenu()
         {
             Object("GameManager").AddComponent<com.ixnenor.mazemilitia.GameManager>();
+            GameObject canvas = Object("MainMenuCanvas");
+            MainMenuManager menu = canvas.AddComponent<MainMenuManager>();
+            menu.mainMenuHeading = Add<MainMenuHeading>(canvas, "MainMenuHeading");
+
+            menu.errorPopup = Add<ErrorPopup>(canvas, "ErrorPopup", false);
+            Button(menu.errorPopup.gameObject, "OkButton", menu.errorPopup.OnOkButtonClicked);
+
+            menu.rewardFromServerPopup = Add<RewardFromServerPopup>(canvas, "RewardFromServerPopup", false);
+            menu.rewardFromServerPopup.images = new[] { "Cash", "Gold", "Diamond" }
+                .Select(n => Add<Image>(menu.rewardFromServerPopup.gameObject, n, false)).ToArray();
+            Button(menu.rewardFromServerPopup.gameObject, "CollectButton", menu.rewardFromServerPopup.OnCollectButtonClicked);
+
+            menu.dailyBonusRewardPopup = Add<DailyBonusRewardPopup>(canvas, "DailyBonusRewardPopup", false);
+            menu.dailyBonusRewardPopup.flashAnimation = Add<FlashAnimation>(menu.dailyBonusRewardPopup.gameObject, "Panel");
+            Button(menu.dailyBonusRewardPopup.gameObject, "CollectButton", menu.dailyBonusRewardPopup.OnCollectButtonClicked);
+
+            menu.rewardPopup = Add<RewardPopup>(canvas, "RewardPopup", false);
+            menu.rewardPopup.flashAnimation = Add<FlashAnimation>(menu.rewardPopup.gameObject, "Panel");
+            Button(menu.rewardPopup.gameObject, "CloseButton", menu.rewardPopup.OnCloseButtonClicked);
+
+            WatchVideoRewardsPopup video = menu.watchVideoRewardsPopup = Add<WatchVideoRewardsPopup>(canvas, "WatchVideoRewardsPopup", false);
+            video.watchedRewardCash = Panel(video.gameObject, "Cash");
+            video.cashFlashAnimation = video.watchedRewardCash.AddComponent<FlashAnimation>();
+            video.cashYouGotValue = Add<Text>(Panel(video.watchedRewardCash, "YouGot", true), "Value");
+            video.watchedRewardGold = Panel(video.gameObject, "Gold");
+            video.goldFlashAnimation = video.watchedRewardGold.AddComponent<FlashAnimation>();
+            video.goldYouGotValue = Add<Text>(Panel(video.watchedRewardGold, "YouGot", true), "Value");
+            video.watchedReward1Diamond = Panel(video.gameObject, "Diamond");
+            video.diamondFlashAnimation = video.watchedReward1Diamond.AddComponent<FlashAnimation>();
+            video.diamondYouGotValue = Add<Text>(Panel(video.watchedReward1Diamond, "YouGot", true), "Value");
+            Button(video.gameObject, "CloseButton", video.OnCloseButtonClicked);
+
+            PopupSequencer sequencer = Add<PopupSequencer>(canvas, "PopupSequencer");
+            sequencer.Sequences.Add(new PopupSequencer.PopupDetails { popupName = "ServerReward", sequenceNo = 1, popupPanel = menu.rewardFromServerPopup.gameObject });
+            sequencer.Sequences.Add(new PopupSequencer.PopupDetails { popupName = "DailyBonus", sequenceNo = 2, popupPanel = menu.dailyBonusRewardPopup.gameObject });
+            sequencer.Sequences.Add(new PopupSequencer.PopupDetails { popupName = "Reward", sequenceNo = 3, popupPanel = menu.rewardPopup.gameObject });
+
+            RentCrateTimer rentCrate = Add<RentCrateTimer>(canvas, "RentCrateTimer");
+            rentCrate.rentCrateButton = rentCrate.gameObject.AddComponent<Button>();
+            rentCrate.rentCrateButton.onClick.AddListener(rentCrate.ClaimCreate);
+            rentCrate.moneyObject = Panel(rentCrate.gameObject, "Money", true);
+            rentCrate.TimerObject = Panel(rentCrate.gameObject, "Timer");
+            rentCrate.rentCrateTimerText = Add<Text>(rentCrate.TimerObject, "TimerText");
             Blanks.Fill();
+        }
+
+        /// <summary>A child object with a component of that type.</summary>
+        public static T Add<T>(GameObject parent, string name, bool active = true) where T : Component
+        {
+            GameObject go = Object(name, null, parent);
+            go.SetActive(active);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>A child panel, inactive unless asked.</summary>
+        public static GameObject Panel(GameObject parent, string name, bool active = false)
+        {
+            GameObject go = Object(name, null, parent);
+            go.SetActive(active);
+            return go;
+        }
+
+        /// <summary>A child button whose tap runs the action, as the scene wires it.</summary>
+        public static Button Button(GameObject parent, string name, UnityEngine.Events.UnityAction onClick)
+        {
+            Button button = Add<Button>(parent, name);
+            button.gameObject.AddComponent<Image>();
+            button.onClick.AddListener(onClick);
+            return button;
         }
 
         /// <summary>A new object, under a parent when one is given, with the components named.</summary>

@@ -1,3 +1,5 @@
+using System;
+using torrelio.ui.Dialog;
 using UnityEngine;
 
 namespace torrelio.ui.mazemilitia
@@ -12,6 +14,11 @@ namespace torrelio.ui.mazemilitia
 	{
 		public static DataManager Instance;
 		private GameData _gamedata;
+
+		[Header("Rewards")]
+		public int signUpBonusCash = 5000;
+		public int signUpBonusGold = 100;
+		public int[] dailyBonusCash = { 500, 1000, 1500, 2000, 2500, 3000, 5000 };
 
 		/// <summary>The save data, read from the store on first use.</summary>
 		public GameData Gamedata
@@ -60,6 +67,41 @@ namespace torrelio.ui.mazemilitia
 		public void SaveGameData(bool synchronize = true)
 		{
 			Gamedata.Save(this);
+		}
+
+		/// <summary>
+		/// After a login: once per player the sign-up bonus, then once per calendar day (UTC) the
+		/// daily bonus for the day of the streak, granted when collected. The streak grows on
+		/// consecutive days and starts again after a missed day or after its last day.
+		/// </summary>
+		public void LoginReward()
+		{
+			GameData data = Gamedata;
+			if (!data.IsUserGetSignUpBonus)
+			{
+				data.IsUserGetSignUpBonus = true;
+				data.Cash += signUpBonusCash;
+				data.Gold += signUpBonusGold;
+				SaveGameData();
+				MainMenuManager.Instance.rewardPopup.OpenDailyBonusPopup(signUpBonusCash + " CASH", "Popup/MaxCash", MainMenuManager.Instance.mainMenuHeading.OnEnable);
+			}
+			DateTime today = InternetTime.CurrentUtcTime.Date;
+			double daysSinceGift = (today - data.LastGiftDateTime.Date).TotalDays;
+			if (daysSinceGift < 1)
+				return;
+			data.DayCount = daysSinceGift < 2 && data.DayCount < dailyBonusCash.Length ? data.DayCount + 1 : 1;
+			if (data.DayCount > data.DbMaxDayCount)
+				data.DbMaxDayCount = data.DayCount;
+			data.LastGiftDateTime = today;
+			SaveGameData();
+			LNBase.ScheduleDailyBonus();
+			int reward = dailyBonusCash[data.DayCount - 1];
+			MainMenuManager.Instance.dailyBonusRewardPopup.OpenDailyBonusPopup(reward + " CASH", "Popup/MaxCash", () =>
+			{
+				data.Cash += reward;
+				SaveGameData();
+				MainMenuManager.Instance.mainMenuHeading.OnEnable();
+			});
 		}
 
 		/// <summary>Saves everything after a purchase: the values and the owned items.</summary>
