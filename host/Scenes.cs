@@ -30,6 +30,7 @@ namespace Host
             Object("DataManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.DataManager>();
             Object("UpdateChecker").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.UpdateChecker>();
             Object("AudioManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.AudioManager>();
+            Object("HeyzapAdManager").AddComponent<HeyzapAdManager>();
             Object("ScreenFader", typeof(CanvasGroup)).AddComponent<torrelio.ui.mazemilitia.ScreenFader>().fadeGroup =
                 GameObject.Find("ScreenFader").GetComponent<CanvasGroup>();
 
@@ -87,6 +88,17 @@ namespace Host
             video.diamondFlashAnimation = video.watchedReward1Diamond.AddComponent<FlashAnimation>();
             video.diamondYouGotValue = Add<Text>(Panel(video.watchedReward1Diamond, "YouGot", true), "Value");
             Button(video.gameObject, "CloseButton", video.OnCloseButtonClicked);
+
+            VideoNotAvailablePopup noVideo = menu.videoNotAvailablePopup = Add<VideoNotAvailablePopup>(canvas, "VideoNotAvailablePopup", false);
+            Button(noVideo.gameObject, "RetryButton", noVideo.OnRetryButtonClicked);
+            Button(noVideo.gameObject, "LeaveButton", noVideo.OnLeaveButtonClicked);
+
+            ClaimDiamondOfferPopup claim = Add<ClaimDiamondOfferPopup>(canvas, "ClaimDiamondOffer");
+            claim.claimDiamondPopup = Panel(claim.gameObject, "ClaimDiamondPopup");
+            Button(claim.claimDiamondPopup, "WatchVideoButton", claim.WatchVideoGetFreeDiamond);
+            Button(claim.claimDiamondPopup, "CloseButton", claim.OnCloseButtonClicked);
+            claim.opportunityPopup = Panel(claim.gameObject, "OpportunityPopup");
+            Button(claim.opportunityPopup, "LeaveButton", claim.OnLeaveButtonClicked);
 
             PopupSequencer sequencer = Add<PopupSequencer>(canvas, "PopupSequencer");
             sequencer.Sequences.Add(new PopupSequencer.PopupDetails { popupName = "ServerReward", sequenceNo = 1, popupPanel = menu.rewardFromServerPopup.gameObject });

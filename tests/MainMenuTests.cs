@@ -101,5 +101,31 @@ namespace Tests
             Assert.Equal(DateTime.MinValue, DataManager.Instance.LoadData<DateTime>("LastRentCrateTime"));
             Assert.DoesNotContain(NotificationManager.Scheduled, n => n.id == 7);
         }
+    
+        [Fact]
+        public void ClaimDiamondOfferGivesADiamondAfterTheVideoOrOffersARetryWhenNoneIsAvailable()
+        {
+            GameHost host = Run.ToMainMenu();
+            host.Execute("call MainMenuCanvas/ClaimDiamondOffer ClaimDiamondOfferPopup.OpenClaimPopup");
+            host.Execute("call MainMenuCanvas/ClaimDiamondOffer/ClaimDiamondPopup/WatchVideoButton Button.onClick");
+            Assert.Equal(1, DataManager.Instance.LoadData<int>("dia"));
+            Assert.True(GameHost.Find("MainMenuCanvas/WatchVideoRewardsPopup/Diamond").activeSelf);
+            Assert.False(GameHost.Find("MainMenuCanvas/ClaimDiamondOffer/ClaimDiamondPopup").activeSelf);
+
+            Heyzap.HZIncentivizedAd.SimulateNotAvailable = true;
+            try
+            {
+                host.Execute("call MainMenuCanvas/ClaimDiamondOffer ClaimDiamondOfferPopup.OpenClaimPopup");
+                host.Execute("call MainMenuCanvas/ClaimDiamondOffer/ClaimDiamondPopup/WatchVideoButton Button.onClick");
+                Assert.True(GameHost.Find("MainMenuCanvas/VideoNotAvailablePopup").activeSelf);
+                Heyzap.HZIncentivizedAd.SimulateNotAvailable = false;
+                host.Execute("call MainMenuCanvas/VideoNotAvailablePopup/RetryButton Button.onClick");
+                Assert.Equal(2, DataManager.Instance.Gamedata.Diamond);
+            }
+            finally
+            {
+                Heyzap.HZIncentivizedAd.SimulateNotAvailable = false;
+            }
+        }
     }
 }

@@ -35,7 +35,20 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        [System.Serializable]
+        struct FloatProperty { public string name; public float value; }
+
+        System.Collections.Generic.List<FloatProperty> _floats = new System.Collections.Generic.List<FloatProperty>();
+
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
+
+        /// <summary>Keeps a named shader value; a copy of the material (Instantiate, Renderer.material) keeps its own.</summary>
+        public void SetFloat(string name, float value)
+        {
+            int i = _floats.FindIndex(p => p.name == name);
+            if (i < 0) _floats.Add(new FloatProperty { name = name, value = value });
+            else _floats[i] = new FloatProperty { name = name, value = value };
+        }
     }
 }

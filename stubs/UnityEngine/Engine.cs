@@ -34,9 +34,14 @@ namespace UnityEngine
 
         class Invocation { public MonoBehaviour owner; public string method; public float due; public float repeat; }
 
-        /// <summary>Clears every object and the clock, and sets the data folder; call before loading the first scene.</summary>
+        /// <summary>Ends the running game as a quit does (every object is gone), clears the clock and sets the data folder.</summary>
         public static void Reset(string dataPath)
         {
+            foreach (GameObject go in _objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             _objects = new List<GameObject>(); _behaviours = new List<Behaviour>(); _coroutines = new List<Coroutine>();
             _invokes = new List<Invocation>(); _timedDestroys = new List<KeyValuePair<float, Object>>();
             _destroyQueue = new List<Object>(); _deferred = null; _pendingScene = null;

@@ -1,5 +1,5 @@
 // Engine stand-in for UnityEngine.Resources: data from src/Resources (copied beside the build) as JSON of an asset's
-// serialized fields; prefabs from builders the host registers; any other path gives a blank asset named after it.
+// serialized fields, its class named by "m_Script"; prefabs from builders the host registers; any other path gives a blank asset named after it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,10 +45,12 @@ namespace UnityEngine
             string file = Path.Combine(Folder, path + ".json");
             if (File.Exists(file))
             {
-                Type assetType = type == typeof(Object) ? FindType(Path.GetFileName(path)) ?? typeof(TextAsset) : type;
+                JsonElement json = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+                Type assetType = json.TryGetProperty("m_Script", out JsonElement script) ? FindType(script.GetString()) : type == typeof(Object) ? typeof(TextAsset) : type;
+                if (assetType == null || !type.IsAssignableFrom(assetType)) assetType = typeof(TextAsset);
                 Object asset = (Object)Activator.CreateInstance(assetType, true);
                 if (asset is TextAsset text) text.text = File.ReadAllText(file);
-                else Populate(asset, JsonDocument.Parse(File.ReadAllText(file)).RootElement);
+                else Populate(asset, json);
                 asset.name = Path.GetFileName(path);
                 return asset;
             }

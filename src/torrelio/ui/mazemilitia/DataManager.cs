@@ -19,6 +19,9 @@ namespace torrelio.ui.mazemilitia
 		public int signUpBonusCash = 5000;
 		public int signUpBonusGold = 100;
 		public int[] dailyBonusCash = { 500, 1000, 1500, 2000, 2500, 3000, 5000 };
+		public int watchVideoCash = 250;
+		public int watchVideoGold = 50;
+		public int watchVideoDiamond = 1;
 
 		/// <summary>The save data, read from the store on first use.</summary>
 		public GameData Gamedata

@@ -17,6 +17,7 @@ namespace torrelio.ui.mazemilitia
 		public DailyBonusRewardPopup dailyBonusRewardPopup;
 		public RewardPopup rewardPopup;
 		public WatchVideoRewardsPopup watchVideoRewardsPopup;
+		public VideoNotAvailablePopup videoNotAvailablePopup;
 
 		void Awake()
 		{

@@ -1,0 +1,11 @@
+namespace torrelio.ui.mazemilitia
+{
+    public enum WeaponCategory
+    {
+        None,
+        Primary,
+        Secondary,
+        Melee,
+        Explosive
+    }
+}

@@ -1,0 +1,131 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): the result types its callbacks receive, the access token
+// and the graph request methods.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+
+    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+    public enum HttpMethod
+    {
+        GET,
+        POST,
+        DELETE
+    }
+
+    public interface IResult
+    {
+        string Error { get; }
+        bool Cancelled { get; }
+        string RawResult { get; }
+        IDictionary<string, object> ResultDictionary { get; }
+    }
+
+    public interface ILoginResult : IResult
+    {
+    }
+
+    public interface IGraphResult : IResult
+    {
+        Texture2D Texture { get; }
+    }
+
+    public interface IAppRequestResult : IResult
+    {
+        IEnumerable<string> To { get; }
+    }
+
+    /// <summary>The signed-in user's token; null while signed out.</summary>
+    public class AccessToken
+    {
+        public static AccessToken CurrentAccessToken { get; internal set; }
+
+        public string UserId { get; private set; }
+        public string TokenString { get; private set; }
+
+        internal AccessToken(string userId, string tokenString)
+        {
+            UserId = userId;
+            TokenString = tokenString;
+        }
+    }
+
+    /// <summary>An app request this user sent to friends (kept for tests and the host to read).</summary>
+    public class AppRequestSent
+    {
+        public string RequestId { get; internal set; }
+        public string Message { get; internal set; }
+        public string Data { get; internal set; }
+        public string Title { get; internal set; }
+        public IReadOnlyList<string> To { get; internal set; }
+    }
+
+    /// <summary>One answer: its JSON text, the same parsed into dictionaries and lists, and the texture of a picture.</summary>
+    class Result : ILoginResult, IGraphResult, IAppRequestResult
+    {
+        public string Error { get; private set; }
+        public bool Cancelled { get; private set; }
+        public string RawResult { get; private set; }
+        public IDictionary<string, object> ResultDictionary { get; private set; }
+        public Texture2D Texture { get; internal set; }
+        public IEnumerable<string> To { get; internal set; }
+
+        internal static Result Json(Dictionary<string, object> body)
+        {
+            Result result = new Result();
+            result.RawResult = JsonSerializer.Serialize(body);
+            using (JsonDocument doc = JsonDocument.Parse(result.RawResult))
+                result.ResultDictionary = (IDictionary<string, object>)Read(doc.RootElement);
+            return result;
+        }
+
+        internal static Result Cancel()
+        {
+            Result result = Json(new Dictionary<string, object> { { "cancelled", true } });
+            result.Cancelled = true;
+            return result;
+        }
+
+        internal static Result Failure(int code, string message)
+        {
+            Dictionary<string, object> error = new Dictionary<string, object>
+            {
+                { "message", message }, { "type", "OAuthException" }, { "code", code }
+            };
+            Result result = Json(new Dictionary<string, object> { { "error", error } });
+            result.Error = message;
+            return result;
+        }
+
+        /// <summary>JSON as dictionaries (string keys), lists, strings, longs, doubles, bools and nulls.</summary>
+        static object Read(JsonElement e)
+        {
+            switch (e.ValueKind)
+            {
+                case JsonValueKind.Object:
+                    Dictionary<string, object> obj = new Dictionary<string, object>();
+                    foreach (JsonProperty p in e.EnumerateObject()) obj[p.Name] = Read(p.Value);
+                    return obj;
+                case JsonValueKind.Array:
+                    List<object> list = new List<object>();
+                    foreach (JsonElement item in e.EnumerateArray()) list.Add(Read(item));
+                    return list;
+                case JsonValueKind.String:
+                    return e.GetString();
+                case JsonValueKind.Number:
+                    return e.TryGetInt64(out long whole) ? (object)whole : e.GetDouble();
+                case JsonValueKind.True:
+                    return true;
+                case JsonValueKind.False:
+                    return false;
+                default:
+                    return null;
+            }
+        }
+    }
+}

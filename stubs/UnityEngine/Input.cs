@@ -1,0 +1,60 @@
+// Engine stand-in for UnityEngine.Input and KeyCode: the keys and mouse buttons the host or a test presses with
+// Input.SetKey (the player's input); GetKeyDown is true only in the frame after the key went down.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        D = 100,
+        F = 102,
+        R = 114,
+        F4 = 285,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325,
+        Mouse3 = 326,
+        Mouse4 = 327,
+        Mouse5 = 328,
+        Mouse6 = 329
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> _held = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> _wentDown = new HashSet<KeyCode>();
+
+        static Input()
+        {
+            // The press is seen through one whole frame, then forgotten at its end.
+            Engine.AfterLateUpdate += () => _wentDown.Clear();
+            Engine.Resetting += () => { _held.Clear(); _wentDown.Clear(); };
+        }
+
+        /// <summary>The host's or a test's entry point: presses (true) or releases (false) a key or mouse button.</summary>
+        public static void SetKey(KeyCode key, bool down)
+        {
+            if (down && _held.Add(key)) _wentDown.Add(key);
+            if (!down) { _held.Remove(key); _wentDown.Remove(key); }
+        }
+
+        /// <summary>The same by the key's name, as in KeyCode ("F", "F4", "Mouse1"), any case.</summary>
+        public static void SetKey(string name, bool down)
+        {
+            if (!Enum.TryParse(name, true, out KeyCode key) || !Enum.IsDefined(typeof(KeyCode), key))
+                throw new ArgumentException("Input Key named: " + name + " is unknown");
+            SetKey(key, down);
+        }
+
+        public static bool GetKeyDown(KeyCode key) { return _wentDown.Contains(key); }
+
+        /// <summary>Button 0 is the left, 1 the right, 2 the middle button.</summary>
+        public static bool GetMouseButton(int button)
+        {
+            if (button < 0 || button > 6) throw new ArgumentException("Invalid mouse button index.");
+            return _held.Contains(KeyCode.Mouse0 + button);
+        }
+    }
+}
