@@ -482,7 +482,7 @@ namespace torrelio.ui.mazemilitia
                 ButtonHideShowManager(gunName);
                 gunPurchaseAnimation(gunName);
                 Analytics.LogGunPurchase(gunName, DataManager.Instance.Gamedata.Level);
-                AWSManager.Instance.SynchronizeCognitoData(onedone: null, overwriteRemote: true);
+                AWSManager.Instance.SynchronizeCognitoData(callback: null, isCompulsary: true);
             }
             else
             {
@@ -639,7 +639,7 @@ namespace torrelio.ui.mazemilitia
             }
             DataManager.Instance.SaveGameData();
             // Pushes the save over the remote copy, then tells listeners of upgradeWeapon.
-            AWSManager.Instance.SynchronizeCognitoData(onedone: null, overwriteRemote: true);
+            AWSManager.Instance.SynchronizeCognitoData(callback: null, isCompulsary: true);
             OnUpgradeWeapon(gunName);
        } 
 
