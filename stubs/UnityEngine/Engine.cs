@@ -79,8 +79,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void RootChanged(GameObject go) { }
-
         /// <summary>Runs a builder with the life cycle held back, as a scene load does, then wakes what it made.</summary>
         public static void Build(Action build)
         {

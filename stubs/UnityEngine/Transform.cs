@@ -32,11 +32,9 @@ namespace UnityEngine
             if (_parent == newParent) return;
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
             bool wasActive = gameObject.activeInHierarchy;
-            bool wasRoot = _parent == null;
             if (_parent != null) _parent.children.Remove(this);
             _parent = newParent;
             if (newParent != null) newParent.children.Add(this);
-            if (wasRoot != (_parent == null)) Engine.RootChanged(gameObject);
             if (worldPositionStays)
             {
                 position = pos; rotation = rot;
