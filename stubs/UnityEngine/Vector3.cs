@@ -73,13 +73,6 @@ namespace UnityEngine
             return mag > kEpsilon ? value / mag : zero;
         }
 
-        public void Set(float newX, float newY, float newZ)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-        }
-
         public void Scale(Vector3 scale)
         {
             x *= scale.x;
@@ -125,11 +118,6 @@ namespace UnityEngine
             return MathF.Acos(cos) * Mathf.Rad2Deg;
         }
 
-        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-        {
-            return Angle(from, to) * Mathf.Sign(Dot(axis, Cross(from, to)));
-        }
-
         public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
         {
             float sqrMag = vector.sqrMagnitude;
@@ -137,63 +125,9 @@ namespace UnityEngine
             return vector;
         }
 
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-        {
-            return inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
-        }
-
-        // Any unit vector at right angles to the unit vector dir.
-        private static Vector3 AnyPerpendicular(Vector3 dir)
-        {
-            Vector3 axis = Cross(right, dir);
-            if (axis.sqrMagnitude < 1E-06f) axis = Cross(up, dir);
-            return Normalize(axis);
-        }
-
-        // Turns the unit vector from by angle radians in the plane it shares with the unit vector to.
-        private static Vector3 TurnTowards(Vector3 from, Vector3 to, float angle)
-        {
-            Vector3 axis = Cross(from, to);
-            axis = axis.sqrMagnitude < 1E-12f ? AnyPerpendicular(from) : Normalize(axis);
-            return Quaternion.AngleAxis(angle * Mathf.Rad2Deg, axis) * from;
-        }
-
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-
-        public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
-            float magA = a.magnitude;
-            float magB = b.magnitude;
-            if (magA < kEpsilon || magB < kEpsilon) return LerpUnclamped(a, b, t);
-            Vector3 dirA = a / magA;
-            Vector3 dirB = b / magB;
-            float angle = MathF.Acos(Mathf.Clamp(Dot(dirA, dirB), -1f, 1f));
-            float mag = magA + (magB - magA) * t;
-            return TurnTowards(dirA, dirB, angle * t) * mag;
-        }
-
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float magC = current.magnitude;
-            float magT = target.magnitude;
-            if (magC < kEpsilon || magT < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-            Vector3 dirC = current / magC;
-            Vector3 dirT = target / magT;
-            float angle = MathF.Acos(Mathf.Clamp(Dot(dirC, dirT), -1f, 1f));
-            float turn = Mathf.Clamp(maxRadiansDelta, angle - Mathf.PI, angle);
-            float mag = Mathf.MoveTowards(magC, magT, maxMagnitudeDelta);
-            Vector3 dir = turn == angle ? dirT : TurnTowards(dirC, dirT, turn);
-            return dir * mag;
-        }
-
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
