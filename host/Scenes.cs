@@ -16,6 +16,9 @@ namespace Host
         {
             Engine.SceneBuilders[First] = Logo;
             Engine.SceneBuilders["Mainmenu"] = Mainmenu;
+            // The gun the armory shows; the art is blank.
+            foreach (WeaponUpgradeData gun in WeaponUpgradeDataHolder.Instance.weaponUpgradeDataList)
+                Resources.Prefabs["Guns/" + gun.name] = () => new GameObject("Gun", typeof(AssetUnloader));
         }
 
         static readonly string[][] Languages =
@@ -33,6 +36,18 @@ namespace Host
             Object("HeyzapAdManager").AddComponent<HeyzapAdManager>();
             Object("ScreenFader", typeof(CanvasGroup)).AddComponent<torrelio.ui.mazemilitia.ScreenFader>().fadeGroup =
                 GameObject.Find("ScreenFader").GetComponent<CanvasGroup>();
+
+            Object("GameModeManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameModeManager>();
+            Object("AWSManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.AWSManager>().identityPoolID = "us-east-2:game";
+            Object("SendToDB").AddComponent<com.ixnenor.mazemilitia.SendToDB>();
+            Object("Server").AddComponent<com.ixnenor.mazemilitia.Server>();
+            Object("MyFB").AddComponent<com.ixnenor.mazemilitia.MyFB>();
+            Object("NetworkManager").AddComponent<NetworkManager>();
+            StartGameUI start = Object("StartGameUI").AddComponent<StartGameUI>();
+            start.internetPopup = Panel(start.gameObject, "InternetPopup");
+            start.internetPopupText = Add<Text>(start.internetPopup, "Message");
+            start.retryButton = Button(start.internetPopup, "RetryButton", start.OnRetryButtonClicked).gameObject;
+            start.closeButton = Button(start.internetPopup, "CloseButton", start.OnCloseButtonClicked).gameObject;
 
             GameObject boxObject = Object("SelectLanguageBox");
             boxObject.SetActive(false);
@@ -105,6 +120,31 @@ namespace Host
             sequencer.Sequences.Add(new PopupSequencer.PopupDetails { popupName = "DailyBonus", sequenceNo = 2, popupPanel = menu.dailyBonusRewardPopup.gameObject });
             sequencer.Sequences.Add(new PopupSequencer.PopupDetails { popupName = "Reward", sequenceNo = 3, popupPanel = menu.rewardPopup.gameObject });
 
+            menu.notEnoughCashPopup = Add<NotEnoughCashPopup>(canvas, "NotEnoughCashPopup", false);
+            Button(menu.notEnoughCashPopup.gameObject, "CloseButton", menu.notEnoughCashPopup.OnCloseButtonClicked);
+            Button(menu.notEnoughCashPopup.gameObject, "WatchVideoButton", menu.notEnoughCashPopup.WatchVideoToGetFreeCash);
+            menu.notEnoughGoldPopup = Add<NotEnoughGoldPopup>(canvas, "NotEnoughGoldPopup", false);
+            Button(menu.notEnoughGoldPopup.gameObject, "CloseButton", menu.notEnoughGoldPopup.OnCloseButtonClicked);
+            Button(menu.notEnoughGoldPopup.gameObject, "WatchVideoButton", menu.notEnoughGoldPopup.WatchVideoToGetFreeGold);
+            menu.cashAnim = Add<FlashAnimation>(menu.mainMenuHeading.gameObject, "Cash");
+            menu.goldAnim = Add<FlashAnimation>(menu.mainMenuHeading.gameObject, "Gold");
+            Object("IAPurchaser").AddComponent<IAPurchaser>();
+
+            GameObject timers = Panel(canvas, "Timers", true);
+            timers.AddComponent<TimerConnection>();
+            timers.AddComponent<TimerUpgrader>();
+            menu.profilePanel = Add<ProfilePanel>(canvas, "ProfilePanel", false);
+            menu.inGamePlayui = Add<InGamePlayUI>(canvas, "InGamePlayUI", false);
+            menu.inGamePlayui.gunStatus = Add<GunStatus>(menu.inGamePlayui.gameObject, "GunStatus");
+            menu.inGamePlayui.respawningUiPanel = Add<RespawningUiPanel>(menu.inGamePlayui.gameObject, "RespawningUiPanel", false);
+            menu.inGameRespawn = Add<InGameRespawn>(canvas, "InGameRespawn", false);
+            menu.scoreboardPanel = Panel(canvas, "ScoreboardPanel");
+
+            menu.mainMenuUi = Panel(canvas, "MainMenuUi", true);
+            menu.gunSelectScript = Armory(canvas);
+            Button(menu.mainMenuUi, "ArmoryButton", menu.OnWeaponCameraMovement).onClick.AddListener(menu.gunSelectScript.EnableInUi);
+            Button(canvas, "BackButton", menu.OnBackButtonPressed);
+
             RentCrateTimer rentCrate = Add<RentCrateTimer>(canvas, "RentCrateTimer");
             rentCrate.rentCrateButton = rentCrate.gameObject.AddComponent<Button>();
             rentCrate.rentCrateButton.onClick.AddListener(rentCrate.ClaimCreate);
@@ -112,6 +152,64 @@ namespace Host
             rentCrate.TimerObject = Panel(rentCrate.gameObject, "Timer");
             rentCrate.rentCrateTimerText = Add<Text>(rentCrate.TimerObject, "TimerText");
             Blanks.Fill();
+        }
+
+        // Each gun's class, in the armory's order: primary, secondary, equipment.
+        static readonly string[] GunClasses =
+        {
+            "SMG", "Assault Rifle", "Assault Rifle", "SMG", "Shotgun", "Assault Rifle", "Assault Rifle", "Shotgun", "Assault Rifle",
+            "Shotgun", "Assault Rifle", "Bow", "Crossbow", "Grenade Launcher", "Grenade Launcher", "Sniper", "Rocket Launcher",
+            "Machine Gun", "Minigun", "Sniper", "Grenade Launcher", "Sniper", "Pistol", "Pistol", "Pistol", "Revolver", "Shield",
+            "Revolver", "Grenade", "Explosive", "Health"
+        };
+
+        /// <summary>The armory: tabs, the gun's stats and prices, its buttons and the upgrade popup.</summary>
+        static GunSelectScripts Armory(GameObject canvas)
+        {
+            GameObject panel = Panel(canvas, "GunSelect");
+            GunSelectScripts guns = panel.AddComponent<GunSelectScripts>();
+            guns.gunClassInfo.AddRange(GunClasses);
+            guns.primaryWeapon = Button(panel, "PrimaryTab", guns.OnPrimaryWeaponButtonClicked);
+            guns.secondaryWeapon = Button(panel, "SecondaryTab", guns.OnSecondaryWeaponButtonClicked);
+            guns.equipment = Button(panel, "EquipmentTab", guns.OnEquipmentButtonClicked);
+            guns.nextButton = Button(panel, "NextButton", guns.NextGunButtonSelect);
+            guns.previousButton = Button(panel, "PreviousButton", guns.PreviousGunButtonSelect);
+            guns.buyButton = Button(panel, "BuyButton", guns.OnBuyButtonPressed);
+            guns.rentButton = Button(panel, "RentButton", guns.OnRentButtonPressed);
+            guns.upgradeButton = Button(panel, "UpgradeButton", guns.OnUpgradeButtonPressed);
+            guns.freeUpgradeButton = Button(panel, "FreeUpgradeButton", guns.OnUpgradeButtonPressed);
+            guns.rentTimerCircle = Add<Image>(panel, "RentTimerCircle", false);
+            guns.rentTimer = Add<Text>(panel, "RentTimer", false);
+            guns.upgradeTimerCircle = Add<Image>(panel, "UpgradeTimerCircle", false);
+            guns.upgradeTimer = Add<Text>(guns.upgradeTimerCircle.gameObject, "UpgradeTimer");
+            guns.skip10Min = Button(guns.upgradeTimerCircle.gameObject, "Skip10MinButton", guns.OnSkip10MinuteButtonPressed);
+            guns.instantDelivery = Button(guns.upgradeTimerCircle.gameObject, "InstantDeliveryButton", guns.OnInstantDeliveryButtonPressed);
+            guns.instantDeliveryPrice = Add<Text>(guns.instantDelivery.gameObject, "Price");
+            guns.equipButton = Button(panel, "EquipButton", guns.OnEquipButtonPressed);
+            guns.freeCashGold = Button(panel, "FreeCashGoldButton", guns.OnFreeButtonClicked);
+            GameObject stats = Panel(panel, "Stats", true);
+            guns.power = Add<Slider>(Panel(stats, "Power", true), "Now");
+            guns.power2 = Add<Slider>(guns.power.transform.parent.gameObject, "Next");
+            guns.clip = Add<Slider>(Panel(stats, "Clip", true), "Now");
+            guns.clip2 = Add<Slider>(guns.clip.transform.parent.gameObject, "Next");
+            guns.fireRate = Add<Slider>(Panel(stats, "FireRate", true), "Now");
+            guns.fireRate2 = Add<Slider>(guns.fireRate.transform.parent.gameObject, "Next");
+            guns.reload = Add<Slider>(Panel(stats, "Reload", true), "Now");
+            guns.reload2 = Add<Slider>(guns.reload.transform.parent.gameObject, "Next");
+            guns.gunUpgradeLevelNo = Add<Text>(Panel(stats, "UpgradeLevel", true), "Value");
+            guns.afterGunPurchasePanel = Panel(panel, "AfterGunPurchase");
+            Add<Image>(guns.afterGunPurchasePanel, "GunImage");
+            Add<Text>(guns.afterGunPurchasePanel, "GunName", false);
+            Button(guns.afterGunPurchasePanel, "OkButton", guns.OnOkButtonClick).gameObject.SetActive(false);
+            guns.afterGunPurchasePanel.AddComponent<FlashAnimation>();
+
+            GunUpgradePopup popup = guns.gunUpgradePopup = Add<GunUpgradePopup>(panel, "GunUpgradePopup", false);
+            Panel(popup.gameObject, "Panel", true);
+            popup.equipedButton = Button(popup.gameObject, "EquipButton", popup.EquipedButtonClick);
+            Button(popup.gameObject, "CloseButton", popup.OnCloseButtonClick);
+            guns.checkRentTimer = panel.AddComponent<CheckRentTimer>();
+            guns.checkUpgradeTimer = panel.AddComponent<CheckUpgradeTimer>();
+            return guns;
         }
 
         /// <summary>A child object with a component of that type.</summary>

@@ -66,7 +66,7 @@ namespace Tests
             game.AddKillCount("AK", 1);
             game.Diamond = 3;
             DataManager.Instance.OnSaveGameDataEvent();
-            Assert.Equal(new[] { "gold=5", "ugun=AK", "ugun=AK,M4", "amc_AK=30", "amc_AK=29", "kic_AK=1", "kic_AK=2" }, raised.GetRange(0, 7));
+            Assert.Equal(new[] { "gold=5", "ugun=P26,Glock19,AK", "ugun=P26,Glock19,AK,M4", "amc_AK=30", "amc_AK=29", "kic_AK=1", "kic_AK=2" }, raised.GetRange(0, 7));
             Assert.Contains("dia=3", raised);
 
             raised.Clear();

@@ -170,6 +170,18 @@ namespace Amazon.CognitoSync.SyncManager
             }
         }
 
+        /// <summary>Every record of the device's copy that has a value, by key.</summary>
+        public IDictionary<string, string> GetAll()
+        {
+            lock (AwsFiles.Lock)
+            {
+                Dictionary<string, string> all = new Dictionary<string, string>();
+                foreach (KeyValuePair<string, StoredRecord> r in AwsFiles.Read<StoredDataset>(LocalPath()).Records)
+                    if (r.Value.Value != null) all[r.Key] = r.Value.Value;
+                return all;
+            }
+        }
+
         public void Put(string key, string value)
         {
             if (key == null) throw new ArgumentNullException(nameof(key));

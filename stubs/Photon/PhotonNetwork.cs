@@ -70,6 +70,9 @@ public static class PhotonNetwork
 
     public static bool isMasterClient { get { return inRoom && _room.masterId == _local.id; } }
 
+    /// <summary>The server's clock in seconds, the same for every client in the room: here the game time.</summary>
+    public static double time { get { return Time.time; } }
+
     /// <summary>This client's player.</summary>
     public static PhotonPlayer player { get { return _local; } }
 

@@ -9,6 +9,7 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
+        public bool mute { get; set; }
         public float maxDistance { get; set; } = 500f;
 
         public bool isPlaying

@@ -80,5 +80,12 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
+
+        /// <summary>Forgets a loaded asset, so the next Load of its path reads it again.</summary>
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            foreach (string key in new List<string>(_loaded.Keys))
+                if (ReferenceEquals(_loaded[key], assetToUnload)) _loaded.Remove(key);
+        }
     }
 }

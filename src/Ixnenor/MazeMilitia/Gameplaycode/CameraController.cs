@@ -180,7 +180,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 			while( true ) {
 				// Input applies only outside third person. Full axis moves 10 units/s. Rotation is
 				// 0.3 degrees per frame, not scaled by deltaTime.
-				if(CameraManager.Instance.cameraMode != Util.CameraMode.ThirdPerson) {
+				if(CameraManager.Instance.cameraMode != CameraMode.ThirdPerson) {
 					float horizontalDelta = CnControls.CnInputManager.GetAxis( "CnHorizontal" );
 					float verticalDelta = CnControls.CnInputManager.GetAxis( "CnVertical" );
 					float rotateDirection = CnControls.CnInputManager.GetAxis( "CnHorizontal1" ) * 0.3f;

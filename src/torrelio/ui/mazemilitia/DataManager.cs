@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using Amazon.CognitoSync.SyncManager;
 using torrelio.ui.Dialog;
 using UnityEngine;
 
@@ -22,6 +25,36 @@ namespace torrelio.ui.mazemilitia
 		public int watchVideoCash = 250;
 		public int watchVideoGold = 50;
 		public int watchVideoDiamond = 1;
+
+		[Header("Armory")]
+		public float killTimeAbsolute = 2f;
+		public float fireRateAbsolute = 20f;
+		public float reloadSpeedAbsolute = 2f;
+		public int rentGunTimeInMinutes = 60;
+		/// <summary>Guns the armory shows only once they are unlocked.</summary>
+		public List<string> specialGunName = new List<string> { "SpecialTwinBarrel", "SpecialTsKIBS00SVU", "Special357Magnum" };
+		/// <summary>Each gun's name as the player reads it.</summary>
+		public Dictionary<string, string> spacevalaNam = new Dictionary<string, string>
+		{
+			{ "P26", "P26" }, { "IWIX95", "IWI X95" }, { "MK18", "MK18" }, { "KrissVector", "Kriss Vector" },
+			{ "Remington", "Remington" }, { "M4Carbine", "M4 Carbine" }, { "CQ16", "CQ16" }, { "Striker", "Striker" },
+			{ "QBZ95", "QBZ95" }, { "Saiga", "Saiga" }, { "AKM", "AKM" }, { "CompoundBow", "Compound Bow" },
+			{ "Crossbow", "Crossbow" }, { "MK3A1", "MK3A1" }, { "TwinBarrelM79", "Twin Barrel M79" },
+			{ "TsKIBS00SVU", "TsKIB S00 SVU" }, { "RPG7", "RPG7" }, { "PKPPECHENEG", "PKP PECHENEG" },
+			{ "M61Vulcan", "M61 Vulcan" }, { "50Caliber", "50 Caliber" }, { "SpecialTwinBarrel", "Special Twin Barrel" },
+			{ "SpecialTsKIBS00SVU", "Special TsKIB S00 SVU" }, { "Glock19", "Glock 19" }, { "HK45", "HK45" },
+			{ "DesertEagle", "Desert Eagle" }, { "357Magnum", "357 Magnum" }, { "TacticalShield", "Tactical Shield" },
+			{ "Special357Magnum", "Special 357 Magnum" }, { "FragGrenade", "Frag Grenade" }, { "RemoteC4", "Remote C4" },
+			{ "Medkit", "Medkit" }
+		};
+
+		[Header("Match")]
+		public int continousRoundsInQuickPlay = 3;
+		/// <summary>Health regained each second while alive.</summary>
+		public float healthIncreaseFactor = 1f;
+		public int sassonVictory;
+		public int currentGlobalRank;
+		public bool loggedInButNoData;
 
 		/// <summary>The save data, read from the store on first use.</summary>
 		public GameData Gamedata
@@ -105,6 +138,61 @@ namespace torrelio.ui.mazemilitia
 				SaveGameData();
 				MainMenuManager.Instance.mainMenuHeading.OnEnable();
 			});
+		}
+
+		/// <summary>
+		/// After a cloud sync: the dataset's records, kept under the save data's change keys (see
+		/// GameData), replace the values saved on the device, then the save data is read again.
+		/// Other records, such as the account's "uid", are not save data.
+		/// </summary>
+		public void RefreshUserDatabase(Dataset dataset)
+		{
+			foreach (KeyValuePair<string, string> record in dataset.GetAll())
+			{
+				string key = record.Key, value = record.Value;
+				switch (key)
+				{
+					case "cash": case "gold": case "lvl": case "xp": case "kill": case "victory": case "deaths":
+					case "gameplay": case "days": case "mDay": case "med": case "fUp": case "dia":
+						SaveData(int.Parse(value), key);
+						break;
+					case "sb": case "adFree": case "fbLiR": case "fbLoR": case "dfoltDia":
+						// A flag comes as "1"/"0" from the first upload and as "True"/"False" from a change.
+						SaveData(value == "1" || value == "True", key);
+						break;
+					case "pgun": case "sgun": case "ppgun": case "psgun":
+						SaveData(value, key);
+						break;
+					case "lgdt":
+						SaveData(DateTime.FromBinary(long.Parse(value)), key);
+						break;
+					case "ugun": case "rgun":
+						SaveData(value.Split(',', StringSplitOptions.RemoveEmptyEntries).ToList(), key);
+						break;
+					case "pitems":
+						// "3e,7,": item ids, an "e" marking the equipped ones.
+						SaveData(value.Split(',', StringSplitOptions.RemoveEmptyEntries)
+							.Select(i => new PlayerItemData { itemId = byte.Parse(i.TrimEnd('e')), isEquipped = i.EndsWith("e") }).ToList(), key);
+						break;
+					case "ptex":
+						// "1,2:3": the owned textures, then the equipped one.
+						string[] textures = value.Split(':');
+						SaveData(textures[0].Split(',', StringSplitOptions.RemoveEmptyEntries).Select(byte.Parse).ToList(), key);
+						SaveData(byte.Parse(textures[1]), "eqtex");
+						break;
+					default:
+						// "upl_AKM", "amc_AKM", "kic_AKM": one gun's entry of a map saved as "upl", "amc", "kic".
+						string map = key.Length > 4 && key[3] == '_' ? key.Substring(0, 3) : null;
+						if (map == "upl" || map == "amc" || map == "kic")
+						{
+							Dictionary<string, int> entries = LoadData<Dictionary<string, int>>(map) ?? new Dictionary<string, int>();
+							entries[key.Substring(4)] = int.Parse(value);
+							SaveData(entries, map);
+						}
+						break;
+				}
+			}
+			Gamedata.Load(this);
 		}
 
 		/// <summary>Saves everything after a purchase: the values and the owned items.</summary>

@@ -17,7 +17,9 @@ namespace torrelio.ui.mazemilitia
 		private int _dayCount, _dbMaxDayCount, _medKit, _freeGunUpgrade;
 		private bool _isUserGetSignUpBonus;
 		private DateTime _lastGiftDateTime;
-		private string _equipedPrimaryGunName, _equipedSecondaryGunName, _preEquipedPrimaryGunName, _preEquipedSecondaryGunName;
+		// A new player owns and holds the two free guns.
+		private string _equipedPrimaryGunName = "P26", _equipedSecondaryGunName = "Glock19";
+		private string _preEquipedPrimaryGunName = "P26", _preEquipedSecondaryGunName = "Glock19";
 
 		public byte EquippedTexture;
 		public List<byte> UnlockedTextures = new List<byte>();
@@ -34,6 +36,7 @@ namespace torrelio.ui.mazemilitia
 		public GameData()
 		{
 			Unlockgun = new DataList("ugun", Raise);
+			Unlockgun.customList.AddRange(new[] { _equipedPrimaryGunName, _equipedSecondaryGunName });
 			RentgunsList = new DataList("rgun", Raise);
 			upgradeLevel = new DataDictionary("upl_", Raise);
 			ammoCount = new DataDictionary("amc_", Raise);

@@ -1,10 +1,13 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace torrelio.ui.mazemilitia
 {
 	/// <summary>
-	/// The main menu: its heading and popups, and sprites loaded from Resources for its images.
+	/// The main menu: its heading, panels and popups, the back button, the in-match screens it
+	/// hands over to, and sprites loaded from Resources for its images.
 	/// </summary>
 	public class MainMenuManager : MonoBehaviour
 	{
@@ -18,10 +21,84 @@ namespace torrelio.ui.mazemilitia
 		public RewardPopup rewardPopup;
 		public WatchVideoRewardsPopup watchVideoRewardsPopup;
 		public VideoNotAvailablePopup videoNotAvailablePopup;
+		public NotEnoughCashPopup notEnoughCashPopup;
+		public NotEnoughGoldPopup notEnoughGoldPopup;
+		public FlashAnimation cashAnim;
+		public FlashAnimation goldAnim;
+
+		[Header("Panels")]
+		public GameObject mainMenuUi;
+		public GunSelectScripts gunSelectScript;
+		public ProfilePanel profilePanel;
+		public bool useFaderForBackButton = true;
+
+		[Header("In match")]
+		public InGamePlayUI inGamePlayui;
+		public InGameRespawn inGameRespawn;
+		public GameObject scoreboardPanel;
+
+		private Action _backButtonPressEvent;
+
+		/// <summary>The armory's weapons by name: the same dictionary as the gun-select screen's.</summary>
+		public Dictionary<string, GunWeaponUpgrader> weaponUpgraderDictionary
+		{
+			get { return gunSelectScript.gunWeaponUpgraders; }
+		}
 
 		void Awake()
 		{
 			Instance = this;
+			gunSelectScript.InitWeaponData();
+		}
+
+		public void EnableInUi()
+		{
+			mainMenuUi.SetActive(true);
+		}
+
+		/// <summary>The view turns to the weapons, so the main menu's own panel goes.</summary>
+		public void OnWeaponCameraMovement()
+		{
+			mainMenuUi.SetActive(false);
+		}
+
+		/// <summary>What the back button does next, through the screen fader unless useFader is false.</summary>
+		public void SetBackButtonPressEvent(Action onBackButtonPress, bool useFader = true)
+		{
+			_backButtonPressEvent = onBackButtonPress;
+			useFaderForBackButton = useFader;
+		}
+
+		public void OnBackButtonPressed()
+		{
+			Action onBack = _backButtonPressEvent;
+			if (onBack == null)
+				return;
+			_backButtonPressEvent = null;
+			if (useFaderForBackButton)
+				ScreenFader.Instance.StartFadeInOut(0.1f, 0.5f, null, onBack);
+			else
+				onBack();
+		}
+
+		public void PanelScaleOne(GameObject panel)
+		{
+			panel.transform.localScale = Vector3.zero;
+			LeanTween.scale(panel, Vector3.one, 0.25f);
+		}
+
+		/// <summary>The match has started: the menu gives the screen to the match's own UI.</summary>
+		public void PlayerIsInGamePlayScene()
+		{
+			mainMenuUi.SetActive(false);
+			mainMenuHeading.gameObject.SetActive(false);
+			inGamePlayui.gameObject.SetActive(true);
+		}
+
+		/// <summary>The save data came from the cloud, so the armory reads its weapons again.</summary>
+		public void CongnitoResetGunSelectNEquipmentPanels()
+		{
+			gunSelectScript.InitWeaponData();
 		}
 
 		public void LoadSprite(Image image, string resourcesPath)

@@ -1,0 +1,7 @@
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    public interface ICommand
+    {
+        void Execute();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    public partial class PlayerId
+    {
+        private Color _color = Color.white;
+    }
+}

@@ -1,0 +1,195 @@
+using System.Collections;
+using UnityEngine;
+using torrelio.ui.mazemilitia;
+
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    /// <summary>
+    /// The player's root: holds its parts, its cameras, its tallies and whether it is alive, and is
+    /// registered with the GameManager through its PlayerId.
+    /// </summary>
+    public class PlayerManager : MonobehaviorBase, IPlayerManagerParticipant
+    {
+        public PlayerId playerId;
+        public PlayerHealth playerHealth;
+        public PropackEffector propackEffector;
+        public WeaponManager weaponManager;
+        public playercontroller playercontroller;
+        public PlayerDetector playerDetector;
+        public PlayerBoneColliderManager playerBoneColliderManager;
+        public CameraController fpsCamera;
+        public CameraController thirdPersonCamera;
+        public GameObject playerBody;                   // The character model the others see.
+        public bool isInTutorial;
+
+        public GameModePlayerAbilityParameters playerAbilityParameters = new GameModePlayerAbilityParameters();
+        public IPlayerObjectProvider playerObjectProvider = new PlayerObjectProviderFromGameManager();
+        public PlayerProgress playerMissionProgress = new PlayerProgress();   // The whole match.
+        public PlayerProgress playerRoundProgress = new PlayerProgress();     // The current round.
+
+        [SerializeField]
+        private bool _isAi;
+        private bool _isAlive = true;
+
+        public PlayerManagerMediator Mediator { get; set; }
+
+        public bool IsAI
+        {
+            get { return _isAi; }
+            set { _isAi = value; }
+        }
+
+        public bool IsServer()
+        {
+            return Mediator.IsServer();
+        }
+
+        public bool IsLocalPlayer()
+        {
+            return Mediator.IsLocalPlayer();
+        }
+
+        public bool IsAlive()
+        {
+            return _isAlive;
+        }
+
+        /// <summary>A round is won by reaching the target.</summary>
+        public bool HasWonRound()
+        {
+            return playerRoundProgress.NoOfWins > 0;
+        }
+
+        /// <summary>The local player is known: the GameManager keeps it until the match starts.</summary>
+        public void Initialization()
+        {
+            GameManager.Instance.SetLocalPlayer(false);
+        }
+
+        /// <summary>A player joined: the tallies are sent again so that it sees them.</summary>
+        public void InitializeAgain()
+        {
+            SendKillCount(playerMissionProgress.NoOfKills);
+            SendDeathCount(playerMissionProgress.NoOfDeaths);
+        }
+
+        public void ResetPlayerPosition(int spawnIndex)
+        {
+            myTransform.position = GameManager.Instance.GetSpawnPositionAt(spawnIndex);
+        }
+
+        public Transform GetCurrentCamera()
+        {
+            CameraController camera = CameraManager.Instance.cameraMode == CameraMode.ThirdPerson ? thirdPersonCamera : fpsCamera;
+            return camera.playerCamera.transform;
+        }
+
+        public void EnableFPSCamera(bool enable)
+        {
+            fpsCamera.gameObject.SetActive(enable);
+        }
+
+        public void EnableThirdPersonCamera(bool enable)
+        {
+            thirdPersonCamera.gameObject.SetActive(enable);
+        }
+
+        /// <summary>The top view is the camera manager's; the player's own cameras go.</summary>
+        public void EnableTopViewCamera()
+        {
+            EnableFPSCamera(false);
+            EnableThirdPersonCamera(false);
+        }
+
+        public void SwitchOnLaser(bool on)
+        {
+            weaponManager.laserBeam.gameObject.SetActive(on);
+        }
+
+        public void ShowPlayer()
+        {
+            playerBody.SetActive(true);
+        }
+
+        /// <summary>Tells the other players that this one is in the game again.</summary>
+        public void ShowPlayerToOthersOnly()
+        {
+            SendAvailabilityMessage();
+        }
+
+        public void MakePlayerDead(bool headshot)
+        {
+            _isAlive = false;
+            playerMissionProgress.NoOfDeaths++;
+            playerRoundProgress.NoOfDeaths++;
+            playerId.OnPlayerDied();
+            playerHealth.OnPlayerDied();
+            if (IsLocalPlayer())
+            {
+                DataManager.Instance.Gamedata.Deaths++;
+                SendDeathCount(playerMissionProgress.NoOfDeaths);
+            }
+            GameManager.Instance.CheckForNotification();
+        }
+
+        public void YouKilledEnemy(Transform victim, bool headshot)
+        {
+            playerMissionProgress.NoOfKills++;
+            playerRoundProgress.NoOfKills++;
+            if (headshot)
+            {
+                playerMissionProgress.NoOfHeadShots++;
+            }
+            if (IsLocalPlayer())
+            {
+                DataManager.Instance.Gamedata.Kills++;
+                weaponManager.currentWeapon.UpdateKillCounter();
+                SendKillCount(playerMissionProgress.NoOfKills);
+                SendHeadShotCount(playerMissionProgress.NoOfHeadShots);
+            }
+        }
+
+        public void SendKillCount(int killCount)
+        {
+            Mediator.SendKillCount(killCount);
+        }
+
+        public void SendDeathCount(int deathCount)
+        {
+            Mediator.SendDeathCount(deathCount);
+        }
+
+        public void SendHeadShotCount(int headShotCount)
+        {
+            Mediator.SendHeadShotCount(headShotCount);
+        }
+
+        public void SendAvailabilityMessage()
+        {
+            Mediator.SendAvailabilityMessage();
+        }
+
+        /// <summary>A new round: everyone plays again with a fresh round tally.</summary>
+        public void OnGameRestart()
+        {
+            _isAlive = true;
+            playerRoundProgress = new PlayerProgress();
+        }
+
+        private void Awake()
+        {
+            PlayerManagerMediator.CreateInstance(this);
+        }
+
+        private IEnumerator Start()
+        {
+            yield return new WaitForSeconds(2);
+            GameManager.gameRestart += OnGameRestart;
+        }
+
+        private void OnDestroy()
+        {
+            GameManager.gameRestart -= OnGameRestart;
+        }
+    }
+}

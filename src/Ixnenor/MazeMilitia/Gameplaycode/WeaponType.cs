@@ -1,0 +1,8 @@
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    public enum WeaponType
+    {
+        Primary,
+        Secondary
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using Facebook.Unity;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using UnityEngine;
+
+namespace com.ixnenor.mazemilitia
+{
+    /// <summary>
+    /// The game's Facebook side: signs the player in and hands the account to the cloud save,
+    /// signs out, and keeps the player's kills as the Facebook score.
+    /// </summary>
+    public class MyFB : MonoBehaviour
+    {
+        public static MyFB Instance;
+
+        void Awake()
+        {
+            Utility.InitializeSingleton(ref Instance, this, true);
+            if (Instance == this && !FB.IsInitialized)
+            {
+                FB.Init(OnInitComplete);
+            }
+        }
+
+        void OnInitComplete()
+        {
+            FB.ActivateApp();
+            // A Facebook session kept from an earlier start goes straight to the cloud save.
+            LoginTOAWSCognito(false);
+        }
+
+        /// <summary>
+        /// Hands the signed-in Facebook account to the cloud save. When signed out, showLogin opens
+        /// the Facebook log-in first; without it nothing happens.
+        /// </summary>
+        public void LoginTOAWSCognito(bool showLogin)
+        {
+            if (FB.IsLoggedIn)
+            {
+                OnSignedIn();
+            }
+            else if (showLogin)
+            {
+                FB.LogInWithReadPermissions(new List<string> { "public_profile", "user_friends" }, result =>
+                {
+                    if (FB.IsLoggedIn)
+                    {
+                        OnSignedIn();
+                    }
+                });
+            }
+        }
+
+        void OnSignedIn()
+        {
+            AccessToken token = AccessToken.CurrentAccessToken;
+            UserProfileInfo.Uid = token.UserId;
+            FB.API("me?fields=name", HttpMethod.GET, result =>
+            {
+                if (result.Error == null)
+                {
+                    UserProfileInfo.UserName = (string)result.ResultDictionary["name"];
+                }
+            });
+            FB.API("me/picture?type=large", HttpMethod.GET, result =>
+            {
+                if (result.Texture != null)
+                {
+                    UserProfileInfo.ProfilePicture = result.Texture;
+                }
+            });
+            AWSManager.Instance.InitCognitoLogin(token.UserId, token.TokenString);
+        }
+
+        /// <summary>Signs out of Facebook and of the cloud save; the player is a guest again.</summary>
+        public void InitiateLogout()
+        {
+            if (FB.IsLoggedIn)
+            {
+                FB.LogOut();
+            }
+            UserProfileInfo.Uid = null;
+            UserProfileInfo.UserName = null;
+            UserProfileInfo.ProfilePicture = null;
+            AWSManager.Instance.PlayerLoggedOut();
+        }
+
+        /// <summary>Posts the kill count as the player's Facebook score; a guest has none.</summary>
+        public void SaveMyScoreToFbLeaderboard(int kills)
+        {
+            if (FB.IsLoggedIn)
+            {
+                FB.API("me/scores", HttpMethod.POST, result =>
+                {
+                    if (result.Error != null)
+                    {
+                        DebugHelper.Log(result.Error, GetType().Name);
+                    }
+                }, new Dictionary<string, string> { { "score", kills.ToString() } });
+            }
+        }
+
+        /// <summary>
+        /// Reads the player's Facebook score; when it holds more kills than the save data (played
+        /// before a reinstall or on another device), the save data takes that count.
+        /// </summary>
+        public void GetMyScoreFromFbLeaderboard()
+        {
+            FB.API("me/scores", HttpMethod.GET, result =>
+            {
+                if (result.Error != null)
+                {
+                    DebugHelper.Log(result.Error, GetType().Name);
+                    return;
+                }
+                List<object> scores = (List<object>)result.ResultDictionary["data"];
+                if (scores.Count > 0)
+                {
+                    int kills = Convert.ToInt32(((IDictionary<string, object>)scores[0])["score"]);
+                    torrelio.ui.mazemilitia.DataManager data = torrelio.ui.mazemilitia.DataManager.Instance;
+                    if (kills > data.Gamedata.Kills)
+                    {
+                        data.Gamedata.Kills = kills;
+                        data.SaveGameData();
+                    }
+                }
+            });
+        }
+    }
+}

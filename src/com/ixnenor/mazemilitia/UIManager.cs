@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace com.ixnenor.mazemilitia
+{
+    /// <summary>
+    /// Holds the menu's multiplayer panels for the code that opens and closes them.
+    /// </summary>
+    public class UIManager : MonoBehaviour
+    {
+        public static UIManager Instance;
+
+        public LANPlayerListPanel lan_PlayerListPanel;
+
+        private void Awake()
+        {
+            Instance = this;
+        }
+    }
+}

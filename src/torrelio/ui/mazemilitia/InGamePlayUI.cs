@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using MovementEffects;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace torrelio.ui.mazemilitia
+{
+    /// <summary>
+    /// The match screen: the local player's health, armour and ammo, the round clock, the
+    /// notification line, the waiting-for-others sign and the chat button.
+    /// </summary>
+    public class InGamePlayUI : MonoBehaviour
+    {
+        public GunStatus gunStatus;
+        public RespawningUiPanel respawningUiPanel;
+        public TimeSpan remainingTime;
+
+        public Text healthText;
+        public Text kevlarHealthText;
+        public GameObject damageIndicator;
+        public Text roundTimeText;
+        public Text notificationText;
+        public GameObject waitingForOthers;
+        public GameObject chatButton;
+
+        private const float DamageIndicatorTime = 0.5f;
+
+        private PlayerHealth _playerHealth;
+        private CoroutineHandle _roundTimer;
+        private CoroutineHandle _notificationBlink;
+        private CoroutineHandle _damageFlash;
+
+        /// <summary>
+        /// Counts the round down from seconds, once a second, telling the GameManager the time
+        /// left. At zero the round ends: online the master sends the restart when its poll sees
+        /// the time is up, on LAN or offline the server sends it at once.
+        /// </summary>
+        public void StartRoundTimeCountDown(int seconds)
+        {
+            Timing.KillCoroutines(_roundTimer);
+            _roundTimer = Timing.RunCoroutine(RoundTimeCountDown(seconds).CancelWithDestroy(gameObject));
+        }
+
+        public void StopRoundTimeCountDown()
+        {
+            Timing.KillCoroutines(_roundTimer);
+        }
+
+        private IEnumerator<float> RoundTimeCountDown(int seconds)
+        {
+            while (true)
+            {
+                remainingTime = TimeSpan.FromSeconds(seconds);
+                roundTimeText.text = string.Format("{0:00}:{1:00}", (int)remainingTime.TotalMinutes, remainingTime.Seconds);
+                GameManager.Instance.RoundTimeUpdated(remainingTime);
+
+                if (seconds <= 0)
+                {
+                    break;
+                }
+
+                yield return Timing.WaitForSeconds(1f);
+                seconds--;
+            }
+
+            GameManager.Instance.RpcRedirectToGameRestart();
+        }
+
+        /// <summary>
+        /// Shows the message, blinking it blinkCount times (blinkInterval seconds on, then off),
+        /// then leaves it shown until StopNotificationText.
+        /// </summary>
+        public void ShowNotificationBlink(string message, int blinkInterval, int blinkCount)
+        {
+            StopNotificationText();
+            notificationText.text = message;
+            _notificationBlink = Timing.RunCoroutine(BlinkNotification(blinkInterval, blinkCount).CancelWithDestroy(gameObject));
+        }
+
+        private IEnumerator<float> BlinkNotification(int blinkInterval, int blinkCount)
+        {
+            for (int i = 0; i < blinkCount; i++)
+            {
+                notificationText.gameObject.SetActive(true);
+                yield return Timing.WaitForSeconds(blinkInterval);
+                notificationText.gameObject.SetActive(false);
+                yield return Timing.WaitForSeconds(blinkInterval);
+            }
+
+            notificationText.gameObject.SetActive(true);
+        }
+
+        public void StopNotificationText()
+        {
+            Timing.KillCoroutines(_notificationBlink);
+            notificationText.gameObject.SetActive(false);
+        }
+
+        public void WaitingForOtherEnable()
+        {
+            waitingForOthers.SetActive(true);
+        }
+
+        public void WaitingForOtherDisable()
+        {
+            waitingForOthers.SetActive(false);
+        }
+
+        public void EnableChatButton()
+        {
+            chatButton.SetActive(true);
+        }
+
+        /// <summary>
+        /// Shows the local player's health; showDamage flashes the damage indicator, as the
+        /// health's change event asks when the player is hit.
+        /// </summary>
+        public void ShowHealth(bool showDamage)
+        {
+            healthText.text = ((int)LocalPlayerHealth().Health).ToString();
+
+            if (showDamage)
+            {
+                Timing.KillCoroutines(_damageFlash);
+                _damageFlash = Timing.RunCoroutine(FlashDamageIndicator().CancelWithDestroy(gameObject));
+            }
+        }
+
+        public void ShowKevlarHealth()
+        {
+            kevlarHealthText.text = ((int)LocalPlayerHealth().KevlarHealth).ToString();
+        }
+
+        private IEnumerator<float> FlashDamageIndicator()
+        {
+            damageIndicator.SetActive(true);
+            yield return Timing.WaitForSeconds(DamageIndicatorTime);
+            damageIndicator.SetActive(false);
+        }
+
+        /// <summary>
+        /// The local player's health; from the first time it is shown, its change events keep the
+        /// texts up to date.
+        /// </summary>
+        private PlayerHealth LocalPlayerHealth()
+        {
+            PlayerHealth health = GameManager.Instance.LocalPlayer.playerHealth;
+
+            if (health != _playerHealth)
+            {
+                _playerHealth = health;
+                health.healthValueChanged += ShowHealth;
+                health.kevlarHealthValueChanged += ShowKevlarHealth;
+            }
+
+            return health;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace torrelio.ui.mazemilitia
+{
+    /// <summary>
+    /// The player's profile; shows the cloud-save identity the sign-in gives.
+    /// </summary>
+    public class ProfilePanel : MonoBehaviour
+    {
+        public Text playerCognitoIdText;
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace torrelio.ui.mazemilitia
+{
+    /// <summary>
+    /// The "respawning" message of the match screen.
+    /// </summary>
+    public class RespawningUiPanel : MonoBehaviour
+    {
+        public void DisableInUi()
+        {
+            gameObject.SetActive(false);
+        }
+    }
+}
