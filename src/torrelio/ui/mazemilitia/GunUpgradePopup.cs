@@ -111,6 +111,7 @@ namespace torrelio.ui.mazemilitia
 
         public void GunUpgardedSuceesfully(string gunName)
         {
+            gameObject.SetActive(true);
             MainMenuManager.Instance.LoadSprite(gunImage, "GunImage/" + gunName);
             // ChangePopup compares this name with the equipped guns.
             gName = gunName;
