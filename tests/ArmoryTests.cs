@@ -255,6 +255,7 @@ namespace Tests
             Assert.Equal(2, DataManager.Instance.Gamedata.upgradeLevel["AKM"]);
             Assert.Same(gun.GetlastLevelUpgradeParameters(), gun.GetNextUpgradeParameters());
         }
+
         [Fact]
         public void AGunsAmmoFillsTheClipFirstAndTheRestStaysInReserveAtItsUpgradeLevel()
         {
