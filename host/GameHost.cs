@@ -84,6 +84,9 @@ namespace Host
             PropertyInfo uiEvent = component.GetType().GetProperty(methodName, BindingFlags.Public | BindingFlags.Instance);
             if (uiEvent != null && args.Count == 0 && uiEvent.PropertyType.GetMethod("Invoke", Type.EmptyTypes) != null)
             {
+                // A tap reaches only a control that is on screen and enabled.
+                if (!go.activeInHierarchy || (component is Selectable control && !control.interactable))
+                    throw new InvalidOperationException(path + " cannot be tapped now");
                 uiEvent.PropertyType.GetMethod("Invoke", Type.EmptyTypes).Invoke(uiEvent.GetValue(component), null);
                 Engine.Step();
                 return "called " + target;

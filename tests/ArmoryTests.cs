@@ -16,18 +16,19 @@ namespace Tests
         static GameHost host;
         static GameData Data { get { return DataManager.Instance.Gamedata; } }
 
-        /// <summary>The main menu, a player at that level with that cash and gold, and the armory opened.</summary>
-        static GunSelectScripts OpenArmory(int level = 1, int cash = 0, int gold = 0)
+        /// <summary>The main menu, a player at that level with that cash, gold and free upgrades, and the armory opened.</summary>
+        static GunSelectScripts OpenArmory(int level = 1, int cash = 0, int gold = 0, int freeUpgrades = 0)
         {
             host = Run.ToMainMenu();
             Data.Level = level;
             Data.Cash = cash;
             Data.Gold = gold;
-            host.Execute("call MainMenuCanvas/MainMenuUi/ArmoryButton Button.onClick");
+            Data.FreeGunUpgrade = freeUpgrades;
+            Tap("MainMenuCanvas/MainMenuUi/ArmoryButton", "");
             return MainMenuManager.Instance.gunSelectScript;
         }
 
-        static void Tap(string button) { host.Execute("call " + Armory + button + " Button.onClick"); }
+        static void Tap(string button, string screen = Armory) { Assert.StartsWith("called", host.Execute("call " + screen + button + " Button.onClick")); }
         static string TextOf(string path) { return GameHost.Find(Armory + path).GetComponent<Text>().text; }
         static bool Shown(string path) { return GameHost.Find(Armory + path).activeSelf; }
 
@@ -100,8 +101,8 @@ namespace Tests
             Assert.True(Shown("EquipButton"));
             Assert.True(Shown("AfterGunPurchase"));
 
-            guns.GunSelectButton("HK45");
             Data.Level = 4;
+            guns.GunSelectButton("HK45");
             Tap("BuyButton");
             Assert.True(GameHost.Find("MainMenuCanvas/NotEnoughCashPopup").activeSelf);
             Assert.Equal(1000, Data.Cash);
@@ -162,9 +163,7 @@ namespace Tests
         [Fact]
         public void UpgradingWithATokenOrGoldRaisesTheLevelAtOnceOrAfterItsTimer()
         {
-            OpenArmory(gold: 200);
-            Data.FreeGunUpgrade = 1;
-            Tap("PrimaryTab");
+            OpenArmory(gold: 200, freeUpgrades: 1);
             Tap("FreeUpgradeButton");
             Assert.Equal(0, Data.upgradeLevel["P26"]);
             Assert.Equal(0, Data.FreeGunUpgrade);
