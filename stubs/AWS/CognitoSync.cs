@@ -4,7 +4,6 @@
 // frame on the main thread: records changed on both sides since they were last synced raise OnSyncConflict; otherwise
 // the server's newer records are pulled, the device's changed records pushed, then OnSyncSuccess. With no identity (no
 // pool id, or credentials cleared with no login since) or a disposed dataset it raises OnSyncFailure instead.
-// What another device would have written reaches the server's copy only through CognitoSyncManager.InjectRemoteRecord.
 using System;
 using System.Collections.Generic;
 using Amazon.CognitoIdentity;
@@ -113,22 +112,6 @@ namespace Amazon.CognitoSync.SyncManager
             _disposed = true;
             foreach (Dataset dataset in _opened) dataset.Dispose();
             _opened.Clear();
-        }
-
-        /// <summary>
-        /// For a test or the host: another device of that identity has written KEY = VALUE to the server's copy of the
-        /// dataset. The device sees it at its next sync (a conflict if the device changed that key too).
-        /// </summary>
-        public static void InjectRemoteRecord(string identityId, string datasetName, string key, string value)
-        {
-            lock (AwsFiles.Lock)
-            {
-                string path = StoredDataset.CloudPath(identityId, datasetName);
-                StoredDataset cloud = AwsFiles.Read<StoredDataset>(path);
-                cloud.SyncCount++;
-                cloud.Records[key] = new StoredRecord { Value = value, SyncCount = cloud.SyncCount };
-                AwsFiles.Write(path, cloud);
-            }
         }
     }
 

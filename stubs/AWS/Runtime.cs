@@ -30,7 +30,6 @@ namespace Amazon.Runtime
     /// <summary>An error on this side: no answer was had.</summary>
     public class AmazonClientException : Exception
     {
-        public AmazonClientException(string message) : base(message) { }
     }
 
     /// <summary>An error the service answered with.</summary>

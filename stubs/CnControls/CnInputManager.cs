@@ -1,5 +1,5 @@
 // Stand-in for the CnControls plug-in: the on-screen sticks' axes. There is no touch screen here, so the host sets
-// each axis's value (its "axis NAME VALUE" command) and the game reads it; an axis never set reads 0.
+// nothing: an axis never set reads 0.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,12 +17,6 @@ namespace CnControls
         public static float GetAxis(string axisName)
         {
             return _axes.TryGetValue(axisName, out float value) ? value : 0f;
-        }
-
-        /// <summary>The host's input point: the axis reads this value until it is set again.</summary>
-        public static void SetAxis(string axisName, float value)
-        {
-            _axes[axisName] = value;
         }
     }
 }

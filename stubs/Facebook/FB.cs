@@ -1,8 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB). There is no Facebook here: the device is signed out
-// until a test or the host calls FB.SimulateSignIn(userId, name, token), which sets the account the next log-in dialog
-// answers with (without it the dialog answers Cancelled). Friends and app requests from others exist only as given by
-// FB.SimulateFriend(...) and FB.SimulateAppRequest(...); graph queries are answered from those as JSON. Every callback
-// runs on the main thread in a later frame (Engine.AfterUpdate). Engine.Reset clears it all.
+// and nobody signs in (the log-in dialog answers Cancelled); there are no friends and no app requests from others, and
+// graph queries are answered from those as JSON. Every callback runs on the main thread in a later frame
+// (Engine.AfterUpdate). Engine.Reset clears it all.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -33,7 +32,6 @@ namespace Facebook.Unity
         static User _nextSignIn;
         static string _nextToken;
         static int _nextId;
-        static List<AppRequestSent> _sent = new List<AppRequestSent>();
 
         internal static User Me;
         internal static List<User> Friends = new List<User>();
@@ -49,9 +47,6 @@ namespace Facebook.Unity
         public static bool IsInitialized { get; private set; }
 
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
-
-        /// <summary>The app requests this user has sent, oldest first.</summary>
-        public static IReadOnlyList<AppRequestSent> SentAppRequests { get { return _sent.AsReadOnly(); } }
 
         public static void Init(InitDelegate onInitComplete = null)
         {
@@ -154,50 +149,14 @@ namespace Facebook.Unity
                     }
                     else
                     {
-                        string requestId = NewId();
-                        _sent.Add(new AppRequestSent
-                        {
-                            RequestId = requestId, Message = message, Data = data, Title = title, To = recipients.AsReadOnly()
-                        });
                         result = Result.Json(new Dictionary<string, object>
                         {
-                            { "request", requestId }, { "to", new List<object>(recipients) }
+                            { "request", NewId() }, { "to", new List<object>(recipients) }
                         });
-                        result.To = recipients.AsReadOnly();
                     }
                 }
                 callback?.Invoke(result);
             });
-        }
-
-        // ---------- what a test or the host gives ----------
-
-        /// <summary>The account the next log-in dialog signs in with (used once).</summary>
-        public static void SimulateSignIn(string userId, string name, string token)
-        {
-            if (string.IsNullOrEmpty(userId)) throw new ArgumentException("A user id is needed.", nameof(userId));
-            if (string.IsNullOrEmpty(token)) throw new ArgumentException("A token is needed.", nameof(token));
-            _nextSignIn = new User { Id = userId, Name = name ?? "" };
-            _nextToken = token;
-        }
-
-        /// <summary>
-        /// A friend of the user: one who plays the game shows under "friends", one who does not under
-        /// "invitable_friends". pictureUrl is the address of the friend's picture (none: a silhouette with no address).
-        /// </summary>
-        public static void SimulateFriend(string id, string name, bool usesGame, string pictureUrl = null)
-        {
-            if (string.IsNullOrEmpty(id)) throw new ArgumentException("A friend id is needed.", nameof(id));
-            Friends.RemoveAll(u => u.Id == id);
-            Friends.Add(new User { Id = id, Name = name ?? "", UsesGame = usesGame, PictureUrl = pictureUrl });
-        }
-
-        /// <summary>An app request another user sent to this user; answers the request's id.</summary>
-        public static string SimulateAppRequest(string fromId, string fromName, string data, string message = "")
-        {
-            string id = NewId();
-            Requests.Add(new Request { Id = id, FromId = fromId, FromName = fromName ?? "", Data = data ?? "", Message = message ?? "" });
-            return id;
         }
 
         // ---------- inside ----------
@@ -241,7 +200,6 @@ namespace Facebook.Unity
             _nextSignIn = null;
             _nextToken = null;
             _nextId = 0;
-            _sent = new List<AppRequestSent>();
             Friends = new List<User>();
             Requests = new List<Request>();
             Scores = new Dictionary<string, long>();

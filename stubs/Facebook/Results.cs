@@ -21,8 +21,6 @@ namespace Facebook.Unity
     public interface IResult
     {
         string Error { get; }
-        bool Cancelled { get; }
-        string RawResult { get; }
         IDictionary<string, object> ResultDictionary { get; }
     }
 
@@ -37,7 +35,6 @@ namespace Facebook.Unity
 
     public interface IAppRequestResult : IResult
     {
-        IEnumerable<string> To { get; }
     }
 
     /// <summary>The signed-in user's token; null while signed out.</summary>
@@ -55,40 +52,24 @@ namespace Facebook.Unity
         }
     }
 
-    /// <summary>An app request this user sent to friends (kept for tests and the host to read).</summary>
-    public class AppRequestSent
-    {
-        public string RequestId { get; internal set; }
-        public string Message { get; internal set; }
-        public string Data { get; internal set; }
-        public string Title { get; internal set; }
-        public IReadOnlyList<string> To { get; internal set; }
-    }
-
-    /// <summary>One answer: its JSON text, the same parsed into dictionaries and lists, and the texture of a picture.</summary>
+    /// <summary>One answer: its JSON parsed into dictionaries and lists, and the texture of a picture.</summary>
     class Result : ILoginResult, IGraphResult, IAppRequestResult
     {
         public string Error { get; private set; }
-        public bool Cancelled { get; private set; }
-        public string RawResult { get; private set; }
         public IDictionary<string, object> ResultDictionary { get; private set; }
         public Texture2D Texture { get; internal set; }
-        public IEnumerable<string> To { get; internal set; }
 
         internal static Result Json(Dictionary<string, object> body)
         {
             Result result = new Result();
-            result.RawResult = JsonSerializer.Serialize(body);
-            using (JsonDocument doc = JsonDocument.Parse(result.RawResult))
+            using (JsonDocument doc = JsonDocument.Parse(JsonSerializer.Serialize(body)))
                 result.ResultDictionary = (IDictionary<string, object>)Read(doc.RootElement);
             return result;
         }
 
         internal static Result Cancel()
         {
-            Result result = Json(new Dictionary<string, object> { { "cancelled", true } });
-            result.Cancelled = true;
-            return result;
+            return Json(new Dictionary<string, object> { { "cancelled", true } });
         }
 
         internal static Result Failure(int code, string message)

@@ -1,15 +1,11 @@
 // Stand-in for Photon PUN classic's PhotonNetwork: an in-process Photon server with this client as its only real
-// player. Connecting and joining succeed; what the server answers arrives in a later frame (Engine.AfterUpdate) as
+// player. Joining succeeds; what the server answers arrives in a later frame (Engine.AfterUpdate) as
 // PUN's callbacks, sent by name like SendMessage to every active GameObject with a MonoBehaviour (or only to
 // SendMonoMessageTargets when set): OnConnectedToMaster or, with autoJoinLobby, OnJoinedLobby and
-// OnReceivedRoomListUpdate; OnCreatedRoom, OnJoinedRoom, OnPhotonRandomJoinFailed / OnPhotonCreateRoomFailed /
-// OnPhotonJoinRoomFailed (object[] { code, message }), OnLeftRoom, OnDisconnectedFromPhoton, OnMasterClientSwitched,
-// OnPhotonPlayerConnected / OnPhotonPlayerDisconnected (PhotonPlayer), OnPhotonCustomRoomPropertiesChanged
-// (Hashtable), OnPhotonPlayerPropertiesChanged (object[] { player, properties }), OnUpdatedFriendList.
-// No other player exists unless a test or the host injects one (PhotonRemote.cs): JoinRandomRoom fails unless a
-// room was injected; CreateRoom and JoinOrCreateRoom make a room whose only player and master client is this one.
-// Instantiate clones a prefab from Resources.Load and gives its views ids owned by this player. Engine.Reset clears
-// everything.
+// OnReceivedRoomListUpdate; OnCreatedRoom, OnJoinedRoom, OnPhotonCreateRoomFailed / OnPhotonJoinRoomFailed
+// (object[] { code, message }), OnLeftRoom, OnMasterClientSwitched, OnPhotonCustomRoomPropertiesChanged (Hashtable).
+// No other player exists: CreateRoom makes a room whose only player and master client is this one. Engine.Reset
+// clears everything.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -18,19 +14,16 @@ using UnityEngine;
 
 public static class PhotonNetwork
 {
-    enum State { Disconnected, Connecting, OnMaster, Joining, Joined, Leaving, Disconnecting }
+    enum State { Disconnected, OnMaster, Joining, Joined, Leaving }
 
     static State _state;
     static bool _inLobby;
     static PhotonPlayer _local;
     static Room _room;
     static List<Room> _rooms;
-    static List<GameObject> _instantiated;
     static HashSet<int> _allocatedViewIds;
     static int _lastViewSubId, _roomCounter;
     static List<KeyValuePair<int, Action>> _queue;
-    internal static Dictionary<string, FriendInfo> friendStatus;
-    internal static List<PhotonRemote.Rpc> sentRpcs;
     static readonly Dictionary<string, MethodInfo[]> _rpcMethods = new Dictionary<string, MethodInfo[]>();
 
     static PhotonNetwork()
@@ -47,13 +40,10 @@ public static class PhotonNetwork
         _local = new PhotonPlayer(true, -1, "");
         _room = null;
         _rooms = new List<Room>();
-        _instantiated = new List<GameObject>();
         _allocatedViewIds = new HashSet<int>();
         _lastViewSubId = 0;
         _roomCounter = 0;
         _queue = new List<KeyValuePair<int, Action>>();
-        friendStatus = new Dictionary<string, FriendInfo>();
-        sentRpcs = new List<PhotonRemote.Rpc>();
         Friends = null;
         SendMonoMessageTargets = null;
         autoJoinLobby = true;
@@ -87,7 +77,7 @@ public static class PhotonNetwork
 
     public static Room room { get { return inRoom ? _room : null; } }
 
-    /// <summary>The answer to the last FindFriends; null before one arrives.</summary>
+    /// <summary>The answer to FindFriends, which is not made here: null.</summary>
     public static List<FriendInfo> Friends { get; private set; }
 
     /// <summary>When set, callbacks go only to these objects; null sends them to every active MonoBehaviour's object.</summary>
@@ -97,31 +87,6 @@ public static class PhotonNetwork
     public static bool autoJoinLobby { get; set; }
 
     // ---------- connection ----------
-
-    public static bool ConnectUsingSettings(string gameVersion)
-    {
-        return Connect("ConnectUsingSettings()");
-    }
-
-    public static bool ConnectToRegion(CloudRegionCode region, string gameVersion)
-    {
-        return Connect("ConnectToRegion(" + region + ")");
-    }
-
-    static bool Connect(string call)
-    {
-        if (_state != State.Disconnected)
-        {
-            Debug.LogWarning(call + " failed. Can only connect while in state 'Disconnected'. Current state: " + _state);
-            return false;
-        }
-        _state = State.Connecting;
-        Later(() =>
-        {
-            if (_state == State.Connecting) ReachMaster();
-        });
-        return true;
-    }
 
     static void ReachMaster()
     {
@@ -136,45 +101,7 @@ public static class PhotonNetwork
         Send("OnReceivedRoomListUpdate");
     }
 
-    public static void Disconnect()
-    {
-        if (_state == State.Disconnected || _state == State.Disconnecting) return;
-        _state = State.Disconnecting;
-        Later(() =>
-        {
-            bool wasInRoom = _room != null;
-            if (wasInRoom) LeaveCleanup();
-            _state = State.Disconnected;
-            _inLobby = false;
-            if (wasInRoom) Send("OnLeftRoom");
-            Send("OnDisconnectedFromPhoton");
-        });
-    }
-
     // ---------- matchmaking ----------
-
-    public static bool JoinRandomRoom()
-    {
-        return JoinRandomRoom(null, 0);
-    }
-
-    /// <summary>Joins an open, visible, not full room of the lobby with these property values (and this size, if
-    /// not 0); with none, OnPhotonRandomJoinFailed.</summary>
-    public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties, byte expectedMaxPlayers)
-    {
-        if (!ReadyForMatchmaking("JoinRandomRoom")) return false;
-        Hashtable expected = Copy(expectedCustomRoomProperties);
-        _state = State.Joining;
-        Later(() =>
-        {
-            if (_state != State.Joining) return;
-            Room match = _rooms.Find(r => r.lobby == TypedLobby.Default.Name && r.open && r.visible && !r.IsFull
-                && (expectedMaxPlayers == 0 || r.maxPlayers == expectedMaxPlayers) && HasValues(r.properties, expected));
-            if (match == null) Fail("OnPhotonRandomJoinFailed", 32760, "No match found");
-            else Enter(match, false);
-        });
-        return true;
-    }
 
     /// <summary>Creates the room (a generated name when none is given); OnCreatedRoom then OnJoinedRoom.</summary>
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
@@ -207,27 +134,7 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
-    {
-        if (string.IsNullOrEmpty(roomName))
-        {
-            Debug.LogError("JoinOrCreateRoom failed. A roomname is required. If you don't know one, how will you join?");
-            return false;
-        }
-        if (!ReadyForMatchmaking("JoinOrCreateRoom")) return false;
-        _state = State.Joining;
-        Later(() =>
-        {
-            if (_state != State.Joining) return;
-            Room existing = FindRoom(roomName);
-            if (existing != null) JoinExisting(existing);
-            else Enter(NewRoom(roomName, roomOptions, typedLobby), true);
-        });
-        return true;
-    }
-
-    /// <summary>Leaves the room: objects this client instantiated there are destroyed, then OnLeftRoom and the
-    /// return to the master server (OnJoinedLobby or OnConnectedToMaster).</summary>
+    /// <summary>Leaves the room: OnLeftRoom and the return to the master server (OnJoinedLobby or OnConnectedToMaster).</summary>
     public static bool LeaveRoom()
     {
         if (_state != State.Joined)
@@ -273,27 +180,6 @@ public static class PhotonNetwork
         return list.ToArray();
     }
 
-    /// <summary>Asks for the status of these users (PhotonRemote.InjectFriend gives it; anyone else is offline);
-    /// Friends is filled and OnUpdatedFriendList sent in a later frame. Only on the master server, not in a room.</summary>
-    public static bool FindFriends(string[] friendsToFind)
-    {
-        if (_state != State.OnMaster || friendsToFind == null)
-        {
-            Debug.LogError("FindFriends failed. Client is not on the master server or no names were given. State: " + _state);
-            return false;
-        }
-        string[] names = (string[])friendsToFind.Clone();
-        Later(() =>
-        {
-            List<FriendInfo> found = new List<FriendInfo>();
-            foreach (string name in names)
-                found.Add(friendStatus.TryGetValue(name, out FriendInfo known) ? known : new FriendInfo { Name = name });
-            Friends = found;
-            Send("OnUpdatedFriendList");
-        });
-        return true;
-    }
-
     static bool ReadyForMatchmaking(string call)
     {
         if (_state == State.OnMaster) return true;
@@ -308,11 +194,6 @@ public static class PhotonNetwork
         if (o.CustomRoomProperties != null) Merge(r.properties, o.CustomRoomProperties);
         _rooms.Add(r);
         return r;
-    }
-
-    internal static Room AddRoom(string name, byte maxPlayers, Hashtable customProperties)
-    {
-        return NewRoom(name, new RoomOptions { MaxPlayers = maxPlayers, CustomRoomProperties = customProperties }, null);
     }
 
     internal static Room FindRoom(string name)
@@ -350,11 +231,8 @@ public static class PhotonNetwork
     {
         int me = _local.id;
         _room.players.Remove(_local);
-        _room.buffered.RemoveAll(rpc => rpc.senderId == me);
         if (_room.players.Count == 0) _rooms.Remove(_room);
         else if (_room.masterId == me) _room.masterId = LowestId(_room);
-        foreach (GameObject go in _instantiated) if (go != null) UnityEngine.Object.Destroy(go);
-        _instantiated.Clear();
         _room = null;
         _local.id = -1;
     }
@@ -395,13 +273,6 @@ public static class PhotonNetwork
         return copy;
     }
 
-    static bool HasValues(Hashtable properties, Hashtable expected)
-    {
-        foreach (KeyValuePair<object, object> pair in expected)
-            if (!Equals(properties[pair.Key], pair.Value)) return false;
-        return true;
-    }
-
     /// <summary>Merges into the current room now; every client gets the change callback in a later frame.</summary>
     internal static void RoomPropertiesSet(Room r, Hashtable changes)
     {
@@ -418,73 +289,7 @@ public static class PhotonNetwork
         });
     }
 
-    /// <summary>Another player's change of the room properties arrives in a later frame.</summary>
-    internal static void RemoteRoomProperties(Hashtable changes)
-    {
-        Later(() =>
-        {
-            if (!inRoom) return;
-            Merge(_room.properties, changes);
-            Send("OnPhotonCustomRoomPropertiesChanged", changes);
-        });
-    }
-
-    internal static void PlayerPropertiesSet(PhotonPlayer p, Hashtable changes)
-    {
-        if (!inRoom || !_room.players.Contains(p)) return;
-        Hashtable changed = Copy(changes);
-        Room r = _room;
-        Later(() =>
-        {
-            if (inRoom && _room == r) Send("OnPhotonPlayerPropertiesChanged", p, changed);
-        });
-    }
-
-    /// <summary>An injected player gets its id now; it joins the current room, announced, in a later frame.</summary>
-    internal static PhotonPlayer RemoteJoins(string nickName)
-    {
-        if (!inRoom) return null;
-        Room r = _room;
-        PhotonPlayer p = new PhotonPlayer(false, r.nextActorId++, nickName ?? "");
-        Later(() =>
-        {
-            if (!inRoom || _room != r) return;
-            r.players.Add(p);
-            Send("OnPhotonPlayerConnected", p);
-        });
-        return p;
-    }
-
-    internal static void RemoteLeaves(PhotonPlayer p)
-    {
-        Later(() =>
-        {
-            if (!inRoom || !_room.players.Contains(p)) return;
-            _room.players.Remove(p);
-            _room.buffered.RemoveAll(rpc => rpc.senderId == p.id);
-            if (_room.masterId == p.id)
-            {
-                _room.masterId = LowestId(_room);
-                Send("OnMasterClientSwitched", FindPlayer(_room.masterId));
-            }
-            Send("OnPhotonPlayerDisconnected", p);
-        });
-    }
-
-    internal static void RoomListChanged()
-    {
-        Later(() =>
-        {
-            if (_inLobby && _state == State.OnMaster) Send("OnReceivedRoomListUpdate");
-        });
-    }
-
-    internal static List<PhotonRemote.Rpc> CurrentBuffer()
-    {
-        return _room == null ? new List<PhotonRemote.Rpc>() : _room.buffered;
-    }
-
-    // ---------- views, RPCs, instantiation ----------
+    // ---------- views, RPCs ----------
 
     /// <summary>A new view id owned by this player: player id * 1000 + n.</summary>
     public static int AllocateViewID()
@@ -509,52 +314,6 @@ public static class PhotonNetwork
         SendMonoMessageTargets = targets;
     }
 
-    /// <summary>Clones the prefab Resources.Load gives for that name; each of its views gets a new id owned by this
-    /// player and the data. Only in a room; the object is destroyed when this client leaves the room.</summary>
-    public static GameObject Instantiate(string prefabName, Vector3 position, Quaternion rotation, byte group, object[] data = null)
-    {
-        if (!inRoom)
-        {
-            Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Client should be in a room. State: " + _state);
-            return null;
-        }
-        GameObject prefab = Resources.Load<GameObject>(prefabName);
-        if (prefab == null)
-        {
-            Debug.LogError("Failed to Instantiate prefab: " + prefabName + ". Verify the Prefab is in a Resources folder (and not in a subfolder)");
-            return null;
-        }
-        PhotonView[] views = prefab.GetComponentsInChildren<PhotonView>(true);
-        if (views.Length == 0)
-        {
-            Debug.LogError("PhotonNetwork.Instantiate() can only instantiate objects with a PhotonView component. This prefab does not have one: " + prefabName);
-            return null;
-        }
-        // The ids go on the prefab's views for the copy only, so the clone's Awake already sees its ids.
-        int[] kept = new int[views.Length];
-        for (int i = 0; i < views.Length; i++)
-        {
-            kept[i] = views[i].viewID;
-            views[i].viewID = AllocateViewID();
-            views[i].instantiationData = data;
-        }
-        GameObject go;
-        try
-        {
-            go = UnityEngine.Object.Instantiate(prefab, position, rotation);
-        }
-        finally
-        {
-            for (int i = 0; i < views.Length; i++)
-            {
-                views[i].viewID = kept[i];
-                views[i].instantiationData = null;
-            }
-        }
-        _instantiated.Add(go);
-        return go;
-    }
-
     internal static void SendRpc(PhotonView view, string method, PhotonTargets target, object[] args)
     {
         if (!connected)
@@ -567,14 +326,7 @@ public static class PhotonNetwork
             Debug.LogError("Illegal view ID:" + view.viewID + " method: " + method + " GO:" + view.gameObject.name);
             return;
         }
-        bool toMe = target != PhotonTargets.Others && (target != PhotonTargets.MasterClient || isMasterClient);
-        if (inRoom && (target != PhotonTargets.MasterClient || !isMasterClient))
-        {
-            PhotonRemote.Rpc sent = new PhotonRemote.Rpc(view.viewID, method, target, (object[])args.Clone(), _local.id);
-            sentRpcs.Add(sent);
-            if (target == PhotonTargets.AllBuffered) _room.buffered.Add(sent);
-        }
-        if (toMe) ExecuteRpc(view.viewID, method, args);
+        if (target != PhotonTargets.Others && (target != PhotonTargets.MasterClient || isMasterClient)) ExecuteRpc(view.viewID, method, args);
     }
 
     /// <summary>Runs the [PunRPC] method of that name fitting the arguments on every component of the views with that id.</summary>

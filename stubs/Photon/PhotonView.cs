@@ -1,7 +1,7 @@
 // Stand-in for Photon PUN classic's PhotonView, PhotonTargets and [PunRPC]: a view's id names one networked object;
 // an RPC to All, AllBuffered or (on the master client) MasterClient runs at once, in this process, on the [PunRPC]
 // method of that name whose parameters fit the arguments, on every component of the views with that id; Others
-// and a remote master are reached only through the server, which keeps what was sent (PhotonRemote.SentRpcs).
+// and a remote master reach nobody.
 using System;
 
 public enum PhotonTargets
@@ -24,7 +24,6 @@ public class PhotonView : Photon.MonoBehaviour
     internal const int MaxViewIds = 1000;
 
     int _viewID;
-    object[] _instantiationData;
 
     public int viewID
     {
@@ -44,13 +43,6 @@ public class PhotonView : Photon.MonoBehaviour
             if (ownerId != 0 && ownerId == PhotonNetwork.player.ID) return true;
             return owner == null && PhotonNetwork.isMasterClient;
         }
-    }
-
-    /// <summary>The data given to PhotonNetwork.Instantiate for this object.</summary>
-    public object[] instantiationData
-    {
-        get { return _instantiationData; }
-        internal set { _instantiationData = value; }
     }
 
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)

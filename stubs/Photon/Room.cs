@@ -1,7 +1,6 @@
 // Stand-in for Photon PUN classic's room types: RoomInfo (a room as the lobby lists it), Room (the room this client
 // is in, whose custom properties it can set), RoomOptions and TypedLobby (how a room is created), FriendInfo (a
-// friend's status from FindFriends) and CloudRegionCode (the region to connect to). The rooms live on the
-// in-process server in PhotonNetwork.cs.
+// friend's status from FindFriends). The rooms live on the in-process server in PhotonNetwork.cs.
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
 
@@ -30,7 +29,6 @@ public class RoomInfo
     public int MaxPlayers { get { return maxPlayers; } }
 
     public bool IsOpen { get { return open; } }
-    public bool IsVisible { get { return visible; } }
     public Hashtable CustomProperties { get { return properties; } }
 
     internal bool IsFull { get { return maxPlayers > 0 && players.Count >= maxPlayers; } }
@@ -40,7 +38,6 @@ public class Room : RoomInfo
 {
     internal int masterId;
     internal int nextActorId = 1;
-    internal readonly List<PhotonRemote.Rpc> buffered = new List<PhotonRemote.Rpc>();
 
     internal Room(string name, string lobby, int maxPlayers, bool open, bool visible)
         : base(name, lobby, maxPlayers, open, visible)
@@ -76,12 +73,10 @@ public class TypedLobby
     public static readonly TypedLobby Default = new TypedLobby("", LobbyType.Default);
 
     public string Name;
-    public LobbyType Type;
 
     public TypedLobby(string name, LobbyType type)
     {
         Name = name ?? "";
-        Type = type;
     }
 }
 
@@ -94,21 +89,4 @@ public class FriendInfo
     public string Room { get; internal set; } = "";
 
     public bool IsInRoom { get { return IsOnline && !string.IsNullOrEmpty(Room); } }
-}
-
-public enum CloudRegionCode
-{
-    eu = 0,
-    us = 1,
-    asia = 2,
-    jp = 3,
-    none = 4,
-    au = 5,
-    usw = 6,
-    sa = 7,
-    cae = 8,
-    kr = 9,
-    @in = 10,
-    ru = 11,
-    rue = 12
 }

@@ -1,8 +1,7 @@
 // Stand-in for UNet (UnityEngine.Networking): the one in-process "network" the other UNet stand-ins share. Hosting
 // starts a server here and connects this device's own client to it; there is no socket and no other device. A
 // message goes into a queue and is handled after the next Update (Engine.AfterUpdate), as UNet's host handled its
-// local client's messages on a later tick. A broadcast from another LAN host arrives only through
-// NetworkDiscovery.InjectBroadcast. Engine.Resetting stops the server and client and forgets spawned objects and
+// local client's messages on a later tick. Engine.Resetting stops the server and client and forgets spawned objects and
 // queued messages; the command and event tables that scripts register from static constructors are kept, because
 // a static constructor runs once a process.
 using System;
@@ -18,7 +17,6 @@ namespace UnityEngine.Networking
         static uint _nextNetId = 1;
         static readonly Dictionary<uint, NetworkIdentity> _spawned = new Dictionary<uint, NetworkIdentity>();
         static List<KeyValuePair<bool, byte[]>> _messages = new List<KeyValuePair<bool, byte[]>>();
-        static List<KeyValuePair<string, string>> _broadcasts = new List<KeyValuePair<string, string>>();
 
         static LocalNetwork()
         {
@@ -34,7 +32,6 @@ namespace UnityEngine.Networking
             _nextNetId = 1;
             _spawned.Clear();
             _messages = new List<KeyValuePair<bool, byte[]>>();
-            _broadcasts = new List<KeyValuePair<string, string>>();
         }
 
         internal static void StartHost()
@@ -77,39 +74,18 @@ namespace UnityEngine.Networking
             _messages.Add(new KeyValuePair<bool, byte[]>(toServer, message));
         }
 
-        internal static void QueueBroadcast(string fromAddress, string data)
-        {
-            _broadcasts.Add(new KeyValuePair<string, string>(fromAddress, data));
-        }
-
         static void Deliver()
         {
-            if (_messages.Count > 0)
+            if (_messages.Count == 0) return;
+            List<KeyValuePair<bool, byte[]>> due = _messages;
+            _messages = new List<KeyValuePair<bool, byte[]>>();
+            foreach (KeyValuePair<bool, byte[]> message in due)
             {
-                List<KeyValuePair<bool, byte[]>> due = _messages;
-                _messages = new List<KeyValuePair<bool, byte[]>>();
-                foreach (KeyValuePair<bool, byte[]> message in due)
-                {
-                    // A command needs this process's server, an event this process's client; otherwise the
-                    // receiver would be on another device, and there is none.
-                    if (message.Key ? !serverActive : !clientActive) continue;
-                    try { NetworkBehaviour.HandleMessage(message.Value); }
-                    catch (Exception e) { Debug.LogException(e); }
-                }
-            }
-            if (_broadcasts.Count > 0)
-            {
-                List<KeyValuePair<string, string>> due = _broadcasts;
-                _broadcasts = new List<KeyValuePair<string, string>>();
-                foreach (KeyValuePair<string, string> broadcast in due)
-                {
-                    foreach (NetworkDiscovery discovery in Object.FindObjectsOfType<NetworkDiscovery>())
-                    {
-                        if (!discovery.isActiveAndEnabled || !discovery.running || !discovery.isClient) continue;
-                        try { discovery.OnReceivedBroadcast(broadcast.Key, broadcast.Value); }
-                        catch (Exception e) { Debug.LogException(e); }
-                    }
-                }
+                // A command needs this process's server, an event this process's client; otherwise the
+                // receiver would be on another device, and there is none.
+                if (message.Key ? !serverActive : !clientActive) continue;
+                try { NetworkBehaviour.HandleMessage(message.Value); }
+                catch (Exception e) { Debug.LogException(e); }
             }
         }
     }

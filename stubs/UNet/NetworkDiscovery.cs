@@ -1,23 +1,12 @@
-// Stand-in for UNet (UnityEngine.Networking): LAN discovery. Broadcasting (StartAsServer) offers broadcastData, but
-// there is no other device here to hear it. Receiving (StartAsClient) hears a host only when the host program or a
-// test injects one packet of another LAN host's broadcast with NetworkDiscovery.InjectBroadcast(fromAddress, data):
-// after the next Update, every active discovery that is receiving gets OnReceivedBroadcast(fromAddress, data).
-// A real host repeats its broadcast about once a second; inject again for each repeat.
+// Stand-in for UNet (UnityEngine.Networking): LAN discovery. There is no other device here: a broadcast
+// (StartAsServer) is heard by nobody, and receiving (StartAsClient) hears no host.
 namespace UnityEngine.Networking
 {
     public class NetworkDiscovery : MonoBehaviour
     {
-        public string broadcastData = "HELLO";
-
         public bool running { get; private set; }
         public bool isServer { get; private set; }
         public bool isClient { get; private set; }
-
-        /// <summary>One packet of another LAN host's broadcast arrives, from that address, carrying data.</summary>
-        public static void InjectBroadcast(string fromAddress, string data)
-        {
-            LocalNetwork.QueueBroadcast(fromAddress, data);
-        }
 
         public bool StartAsServer()
         {
@@ -55,11 +44,6 @@ namespace UnityEngine.Networking
             running = false;
             isServer = false;
             isClient = false;
-        }
-
-        public virtual void OnReceivedBroadcast(string fromAddress, string data)
-        {
-            Debug.Log("NetworkDiscovery: broadcast from " + fromAddress + ": " + data);
         }
     }
 }

@@ -19,10 +19,4 @@ namespace UnityEngine
         public static float dpi { get; set; } = 320f;
         public static int sleepTimeout { get; set; }
     }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
 }

@@ -40,7 +40,6 @@ namespace UnityEngine
 
         System.Collections.Generic.List<FloatProperty> _floats = new System.Collections.Generic.List<FloatProperty>();
 
-        public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
 
         /// <summary>Keeps a named shader value; a copy of the material (Instantiate, Renderer.material) keeps its own.</summary>

@@ -6,7 +6,6 @@ namespace UnityEngine
         float _playedAt = float.NegativeInfinity;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }

@@ -1,6 +1,6 @@
-// Engine stand-in for UnityEngine.Collider and the box, sphere and capsule colliders: each is an axis-aligned world box
-// (its bounds) that Physics tests for overlaps and rays. The host's scene builders add box and capsule colliders as a
-// scene file would; the game reads isTrigger, enabled and SphereCollider.radius.
+// Engine stand-in for UnityEngine.Collider and the sphere and capsule colliders: each is an axis-aligned world box
+// (its bounds) that Physics tests for overlaps and rays. The host's scene builders add capsule colliders as a scene
+// file would; the game reads isTrigger, enabled and SphereCollider.radius.
 
 namespace UnityEngine
 {
@@ -25,26 +25,6 @@ namespace UnityEngine
             if (y) s = Mathf.Max(s, Mathf.Abs(scale.y));
             if (z) s = Mathf.Max(s, Mathf.Abs(scale.z));
             return s;
-        }
-    }
-
-    public sealed class BoxCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public Vector3 size { get; set; } = Vector3.one;
-
-        internal override void GetBounds(out Vector3 min, out Vector3 max)
-        {
-            min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
-            max = -min;
-            Vector3 half = size * 0.5f;
-            for (int i = 0; i < 8; i++)
-            {
-                Vector3 corner = center + new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
-                Vector3 p = transform.TransformPoint(corner);
-                min = Vector3.Min(min, p);
-                max = Vector3.Max(max, p);
-            }
         }
     }
 

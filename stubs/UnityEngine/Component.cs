@@ -23,8 +23,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _gameObject.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { _gameObject.BroadcastMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -51,24 +49,10 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            var m = Engine.FindMethod(GetType(), methodName);
-            return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }), methodName);
-        }
-
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, routine); }
-        public void StopCoroutine(string methodName) { Engine.StopCoroutine(this, methodName); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 
         public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -11,18 +11,16 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator root;
-        internal readonly string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal int resumeFrame;
         internal float resumeTime;
         internal bool done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
             root = routine;
-            this.methodName = methodName;
             if (routine != null) stack.Push(routine);
         }
     }
@@ -31,12 +29,6 @@ namespace UnityEngine
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
-    }
-
-    public class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -56,12 +48,5 @@ namespace UnityEngine
         readonly Func<bool> _predicate;
         public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
         public override bool keepWaiting { get { return !_predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting { get { return _predicate(); } }
     }
 }

@@ -9,13 +9,8 @@ namespace UnityEngine
         public static int errorCount;
 
         public static void Log(object message) { Console.Error.WriteLine("[log] " + message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.Error.WriteLine("[warning] " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { errorCount++; Console.Error.WriteLine("[error] " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception e) { errorCount++; Console.Error.WriteLine("[exception] " + e); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
     }
 }

@@ -328,9 +328,9 @@ namespace UnityEngine
 
         // ---------- coroutines ----------
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName = null)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine(owner, routine, methodName);
+            Coroutine c = new Coroutine(owner, routine);
             if (routine == null) { c.done = true; return c; }
             _coroutines.Add(c);
             Advance(c);
@@ -357,7 +357,6 @@ namespace UnityEngine
                 c.wait = current;
                 c.resumeFrame = Time.frameCount + 1;
                 if (current is WaitForSeconds w) c.resumeTime = Time.time + w.seconds;
-                if (current is WaitForSecondsRealtime r) c.resumeTime = Time.realtimeSinceStartup + r.seconds;
                 return;
             }
             _coroutines.Remove(c);
@@ -374,17 +373,15 @@ namespace UnityEngine
             object w = c.wait;
             if (w is WaitForEndOfFrame || w is WaitForFixedUpdate) return false;
             if (w is WaitForSeconds) return Time.time >= c.resumeTime;
-            if (w is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= c.resumeTime;
             if (w is Coroutine other) return other.done;
             if (w is CustomYieldInstruction custom) return !custom.keepWaiting;
             return Time.frameCount >= c.resumeFrame;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, object key)
+        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             foreach (Coroutine c in _coroutines.ToArray())
-                if (c.owner == (object)owner && (c == key as Coroutine || c.root == key || (key is string s && c.methodName == s)))
-                    Stop(c);
+                if (c.owner == (object)owner && c.root == routine) Stop(c);
         }
 
         internal static void StopCoroutines(MonoBehaviour owner)
@@ -404,11 +401,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             _invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return _invokes.Exists(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
         }
 
         static void RunInvokes()

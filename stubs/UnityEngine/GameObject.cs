@@ -53,8 +53,6 @@ namespace UnityEngine
             if (was != activeInHierarchy) Engine.ActiveChanged(this, !was);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -134,12 +132,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform child in transform) child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
-
         /// <summary>Finds an active object by name, or by a path of names separated by '/'.</summary>
         public static GameObject Find(string name)
         {
@@ -170,22 +162,6 @@ namespace UnityEngine
                 if (found != null) return found;
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (GameObject go in Engine.AllGameObjects())
-                if (go.tag == tag && go.activeInHierarchy) found.Add(go);
-            return found.ToArray();
         }
     }
 }

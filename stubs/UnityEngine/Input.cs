@@ -1,5 +1,5 @@
-// Engine stand-in for UnityEngine.Input and KeyCode: the keys and mouse buttons the host or a test presses with
-// Input.SetKey (the player's input); GetKeyDown is true only in the frame after the key went down.
+// Engine stand-in for UnityEngine.Input and KeyCode: the keys and mouse buttons held (nothing presses them here);
+// GetKeyDown is true only in the frame after the key went down.
 using System;
 using System.Collections.Generic;
 
@@ -31,21 +31,6 @@ namespace UnityEngine
             // The press is seen through one whole frame, then forgotten at its end.
             Engine.AfterLateUpdate += () => _wentDown.Clear();
             Engine.Resetting += () => { _held.Clear(); _wentDown.Clear(); };
-        }
-
-        /// <summary>The host's or a test's entry point: presses (true) or releases (false) a key or mouse button.</summary>
-        public static void SetKey(KeyCode key, bool down)
-        {
-            if (down && _held.Add(key)) _wentDown.Add(key);
-            if (!down) { _held.Remove(key); _wentDown.Remove(key); }
-        }
-
-        /// <summary>The same by the key's name, as in KeyCode ("F", "F4", "Mouse1"), any case.</summary>
-        public static void SetKey(string name, bool down)
-        {
-            if (!Enum.TryParse(name, true, out KeyCode key) || !Enum.IsDefined(typeof(KeyCode), key))
-                throw new ArgumentException("Input Key named: " + name + " is unknown");
-            SetKey(key, down);
         }
 
         public static bool GetKeyDown(KeyCode key) { return _wentDown.Contains(key); }

@@ -35,8 +35,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
 
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -66,12 +64,6 @@ namespace UnityEngine
             List<T> found = new List<T>();
             foreach (Object o in Engine.AllLiveObjects(typeof(T))) found.Add((T)o);
             return found.ToArray();
-        }
-
-        public static Object FindObjectOfType(System.Type type)
-        {
-            foreach (Object o in Engine.AllLiveObjects(type)) return o;
-            return null;
         }
     }
 }

@@ -29,17 +29,11 @@ namespace UnityEngine
         static void Set(string key, string value) { _values[key] = value; Save(); }
 
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
             return _values.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return _values.TryGetValue(key, out string v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
@@ -50,7 +44,5 @@ namespace UnityEngine
         public static bool HasKey(string key) { return _values.ContainsKey(key); }
 
         public static void DeleteKey(string key) { if (_values.Remove(key)) Save(); }
-
-        public static void DeleteAll() { _values.Clear(); Save(); }
     }
 }

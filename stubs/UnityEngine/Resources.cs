@@ -8,10 +8,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Resources
     {

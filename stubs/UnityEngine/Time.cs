@@ -6,13 +6,8 @@ namespace UnityEngine
         static float _timeScale = 1f;
 
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static float deltaTime { get { return Engine.FrameTime * _timeScale; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = Engine.FrameTime;
-        public static float fixedTime { get { return time; } }
         public static int frameCount { get; private set; }
         public static float timeSinceLevelLoad { get { return time - _levelLoadTime; } }
         static float _levelLoadTime;
@@ -25,14 +20,13 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = 0f; unscaledTime = 0f; frameCount = 0; _levelLoadTime = 0f; _timeScale = 1f;
+            time = 0f; frameCount = 0; _levelLoadTime = 0f; _timeScale = 1f;
             fixedDeltaTime = Engine.FrameTime;
         }
 
         internal static void Advance()
         {
             frameCount++;
-            unscaledTime += Engine.FrameTime;
             time += deltaTime;
         }
 

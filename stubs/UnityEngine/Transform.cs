@@ -88,8 +88,6 @@ namespace UnityEngine
             position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
         }
 
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
-
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             Quaternion q = Quaternion.Euler(eulers);
@@ -97,18 +95,9 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
 
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-
         public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
         {
             Quaternion q = Quaternion.AngleAxis(angle, relativeTo == Space.Self ? TransformDirection(axis) : axis);
-            rotation = q * rotation;
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
             rotation = q * rotation;
         }
 
@@ -137,16 +126,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string path) { return Find(path); }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t._parent) if (t == other) return true;
-            return false;
-        }
-
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
@@ -154,13 +133,7 @@ namespace UnityEngine
             _parent.children.Insert(Mathf.Clamp(index, 0, _parent.children.Count), this);
         }
 
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray()) child.SetParent(null, true);
-        }
     }
 
     public class RectTransform : Transform

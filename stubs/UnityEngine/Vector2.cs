@@ -18,11 +18,7 @@ namespace UnityEngine
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public static Vector2 up { get { return new Vector2(0f, 1f); } }
 
-        public static bool operator ==(Vector2 lhs, Vector2 rhs) { return (Vector3)lhs == (Vector3)rhs; }
-        public static bool operator !=(Vector2 lhs, Vector2 rhs) { return !(lhs == rhs); }
-
         public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 
         public override bool Equals(object other) { return other is Vector2 v && Equals(v); }
         public bool Equals(Vector2 other) { return x == other.x && y == other.y; }
