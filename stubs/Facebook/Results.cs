@@ -1,8 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): the result types its callbacks receive, the access token
-// and the graph request methods.
-using System;
+// (none, the device is signed out) and the graph request methods.
 using System.Collections.Generic;
-using System.Text.Json;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -14,8 +12,7 @@ namespace Facebook.Unity
     public enum HttpMethod
     {
         GET,
-        POST,
-        DELETE
+        POST
     }
 
     public interface IResult
@@ -37,76 +34,38 @@ namespace Facebook.Unity
     {
     }
 
-    /// <summary>The signed-in user's token; null while signed out.</summary>
+    /// <summary>The signed-in user's token; null while signed out, and nobody signs in here.</summary>
     public class AccessToken
     {
-        public static AccessToken CurrentAccessToken { get; internal set; }
+        public static AccessToken CurrentAccessToken { get; }
 
-        public string UserId { get; private set; }
-        public string TokenString { get; private set; }
+        public string UserId { get; }
+        public string TokenString { get; }
 
-        internal AccessToken(string userId, string tokenString)
+        AccessToken()
         {
-            UserId = userId;
-            TokenString = tokenString;
         }
     }
 
-    /// <summary>One answer: its JSON parsed into dictionaries and lists, and the texture of a picture.</summary>
+    /// <summary>One answer: a cancelled dialog, or an error. No picture comes, so Texture stays null.</summary>
     class Result : ILoginResult, IGraphResult, IAppRequestResult
     {
         public string Error { get; private set; }
         public IDictionary<string, object> ResultDictionary { get; private set; }
-        public Texture2D Texture { get; internal set; }
-
-        internal static Result Json(Dictionary<string, object> body)
-        {
-            Result result = new Result();
-            using (JsonDocument doc = JsonDocument.Parse(JsonSerializer.Serialize(body)))
-                result.ResultDictionary = (IDictionary<string, object>)Read(doc.RootElement);
-            return result;
-        }
+        public Texture2D Texture { get; }
 
         internal static Result Cancel()
         {
-            return Json(new Dictionary<string, object> { { "cancelled", true } });
+            return new Result { ResultDictionary = new Dictionary<string, object> { { "cancelled", true } } };
         }
 
-        internal static Result Failure(int code, string message)
+        internal static Result Failure(string message)
         {
             Dictionary<string, object> error = new Dictionary<string, object>
             {
-                { "message", message }, { "type", "OAuthException" }, { "code", code }
+                { "message", message }, { "type", "OAuthException" }, { "code", 2500L }
             };
-            Result result = Json(new Dictionary<string, object> { { "error", error } });
-            result.Error = message;
-            return result;
-        }
-
-        /// <summary>JSON as dictionaries (string keys), lists, strings, longs, doubles, bools and nulls.</summary>
-        static object Read(JsonElement e)
-        {
-            switch (e.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    Dictionary<string, object> obj = new Dictionary<string, object>();
-                    foreach (JsonProperty p in e.EnumerateObject()) obj[p.Name] = Read(p.Value);
-                    return obj;
-                case JsonValueKind.Array:
-                    List<object> list = new List<object>();
-                    foreach (JsonElement item in e.EnumerateArray()) list.Add(Read(item));
-                    return list;
-                case JsonValueKind.String:
-                    return e.GetString();
-                case JsonValueKind.Number:
-                    return e.TryGetInt64(out long whole) ? (object)whole : e.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
+            return new Result { Error = message, ResultDictionary = new Dictionary<string, object> { { "error", error } } };
         }
     }
 }
