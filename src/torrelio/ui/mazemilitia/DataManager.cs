@@ -99,10 +99,15 @@ namespace torrelio.ui.mazemilitia
 			ES2.Delete(key);
 		}
 
-		/// <summary>Saves every value of Gamedata, the diamond and reward flags included.</summary>
+		/// <summary>
+		/// Saves every value of Gamedata, the diamond and reward flags included, and offers them to
+		/// the cloud copy unless synchronize is false.
+		/// </summary>
 		public void SaveGameData(bool synchronize = true)
 		{
 			Gamedata.Save(this);
+			if (synchronize)
+				Ixnenor.MazeMilitia.Gameplaycode.AWSManager.Instance.SynchronizeCognitoData();
 		}
 
 		/// <summary>

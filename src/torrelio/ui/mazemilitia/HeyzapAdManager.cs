@@ -1,18 +1,21 @@
 using System;
 using Heyzap;
+using Ixnenor.MazeMilitia.Gameplaycode;
 using UnityEngine;
 
 namespace torrelio.ui.mazemilitia
 {
 	/// <summary>
 	/// Shows the rewarded videos through Heyzap and runs the reward once a video is watched to
-	/// the end. Kept across scene loads.
+	/// the end; a reward bought with a video for the store is synchronised to the cloud at once.
+	/// Kept across scene loads.
 	/// </summary>
 	public class HeyzapAdManager : MonoBehaviour
 	{
 		public static HeyzapAdManager Instance;
 
 		private Action _onRewarded;
+		private bool _isRewardForStore;
 
 		void Awake()
 		{
@@ -31,6 +34,7 @@ namespace torrelio.ui.mazemilitia
 				return;
 			}
 			_onRewarded = onRewarded;
+			_isRewardForStore = isRewardForStore;
 			HZIncentivizedAd.Show(placement);
 		}
 
@@ -41,6 +45,8 @@ namespace torrelio.ui.mazemilitia
 				Action reward = _onRewarded;
 				_onRewarded = null;
 				reward();
+				if (_isRewardForStore)
+					AWSManager.Instance.SyncOnVideoAd();
 			}
 			else if (state == "incentivized_result_incomplete" || state == "failed")
 			{
