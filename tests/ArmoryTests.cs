@@ -96,6 +96,7 @@ namespace Tests
             Tap("NextButton");
             Tap("BuyButton");
             Assert.Equal(1000, Data.Cash);
+            Assert.Equal("1000", GameHost.Find("MainMenuCanvas/MainMenuHeading/cashText").GetComponent<Text>().text);
             Assert.True(Data.Unlockgun.Contains("IWIX95"));
             Assert.True(Saved("ugun", "IWIX95"));
             Assert.True(Shown("EquipButton"));

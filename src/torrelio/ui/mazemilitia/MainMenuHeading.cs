@@ -4,7 +4,8 @@ using UnityEngine.UI;
 namespace torrelio.ui.mazemilitia
 {
 	/// <summary>
-	/// The bar at the top of the main menu with the player's balances.
+	/// The bar at the top of the main menu with the player's balances, shown again whenever the
+	/// save data changes.
 	/// </summary>
 	public class MainMenuHeading : MonoBehaviour
 	{
@@ -13,7 +14,17 @@ namespace torrelio.ui.mazemilitia
 		public Text diamondText;
 		public Text levelText;
 
-		/// <summary>Shows the balances as they are now; called again after each change.</summary>
+		void Awake()
+		{
+			DataManager.Instance.Gamedata.RegisterDataValueChangedEvent(OnDataValueChanged);
+		}
+
+		void OnDestroy()
+		{
+			DataManager.Instance.Gamedata.DeRegisterDataValueChangedEvent(OnDataValueChanged);
+		}
+
+		/// <summary>Shows the balances as they are now.</summary>
 		public void OnEnable()
 		{
 			GameData data = DataManager.Instance.Gamedata;
@@ -21,6 +32,11 @@ namespace torrelio.ui.mazemilitia
 			goldText.text = data.Gold.ToString();
 			diamondText.text = data.Diamond.ToString();
 			levelText.text = data.Level.ToString();
+		}
+
+		private void OnDataValueChanged(string key, object value)
+		{
+			OnEnable();
 		}
 	}
 }
