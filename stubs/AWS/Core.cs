@@ -1,6 +1,6 @@
 // Stand-in for the AWS SDK for Unity, core (Amazon): region, the SDK settings the game sets, and UnityInitializer, the
 // object the SDK answers through: every answer (a DynamoDB or Lambda callback, a dataset's sync events) is delivered on
-// the main thread in a later frame (Engine.AfterUpdate), never on the caller's thread, and only while that object lives.
+// the main thread in a later frame (Engine.Later), never on the caller's thread, and only while that object lives.
 // Amazon.Util.Internal.PlatformServices: INetworkReachability, which the game only names as a field type.
 using System;
 using System.Collections.Generic;
@@ -56,26 +56,14 @@ namespace Amazon
     /// </summary>
     public static class UnityInitializer
     {
-        class Answer
-        {
-            public int frame;
-            public Action action;
-        }
-
         static readonly object _lock = new object();
-        static List<Answer> _answers = new List<Answer>();
         static GameObject _host;
 
         static UnityInitializer()
         {
-            Engine.AfterUpdate += Deliver;
             Engine.Resetting += () =>
             {
-                lock (_lock)
-                {
-                    _answers = new List<Answer>();
-                    _host = null;
-                }
+                lock (_lock) _host = null;
             };
         }
 
@@ -92,28 +80,11 @@ namespace Amazon
             {
                 if (_host == null)
                     throw new InvalidOperationException("UnityInitializer.AttachToGameObject must be called before using the AWS SDK.");
-                _answers.Add(new Answer { frame = Time.frameCount, action = action });
             }
-        }
-
-        static void Deliver()
-        {
-            List<Answer> due = new List<Answer>();
-            lock (_lock)
+            Engine.Later(() =>
             {
-                if (_host == null)
-                {
-                    _answers.Clear();
-                    return;
-                }
-                foreach (Answer a in _answers) if (a.frame < Time.frameCount) due.Add(a);
-                foreach (Answer a in due) _answers.Remove(a);
-            }
-            foreach (Answer a in due)
-            {
-                try { a.action(); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
+                if (_host != null) action();
+            });
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB) on a device that is signed out where nobody signs in: the
 // log-in dialog answers Cancelled, graph queries and app requests answer an error, LogOut leaves it signed out. Every
-// callback runs on the main thread in a later frame (Engine.AfterUpdate). Engine.Reset clears it all.
+// callback runs on the main thread in a later frame (Engine.Later). Engine.Reset clears it all.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,19 +9,9 @@ namespace Facebook.Unity
 {
     public static class FB
     {
-        class Pending
-        {
-            public int frame;
-            public Action deliver;
-        }
-
-        static readonly object _lock = new object();
-        static List<Pending> _pending = new List<Pending>();
-
         static FB()
         {
-            Engine.AfterUpdate += Deliver;
-            Engine.Resetting += Clear;
+            Engine.Resetting += () => IsInitialized = false;
         }
 
         public static bool IsInitialized { get; private set; }
@@ -30,7 +20,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null)
         {
-            Later(() =>
+            Engine.Later(() =>
             {
                 IsInitialized = true;
                 onInitComplete?.Invoke();
@@ -47,7 +37,7 @@ namespace Facebook.Unity
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             RequireInit("LogInWithReadPermissions");
-            Later(() => callback?.Invoke(Result.Cancel()));
+            Engine.Later(() => callback?.Invoke(Result.Cancel()));
         }
 
         /// <summary>Nobody is signed in, so the device stays signed out.</summary>
@@ -59,13 +49,13 @@ namespace Facebook.Unity
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             RequireInit("API");
-            Later(() => callback?.Invoke(Result.Failure("An active access token must be used to query information about the current user.")));
+            Engine.Later(() => callback?.Invoke(Result.Failure("An active access token must be used to query information about the current user.")));
         }
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
             RequireInit("AppRequest");
-            Later(() => callback?.Invoke(Result.Failure("An active access token must be used to send app requests.")));
+            Engine.Later(() => callback?.Invoke(Result.Failure("An active access token must be used to send app requests.")));
         }
 
         // ---------- inside ----------
@@ -73,32 +63,6 @@ namespace Facebook.Unity
         static void RequireInit(string call)
         {
             if (!IsInitialized) throw new InvalidOperationException("FB." + call + ": FB.Init() has not completed.");
-        }
-
-        static void Later(Action deliver)
-        {
-            lock (_lock) _pending.Add(new Pending { frame = Time.frameCount, deliver = deliver });
-        }
-
-        static void Deliver()
-        {
-            List<Pending> due = new List<Pending>();
-            lock (_lock)
-            {
-                foreach (Pending p in _pending) if (p.frame < Time.frameCount) due.Add(p);
-                foreach (Pending p in due) _pending.Remove(p);
-            }
-            foreach (Pending p in due)
-            {
-                try { p.deliver(); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
-        }
-
-        static void Clear()
-        {
-            lock (_lock) _pending = new List<Pending>();
-            IsInitialized = false;
         }
     }
 }

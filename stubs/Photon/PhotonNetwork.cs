@@ -1,5 +1,5 @@
 // Stand-in for Photon PUN classic's PhotonNetwork: an in-process Photon server with this client as its only real
-// player. Joining succeeds; what the server answers arrives in a later frame (Engine.AfterUpdate) as
+// player. Joining succeeds; what the server answers arrives in a later frame (Engine.Later) as
 // PUN's callbacks, sent by name like SendMessage to every active GameObject with a MonoBehaviour (or only to
 // SendMonoMessageTargets when set): OnConnectedToMaster or, with autoJoinLobby, OnJoinedLobby and
 // OnReceivedRoomListUpdate; OnCreatedRoom, OnJoinedRoom, OnPhotonCreateRoomFailed / OnPhotonJoinRoomFailed
@@ -23,13 +23,11 @@ public static class PhotonNetwork
     static List<Room> _rooms;
     static HashSet<int> _allocatedViewIds;
     static int _lastViewSubId, _roomCounter;
-    static List<KeyValuePair<int, Action>> _queue;
     static readonly Dictionary<string, MethodInfo[]> _rpcMethods = new Dictionary<string, MethodInfo[]>();
 
     static PhotonNetwork()
     {
         Clear();
-        Engine.AfterUpdate += Pump;
         Engine.Resetting += Clear;
     }
 
@@ -43,7 +41,6 @@ public static class PhotonNetwork
         _allocatedViewIds = new HashSet<int>();
         _lastViewSubId = 0;
         _roomCounter = 0;
-        _queue = new List<KeyValuePair<int, Action>>();
         Friends = null;
         SendMonoMessageTargets = null;
         autoJoinLobby = true;
@@ -109,7 +106,7 @@ public static class PhotonNetwork
         if (!ReadyForMatchmaking("CreateRoom")) return false;
         string name = string.IsNullOrEmpty(roomName) ? "room-" + (++_roomCounter) : roomName;
         _state = State.Joining;
-        Later(() =>
+        Engine.Later(() =>
         {
             if (_state != State.Joining) return;
             if (FindRoom(name) != null) Fail("OnPhotonCreateRoomFailed", 32766, "A game with the specified id already exist.");
@@ -127,7 +124,7 @@ public static class PhotonNetwork
         }
         if (!ReadyForMatchmaking("JoinRoom")) return false;
         _state = State.Joining;
-        Later(() =>
+        Engine.Later(() =>
         {
             if (_state == State.Joining) JoinExisting(FindRoom(roomName));
         });
@@ -143,7 +140,7 @@ public static class PhotonNetwork
             return false;
         }
         _state = State.Leaving;
-        Later(() =>
+        Engine.Later(() =>
         {
             if (_state != State.Leaving) return;
             LeaveCleanup();
@@ -162,7 +159,7 @@ public static class PhotonNetwork
             return false;
         }
         Room asked = _room;
-        Later(() =>
+        Engine.Later(() =>
         {
             if (_room != asked || !inRoom || !asked.players.Contains(masterClientPlayer) || asked.masterId == masterClientPlayer.id) return;
             asked.masterId = masterClientPlayer.id;
@@ -283,7 +280,7 @@ public static class PhotonNetwork
         }
         Merge(r.properties, changes);
         Hashtable changed = Copy(changes);
-        Later(() =>
+        Engine.Later(() =>
         {
             if (inRoom && _room == r) Send("OnPhotonCustomRoomPropertiesChanged", changed);
         });
@@ -384,26 +381,6 @@ public static class PhotonNetwork
     }
 
     // ---------- the frame loop and callbacks ----------
-
-    /// <summary>Runs in the next frame, after Update: what the server answers.</summary>
-    internal static void Later(Action action)
-    {
-        _queue.Add(new KeyValuePair<int, Action>(Time.frameCount + 1, action));
-    }
-
-    static void Pump()
-    {
-        int now = Time.frameCount;
-        while (true)
-        {
-            int i = _queue.FindIndex(e => e.Key <= now);
-            if (i < 0) return;
-            Action action = _queue[i].Value;
-            _queue.RemoveAt(i);
-            try { action(); }
-            catch (Exception e) { Debug.LogException(e); }
-        }
-    }
 
     /// <summary>A PUN callback: one argument is passed as it is, several as one object[].</summary>
     static void Send(string callback, params object[] args)

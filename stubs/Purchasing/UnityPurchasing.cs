@@ -1,10 +1,11 @@
 // Stand-in for Unity IAP (namespace UnityEngine.Purchasing). There is no app store here: initialising succeeds with the
 // products added, and every purchase fails with PaymentDeclined (unpaid). Only a test's own call to
 // UnityPurchasing.ApproveNextPurchase(productId) makes the next purchase of that product paid: it is then handed to
-// ProcessPurchase. The listener's callbacks run on the main thread after the frame's Update (Engine.AfterUpdate);
+// ProcessPurchase. The listener's callbacks run on the main thread after the frame's Update (UnityToolbag's Dispatcher);
 // Engine.Reset drops callbacks not yet run and approvals not yet used.
 using System;
 using System.Collections.Generic;
+using UnityToolbag;
 
 namespace UnityEngine.Purchasing
 {
@@ -75,19 +76,17 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        static List<Action> _due = new List<Action>();
         static List<string> _approved = new List<string>();
 
         static UnityPurchasing()
         {
-            Engine.AfterUpdate += Deliver;
-            Engine.Resetting += () => { _due = new List<Action>(); _approved = new List<string>(); };
+            Engine.Resetting += () => _approved = new List<string>();
         }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             StoreController controller = new StoreController(listener, builder.products);
-            _due.Add(() => listener.OnInitialized(controller, null));
+            Dispatcher.Invoke(() => listener.OnInitialized(controller, null));
         }
 
         /// <summary>For tests: the next purchase of this product is paid.</summary>
@@ -111,22 +110,11 @@ namespace UnityEngine.Purchasing
             {
                 Product product;
                 if (!_products.TryGetValue(productId, out product))
-                    _due.Add(() => _listener.OnPurchaseFailed(new Product(productId), PurchaseFailureReason.ProductUnavailable));
+                    Dispatcher.Invoke(() => _listener.OnPurchaseFailed(new Product(productId), PurchaseFailureReason.ProductUnavailable));
                 else if (_approved.Remove(productId))
-                    _due.Add(() => _listener.ProcessPurchase(new PurchaseEventArgs(product)));
+                    Dispatcher.Invoke(() => _listener.ProcessPurchase(new PurchaseEventArgs(product)));
                 else
-                    _due.Add(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
-            }
-        }
-
-        static void Deliver()
-        {
-            List<Action> due = _due;
-            _due = new List<Action>();
-            foreach (Action callback in due)
-            {
-                try { callback(); }
-                catch (Exception e) { Debug.LogException(e); }
+                    Dispatcher.Invoke(() => _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
             }
         }
     }

@@ -34,6 +34,9 @@ namespace UnityEngine
 
         class Invocation { public MonoBehaviour owner; public string method; public float due; public float repeat; }
 
+        static readonly object _laterLock = new object();
+        static List<KeyValuePair<int, Action>> _later = new List<KeyValuePair<int, Action>>();
+
         /// <summary>Ends the running game as a quit does (every object is gone), clears the clock and sets the data folder.</summary>
         public static void Reset(string dataPath)
         {
@@ -45,6 +48,7 @@ namespace UnityEngine
             _objects = new List<GameObject>(); _behaviours = new List<Behaviour>(); _coroutines = new List<Coroutine>();
             _invokes = new List<Invocation>(); _timedDestroys = new List<KeyValuePair<float, Object>>();
             _destroyQueue = new List<Object>(); _deferred = null; _pendingScene = null;
+            lock (_laterLock) _later = new List<KeyValuePair<int, Action>>();
             Time.Reset();
             Random.InitState(12345);
             Application.persistentDataPath = dataPath;
@@ -419,6 +423,30 @@ namespace UnityEngine
 
         // ---------- the frame ----------
 
+        /// <summary>
+        /// What a service answers: the action (handed over from any thread) runs on the main thread after Update in a
+        /// frame later than the one it was handed over in.
+        /// </summary>
+        public static void Later(Action action)
+        {
+            lock (_laterLock) _later.Add(new KeyValuePair<int, Action>(Time.frameCount, action));
+        }
+
+        static void RunLater()
+        {
+            List<KeyValuePair<int, Action>> due;
+            lock (_laterLock)
+            {
+                due = _later.FindAll(e => e.Key < Time.frameCount);
+                _later.RemoveAll(e => e.Key < Time.frameCount);
+            }
+            foreach (KeyValuePair<int, Action> e in due)
+            {
+                try { e.Value(); }
+                catch (Exception ex) { Debug.LogException(ex); }
+            }
+        }
+
         /// <summary>Runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, destroys, scene load.</summary>
         public static void Step()
         {
@@ -437,6 +465,7 @@ namespace UnityEngine
             }
             Broadcast("Update");
             AfterUpdate?.Invoke();
+            RunLater();
             RunInvokes();
             ResumeCoroutines(ReadyAfterUpdate);
             Broadcast("LateUpdate");
