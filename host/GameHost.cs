@@ -66,7 +66,14 @@ namespace Host
             foreach (GameObject root in Roots())
             {
                 if (root.name != parts[0]) continue;
-                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+                Transform t = root.transform;
+                foreach (string part in parts.Skip(1))
+                {
+                    // "Name[i]" is the i-th child of that name, counted from 0.
+                    int at = part.IndexOf('['), index = at < 0 ? 0 : int.Parse(part.Substring(at + 1).TrimEnd(']'));
+                    string name = at < 0 ? part : part.Substring(0, at);
+                    t = t == null ? null : t.Cast<Transform>().Where(c => c.name == name).Skip(index).FirstOrDefault();
+                }
                 if (t != null) return t.gameObject;
             }
             throw new ArgumentException("no object at " + path);

@@ -133,6 +133,7 @@ namespace Host
             GameObject timers = Panel(canvas, "Timers", true);
             timers.AddComponent<TimerConnection>();
             timers.AddComponent<TimerUpgrader>();
+            menu.propackTimer = menu.xpandBonusTimer = timers.AddComponent<BoostTimer>();
             menu.profilePanel = Add<ProfilePanel>(canvas, "ProfilePanel", false);
             menu.inGamePlayui = Add<InGamePlayUI>(canvas, "InGamePlayUI", false);
             menu.inGamePlayui.gunStatus = Add<GunStatus>(menu.inGamePlayui.gameObject, "GunStatus");
@@ -144,14 +145,43 @@ namespace Host
             menu.gunSelectScript = Armory(canvas);
             Button(menu.mainMenuUi, "ArmoryButton", menu.OnWeaponCameraMovement).onClick.AddListener(menu.gunSelectScript.EnableInUi);
             Button(canvas, "BackButton", menu.OnBackButtonPressed);
+            menu.newsFeedUiPanel = NewsFeed(canvas);
+            Button(menu.mainMenuUi, "NewsButton", () =>
+            {
+                menu.mainMenuUi.SetActive(false);
+                menu.mainMenuHeading.gameObject.SetActive(false);
+                menu.newsFeedUiPanel.OnEnableUI();
+            });
+            Object("MainMenuRecommendItem").AddComponent<MainMenuRecommendItem>();
 
-            RentCrateTimer rentCrate = Add<RentCrateTimer>(canvas, "RentCrateTimer");
-            rentCrate.rentCrateButton = rentCrate.gameObject.AddComponent<Button>();
+            menu.cratePanelScript = Add<CratePanel>(canvas, "CratePanel");
+            Button adCrate = Button(menu.cratePanelScript.gameObject, "AdCrate", () => menu.cratePanelScript.OnPressedClaimButton(2));
+            RentCrateTimer rentCrate = Add<CrateTimer>(menu.cratePanelScript.gameObject, "RentCrateTimer");
+            menu.cratePanelScript.CrateButtons = new[] { adCrate, rentCrate.gameObject.AddComponent<Button>() };
+            rentCrate.rentCrateButton = menu.cratePanelScript.CrateButtons[1];
             rentCrate.rentCrateButton.onClick.AddListener(rentCrate.ClaimCreate);
             rentCrate.moneyObject = Panel(rentCrate.gameObject, "Money", true);
             rentCrate.TimerObject = Panel(rentCrate.gameObject, "Timer");
             rentCrate.rentCrateTimerText = Add<Text>(rentCrate.TimerObject, "TimerText");
             Blanks.Fill();
+        }
+
+        /// <summary>The news feed: four slides with their dots, the offer list and the offer item prefab.</summary>
+        static NewsFeedPanel NewsFeed(GameObject canvas)
+        {
+            NewsFeedPanel news = Add<NewsFeedPanel>(canvas, "NewsFeedPanel", false);
+            news.slidePanel = Enumerable.Range(1, 4).Select(i => Panel(news.gameObject, "Slide" + i)).ToArray();
+            GameObject dots = Panel(news.gameObject, "Dots", true);
+            news.panelSlider = Enumerable.Range(1, 4).Select(i => Add<Image>(dots, "Dot" + i)).ToArray();
+            news.selecterSliderImage = Add<Image>(dots, "Selector");
+            news.content = Panel(news.gameObject, "Content", true).transform;
+            Button(news.gameObject, "NextSlideButton", news.NextSlide);
+            Button(news.gameObject, "PreviousSlideButton", news.PreviousSlide);
+            Button(news.gameObject, "BackButton", news.BackButton);
+            news.notificationPrefab = Object("NotificationPrefab").AddComponent<NotificationPrefab>();
+            Blanks.Fill(news.notificationPrefab);
+            Engine.MakeAsset(news.notificationPrefab.gameObject);
+            return news;
         }
 
         // Each gun's class, in the armory's order: primary, secondary, equipment.

@@ -19,10 +19,7 @@ namespace Tests
         /// <summary>The main menu, a player at that level with that cash, gold and free upgrades, and the armory opened.</summary>
         static GunSelectScripts OpenArmory(int level = 1, int cash = 0, int gold = 0, int freeUpgrades = 0)
         {
-            host = Run.ToMainMenu();
-            Data.Level = level;
-            Data.Cash = cash;
-            Data.Gold = gold;
+            host = Run.ToMainMenu(level, cash, gold);
             Data.FreeGunUpgrade = freeUpgrades;
             Tap("MainMenuCanvas/MainMenuUi/ArmoryButton", "");
             return MainMenuManager.Instance.gunSelectScript;

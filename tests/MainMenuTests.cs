@@ -83,8 +83,8 @@ namespace Tests
         public void RentCrateCooldownRunsTenMinutesThenTheButtonComesBackAndTheReminderIsCancelled()
         {
             GameHost host = Run.ToMainMenu();
-            RentCrateTimer timer = GameHost.Find("MainMenuCanvas/RentCrateTimer").GetComponent<RentCrateTimer>();
-            host.Execute("call MainMenuCanvas/RentCrateTimer Button.onClick");
+            RentCrateTimer timer = GameHost.Find("MainMenuCanvas/CratePanel/RentCrateTimer").GetComponent<RentCrateTimer>();
+            host.Execute("call MainMenuCanvas/CratePanel/RentCrateTimer Button.onClick");
             DateTime end = DataManager.Instance.LoadData<DateTime>("LastRentCrateTime");
             Assert.InRange((end - DateTime.Now).TotalMinutes, 9.9, 10);
             Assert.False(timer.rentCrateButton.interactable);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
 using Host;
+using torrelio.ui.mazemilitia;
 using I2.Loc;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -26,6 +27,17 @@ namespace Tests
             GameHost host = Start();
             host.Execute("call SelectLanguageBox/OkButton Button.onClick");
             host.Execute("wait 3");
+            return host;
+        }
+
+        /// <summary>The main menu with a player at that level holding that cash and gold.</summary>
+        public static GameHost ToMainMenu(int level, int cash, int gold)
+        {
+            GameHost host = ToMainMenu();
+            GameData data = DataManager.Instance.Gamedata;
+            data.Level = level;
+            data.Cash = cash;
+            data.Gold = gold;
             return host;
         }
     }

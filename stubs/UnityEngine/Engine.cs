@@ -320,7 +320,7 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(CopyValue(item, map));
                 return copy;
             }
-            if (type.IsValueType || type.IsSerializable || type.GetCustomAttribute<SerializableAttribute>() != null)
+            if (type.IsValueType || type.IsSerializable || type.GetCustomAttribute<SerializableAttribute>() != null || value is Events.UnityEvent)
             {
                 if (type.Namespace != null && type.Namespace.StartsWith("System")) return value;
                 object copy = type.IsValueType ? Activator.CreateInstance(type) : Activator.CreateInstance(type, true);

@@ -31,6 +31,8 @@ namespace torrelio.ui.mazemilitia
 		public float fireRateAbsolute = 20f;
 		public float reloadSpeedAbsolute = 2f;
 		public int rentGunTimeInMinutes = 60;
+		/// <summary>The highest level in the weapon table: from it on every gun can be bought.</summary>
+		public int maxLevelNoForBuyAllGun = 30;
 		/// <summary>Guns the armory shows only once they are unlocked.</summary>
 		public List<string> specialGunName = new List<string> { "SpecialTwinBarrel", "SpecialTsKIBS00SVU", "Special357Magnum" };
 		/// <summary>Each gun's name as the player reads it.</summary>

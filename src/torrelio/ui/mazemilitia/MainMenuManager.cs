@@ -30,6 +30,10 @@ namespace torrelio.ui.mazemilitia
 		public GameObject mainMenuUi;
 		public GunSelectScripts gunSelectScript;
 		public ProfilePanel profilePanel;
+		public NewsFeedPanel newsFeedUiPanel;
+		public CratePanel cratePanelScript;
+		public BoostTimer propackTimer;
+		public BoostTimer xpandBonusTimer;
 		public bool useFaderForBackButton = true;
 
 		[Header("In match")]
@@ -60,6 +64,24 @@ namespace torrelio.ui.mazemilitia
 		public void OnWeaponCameraMovement()
 		{
 			mainMenuUi.SetActive(false);
+		}
+
+		/// <summary>Multiplayer is played under the Facebook account: signs the player in and hands the account to the cloud save.</summary>
+		public void OnMultiplayerButtonPressed()
+		{
+			com.ixnenor.mazemilitia.MyFB.Instance.LoginTOAWSCognito(true);
+		}
+
+		/// <summary>Adds bought ammo to the weapon's count and saves it under Gamedata.ammoCount.</summary>
+		public void OnWeaponAmmoPurchased(string gunName, int count)
+		{
+			GunWeaponUpgrader weapon = weaponUpgraderDictionary[gunName];
+			weapon.ammo += count;
+			if (DataManager.Instance.Gamedata.ammoCount.Contains(gunName))
+				DataManager.Instance.Gamedata.ammoCount[gunName] = weapon.ammo;
+			else
+				DataManager.Instance.Gamedata.ammoCount.Add(gunName, weapon.ammo);
+			DataManager.Instance.SaveGameData();
 		}
 
 		/// <summary>What the back button does next, through the screen fader unless useFader is false.</summary>

@@ -73,7 +73,7 @@ namespace torrelio.ui.mazemilitia
                         }
                         else
                         {
-                            this.SetRecommendedItem(gunLevel, disableObject, repeat);
+                            gunName = this.SetRecommendedItem(gunLevel, disableObject, repeat);
                         }
                     }
                 }
@@ -99,7 +99,7 @@ namespace torrelio.ui.mazemilitia
                     }
                     else
                     {
-                        this.SetRecommendedItem(gunLevel, disableObject, repeat);
+                        gunName = this.SetRecommendedItem(gunLevel, disableObject, repeat);
                     }
                 }
                 else

@@ -41,6 +41,12 @@ namespace torrelio.ui.mazemilitia
             }, onComplete);
         }
 
+        /// <summary>Hides the loading screen after the delay, in seconds.</summary>
+        public void DisableLodingScreen(float delay)
+        {
+            this.InvokeAction(() => EnableLoadingScreen(false), delay);
+        }
+
         /// <summary>
         /// Opens the popup with the localised message of messageKey (the no-internet message by
         /// default). Retry closes it and runs onRetry; close only closes it.
