@@ -91,7 +91,7 @@ namespace Tests
 
             TapOffer("Not11");
             Assert.Equal(4950, Data.Cash);
-            Assert.Equal(8, DataManager.Instance.Gamedata.ammoCount["FragGrenade"]);
+            Assert.Equal(8, Data.ammoCount["FragGrenade"]);
             TapOffer("Not13");
             Assert.Equal(4940, Data.Cash);
             Assert.Equal(5, Data.MedKit);

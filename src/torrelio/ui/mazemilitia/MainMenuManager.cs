@@ -77,10 +77,7 @@ namespace torrelio.ui.mazemilitia
 		{
 			GunWeaponUpgrader weapon = weaponUpgraderDictionary[gunName];
 			weapon.ammo += count;
-			if (DataManager.Instance.Gamedata.ammoCount.Contains(gunName))
-				DataManager.Instance.Gamedata.ammoCount[gunName] = weapon.ammo;
-			else
-				DataManager.Instance.Gamedata.ammoCount.Add(gunName, weapon.ammo);
+			DataManager.Instance.Gamedata.ammoCount[gunName] = weapon.ammo;
 			DataManager.Instance.SaveGameData();
 		}
 
