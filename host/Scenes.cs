@@ -1,6 +1,8 @@
 // The scene builders: each creates a scene's objects, adds their components and wires them as the scene file would.
 using System;
 using System.Linq;
+using System.Reflection;
+using Ixnenor.MazeMilitia.Gameplaycode;
 using torrelio.ui.mazemilitia;
 using I2.Loc;
 using UnityEngine;
@@ -123,12 +125,18 @@ namespace Host
             menu.notEnoughCashPopup = Add<NotEnoughCashPopup>(canvas, "NotEnoughCashPopup", false);
             Button(menu.notEnoughCashPopup.gameObject, "CloseButton", menu.notEnoughCashPopup.OnCloseButtonClicked);
             Button(menu.notEnoughCashPopup.gameObject, "WatchVideoButton", menu.notEnoughCashPopup.WatchVideoToGetFreeCash);
+            Buttons(menu.notEnoughCashPopup, "Cash", menu.notEnoughCashPopup.gameObject);
             menu.notEnoughGoldPopup = Add<NotEnoughGoldPopup>(canvas, "NotEnoughGoldPopup", false);
             Button(menu.notEnoughGoldPopup.gameObject, "CloseButton", menu.notEnoughGoldPopup.OnCloseButtonClicked);
             Button(menu.notEnoughGoldPopup.gameObject, "WatchVideoButton", menu.notEnoughGoldPopup.WatchVideoToGetFreeGold);
+            Buttons(menu.notEnoughGoldPopup, "Gold", menu.notEnoughGoldPopup.gameObject);
+            menu.notEnoughDiamondPopup = Add<NotEnoughDiamondPopup>(canvas, "NotEnoughDiamondPopup", false);
+            Button(menu.notEnoughDiamondPopup.gameObject, "CloseButton", menu.notEnoughDiamondPopup.OnCloseButtonClicked);
+            Button(menu.notEnoughDiamondPopup.gameObject, "WatchVideoButton", menu.notEnoughDiamondPopup.WatchVideoGetFreeDiamond);
+            Buttons(menu.notEnoughDiamondPopup, "Diamond", menu.notEnoughDiamondPopup.gameObject);
             menu.cashAnim = Add<FlashAnimation>(menu.mainMenuHeading.gameObject, "Cash");
             menu.goldAnim = Add<FlashAnimation>(menu.mainMenuHeading.gameObject, "Gold");
-            Object("IAPurchaser").AddComponent<IAPurchaser>();
+            IAPurchaser packs = Object("IAPurchaser").AddComponent<IAPurchaser>();
 
             GameObject timers = Panel(canvas, "Timers", true);
             timers.AddComponent<TimerConnection>();
@@ -145,6 +153,25 @@ namespace Host
             menu.gunSelectScript = Armory(canvas);
             Button(menu.mainMenuUi, "ArmoryButton", menu.OnWeaponCameraMovement).onClick.AddListener(menu.gunSelectScript.EnableInUi);
             Button(canvas, "BackButton", menu.OnBackButtonPressed);
+            Button(menu.mainMenuUi, "StoreButton", Store(canvas, packs).EnableInUI);
+            Customization(canvas, menu);
+            Button(menu.mainMenuUi, "CustomizeButton", () =>
+            {
+                menu.mainMenuUi.SetActive(false);
+                menu.playerCustomization.EnableInUi();
+                menu.uiCameraController.SwitchedToCharacterCustomization();
+            });
+            Button(menu.mainMenuUi, "ProfileButton", () => menu.profilePanel.gameObject.SetActive(true));
+            TwoButtonPopup twoButtons = Add<TwoButtonPopup>(canvas, "TwoButtonPopup");
+            twoButtons.connectFBPopup = Panel(twoButtons.gameObject, "ConnectFBPopup");
+            twoButtons.Earn5DiamondIcon = Panel(twoButtons.connectFBPopup, "Earn5DiamondIcon");
+            Button(twoButtons.connectFBPopup, "ConnectButton", twoButtons.OnConnectButtonClicked);
+            Button(twoButtons.connectFBPopup, "LeaveButton", twoButtons.OnLeaveButtonClicked);
+            twoButtons.logOutPopup = Panel(twoButtons.gameObject, "LogOutPopup");
+            Button(twoButtons.logOutPopup, "YesButton", twoButtons.OnYesButtonClicked);
+            Button(twoButtons.logOutPopup, "NoButton", twoButtons.OnNoButtonClicked);
+            Button(menu.mainMenuUi, "ConnectFBButton", twoButtons.OpenConnectFBPopup);
+            Button(menu.profilePanel.gameObject, "LogOutButton", twoButtons.OpenLogOutPopup);
             menu.newsFeedUiPanel = NewsFeed(canvas);
             Button(menu.mainMenuUi, "NewsButton", () =>
             {
@@ -178,6 +205,18 @@ namespace Host
             Button(news.gameObject, "NextSlideButton", news.NextSlide);
             Button(news.gameObject, "PreviousSlideButton", news.PreviousSlide);
             Button(news.gameObject, "BackButton", news.BackButton);
+            for (int i = 0; i < news.slidePanel.Length; i++)
+            {
+                NewsScreens slide = news.slidePanel[i].AddComponent<NewsScreens>();
+                slide.newsScreen = i + 1;
+                slide.titleText = Add<Text>(news.slidePanel[i], "Title");
+                slide.descriptionText = Add<Text>(news.slidePanel[i], "Description");
+                slide.youtubLogo = Add<Image>(news.slidePanel[i], "Logo");
+                Button watch = Button(news.slidePanel[i], "WatchButton", slide.OnWatchButtonClick);
+                slide.youtubeIcon = Add<Image>(watch.gameObject, "Icon");
+                slide.watchButtonText = Add<Text>(watch.gameObject, "Text");
+                slide.iconLessWatchButtonText = Add<Text>(watch.gameObject, "IconLessText");
+            }
             news.notificationPrefab = Object("NotificationPrefab").AddComponent<NotificationPrefab>();
             Blanks.Fill(news.notificationPrefab);
             Engine.MakeAsset(news.notificationPrefab.gameObject);
@@ -239,7 +278,137 @@ namespace Host
             Button(popup.gameObject, "CloseButton", popup.OnCloseButtonClick);
             guns.checkRentTimer = panel.AddComponent<CheckRentTimer>();
             guns.checkUpgradeTimer = panel.AddComponent<CheckUpgradeTimer>();
+            panel.AddComponent<SortingGunsButton>();
             return guns;
+        }
+
+        /// <summary>The store: four tabs, each showing its list; the offer tab asks a guest to sign in to buy.</summary>
+        static InAppPurchaseUI Store(GameObject canvas, IAPurchaser packs)
+        {
+            InAppPurchaseUI store = Add<InAppPurchaseUI>(canvas, "Store", false);
+            Button Tab(string name, UnityEngine.Events.UnityAction onClick, out Image highlighted, out Image normal)
+            {
+                Button tab = Button(store.gameObject, name, onClick);
+                highlighted = Add<Image>(tab.gameObject, "Highlighted");
+                normal = Add<Image>(tab.gameObject, "Normal");
+                return tab;
+            }
+            store.offerButton = Tab("OfferTab", store.OnOfferButtonClicked, out store.offerButtonH, out store.offerButtonN);
+            store.cashButton = Tab("CashTab", store.OnCashButtonClicked, out store.cashButtonH, out store.cashButtonN);
+            store.goldButton = Tab("GoldTab", store.OnGoldButtonClicked, out store.goldButtonH, out store.goldButtonN);
+            store.diamondButton = Tab("DiamondTab", store.OnDiamondButtonClicked, out store.diamondButtonH, out store.diamondButtonN);
+            store.offerRect = Add<ScrollRect>(store.gameObject, "OfferList");
+            store.cashRect = Add<ScrollRect>(store.gameObject, "CashList");
+            Button(store.cashRect.gameObject, "FreeCashButton", store.WatchVideoToGetFreeCash);
+            Buttons(packs, "Cash", store.cashRect.gameObject);
+            store.goldRect = Add<ScrollRect>(store.gameObject, "GoldList");
+            Button(store.goldRect.gameObject, "FreeGoldButton", store.WatchVideoToGetFreeGold);
+            Buttons(packs, "Gold", store.goldRect.gameObject);
+            store.diamondRect = Add<ScrollRect>(store.gameObject, "DiamondList");
+            Button(store.diamondRect.gameObject, "FreeDiamondButton", store.WatchVideoGetFreeDiamond);
+            Buttons(store, "Diamond", store.diamondRect.gameObject);
+            InAppPopup popup = Add<InAppPopup>(store.gameObject, "InAppPopup", false);
+            popup.androidButtons = Panel(popup.gameObject, "Buttons", true);
+            Button(popup.androidButtons, "LoginFbToBuyButton", popup.OnLoginFbToBuyButtonClick);
+            Button(popup.androidButtons, "LaterButton", popup.OnClickLaterButtonClicked);
+            Button(store.offerRect.gameObject, "LoginToBuyButton", () => popup.gameObject.SetActive(true));
+            Button(store.gameObject, "CloseButton", store.DisableInUI);
+            return store;
+        }
+
+        /// <summary>A button for each "Get…" method of the component that ends in the currency: its packs.</summary>
+        static void Buttons(Component target, string currency, GameObject parent)
+        {
+            foreach (MethodInfo get in target.GetType().GetMethods().Where(m => m.Name.StartsWith("Get") && m.Name.EndsWith(currency) && m.GetParameters().Length == 0))
+                Button(parent, get.Name + "Button", (UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, get));
+        }
+
+        /// <summary>
+        /// Character customisation: the model with a part for each catalogue item, the camera that turns to it, and
+        /// the lists to preview, buy and equip items and textures.
+        /// </summary>
+        static void Customization(GameObject canvas, MainMenuManager menu)
+        {
+            var catalogue = PlayerCustomizableItemsHolder.Instance.playerCustomizableItemList;
+            PlayerBodyReference model = Object("Character").AddComponent<PlayerBodyReference>();
+            model.playerBodyParts.AddRange(new PlayerItem[catalogue.Max(item => item.itemId) + 1]);
+            foreach (PlayerCustomizableItem item in catalogue)
+            {
+                GameObject part = Object("Item" + item.itemId, typeof(SkinnedMeshRenderer), model.gameObject);
+                if (item.category == ItemCategory.body)
+                    Object("Inner", typeof(SkinnedMeshRenderer), part);
+                model.playerBodyParts[item.itemId] = new PlayerItem { item = part.GetComponent<SkinnedMeshRenderer>(), texturePrefix = item.category + "_", itemId = item.itemId };
+            }
+
+            GameObject pivot = Object("CameraPivot", typeof(Orbit_Camera));
+            UiCameraController camera = menu.uiCameraController = Object("UiCamera", null, pivot).AddComponent<UiCameraController>();
+            camera.cameraOrbiter = pivot.GetComponent<Orbit_Camera>();
+            camera.cameraTouchPad = Panel(canvas, "CameraTouchPad");
+            camera.characterScreenPosition = new Vector3(0f, 1f, -3f);
+
+            PlayerCustomization custom = menu.playerCustomization = Add<PlayerCustomization>(canvas, "PlayerCustomization", false);
+            custom.playerBodyReference = model;
+            custom.texturesValueStore = new[] { 2, 3, 4, 5 };
+            GameObject lists = Panel(custom.gameObject, "ItemLists", true);
+            ScrollRect List(GameObject parent, string name)
+            {
+                ScrollRect list = Add<ScrollRect>(parent, name);
+                list.content = (RectTransform)Panel(list.gameObject, "Content", true).transform;
+                return list;
+            }
+            void Row(ScrollRect list, string name, int id, UnityEngine.Events.UnityAction onClick)
+            {
+                ItemManager row = Button(list.content.gameObject, name + id, onClick).gameObject.AddComponent<ItemManager>();
+                row.itemID = id;
+                row.selectedItem = Add<Image>(row.gameObject, "Selected", false);
+                row.lockedMark = Panel(row.gameObject, "Locked", true);
+                row.equippedMark = Panel(row.gameObject, "Equipped");
+            }
+            custom.headScrollView = List(lists, "HeadList");
+            custom.bodyScrollView = List(lists, "BodyList");
+            custom.pantScrollView = List(lists, "PantList");
+            foreach (PlayerCustomizableItem item in catalogue)
+            {
+                ScrollRect list = item.category == ItemCategory.body ? custom.bodyScrollView : item.category == ItemCategory.head ? custom.headScrollView : custom.pantScrollView;
+                Row(list, "Item", item.itemId, () => custom.OnClickedItem(item.itemId));
+            }
+            custom.textureScrollView = List(Panel(custom.gameObject, "TextureList", true), "Textures");
+            for (int id = 1; id <= custom.texturesValueStore.Length; id++)
+            {
+                int texture = id;
+                Row(custom.textureScrollView, "Texture", texture, () => custom.OnClickedTextureItem(texture));
+            }
+            custom.headViewButton = Button(custom.gameObject, "HeadTab", custom.OnHeadButtonClick);
+            custom.bodyViewButton = Button(custom.gameObject, "BodyTab", custom.OnBodyButtonClick);
+            custom.pantViewButton = Button(custom.gameObject, "PantTab", custom.OnPantButtonClick);
+            custom.headInfoBtn = Button(custom.gameObject, "HeadInfoButton", custom.OnHeadInformationButtonClick);
+            custom.bodyInfoBtn = Button(custom.gameObject, "BodyInfoButton", custom.OnBodyInformationButtonClick);
+            custom.pantInfoBtn = Button(custom.gameObject, "PantInfoButton", custom.OnPantInformationButtonClick);
+            custom.textureInfoBtn = Add<Image>(custom.gameObject, "TextureInfoButton").gameObject.AddComponent<Button>();
+            // Buy, equip and the equipped mark show once an item is picked.
+            Button Hidden(string name, UnityEngine.Events.UnityAction onClick)
+            {
+                Button button = Button(custom.gameObject, name, onClick);
+                button.gameObject.SetActive(false);
+                return button;
+            }
+            custom.headBuyBtn = Hidden("HeadBuyButton", custom.OnHeadBuyButtonClicked);
+            custom.bodyBuyBtn = Hidden("BodyBuyButton", custom.OnBodyBuyButtonClicked);
+            custom.pantBuyBtn = Hidden("PantBuyButton", custom.OnPantBuyButtonClicked);
+            custom.textureBuyBtn = Hidden("TextureBuyButton", custom.OnTextureBuyButtonClicked);
+            custom.headEquipBtn = Hidden("HeadEquipButton", custom.OnHeadEquipButtonClicked);
+            custom.bodyEquipBtn = Hidden("BodyEquipButton", custom.OnBodyEquipButtonClicked);
+            custom.pantEquipBtn = Hidden("PantEquipButton", custom.OnPantEquipButtonClicked);
+            custom.textureEquipBtn = Hidden("TextureEquipButton", custom.OnTextureEquipButtonClicked);
+            custom.headEquipedImg = Add<Image>(custom.gameObject, "HeadEquipped", false);
+            custom.bodyEquipedImg = Add<Image>(custom.gameObject, "BodyEquipped", false);
+            custom.pantEquipedImg = Add<Image>(custom.gameObject, "PantEquipped", false);
+            custom.textureEquipedImg = Add<Image>(custom.gameObject, "TextureEquipped", false);
+            custom.fullScreenButton = Button(custom.gameObject, "FullScreenButton", custom.FullScreenButtonClicked);
+            custom.informationPanel = Panel(custom.gameObject, "InformationPanel");
+            custom.informationCanvasGroup = Add<CanvasGroup>(custom.informationPanel, "Lines");
+            for (int line = 1; line <= 3; line++)
+                Add<Text>(custom.informationCanvasGroup.gameObject, "Line" + line, false);
         }
 
         /// <summary>A child object with a component of that type.</summary>

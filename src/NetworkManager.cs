@@ -30,6 +30,12 @@ public class NetworkManager : MonoBehaviour
         PhotonNetwork.LeaveRoom();
     }
 
+    /// <summary>Leaves the room and the Photon server.</summary>
+    public void DisconnectPhoton()
+    {
+        PhotonNetwork.Disconnect();
+    }
+
     void OnJoinedLobby()
     {
         JoinRoomOtherThanTheLeftOne();

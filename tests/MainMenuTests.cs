@@ -127,5 +127,24 @@ namespace Tests
                 Heyzap.HZIncentivizedAd.SimulateNotAvailable = false;
             }
         }
+
+        [Fact]
+        public void TwoButtonPopupOffersTheFacebookConnectAndItsYesSignsOutAndBringsTheMainMenuBack()
+        {
+            GameHost host = Run.ToMainMenu();
+            host.Execute("call MainMenuCanvas/MainMenuUi/ConnectFBButton Button.onClick");
+            Assert.True(GameHost.Find("MainMenuCanvas/TwoButtonPopup/ConnectFBPopup/Earn5DiamondIcon").activeSelf);
+            host.Execute("call MainMenuCanvas/TwoButtonPopup/ConnectFBPopup/LeaveButton Button.onClick");
+            Assert.False(GameHost.Find("MainMenuCanvas/TwoButtonPopup/ConnectFBPopup").activeSelf);
+
+            PlayerPrefs.SetInt("syncSuccess", 1);
+            host.Execute("call MainMenuCanvas/MainMenuUi/ProfileButton Button.onClick");
+            host.Execute("call MainMenuCanvas/ProfilePanel/LogOutButton Button.onClick");
+            host.Execute("call MainMenuCanvas/TwoButtonPopup/LogOutPopup/YesButton Button.onClick");
+            Assert.False(GameHost.Find("MainMenuCanvas/TwoButtonPopup/LogOutPopup").activeSelf);
+            Assert.False(GameHost.Find("MainMenuCanvas/ProfilePanel").activeSelf);
+            Assert.False(PlayerPrefs.HasKey("syncSuccess"));
+            Assert.True(GameHost.Find("MainMenuCanvas/MainMenuUi").activeSelf);
+        }
     }
 }

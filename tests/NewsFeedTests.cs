@@ -3,6 +3,7 @@ using System.Linq;
 using Host;
 using torrelio.ui.mazemilitia;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -145,6 +146,30 @@ namespace Tests
             }
             TapOffer("Not16");
             Assert.Equal(2, Data.Cash / 250 + Data.Gold / 50 + Data.Diamond);
+        }
+
+        [Fact]
+        public void NewsSlidesShowTheRemoteConfigPagesWithTheirLogoFlagsAndWatchOpensTheLink()
+        {
+            OpenNewsFeed(1, 0);
+            Assert.Equal("Play online", GameHost.Find("MainMenuCanvas/NewsFeedPanel/Slide1/Title").GetComponent<Text>().text);
+            Assert.True(GameHost.Find("MainMenuCanvas/NewsFeedPanel/Slide1/WatchButton/Icon").activeSelf);
+            host.Execute("call MainMenuCanvas/NewsFeedPanel/NextSlideButton Button.onClick");
+            Assert.False(GameHost.Find("MainMenuCanvas/NewsFeedPanel/Slide2/WatchButton/Icon").activeSelf);
+            Assert.Equal("Host", GameHost.Find("MainMenuCanvas/NewsFeedPanel/Slide2/WatchButton/IconLessText").GetComponent<Text>().text);
+
+            System.IO.StringWriter output = new System.IO.StringWriter();
+            System.IO.TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                host.Execute("call MainMenuCanvas/NewsFeedPanel/Slide2/WatchButton Button.onClick");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Contains("open url: " + Ixnenor.MazeMilitia.Gameplaycode.UpdateChecker.Instance.FeedPage2Links.Split('|')[3], output.ToString());
         }
     }
 }

@@ -3,7 +3,7 @@
 // PUN's callbacks, sent by name like SendMessage to every active GameObject with a MonoBehaviour (or only to
 // SendMonoMessageTargets when set): OnConnectedToMaster or, with autoJoinLobby, OnJoinedLobby and
 // OnReceivedRoomListUpdate; OnCreatedRoom, OnJoinedRoom, OnPhotonCreateRoomFailed / OnPhotonJoinRoomFailed
-// (object[] { code, message }), OnLeftRoom, OnMasterClientSwitched, OnPhotonCustomRoomPropertiesChanged (Hashtable).
+// (object[] { code, message }), OnLeftRoom, OnDisconnectedFromPhoton, OnMasterClientSwitched, OnPhotonCustomRoomPropertiesChanged (Hashtable).
 // No other player exists: CreateRoom makes a room whose only player and master client is this one. Engine.Reset
 // clears everything.
 using System;
@@ -148,6 +148,21 @@ public static class PhotonNetwork
             ReachMaster();
         });
         return true;
+    }
+
+    /// <summary>Leaves the room, if in one (OnLeftRoom), and the server: OnDisconnectedFromPhoton.</summary>
+    public static void Disconnect()
+    {
+        if (!connected) return;
+        bool wasInRoom = _room != null;
+        if (wasInRoom) LeaveCleanup();
+        _state = State.Disconnected;
+        _inLobby = false;
+        Engine.Later(() =>
+        {
+            if (wasInRoom) Send("OnLeftRoom");
+            Send("OnDisconnectedFromPhoton");
+        });
     }
 
     /// <summary>Asks the server to make that player of the room the master client; OnMasterClientSwitched follows.</summary>

@@ -7,33 +7,6 @@ using UnityEngine;
 namespace Ixnenor.MazeMilitia.Gameplaycode
 {
     /// <summary>
-    /// Item wrapper containing item and item prefix.
-    /// </summary>
-    [Serializable]
-    public struct PlayerItem : IEquatable<PlayerItem>
-    {
-        /// <summary>
-        /// The item.
-        /// </summary>
-        public SkinnedMeshRenderer item;
-
-        /// <summary>
-        /// The item prefix.
-        /// </summary>
-        public string texturePrefix;
-
-        public int itemId;
-
-        /// <summary>
-        /// Equality uses only itemId. The renderer and texture prefix are ignored.
-        /// </summary>
-        public bool Equals(PlayerItem other)
-        {
-            return other.itemId == itemId;
-        }
-    }
-
-    /// <summary>
     /// Player Configurations, Items
     /// </summary>
     public class PlayerConfig : MonoBehaviour, IPlayerConfigParticipant
@@ -227,7 +200,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                             }
                             // Body items also retexture their first child renderer with "asset_"
                             // plus the texture number.
-                            if (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf((byte) playerItem.itemId).category == ItemCategory.BODY)
+                            if (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf((byte) playerItem.itemId).category == ItemCategory.body)
                             {
                                 SkinnedMeshRenderer body = playerItem.item.transform.GetChild(0).GetComponent<SkinnedMeshRenderer>();
                                 body.sharedMaterial = PlayerTextureManager.Instance.LoadMaterialAtPath("asset_" + currentlyEquippedTexture);

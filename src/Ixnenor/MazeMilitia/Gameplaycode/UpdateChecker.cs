@@ -24,11 +24,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public float MaxHealth = 100f;
         public float MedKitHealth = 50f;
         public int CognitoSyncTime = 30;
-        // Title|description|button text|URL|logo flag.
-        public string FeedPage1Links = "Play online|Join a room and fight other players|Play|https://example.com/online|1";
-        public string FeedPage2Links = "LAN battles|Host a match on your Wi-Fi|Host|https://example.com/lan|1";
-        public string FeedPage3Links = "Armory|Upgrade your guns to win more rounds|Upgrade|https://example.com/armory|0";
-        public string FeedPage4Links = "Follow us|News and events every week|Follow|https://example.com/news|0";
+        // Title|description|button text|URL|logo flag (two digits: the logo shown, the icon shown).
+        public string FeedPage1Links = "Play online|Join a room and fight other players|Play|https://example.com/online|11";
+        public string FeedPage2Links = "LAN battles|Host a match on your Wi-Fi|Host|https://example.com/lan|10";
+        public string FeedPage3Links = "Armory|Upgrade your guns to win more rounds|Upgrade|https://example.com/armory|01";
+        public string FeedPage4Links = "Follow us|News and events every week|Follow|https://example.com/news|00";
 
         void Awake()
         {

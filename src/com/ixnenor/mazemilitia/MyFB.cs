@@ -86,6 +86,13 @@ namespace com.ixnenor.mazemilitia
             AWSManager.Instance.PlayerLoggedOut();
         }
 
+        /// <summary>Signs out as InitiateLogout does, then runs onDone.</summary>
+        public void OnFBLogout(Action onDone)
+        {
+            InitiateLogout();
+            onDone();
+        }
+
         /// <summary>Posts the kill count as the player's Facebook score; a guest has none.</summary>
         public void SaveMyScoreToFbLeaderboard(int kills)
         {

@@ -26,6 +26,11 @@ namespace torrelio.ui.mazemilitia
 		public int watchVideoGold = 50;
 		public int watchVideoDiamond = 1;
 
+		[Header("Store")]
+		/// <summary>What one diamond, and two diamonds together, cost in cash.</summary>
+		public int oneDiamondPrice = 1000;
+		public int twoDiamondPrice = 1800;
+
 		[Header("Armory")]
 		public float killTimeAbsolute = 2f;
 		public float fireRateAbsolute = 20f;

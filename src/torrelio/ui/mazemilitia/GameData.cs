@@ -23,7 +23,13 @@ namespace torrelio.ui.mazemilitia
 
 		public byte EquippedTexture;
 		public List<byte> UnlockedTextures = new List<byte>();
-		public List<PlayerItemData> UnlockedPlayerItems = new List<PlayerItemData>();
+		// A new player wears the starting body, head and pants.
+		public List<PlayerItemData> UnlockedPlayerItems = new List<PlayerItemData>
+		{
+			new PlayerItemData { itemId = 5, isEquipped = true },
+			new PlayerItemData { itemId = 15, isEquipped = true },
+			new PlayerItemData { itemId = 25, isEquipped = true }
+		};
 		public PlayerProfile playerProfile = new PlayerProfile();
 		public GameSettings gameSettings = new GameSettings();
 

@@ -34,6 +34,12 @@ namespace torrelio.ui.mazemilitia
 			levelText.text = data.Level.ToString();
 		}
 
+		/// <summary>The customisation screen keeps the heading up, so the diamonds that buy its items stay in view.</summary>
+		public void OnPlayerCustomizationTimeButtons()
+		{
+			gameObject.SetActive(true);
+		}
+
 		private void OnDataValueChanged(string key, object value)
 		{
 			OnEnable();

@@ -23,6 +23,7 @@ namespace torrelio.ui.mazemilitia
 		public VideoNotAvailablePopup videoNotAvailablePopup;
 		public NotEnoughCashPopup notEnoughCashPopup;
 		public NotEnoughGoldPopup notEnoughGoldPopup;
+		public NotEnoughDiamondPopup notEnoughDiamondPopup;
 		public FlashAnimation cashAnim;
 		public FlashAnimation goldAnim;
 
@@ -30,6 +31,8 @@ namespace torrelio.ui.mazemilitia
 		public GameObject mainMenuUi;
 		public GunSelectScripts gunSelectScript;
 		public ProfilePanel profilePanel;
+		public PlayerCustomization playerCustomization;
+		public UiCameraController uiCameraController;
 		public NewsFeedPanel newsFeedUiPanel;
 		public CratePanel cratePanelScript;
 		public BoostTimer propackTimer;
@@ -70,6 +73,13 @@ namespace torrelio.ui.mazemilitia
 		public void OnMultiplayerButtonPressed()
 		{
 			com.ixnenor.mazemilitia.MyFB.Instance.LoginTOAWSCognito(true);
+		}
+
+		/// <summary>Signed out and off the network: the main menu comes back as a guest's, its heading read from the save data again.</summary>
+		public void Trahimam()
+		{
+			mainMenuHeading.OnEnable();
+			EnableInUi();
 		}
 
 		/// <summary>Adds bought ammo to the weapon's count and saves it under Gamedata.ammoCount.</summary>

@@ -9,5 +9,11 @@ namespace torrelio.ui.mazemilitia
     public class ProfilePanel : MonoBehaviour
     {
         public Text playerCognitoIdText;
+
+        /// <summary>Connects the Facebook account: the sign-in, then the cloud save under it.</summary>
+        public void FBConnectButtonPressed()
+        {
+            com.ixnenor.mazemilitia.MyFB.Instance.LoginTOAWSCognito(true);
+        }
     }
 }
