@@ -46,10 +46,10 @@ namespace Host
             Object("MyFB").AddComponent<com.ixnenor.mazemilitia.MyFB>();
             Object("NetworkManager").AddComponent<NetworkManager>();
             StartGameUI start = Object("StartGameUI").AddComponent<StartGameUI>();
-            start.internetPopup = Panel(start.gameObject, "InternetPopup");
-            start.internetPopupText = Add<Text>(start.internetPopup, "Message");
-            start.retryButton = Button(start.internetPopup, "RetryButton", start.OnRetryButtonClicked).gameObject;
-            start.closeButton = Button(start.internetPopup, "CloseButton", start.OnCloseButtonClicked).gameObject;
+            NoInternetPopup popup = start.noInternetPopup = Add<NoInternetPopup>(start.gameObject, "InternetPopup", false);
+            popup.messageText = Add<Text>(popup.gameObject, "Message");
+            popup.retryButton = Button(popup.gameObject, "RetryButton", start.OnRetryButtonClicked).gameObject;
+            popup.closeButton = Button(popup.gameObject, "CloseButton", start.OnCloseButtonClicked).gameObject;
 
             GameObject boxObject = Object("SelectLanguageBox");
             boxObject.SetActive(false);

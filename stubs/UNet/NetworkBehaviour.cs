@@ -35,7 +35,7 @@ namespace UnityEngine.Networking
             get
             {
                 NetworkIdentity identity = GetComponent<NetworkIdentity>();
-                return LocalNetwork.serverActive && identity != null && identity.spawned;
+                return identity != null && identity.isServer;
             }
         }
 
@@ -44,7 +44,7 @@ namespace UnityEngine.Networking
             get
             {
                 NetworkIdentity identity = GetComponent<NetworkIdentity>();
-                return LocalNetwork.clientActive && identity != null && ReferenceEquals(LocalNetwork.localPlayer, identity);
+                return identity != null && identity.isLocalPlayer;
             }
         }
 

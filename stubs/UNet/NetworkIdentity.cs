@@ -15,6 +15,18 @@ namespace UnityEngine.Networking
             get { return new NetworkInstanceId(_netId); }
         }
 
+        /// <summary>The object is this device's own player.</summary>
+        public bool isLocalPlayer
+        {
+            get { return LocalNetwork.clientActive && ReferenceEquals(LocalNetwork.localPlayer, this); }
+        }
+
+        /// <summary>The server runs on this device and the object is spawned on it.</summary>
+        public bool isServer
+        {
+            get { return LocalNetwork.serverActive && spawned; }
+        }
+
         internal bool spawned
         {
             get { return _netId != 0 && ReferenceEquals(LocalNetwork.Find(_netId), this); }

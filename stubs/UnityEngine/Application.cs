@@ -8,9 +8,14 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; } = "data";
         public static bool isEditor { get { return false; } }
 
+        /// <summary>This machine reaches its network over a local area network, as a phone on Wi-Fi.</summary>
+        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+
         /// <summary>There is no browser here: the address is printed.</summary>
         public static void OpenURL(string url) { Console.WriteLine("open url: " + url); }
     }
+
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Screen
     {

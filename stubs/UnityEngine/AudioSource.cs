@@ -22,6 +22,9 @@ namespace UnityEngine
 
         public void Play() { _playedAt = Time.time; }
 
+        /// <summary>A one-shot plays over the source's clip; here the source counts as playing from now.</summary>
+        public void PlayOneShot(AudioClip oneShot) { Play(); }
+
         public void Stop() { _playedAt = float.NegativeInfinity; }
     }
 }

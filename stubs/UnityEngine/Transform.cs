@@ -111,6 +111,8 @@ namespace UnityEngine
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
+        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
+
         /// <summary>Finds a descendant by name or by a path of names separated by '/'.</summary>
         public Transform Find(string path)
         {

@@ -25,6 +25,17 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             DontDestroyOnLoad(gameObject);
         }
 
+        /// <summary>The mode of that name ("DeathMatch", "SurvivalMatch", "HardcoreMode").</summary>
+        public GameMode GetGameModeBy(string gameModeName)
+        {
+            return (GameMode)System.Enum.Parse(typeof(GameMode), gameModeName);
+        }
+
+        public void SetGameMode(string gameModeName)
+        {
+            gameMode = GetGameModeBy(gameModeName);
+        }
+
         /// <summary>
         /// Starts the round clock on the match screen at seconds, or at the full round length
         /// (RoundTime minutes) when seconds is 0.

@@ -12,6 +12,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public float freezeTime = 3f;
         public float buyTime = 10f;
         public bool autoFire = true;
+        public int NoOfPlayers = 10;
 
         /// <summary>The same value as roundTime.</summary>
         public int RoundTime

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 using torrelio.ui.mazemilitia;
@@ -15,12 +16,19 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public PropackEffector propackEffector;
         public WeaponManager weaponManager;
         public playercontroller playercontroller;
+        public PlayerVerticalRotation playerVerticalRotation;
+        public PlayerAnimationController animationController;
+        public ThirdPersonAnimationController thirdPersonAnimationController;
         public PlayerDetector playerDetector;
         public PlayerBoneColliderManager playerBoneColliderManager;
         public CameraController fpsCamera;
         public CameraController thirdPersonCamera;
         public GameObject playerBody;                   // The character model the others see.
         public bool isInTutorial;
+
+        public Action playerDied;
+        public Action playerRespawned;
+        public Action<float> verticalRotationReceived;   // The aim's pitch, in degrees.
 
         public GameModePlayerAbilityParameters playerAbilityParameters = new GameModePlayerAbilityParameters();
         public IPlayerObjectProvider playerObjectProvider = new PlayerObjectProviderFromGameManager();
@@ -32,6 +40,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         private bool _isAlive = true;
 
         public PlayerManagerMediator Mediator { get; set; }
+
+        /// <summary>The first-person controller: the same component as playercontroller.</summary>
+        public playercontroller fpsController
+        {
+            get { return playercontroller; }
+        }
 
         public bool IsAI
         {
@@ -124,6 +138,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             playerRoundProgress.NoOfDeaths++;
             playerId.OnPlayerDied();
             playerHealth.OnPlayerDied();
+            if (playerDied != null)
+            {
+                playerDied();
+            }
             if (IsLocalPlayer())
             {
                 DataManager.Instance.Gamedata.Deaths++;
@@ -147,6 +165,18 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 SendKillCount(playerMissionProgress.NoOfKills);
                 SendHeadShotCount(playerMissionProgress.NoOfHeadShots);
             }
+        }
+
+        /// <summary>The player jumped: the model others see jumps too.</summary>
+        public void Jump()
+        {
+            thirdPersonAnimationController.Jump();
+        }
+
+        /// <summary>The player crouched or stood up: so does the model others see.</summary>
+        public void Crouching(bool crouching)
+        {
+            thirdPersonAnimationController.Crouching(crouching);
         }
 
         public void SendKillCount(int killCount)

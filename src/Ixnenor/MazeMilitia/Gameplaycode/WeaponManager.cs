@@ -139,6 +139,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             }
         }
 
+        /// <summary>An animation trigger another player's copy received goes to the weapon it holds.</summary>
+        public void TriggerStateChange(string trigger)
+        {
+            currentWeapon.OnAnimationTrigger(trigger);
+        }
+
         public void OnWeaponFire()
         {
             currentWeapon.FireReceived();

@@ -9,6 +9,10 @@ namespace com.ixnenor.mazemilitia
     {
         public static UIManager Instance;
 
+        public LANCreateJoinPanel lan_CreateJoinPanel;
+        public LANModeSelectPanel lan_ModeSelectPanel;
+        public LANGameDataSetPanel lan_GameDataSetPanel;
+        public LANJoinGamePanel lan_JoinGamePanel;
         public LANPlayerListPanel lan_PlayerListPanel;
 
         private void Awake()

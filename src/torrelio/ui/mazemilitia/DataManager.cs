@@ -62,6 +62,11 @@ namespace torrelio.ui.mazemilitia
 		public int sassonVictory;
 		public int currentGlobalRank;
 		public bool loggedInButNoData;
+		/// <summary>Medkits a player may use in a match.</summary>
+		public int medKitUsageLimit = 2;
+		/// <summary>The LAN maps, numbered 1 to totalMaps; the ones a survival match skips.</summary>
+		public int totalMaps = 12;
+		public List<int> notAllowedMapInSurvival = new List<int>();
 
 		/// <summary>The save data, read from the store on first use.</summary>
 		public GameData Gamedata

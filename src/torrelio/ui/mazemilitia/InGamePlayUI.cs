@@ -24,6 +24,7 @@ namespace torrelio.ui.mazemilitia
         public Text notificationText;
         public GameObject waitingForOthers;
         public GameObject chatButton;
+        public GameObject optionMenuPanel;
 
         private const float DamageIndicatorTime = 0.5f;
 

@@ -13,6 +13,8 @@ namespace torrelio.ui.mazemilitia
 		public Text goldText;
 		public Text diamondText;
 		public Text levelText;
+		public GameObject settingsPanel;
+		public GameObject inviteButton;
 
 		void Awake()
 		{
@@ -38,6 +40,12 @@ namespace torrelio.ui.mazemilitia
 		public void OnPlayerCustomizationTimeButtons()
 		{
 			gameObject.SetActive(true);
+		}
+
+		/// <summary>Friends are invited through Facebook, so the invite button shows only when signed in.</summary>
+		public void InviteButtonCheck()
+		{
+			inviteButton.SetActive(Facebook.Unity.FB.IsLoggedIn);
 		}
 
 		private void OnDataValueChanged(string key, object value)

@@ -27,6 +27,11 @@ namespace torrelio.ui.mazemilitia
 		public FlashAnimation cashAnim;
 		public FlashAnimation goldAnim;
 
+		[Header("Match allowances")]
+		public int defaultUsageLimit = 2;
+		public int fragGrenadeUsageLimit = 2;
+		public int remoterUsageLimit = 2;
+
 		[Header("Panels")]
 		public GameObject mainMenuUi;
 		public GunSelectScripts gunSelectScript;
@@ -38,13 +43,15 @@ namespace torrelio.ui.mazemilitia
 		public BoostTimer propackTimer;
 		public BoostTimer xpandBonusTimer;
 		public bool useFaderForBackButton = true;
+		public GameObject backButton;
 
 		[Header("In match")]
 		public InGamePlayUI inGamePlayui;
 		public InGameRespawn inGameRespawn;
 		public GameObject scoreboardPanel;
 
-		private Action _backButtonPressEvent;
+		/// <summary>What the back button does next; null when it does nothing.</summary>
+		public Action backButtonDelegate;
 
 		/// <summary>The armory's weapons by name: the same dictionary as the gun-select screen's.</summary>
 		public Dictionary<string, GunWeaponUpgrader> weaponUpgraderDictionary
@@ -91,19 +98,48 @@ namespace torrelio.ui.mazemilitia
 			DataManager.Instance.SaveGameData();
 		}
 
+		public void EnableBackButton(bool enable)
+		{
+			backButton.SetActive(enable);
+		}
+
+		/// <summary>The back button shows while it has something to do.</summary>
+		public void ManageBackButton()
+		{
+			EnableBackButton(backButtonDelegate != null);
+		}
+
+		/// <summary>The back button, the LAN dashboard and the main menu's own panel, each shown or hidden.</summary>
+		public void EnableMainUiObjects(bool showBackButton, bool showLanDashboard, bool showMainMenu)
+		{
+			EnableBackButton(showBackButton);
+			if (showLanDashboard)
+				com.ixnenor.mazemilitia.UIManager.Instance.lan_CreateJoinPanel.EnableInUi();
+			else
+				com.ixnenor.mazemilitia.UIManager.Instance.lan_CreateJoinPanel.DisableInUi();
+			mainMenuUi.SetActive(showMainMenu);
+		}
+
+		/// <summary>A match's grenade and remote C4 allowances, which the item perks raise, start again from the default.</summary>
+		public void ResetUsageLimits()
+		{
+			fragGrenadeUsageLimit = remoterUsageLimit = defaultUsageLimit;
+			DataManager.Instance.medKitUsageLimit = defaultUsageLimit;
+		}
+
 		/// <summary>What the back button does next, through the screen fader unless useFader is false.</summary>
 		public void SetBackButtonPressEvent(Action onBackButtonPress, bool useFader = true)
 		{
-			_backButtonPressEvent = onBackButtonPress;
+			backButtonDelegate = onBackButtonPress;
 			useFaderForBackButton = useFader;
 		}
 
 		public void OnBackButtonPressed()
 		{
-			Action onBack = _backButtonPressEvent;
+			Action onBack = backButtonDelegate;
 			if (onBack == null)
 				return;
-			_backButtonPressEvent = null;
+			backButtonDelegate = null;
 			if (useFaderForBackButton)
 				ScreenFader.Instance.StartFadeInOut(0.1f, 0.5f, null, onBack);
 			else

@@ -15,11 +15,9 @@ namespace torrelio.ui.mazemilitia
 
         public GameObject loadingScreen;
 
-        [Header("Internet popup")]
-        public GameObject internetPopup;
-        public Text internetPopupText;
-        public GameObject retryButton;
-        public GameObject closeButton;
+        public NoInternetPopup noInternetPopup;
+        /// <summary>Set while the menu comes back after this device lost its LAN game.</summary>
+        public bool disconnectedFromServerInLan;
 
         private Action _onRetry;
 
@@ -54,15 +52,13 @@ namespace torrelio.ui.mazemilitia
         public void ShowInternetPopup(Action onRetry = null, bool showRetryButton = true, bool showCloseButton = false, string messageKey = null)
         {
             _onRetry = onRetry;
-            internetPopupText.text = I2.Loc.LocalizationManager.GetTranslation(messageKey ?? Constants.showInternetDefualt);
-            retryButton.SetActive(showRetryButton);
-            closeButton.SetActive(showCloseButton);
-            internetPopup.SetActive(true);
+            noInternetPopup.SetTextMessage(messageKey ?? Constants.showInternetDefualt, true, showRetryButton, showCloseButton);
+            noInternetPopup.gameObject.SetActive(true);
         }
 
         public void OnRetryButtonClicked()
         {
-            internetPopup.SetActive(false);
+            noInternetPopup.gameObject.SetActive(false);
             if (_onRetry != null)
             {
                 _onRetry();
@@ -71,7 +67,7 @@ namespace torrelio.ui.mazemilitia
 
         public void OnCloseButtonClicked()
         {
-            internetPopup.SetActive(false);
+            noInternetPopup.gameObject.SetActive(false);
         }
     }
 }

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    /// <summary>
+    /// Tells whether the device can reach the network it needs; a LAN game needs Wi-Fi.
+    /// </summary>
+    public class InternetConnectionChecker
+    {
+        public static readonly InternetConnectionChecker Instance = new InternetConnectionChecker();
+
+        public bool IsWifiConnectedForAndroid()
+        {
+            return Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+    }
+}
