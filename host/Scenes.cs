@@ -10,14 +10,17 @@ using UnityEngine.UI;
 
 namespace Host
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public const string First = "Logo";
 
         public static void Register()
         {
             Engine.SceneBuilders[First] = Logo;
-            Engine.SceneBuilders["Mainmenu"] = Mainmenu;
+            Engine.SceneBuilders[Constants.MainMenuSceneName] = Mainmenu;
+            // The LAN lobby's scene, where a LAN game that ended comes back to, is the menu too.
+            Engine.SceneBuilders[Constants.LobbySceneName] = Mainmenu;
+            Engine.SceneBuilders[Constants.LanSceneName] = LANMultiPlayer;
             // The gun the armory shows; the art is blank.
             foreach (WeaponUpgradeData gun in WeaponUpgradeDataHolder.Instance.weaponUpgradeDataList)
                 Resources.Prefabs["Guns/" + gun.name] = () => new GameObject("Gun", typeof(AssetUnloader));
@@ -72,6 +75,16 @@ namespace Host
 
         /// <summary>The main menu.</summary>
         static void Mainmenu()
+        {
+            Menu();
+            Blanks.Fill();
+        }
+
+        /// <summary>
+        /// The menu's canvas, the same in every scene after the first: heading, popups, armory, store,
+        /// customisation, news, LAN panels and the match's own screens.
+        /// </summary>
+        static MainMenuManager Menu()
         {
             Object("GameManager").AddComponent<com.ixnenor.mazemilitia.GameManager>();
             GameObject canvas = Object("MainMenuCanvas");
@@ -152,7 +165,15 @@ namespace Host
             menu.mainMenuUi = Panel(canvas, "MainMenuUi", true);
             menu.gunSelectScript = Armory(canvas);
             Button(menu.mainMenuUi, "ArmoryButton", menu.OnWeaponCameraMovement).onClick.AddListener(menu.gunSelectScript.EnableInUi);
-            Button(canvas, "BackButton", menu.OnBackButtonPressed);
+            menu.backButton = Button(canvas, "BackButton", menu.OnBackButtonPressed).gameObject;
+            com.ixnenor.mazemilitia.UIManager lan = Lan(canvas);
+            Button(menu.mainMenuUi, "LANButton", () =>
+            {
+                menu.mainMenuUi.SetActive(false);
+                lan.lan_CreateJoinPanel.EnableInUi();
+            });
+            Button(menu.inGamePlayui.gameObject, "CameraButton", () => CameraManager.Instance.GotoNextCameraMode());
+            Button(menu.inGamePlayui.gameObject, "LeaveButton", menu.inGamePlayui.OnDisconnectButton);
             Button(menu.mainMenuUi, "StoreButton", Store(canvas, packs).EnableInUI);
             Customization(canvas, menu);
             Button(menu.mainMenuUi, "CustomizeButton", () =>
@@ -190,7 +211,7 @@ namespace Host
             rentCrate.moneyObject = Panel(rentCrate.gameObject, "Money", true);
             rentCrate.TimerObject = Panel(rentCrate.gameObject, "Timer");
             rentCrate.rentCrateTimerText = Add<Text>(rentCrate.TimerObject, "TimerText");
-            Blanks.Fill();
+            return menu;
         }
 
         /// <summary>The news feed: four slides with their dots, the offer list and the offer item prefab.</summary>

@@ -1,23 +1,53 @@
 // Stand-in for the Unity "Network Lobby" sample (namespace Prototype.NetworkLobby) that the game's LAN screens call,
 // with the game's additions to it (StartHostRequested, StopHostRequest, startHostEvent). The sample's base classes
-// (NetworkLobbyManager, NetworkManager) are folded in: no UNet NetworkManager type is defined, as the game has its
-// own NetworkManager. Hosting starts the server in this process and connects this device's client to it; the
-// discovery then broadcasts. One LobbyManager lives at a time and is kept across scene loads.
+// (NetworkLobbyManager, NetworkManager) and its lobby players are folded in: no UNet NetworkManager type is defined,
+// as the game has its own NetworkManager. Hosting starts the server in this process and connects this device's client
+// to it; the discovery then broadcasts, and this device is the lobby's first player, listed under
+// playerListContentTransform. When every lobby player is ready (this device through SendReadyToBeginMessage), the
+// server counts down prematchCountdown seconds, loads playScene and spawns a gamePlayerPrefab for each lobby player,
+// this device's own as its local player. Another device is only what the host or a test injects (RemotePlayerJoins):
+// it joins ready, and joins the match at once if it runs. Stopping the host ends the game for this device's client
+// (clientDisconnected, which the scene points at the game's handler) and goes back to lobbyScene. One LobbyManager
+// lives at a time and is kept across scene loads.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Prototype.NetworkLobby
 {
     public class LobbyManager : MonoBehaviour
     {
+        class LobbyPlayer
+        {
+            public string name;
+            public bool ready, local;
+            public GameObject row, gamePlayer;
+        }
+
         public static LobbyManager s_Singleton;
 
         /// <summary>The LAN discovery; the scene sets it, else the one on this object.</summary>
         public LobbyDiscovery discovery;
 
+        public string lobbyScene;
+        public string playScene;
+        public GameObject gamePlayerPrefab;
+        public float prematchCountdown = 5f;
+        public RectTransform playerListContentTransform;
+
+        /// <summary>This device's client lost its game (the host stopped).</summary>
+        public Action clientDisconnected;
+
         /// <summary>Raised once hosting has started.</summary>
         public event Action startHostEvent;
+
+        readonly List<LobbyPlayer> _players = new List<LobbyPlayer>();
+        bool _inMatch;
+        IEnumerator _countdown;
 
         static LobbyManager()
         {
@@ -56,10 +86,33 @@ namespace Prototype.NetworkLobby
                 discovery.StopBroadcastOrReceiving();
                 discovery.StartAsServer();
             }
+            AddPlayer("Player " + (_players.Count + 1), false, true);
             startHostEvent?.Invoke();
         }
 
-        /// <summary>Stops hosting: the server and the local client stop.</summary>
+        /// <summary>This device's lobby player is ready to begin.</summary>
+        public void SendReadyToBeginMessage()
+        {
+            LobbyPlayer local = _players.Find(p => p.local);
+            if (local == null) return;
+            local.ready = true;
+            CheckReadyToBegin();
+        }
+
+        /// <summary>Another device on the LAN joins this host's game, ready; in a running match its player is spawned at once.</summary>
+        public void RemotePlayerJoins(string playerName)
+        {
+            if (!NetworkServer.active)
+            {
+                Debug.LogWarning("LobbyManager: not hosting, nobody can join");
+                return;
+            }
+            LobbyPlayer player = AddPlayer(playerName, true, false);
+            if (_inMatch) Spawn(player);
+            else CheckReadyToBegin();
+        }
+
+        /// <summary>Stops hosting: the server and the local client stop, the game ends for this device and the lobby scene comes back.</summary>
         public void StopHostRequest()
         {
             if (!NetworkServer.active)
@@ -68,6 +121,62 @@ namespace Prototype.NetworkLobby
                 return;
             }
             LocalNetwork.StopHost();
+            if (_countdown != null) StopCoroutine(_countdown);
+            _countdown = null;
+            foreach (LobbyPlayer player in _players)
+            {
+                if (player.row != null) Destroy(player.row);
+                if (player.gamePlayer != null) Destroy(player.gamePlayer);
+            }
+            _players.Clear();
+            _inMatch = false;
+            clientDisconnected?.Invoke();
+            if (SceneManager.GetActiveScene().name != lobbyScene) SceneManager.LoadScene(lobbyScene);
+        }
+
+        LobbyPlayer AddPlayer(string playerName, bool ready, bool local)
+        {
+            LobbyPlayer player = new LobbyPlayer { name = playerName, ready = ready, local = local };
+            if (playerListContentTransform != null)
+            {
+                player.row = new GameObject(playerName);
+                player.row.transform.SetParent(playerListContentTransform, false);
+                player.row.AddComponent<Text>().text = playerName;
+            }
+            _players.Add(player);
+            return player;
+        }
+
+        void CheckReadyToBegin()
+        {
+            if (_countdown != null || !_players.TrueForAll(p => p.ready)) return;
+            _countdown = Countdown();
+            StartCoroutine(_countdown);
+        }
+
+        IEnumerator Countdown()
+        {
+            yield return new WaitForSeconds(prematchCountdown);
+            _countdown = null;
+            SceneManager.sceneLoaded += OnPlaySceneLoaded;
+            SceneManager.LoadScene(playScene);
+        }
+
+        void OnPlaySceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            SceneManager.sceneLoaded -= OnPlaySceneLoaded;
+            _inMatch = true;
+            foreach (LobbyPlayer player in _players) Spawn(player);
+        }
+
+        /// <summary>The server's game player for that lobby player, named after it; this device's own becomes its local player.</summary>
+        void Spawn(LobbyPlayer player)
+        {
+            player.gamePlayer = Instantiate(gamePlayerPrefab);
+            player.gamePlayer.name = player.name;
+            if (!player.local) return;
+            LocalNetwork.localPlayer = player.gamePlayer.GetComponent<NetworkIdentity>();
+            foreach (NetworkBehaviour behaviour in player.gamePlayer.GetComponents<NetworkBehaviour>()) behaviour.OnStartLocalPlayer();
         }
     }
 }

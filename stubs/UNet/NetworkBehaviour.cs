@@ -5,7 +5,7 @@
 // SendEventInternal hands it to this process's client. Either message is read back, byte for byte, after the next
 // Update and run through the delegate the script registered for its hash on the object with that netId.
 // isServer: the server runs here and the object is spawned. isLocalPlayer: the object is this device's own player
-// (nothing here makes one yet). OnSerialize/OnDeserialize copy state to another peer's
+// (the lobby's spawn for this device). OnSerialize/OnDeserialize copy state to another peer's
 // copy of an object; in one process there is no other copy, so nothing calls them.
 using System;
 using System.Collections.Generic;

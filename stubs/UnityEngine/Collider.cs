@@ -1,6 +1,6 @@
-// Engine stand-in for UnityEngine.Collider and the sphere and capsule colliders: each is an axis-aligned world box
-// (its bounds) that Physics tests for overlaps and rays. The host's scene builders add capsule colliders as a scene
-// file would; the game reads isTrigger, enabled and SphereCollider.radius.
+// Engine stand-in for UnityEngine.Collider and the box, sphere and capsule colliders: each is an axis-aligned world box
+// (its bounds) that Physics tests for overlaps and rays. The host's scene builders add colliders as a scene file
+// would; the game reads isTrigger, enabled and SphereCollider.radius.
 
 namespace UnityEngine
 {
@@ -25,6 +25,22 @@ namespace UnityEngine
             if (y) s = Mathf.Max(s, Mathf.Abs(scale.y));
             if (z) s = Mathf.Max(s, Mathf.Abs(scale.z));
             return s;
+        }
+    }
+
+    /// <summary>A box of its size around its centre, in its object's space.</summary>
+    public sealed class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+
+        internal override void GetBounds(out Vector3 min, out Vector3 max)
+        {
+            Vector3 c = transform.TransformPoint(center);
+            Vector3 half = Vector3.Scale(size, transform.lossyScale) * 0.5f;
+            Vector3 extent = new Vector3(Mathf.Abs(half.x), Mathf.Abs(half.y), Mathf.Abs(half.z));
+            min = c - extent;
+            max = c + extent;
         }
     }
 

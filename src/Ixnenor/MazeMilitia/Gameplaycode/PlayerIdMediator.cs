@@ -43,7 +43,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         public bool IsLocalPlayer()
         {
-            return (_playerIdNetworked == null || _playerIdNetworked.IsLocalPlayer()) && !_playerId.IsAI;
+            return (_playerIdNetworked == null ? PlayerNetworkIdentity.IsLocalPlayer(_playerId) : _playerIdNetworked.IsLocalPlayer()) && !_playerId.IsAI;
         }
 
         public void SendPlayerNameClientMethod(string playerName)

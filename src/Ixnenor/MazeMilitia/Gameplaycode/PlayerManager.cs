@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using UnityEngine.Networking;
 using torrelio.ui.mazemilitia;
 
 namespace Ixnenor.MazeMilitia.Gameplaycode
@@ -74,10 +75,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             return playerRoundProgress.NoOfWins > 0;
         }
 
-        /// <summary>The local player is known: the GameManager keeps it until the match starts.</summary>
+        /// <summary>
+        /// The local player is known. In a Photon room the GameManager keeps it until the master
+        /// client starts the match; on a LAN it takes it now, and the server starts the match.
+        /// </summary>
         public void Initialization()
         {
-            GameManager.Instance.SetLocalPlayer(false);
+            GameManager.Instance.SetLocalPlayer(!PhotonNetwork.inRoom);
         }
 
         /// <summary>A player joined: the tallies are sent again so that it sees them.</summary>
@@ -213,6 +217,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private IEnumerator Start()
         {
+            thirdPersonAnimationController.Initialize();
+            // A LAN player is named as the lobby spawned it: this device's own player by its
+            // profile, another device's player by the name it joined with.
+            if (GetComponent<NetworkIdentity>() != null)
+            {
+                playerId.SetReceivedPlayerName(IsLocalPlayer() ? DataManager.Instance.Gamedata.playerProfile.playerName : gameObject.name);
+            }
             yield return new WaitForSeconds(2);
             GameManager.gameRestart += OnGameRestart;
         }

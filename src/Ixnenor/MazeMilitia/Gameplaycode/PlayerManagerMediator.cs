@@ -32,14 +32,14 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         public bool IsServer()
         {
-            // With no networked participant this is the server, so offline play runs the server
-            // branches.
-            return _networked == null || _networked.IsServer();
+            // With no networked participant the player's UNet identity answers; offline there is
+            // none, and offline play runs the server branches.
+            return _networked == null ? PlayerNetworkIdentity.IsServer(_local) : _networked.IsServer();
         }
 
         public bool IsLocalPlayer()
         {
-            return (_networked == null || _networked.IsLocalPlayer()) && !_local.IsAI;
+            return (_networked == null ? PlayerNetworkIdentity.IsLocalPlayer(_local) : _networked.IsLocalPlayer()) && !_local.IsAI;
         }
 
         public void SendKillCount(int killCount)

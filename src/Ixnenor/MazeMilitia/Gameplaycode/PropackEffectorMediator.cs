@@ -32,7 +32,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         public bool IsLocalPlayer()
         {
-            return (_networked == null || _networked.IsLocalPlayer()) && !_local.IsAI;
+            return (_networked == null ? PlayerNetworkIdentity.IsLocalPlayer(_local) : _networked.IsLocalPlayer()) && !_local.IsAI;
         }
 
         public void SendPropackStatus(bool enabled)

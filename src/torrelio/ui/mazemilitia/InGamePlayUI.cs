@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Ixnenor.MazeMilitia.Gameplaycode;
 using MovementEffects;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace torrelio.ui.mazemilitia
@@ -42,6 +43,16 @@ namespace torrelio.ui.mazemilitia
         {
             Timing.KillCoroutines(_roundTimer);
             _roundTimer = Timing.RunCoroutine(RoundTimeCountDown(seconds).CancelWithDestroy(gameObject));
+        }
+
+        /// <summary>Leaves the match: a LAN host stops hosting and broadcasting, which ends the game.</summary>
+        public void OnDisconnectButton()
+        {
+            if (NetworkServer.active)
+            {
+                Prototype.NetworkLobby.LobbyManager.s_Singleton.StopHostRequest();
+                Prototype.NetworkLobby.LobbyManager.s_Singleton.discovery.StopBroadcastOrReceiving();
+            }
         }
 
         public void StopRoundTimeCountDown()

@@ -1,0 +1,226 @@
+// The LAN lobby and match: the LAN panels of the menu, the lobby stand-in that hosts and starts the match, the maze of the
+// chosen map and the player object the lobby spawns.
+using System;
+using System.Linq;
+using com.ixnenor.mazemilitia;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using Prototype.NetworkLobby;
+using RootMotion.FinalIK;
+using torrelio.ui.mazemilitia;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        /// <summary>
+        /// The LAN panels: dashboard, mode and game set-up, host list, and the lobby's player list with the ready button.
+        /// The lobby, kept across scenes, lists its players here and tells this dashboard when the game is lost.
+        /// </summary>
+        static com.ixnenor.mazemilitia.UIManager Lan(GameObject canvas)
+        {
+            com.ixnenor.mazemilitia.UIManager ui = canvas.AddComponent<com.ixnenor.mazemilitia.UIManager>();
+            LANCreateJoinPanel dashboard = ui.lan_CreateJoinPanel = Add<LANCreateJoinPanel>(canvas, "LANCreateJoinPanel", false);
+            Button(dashboard.gameObject, "HostButton", dashboard.OnPrivateButtonClicked);
+            Button(dashboard.gameObject, "JoinButton", dashboard.OnJoinButtonClicked);
+
+            // A mode's button is named after the mode, its first child marks it chosen; the descriptions are listed
+            // survival, deathmatch, hardcore.
+            LANModeSelectPanel modes = ui.lan_ModeSelectPanel = Add<LANModeSelectPanel>(canvas, "LANModeSelectPanel", false);
+            string[] descriptionOrder = { "SurvivalMatch", "DeathMatch", "HardcoreMode" };
+            modes.ModeButtons = descriptionOrder.Select(mode =>
+            {
+                Button button = Button(modes.gameObject, mode, () => modes.OnGamemodeShieldImage(mode));
+                button.onClick.AddListener(() => modes.DescriptionModeWise(Array.IndexOf(descriptionOrder, mode)));
+                Panel(button.gameObject, "Chosen");
+                return button;
+            }).ToArray();
+            Button(modes.gameObject, "NextButton", modes.OnClickNextButton);
+
+            LANGameDataSetPanel data = ui.lan_GameDataSetPanel = Add<LANGameDataSetPanel>(canvas, "LANGameDataSetPanel", false);
+            Button(data.gameObject, "RoundTimeNextButton", () => data.OnNextButtonClicked("roundtime"));
+            Button(data.gameObject, "RoundTimePreviousButton", () => data.OnPreviousButtonClicked("roundtime"));
+            Button(data.gameObject, "MapNextButton", () => data.PlusMapNumber(1));
+            Button(data.gameObject, "MapPreviousButton", () => data.PlusMapNumber(-1));
+            Button(data.gameObject, "CreateButton", data.OnCreateButtonClicked);
+
+            LANJoinGamePanel join = ui.lan_JoinGamePanel = Add<LANJoinGamePanel>(canvas, "LANJoinGamePanel", false);
+            join.searchingArea = (RectTransform)Panel(Panel(join.gameObject, "HostList"), "SearchingArea", true).transform;
+            for (int slot = 1; slot <= 6; slot++)
+                Panel(join.searchingArea.gameObject, "Slot" + slot, true);
+            join.hostPrefab = Object("HostCard").AddComponent<HostData>();
+            Blanks.Fill(join.hostPrefab);
+            Engine.MakeAsset(join.hostPrefab.gameObject);
+
+            LANPlayerListPanel players = ui.lan_PlayerListPanel = Add<LANPlayerListPanel>(canvas, "LANPlayerListPanel", false);
+            players.readyButton = Button(players.gameObject, "ReadyButton", () => LobbyManager.s_Singleton.SendReadyToBeginMessage()).gameObject;
+
+            LobbyManager lobby = LobbyManager.s_Singleton;
+            if (lobby == null)
+            {
+                lobby = Object("LobbyManager", typeof(LobbyDiscovery)).AddComponent<LobbyManager>();
+                lobby.discovery = lobby.GetComponent<LobbyDiscovery>();
+                lobby.lobbyScene = Constants.LobbySceneName;
+                lobby.playScene = Constants.LanSceneName;
+                lobby.gamePlayerPrefab = Engine.MakeAsset(Player());
+            }
+            lobby.playerListContentTransform = (RectTransform)Panel(players.gameObject, "Players", true).transform;
+            lobby.clientDisconnected = dashboard.OnClientDisconnected;
+            return ui;
+        }
+
+        /// <summary>The LAN match: the menu's canvas with its match screens, the maze of the chosen map, the match's managers and the top-view camera.</summary>
+        static void LANMultiPlayer()
+        {
+            Menu();
+            Object("MazeManager").AddComponent<MazeManager>();
+            Ixnenor.MazeMilitia.Gameplaycode.GameManager match = Object("MatchManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>();
+            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName);
+            TopViewCameraFollow topView = Add<TopViewCameraFollow>(Object("TopView"), "TopViewCamera", false);
+            topView.camera2D = topView.gameObject.AddComponent<Camera>();
+            topView.transform.position = new Vector3(0f, topView.topViewCameraHeight, 0f);
+            topView.transform.eulerAngles = new Vector3(90f, 0f, 0f);
+            CameraManager cameras = Object("CameraManager").AddComponent<CameraManager>();
+            cameras.playerCamera2D = topView;
+            Object("AudioListener").AddComponent<AudioListenerInstance>();
+            Blanks.Fill();
+        }
+
+        /// <summary>
+        /// A maze: a floor and four walls as colliders, a wall across the middle, spawn points "1" to "8", and a watch
+        /// tower whose foot takes a player up to its platform and whose platform edge takes it down.
+        /// </summary>
+        static Maze Maze(string name)
+        {
+            Maze maze = Object(name).AddComponent<Maze>();
+            Block(maze.gameObject, "Floor", new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 60f));
+            Block(maze.gameObject, "NorthWall", new Vector3(0f, 2f, 30f), new Vector3(60f, 4f, 1f));
+            Block(maze.gameObject, "SouthWall", new Vector3(0f, 2f, -30f), new Vector3(60f, 4f, 1f));
+            Block(maze.gameObject, "EastWall", new Vector3(30f, 2f, 0f), new Vector3(1f, 4f, 60f));
+            Block(maze.gameObject, "WestWall", new Vector3(-30f, 2f, 0f), new Vector3(1f, 4f, 60f));
+            Block(maze.gameObject, "MiddleWall", new Vector3(0f, 2f, 0f), new Vector3(30f, 4f, 1f));
+            GameObject spawnPoints = Object("SpawnPoints", null, maze.gameObject);
+            for (int i = 0; i < 8; i++)
+                Object((i + 1).ToString(), null, spawnPoints).transform.position = new Vector3(i % 2 == 0 ? -20f : 20f, 0f, -24f + i * 6f);
+
+            GameObject tower = Object("WatchTower", null, maze.gameObject);
+            tower.transform.position = new Vector3(24f, 0f, 24f);
+            Block(tower, "Platform", new Vector3(0f, 5.5f, 0f), new Vector3(4f, 1f, 4f));
+            Transform top = Object("Top", null, tower).transform;
+            top.localPosition = new Vector3(0f, 6f, 0f);
+            Transform foot = Object("Foot", null, tower).transform;
+            foot.localPosition = new Vector3(-4f, 0f, -4f);
+            WatchTowerClimbHelper up = Climb(tower, "ClimbUp", new Vector3(-2.5f, 1f, 0f), new Vector3(1f, 2f, 2f));
+            up.climbingUp = true;
+            up.climbUpTeleportPoint = top;
+            Climb(tower, "ClimbDown", new Vector3(1.5f, 7f, 1.5f), new Vector3(1f, 2f, 1f)).climbDownTeleportPoint = foot;
+            return maze;
+        }
+
+        static void Block(GameObject parent, string name, Vector3 localPosition, Vector3 size)
+        {
+            GameObject block = Object(name, null, parent);
+            block.transform.localPosition = localPosition;
+            block.AddComponent<BoxCollider>().size = size;
+        }
+
+        static WatchTowerClimbHelper Climb(GameObject tower, string name, Vector3 localPosition, Vector3 size)
+        {
+            GameObject trigger = Object(name, null, tower);
+            trigger.transform.localPosition = localPosition;
+            BoxCollider box = trigger.AddComponent<BoxCollider>();
+            box.size = size;
+            box.isTrigger = true;
+            return trigger.AddComponent<WatchTowerClimbHelper>();
+        }
+
+        /// <summary>
+        /// The player the lobby spawns: a capsule body on the floor, the first-person view (head pitch, camera, arms
+        /// animator), the third-person camera and model, the laser and one weapon for each gun of the weapon table.
+        /// </summary>
+        static GameObject Player()
+        {
+            GameObject root = Object("Player", typeof(NetworkIdentity));
+            root.tag = Constants.PlayerTag;
+            root.AddComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
+            PlayerManager player = root.AddComponent<PlayerManager>();
+            (player.playerId = root.AddComponent<PlayerId>()).player = player;
+            (player.playerHealth = root.AddComponent<PlayerHealth>()).playerManager = player;
+            (player.propackEffector = root.AddComponent<PropackEffector>()).player = player;
+            (player.playerDetector = root.AddComponent<PlayerDetector>()).player = player;
+            (player.animationController = root.AddComponent<PlayerAnimationController>()).playerManager = player;
+            player.playerBoneColliderManager = root.AddComponent<PlayerBoneColliderManager>();
+            playercontroller controller = player.playercontroller = root.AddComponent<playercontroller>();
+            controller.player = player;
+            controller.body = root.AddComponent<Rigidbody>();
+            controller.movementSounds = new[] { Add<AudioSource>(root, "Footsteps") };
+
+            player.playerVerticalRotation = Add<PlayerVerticalRotation>(root, "Head");
+            player.playerVerticalRotation.transform.localPosition = new Vector3(0f, 1.6f, 0f);
+            player.fpsCamera = Camera(player.playerVerticalRotation.gameObject, "FPSCamera", CameraMode.FPS, Vector3.zero);
+            controller.headAnimator = Add<Animator>(player.fpsCamera.gameObject, "Arms");
+            controller.headAnimator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/FirstPerson");
+            Arms(controller.headAnimator.gameObject, player.fpsCamera);
+            player.thirdPersonCamera = Camera(root, "ThirdPersonCamera", CameraMode.ThirdPerson, new Vector3(0f, 2.5f, -3f));
+            player.thirdPersonCamera.gameObject.SetActive(false);
+
+            player.playerBody = Object("Body", null, root);
+            ThirdPersonAnimationController model = player.thirdPersonAnimationController = Add<ThirdPersonAnimationController>(player.playerBody, "Model");
+            model.player = player;
+            model.animator = model.gameObject.AddComponent<Animator>();
+            model.overrideController = Resources.Load<AnimatorOverrideController>("Animators/ThirdPerson");
+            (model.aimIk = model.gameObject.AddComponent<AimIK>()).solver.transform = model.transform;
+            model.aimTargets = Object("AimTargets", null, model.gameObject).transform;
+            model.rootBone = Object("RootBone", null, model.gameObject).transform;
+            model.rightHandWeapons = Object("RightHandWeapons", null, model.gameObject).transform;
+            model.leftHandWeapons = Object("LeftHandWeapons", null, model.gameObject).transform;
+            BoxCollider head = Add<BoxCollider>(model.rootBone.gameObject, "HeadBone");
+            head.transform.localPosition = new Vector3(0f, 1.7f, 0f);
+            head.size = new Vector3(0.3f, 0.3f, 0.3f);
+            player.playerBoneColliderManager.boneColliders.Add(head);
+
+            WeaponManager weapons = player.weaponManager = root.AddComponent<WeaponManager>();
+            weapons.playerManager = player;
+            (weapons.laserBeam = Add<LaserBeam>(player.fpsCamera.gameObject, "LaserBeam")).weaponManager = weapons;
+            foreach (WeaponUpgradeData gun in WeaponUpgradeDataHolder.Instance.weaponUpgradeDataList)
+            {
+                WeaponCommonProperties weapon = Add<WeaponCommonProperties>(model.rightHandWeapons.gameObject, gun.name);
+                weapon.weaponName = gun.name;
+                weapon.weaponId = gun.weaponId;
+                weapons.weapons.Add(weapon);
+            }
+            Blanks.Fill(player.fpsCamera);
+            Blanks.Fill(player.thirdPersonCamera);
+            return root;
+        }
+
+        /// <summary>The first-person arms: two hands on the gun, kept there by full-body IK while looking down the sight.</summary>
+        static void Arms(GameObject arms, CameraController camera)
+        {
+            CharacterBodyControllerUsingIK body = arms.AddComponent<CharacterBodyControllerUsingIK>();
+            body.sightWeight = 0f;
+            body.fbbIk = arms.AddComponent<FullBodyBipedIK>();
+            body.fbbIk.solver.leftHandEffector.bone = body.fbbIk.references.leftHand = Object("LeftHand", null, arms).transform;
+            body.fbbIk.solver.rightHandEffector.bone = body.fbbIk.references.rightHand = Object("RightHand", null, arms).transform;
+            body.aimIk = arms.AddComponent<AimIK>();
+            body.bipedIk = arms.AddComponent<BipedIK>();
+            body.currentCamera = camera.gameObject.AddComponent<RootMotion.CameraControllerFPS>();
+            body.currentGun = Object("Gun", null, arms).transform;
+            body.currentGun.localPosition = new Vector3(0.2f, -0.2f, 0.5f);
+            body.gunTarget = Object("GunTarget", null, arms).transform;
+            body.gunTarget.localPosition = new Vector3(0f, -0.1f, 0.4f);
+            body.aimTarget = Object("AimTarget", null, arms).transform;
+        }
+
+        static CameraController Camera(GameObject parent, string name, CameraMode mode, Vector3 localPosition)
+        {
+            CameraController camera = Add<CameraController>(parent, name);
+            camera.transform.localPosition = localPosition;
+            camera.cameraType = mode;
+            camera.playerCamera = camera.gameObject.AddComponent<Camera>();
+            return camera;
+        }
+    }
+}

@@ -1,0 +1,265 @@
+using System.Linq;
+using com.ixnenor.mazemilitia;
+using Host;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using Prototype.NetworkLobby;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using Match = Ixnenor.MazeMilitia.Gameplaycode.GameManager;
+
+namespace Tests
+{
+    public class LanMatchTests
+    {
+        const string Canvas = "MainMenuCanvas/";
+
+        static GameHost host;
+
+        static void Tap(string path)
+        {
+            Assert.StartsWith("called", host.Execute("call " + Canvas + path + " Button.onClick"));
+        }
+
+        /// <summary>The main menu's LAN button, then host: the mode panel shows.</summary>
+        static void OpenModeSelect()
+        {
+            host = Run.ToMainMenu();
+            Tap("MainMenuUi/LANButton");
+            Tap("LANCreateJoinPanel/HostButton");
+            host.Execute("wait 1");
+        }
+
+        /// <summary>Hosts a LAN game in the mode given, with the defaults of the set-up panel, and plays it.</summary>
+        static PlayerManager StartMatch(string mode = "DeathMatch")
+        {
+            OpenModeSelect();
+            Tap("LANModeSelectPanel/" + mode);
+            Tap("LANModeSelectPanel/NextButton");
+            host.Execute("wait 1");
+            Tap("LANGameDataSetPanel/CreateButton");
+            host.Execute("wait 1");
+            Tap("LANPlayerListPanel/ReadyButton");
+            host.Execute("wait 8");
+            return Match.Instance.LocalPlayer;
+        }
+
+        static Vector3 Spawn(int number)
+        {
+            return GameHost.Find(Match.Instance.maze.name + "/SpawnPoints/" + number).transform.position;
+        }
+
+        static void Hold(string axis, float value, float seconds)
+        {
+            host.Execute("axis " + axis + " " + value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            host.Execute("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            host.Execute("axis " + axis + " 0");
+        }
+
+        static bool InState(Animator animator, string state)
+        {
+            return animator.GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash(state);
+        }
+
+        [Fact]
+        public void HostingBroadcastsTheSetUpGoesFromTheLobbyToTheMatchAndLeavingStopsIt()
+        {
+            OpenModeSelect();
+            Tap("LANModeSelectPanel/SurvivalMatch");
+            Assert.Equal(GameMode.SurvivalMatch, GameModeManager.Instance.gameMode);
+            Tap("LANModeSelectPanel/NextButton");
+            host.Execute("wait 1");
+            Tap("LANGameDataSetPanel/RoundTimeNextButton");
+            Tap("LANGameDataSetPanel/CreateButton");
+            host.Execute("wait 1");
+
+            Ixnenor.MazeMilitia.Gameplaycode.DataManager data = Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance;
+            Assert.True(NetworkServer.active);
+            Assert.True(LobbyManager.s_Singleton.discovery.isServer);
+            Assert.Equal("SurvivalMatch", data.broadcastData.gameMode);
+            Assert.Equal(6, data.gameStartData.RoundTime);
+            Assert.Equal(data.gameStartData.NoOfPlayers - 1, data.broadcastData.AvailablePlayerCount);
+            Assert.Equal("WarehouseMaze", data.broadcastData.mazeName);
+            Assert.True(GameHost.Find(Canvas + "LANPlayerListPanel/Players/Player 1").activeInHierarchy);
+
+            Tap("LANPlayerListPanel/ReadyButton");
+            host.Execute("wait 8");
+            Assert.Equal("LANMultiPlayer", SceneManager.GetActiveScene().name);
+            PlayerManager player = Match.Instance.LocalPlayer;
+            Assert.True(player.IsLocalPlayer() && player.IsServer());
+            Assert.True(player.playerAbilityParameters.CanPlayerOpenGate());
+
+            Tap("InGamePlayUI/LeaveButton");
+            host.Execute("wait 4");
+            Assert.False(NetworkServer.active);
+            Assert.False(LobbyManager.s_Singleton.discovery.running);
+            Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
+            Assert.True(GameHost.Find(Canvas + "LANCreateJoinPanel").activeSelf);
+            Assert.False(GameHost.Find("StartGameUI/loadingScreen").activeSelf);
+        }
+
+        [Fact]
+        public void SetUpWrapsRoundTimeAndMapsAround()
+        {
+            OpenModeSelect();
+            Tap("LANModeSelectPanel/NextButton");
+            host.Execute("wait 1");
+            Text roundTime = GameHost.Find(Canvas + "LANGameDataSetPanel/roundTimeText").GetComponent<Text>();
+            Tap("LANGameDataSetPanel/RoundTimePreviousButton");
+            Assert.Equal("15/15 min", roundTime.text);
+            Tap("LANGameDataSetPanel/RoundTimeNextButton");
+            Assert.Equal("5/15 min", roundTime.text);
+
+            // The default map is the eighth; four steps on pass the twelfth and come round to the first.
+            for (int i = 0; i < 5; i++)
+                Tap("LANGameDataSetPanel/MapNextButton");
+            Assert.Equal("CanyonMaze", com.ixnenor.mazemilitia.GameManager.Instance.Mazename);
+            Tap("LANGameDataSetPanel/MapPreviousButton");
+            Assert.Equal("BunkerMaze", com.ixnenor.mazemilitia.GameManager.Instance.Mazename);
+        }
+
+        [Fact]
+        public void TheMatchStartsWithThePlayerAtASpawnPointAndTheRoundClockRunning()
+        {
+            PlayerManager player = StartMatch();
+            Assert.Contains(Enumerable.Range(1, 8).Select(Spawn), at => at.x == player.transform.position.x && at.z == player.transform.position.z);
+            Assert.False(GameHost.Find(Canvas + "MainMenuUi").activeSelf);
+            Assert.True(GameHost.Find(Canvas + "InGamePlayUI").activeSelf);
+            Text clock = GameHost.Find(Canvas + "InGamePlayUI/roundTimeText").GetComponent<Text>();
+            System.TimeSpan before = System.TimeSpan.Parse("00:" + clock.text);
+            Assert.InRange(before.TotalSeconds, 290, 299);
+            host.Execute("wait 10");
+            Assert.Equal(before.TotalSeconds - 10, System.TimeSpan.Parse("00:" + clock.text).TotalSeconds);
+        }
+
+        [Fact]
+        public void SpawnPointsGoOnceEachAndARespawnIsFarFromEveryPlayer()
+        {
+            PlayerManager player = StartMatch();
+            host.Execute("lan-join Bob");
+            host.Execute("wait 2");
+            PlayerManager bob = Match.Instance.playerList.Values.Single(p => p != player);
+            Assert.False(bob.IsLocalPlayer());
+            Assert.NotEqual(player.transform.position, bob.transform.position);
+
+            for (int i = 0; i < 20; i++)
+            {
+                Vector3 at = Match.Instance.GetSpawnPositionAt(Match.Instance.GetNextSpawnPositionOnRespawn());
+                Assert.True(Vector3.Distance(at, player.transform.position) >= UpdateChecker.Instance.SpawnDistance);
+                Assert.True(Vector3.Distance(at, bob.transform.position) >= UpdateChecker.Instance.SpawnDistance);
+            }
+
+            // From a fresh table, the eight points are handed out once each before any comes again.
+            Match.Instance.ResetAllData();
+            Match.Instance.InitializeMazeData();
+            Assert.Equal(Enumerable.Range(0, 8), Enumerable.Range(0, 8).Select(i => Match.Instance.GetNextSpawnPositionIndex()).OrderBy(i => i));
+        }
+
+        [Fact]
+        public void SticksMoveTurnAndTiltThePlayerAndWallsStopIt()
+        {
+            PlayerManager player = StartMatch();
+            Vector3 start = player.transform.position;
+            Hold("CnVertical", 1f, 1f);
+            host.Execute("wait 0.5");
+            Assert.InRange(player.transform.position.z - start.z, 3f, 6f);
+            Assert.Equal(start.x, player.transform.position.x, 2);
+
+            Hold("CnHorizontal1", 1f, 0.75f);
+            Assert.InRange(player.transform.eulerAngles.y, 80f, 100f);
+            Hold("CnVertical1", 40f, 0.5f);
+            Assert.InRange(player.playerVerticalRotation.transform.localEulerAngles.x, 270f, 355f);
+
+            // Facing the east wall, the player walks until the wall stops it.
+            Hold("CnVertical", 1f, 15f);
+            Assert.InRange(player.transform.position.x, 28f, 29.6f);
+        }
+
+        [Fact]
+        public void ButtonsJumpAndCrouchTheModelLandsAndTheWatchTowerTakesThePlayerUp()
+        {
+            PlayerManager player = StartMatch();
+            Animator model = player.thirdPersonAnimationController.animator;
+            host.Execute("key Jump 1");
+            host.Execute("key Jump 0");
+            host.Execute("wait 0.2");
+            Assert.True(player.transform.position.y > 0.3f);
+            Assert.True(InState(model, "Base Layer.Jump"));
+            host.Execute("wait 1.5");
+            Assert.Equal(0f, player.transform.position.y, 2);
+            Assert.True(InState(model, "Base Layer.Move"));
+            // Landing cleared the jump, so the next jump plays again.
+            host.Execute("key Jump 1");
+            host.Execute("key Jump 0");
+            host.Execute("wait 0.2");
+            Assert.True(InState(model, "Base Layer.Jump"));
+            host.Execute("wait 1.5");
+
+            host.Execute("key Crouch 1");
+            host.Execute("key Crouch 0");
+            host.Execute("wait 0.1");
+            Assert.True(player.fpsController.isCrouching);
+            Assert.True(InState(model, "Base Layer.Crouch"));
+
+            player.transform.position = GameHost.Find(Match.Instance.maze.name + "/WatchTower/ClimbUp").transform.position - Vector3.up;
+            host.Execute("wait 1.5");
+            Assert.Equal(GameHost.Find(Match.Instance.maze.name + "/WatchTower/Top").transform.position.y, player.transform.position.y, 1);
+        }
+
+        [Fact]
+        public void TheCameraButtonGoesFirstThirdAndTopViewAndEachViewFollowsThePlayer()
+        {
+            PlayerManager player = StartMatch();
+            Assert.True(player.fpsCamera.gameObject.activeInHierarchy);
+            Tap("InGamePlayUI/CameraButton");
+            Assert.Equal(CameraMode.ThirdPerson, CameraManager.Instance.cameraMode);
+            Assert.False(player.fpsCamera.gameObject.activeInHierarchy);
+            Assert.True(player.thirdPersonCamera.gameObject.activeInHierarchy);
+            Assert.Equal(player.transform, player.thirdPersonCamera.transform.parent);
+
+            Tap("InGamePlayUI/CameraButton");
+            Assert.Equal(CameraMode.TopView, CameraManager.Instance.cameraMode);
+            Transform top = CameraManager.Instance.playerCamera2D.transform;
+            Assert.True(top.gameObject.activeInHierarchy && !player.thirdPersonCamera.gameObject.activeInHierarchy);
+            Hold("CnVertical", 1f, 1f);
+            host.Execute("wait 2");
+            Assert.Equal(player.transform.position.z, top.position.z, 0);
+            Assert.Equal(player.transform.position.x, top.position.x, 0);
+
+            Tap("InGamePlayUI/CameraButton");
+            Assert.Equal(CameraMode.FPS, CameraManager.Instance.cameraMode);
+            Assert.True(player.fpsCamera.gameObject.activeInHierarchy && !top.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void InMatchSettingsReachTheLocalPlayer()
+        {
+            PlayerManager player = StartMatch();
+            Assert.Equal(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.autoFire, Match.Instance.AutoFireOn);
+            Match.Instance.OnAutoFirePropertyChanged(false);
+            Assert.False(player.weaponManager.laserBeam.IsAutoFireOn);
+            Match.Instance.OnSfxChanged(false);
+            Assert.True(player.fpsController.movementSounds.All(s => s.mute));
+            Match.Instance.OnSfxChanged(true);
+            Assert.DoesNotContain(player.fpsController.movementSounds, s => s.mute);
+            Match.Instance.AutoAimOn = false;
+            Assert.False(player.playerDetector.isAutoAimEnabled);
+        }
+
+        [Fact]
+        public void ThePlayersAnimationFollowsItsMovement()
+        {
+            PlayerManager player = StartMatch();
+            Animator arms = player.fpsController.headAnimator;
+            Assert.True(InState(arms, "LegsLayer.Idle"));
+            host.Execute("axis CnVertical 1");
+            host.Execute("wait 0.5");
+            Assert.True(InState(arms, "LegsLayer.Locomotion"));
+            host.Execute("axis CnVertical 0");
+            host.Execute("wait 0.5");
+            Assert.True(InState(arms, "LegsLayer.Idle"));
+        }
+    }
+}
