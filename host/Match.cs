@@ -75,6 +75,7 @@ namespace Host
         static void LANMultiPlayer()
         {
             Menu();
+            BulletPool();
             Object("MazeManager").AddComponent<MazeManager>();
             Ixnenor.MazeMilitia.Gameplaycode.GameManager match = Object("MatchManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>();
             match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName);
@@ -175,6 +176,7 @@ namespace Host
             model.aimTargets = Object("AimTargets", null, model.gameObject).transform;
             model.rootBone = Object("RootBone", null, model.gameObject).transform;
             model.rightHandWeapons = Object("RightHandWeapons", null, model.gameObject).transform;
+            model.rightHandWeapons.localPosition = new Vector3(0.3f, 1.4f, 0.7f);
             model.leftHandWeapons = Object("LeftHandWeapons", null, model.gameObject).transform;
             BoxCollider head = Add<BoxCollider>(model.rootBone.gameObject, "HeadBone");
             head.transform.localPosition = new Vector3(0f, 1.7f, 0f);
@@ -184,13 +186,7 @@ namespace Host
             WeaponManager weapons = player.weaponManager = root.AddComponent<WeaponManager>();
             weapons.playerManager = player;
             (weapons.laserBeam = Add<LaserBeam>(player.fpsCamera.gameObject, "LaserBeam")).weaponManager = weapons;
-            foreach (WeaponUpgradeData gun in WeaponUpgradeDataHolder.Instance.weaponUpgradeDataList)
-            {
-                WeaponCommonProperties weapon = Add<WeaponCommonProperties>(model.rightHandWeapons.gameObject, gun.name);
-                weapon.weaponName = gun.name;
-                weapon.weaponId = gun.weaponId;
-                weapons.weapons.Add(weapon);
-            }
+            Weapons(player, model);
             Blanks.Fill(player.fpsCamera);
             Blanks.Fill(player.thirdPersonCamera);
             return root;

@@ -31,6 +31,12 @@ namespace CnControls
             else if (_held.Add(buttonName)) _wentDown.Add(buttonName);
         }
 
+        /// <summary>True while the button is held.</summary>
+        public static bool GetButton(string buttonName)
+        {
+            return _held.Contains(buttonName);
+        }
+
         /// <summary>True only in the frame after the button went down.</summary>
         public static bool GetButtonDown(string buttonName)
         {

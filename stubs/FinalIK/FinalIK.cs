@@ -60,14 +60,15 @@ namespace RootMotion.FinalIK
     public class IKSolverAim
     {
         public Transform transform;
+        public Vector3 axis = Vector3.forward;
         public Vector3 IKPosition;
         public float IKPositionWeight = 1f;
 
-        /// <summary>Turns the aimed transform toward IKPosition by the weight.</summary>
+        /// <summary>Turns the aimed transform, by the weight, so that its local axis points at IKPosition.</summary>
         public void Update()
         {
             if (transform == null || IKPosition == transform.position) return;
-            Quaternion aimed = Quaternion.LookRotation(IKPosition - transform.position);
+            Quaternion aimed = Quaternion.FromToRotation(transform.rotation * axis, IKPosition - transform.position) * transform.rotation;
             transform.rotation = Quaternion.Slerp(transform.rotation, aimed, IKPositionWeight);
         }
     }

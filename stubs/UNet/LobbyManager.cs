@@ -6,7 +6,7 @@
 // playerListContentTransform. When every lobby player is ready (this device through SendReadyToBeginMessage), the
 // server counts down prematchCountdown seconds, loads playScene and spawns a gamePlayerPrefab for each lobby player,
 // this device's own as its local player. Another device is only what the host or a test injects (RemotePlayerJoins):
-// it joins ready, and joins the match at once if it runs. Stopping the host ends the game for this device's client
+// it joins ready, joins the match at once if it runs, and sends its player's commands (RemotePlayerSends). Stopping the host ends the game for this device's client
 // (clientDisconnected, which the scene points at the game's handler) and goes back to lobbyScene. One LobbyManager
 // lives at a time and is kept across scene loads.
 using System;
@@ -110,6 +110,18 @@ namespace Prototype.NetworkLobby
             LobbyPlayer player = AddPlayer(playerName, true, false);
             if (_inMatch) Spawn(player);
             else CheckReadyToBegin();
+        }
+
+        /// <summary>Another device's player sends a command of its object (e.g. "CmdSendWeaponFire"), as that device's client would.</summary>
+        public void RemotePlayerSends(string playerName, string command)
+        {
+            LobbyPlayer player = _players.Find(p => !p.local && p.name == playerName && p.gamePlayer != null);
+            if (player == null)
+            {
+                Debug.LogWarning("LobbyManager: no player " + playerName + " from another device in the match");
+                return;
+            }
+            NetworkBehaviour.SendRemoteCommand(player.gamePlayer.GetComponent<NetworkIdentity>(), command);
         }
 
         /// <summary>Stops hosting: the server and the local client stop, the game ends for this device and the lobby scene comes back.</summary>

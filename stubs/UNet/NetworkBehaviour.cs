@@ -110,6 +110,28 @@ namespace UnityEngine.Networking
             LocalNetwork.Send(false, writer.ToArray());
         }
 
+        /// <summary>
+        /// What another device's client sends for its player's object: the command of that name (no arguments), under
+        /// the weaver's hash "kCmd" + name, handed to this process's server.
+        /// </summary>
+        internal static void SendRemoteCommand(NetworkIdentity identity, string command)
+        {
+            foreach (NetworkBehaviour behaviour in identity.GetComponents<NetworkBehaviour>())
+            {
+                FieldInfo hash = behaviour.GetType().GetField("kCmd" + command, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                if (hash == null) continue;
+                NetworkWriter writer = new NetworkWriter();
+                writer.Write((short)0);
+                writer.Write(CommandMessage);
+                writer.WritePackedUInt32((uint)(int)hash.GetValue(null));
+                writer.Write(identity.netId);
+                writer.FinishMessage();
+                LocalNetwork.Send(true, writer.ToArray());
+                return;
+            }
+            Debug.LogError("UNet: no command " + command + " on " + identity.name);
+        }
+
         /// <summary>Reads a command or event message and runs its registered delegate on the target object.</summary>
         internal static void HandleMessage(byte[] message)
         {

@@ -55,6 +55,19 @@ namespace UnityEngine
             return found;
         }
 
+        /// <summary>The colliders whose box comes within radius of the position.</summary>
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
+        {
+            List<Collider> found = new List<Collider>();
+            foreach (Collider c in LiveColliders())
+            {
+                c.GetBounds(out Vector3 min, out Vector3 max);
+                Vector3 nearest = Vector3.Max(min, Vector3.Min(max, position));
+                if ((nearest - position).sqrMagnitude <= radius * radius) found.Add(c);
+            }
+            return found.ToArray();
+        }
+
         static bool RayEntersBox(Vector3 origin, Vector3 dir, Vector3 min, Vector3 max, out float distance)
         {
             distance = 0f;

@@ -36,7 +36,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 		/// wide, 0.1 s).
 		/// </summary>
 		private void SetTrailSize() {
-			if( CameraManager.Instance.cameraMode == Util.CameraMode.ThirdPerson ) {
+			if( CameraManager.Instance.cameraMode == CameraMode.ThirdPerson ) {
 				DebugHelper.Log("trail set to thick", GetType().Name);
 				trail.startWidth = 0.15f;
 				trail.endWidth = 0.15f;

@@ -220,6 +220,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         }
 
+        /// <summary>The "Damage" message that shots and hazards send to a player's object.</summary>
+        public void Damage(DamageParameters damageParameters)
+        {
+            TakeDamage(damageParameters);
+        }
+
         public void TakeDamage(DamageParameters damageParameters)
         {
             // The parameters are stored first so the death check in the Health setter credits this

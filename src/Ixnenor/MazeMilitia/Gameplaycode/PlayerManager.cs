@@ -20,6 +20,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public PlayerVerticalRotation playerVerticalRotation;
         public PlayerAnimationController animationController;
         public ThirdPersonAnimationController thirdPersonAnimationController;
+        public WeaponsInputTrigger inputTrigger;
         public PlayerDetector playerDetector;
         public PlayerBoneColliderManager playerBoneColliderManager;
         public CameraController fpsCamera;
@@ -122,6 +123,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public void SwitchOnLaser(bool on)
         {
             weaponManager.laserBeam.gameObject.SetActive(on);
+        }
+
+        /// <summary>The laser's auto fire for the held weapon: on only while the match setting has it on.</summary>
+        public void SwitchOnAutoShoot(bool on)
+        {
+            weaponManager.laserBeam.IsAutoFireOn = on && GameManager.Instance.AutoFireOn;
         }
 
         public void ShowPlayer()

@@ -10,10 +10,16 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// </summary>
     public class WeaponManager : MonoBehaviour, IWeaponManagerParticipant
     {
+        public const string ModelName = "Model";
+
         public PlayerManager playerManager;
         public LaserBeam laserBeam;
+        public weaponselector weaponselector;
         public WeaponCommonProperties currentWeapon;
-        public List<WeaponCommonProperties> weapons = new List<WeaponCommonProperties>();
+
+        /// <summary>The player's weapons by name, in the order they are on the player: the first-person ones and the ones the others see (the same weapons here).</summary>
+        public Dictionary<string, WeaponCommonProperties> weapons = new Dictionary<string, WeaponCommonProperties>();
+        public Dictionary<string, WeaponCommonProperties> weaponsThirdPerson;
 
         [SerializeField]
         private bool _isAi;
@@ -36,30 +42,53 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             return Mediator.IsLocalPlayer();
         }
 
-        /// <summary>The local player's weapons are made ready and the equipped primary is taken.</summary>
+        /// <summary>
+        /// The local player's weapons are made ready, each handed the parts of its model, and the
+        /// equipped primary is taken.
+        /// </summary>
         public void Initialization()
         {
-            for (int i = 0; i < weapons.Count; i++)
+            foreach (WeaponCommonProperties weapon in weapons.Values)
             {
-                weapons[i].InitializeWeapon();
-                weapons[i].SetPlayerAuthorityStatus(IsLocalPlayer());
+                Transform model = weapon.transform.Find(ModelName);
+                weapon.InitializeWeapon();
+                weapon.SetPlayerAuthorityStatus(IsLocalPlayer());
+                if (model != null)
+                {
+                    weapon.SetReferencesInWeapon(ModelReferences(model));
+                }
             }
             SwitchWeapon(DataManager.Instance.Gamedata.equipedPrimaryGunName);
         }
 
-        /// <summary>Holds the weapon of that name; the others are put away.</summary>
+        /// <summary>Holds the weapon of that name in the model's right hand; the others are put away.</summary>
         public void SwitchWeapon(string weaponName)
         {
-            for (int i = 0; i < weapons.Count; i++)
+            foreach (WeaponCommonProperties weapon in weapons.Values)
             {
-                bool isCurrent = weapons[i].weaponName == weaponName;
-                weapons[i].gameObject.SetActive(isCurrent);
+                bool isCurrent = weapon.weaponName == weaponName;
+                weapon.gameObject.SetActive(isCurrent);
                 if (isCurrent)
                 {
-                    currentWeapon = weapons[i];
+                    currentWeapon = weapon;
+                    weapon.transform.SetParent(playerManager.thirdPersonAnimationController.rightHandWeapons, false);
+                    weapon.transform.localPosition = Vector3.zero;
+                    weapon.transform.localRotation = Quaternion.identity;
                 }
             }
             SendCurrentWeaponName();
+        }
+
+        /// <summary>The local player's grenade leaves its hand: the others throw it from there too.</summary>
+        public void ThrowGrenade(Vector3 origin, Vector3 lookDirection)
+        {
+            SendThrowGrenadeEvent(origin, lookDirection);
+        }
+
+        /// <summary>Fires the held weapon as its fire button would.</summary>
+        public void TriggerWeaponFire()
+        {
+            currentWeapon.OnFireInputTriggered();
         }
 
         public void SendCurrentWeaponName()
@@ -77,14 +106,48 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private WeaponCommonProperties GetWeapon(byte weaponId)
         {
-            for (int i = 0; i < weapons.Count; i++)
+            foreach (WeaponCommonProperties weapon in weapons.Values)
             {
-                if (weapons[i].weaponId == weaponId)
+                if (weapon.weaponId == weaponId)
                 {
-                    return weapons[i];
+                    return weapon;
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// A weapon's model hands its parts in order: its Animation, then each child as its camera
+        /// if it has one, else its transform.
+        /// </summary>
+        private static List<Component> ModelReferences(Transform model)
+        {
+            List<Component> references = new List<Component> { model.GetComponent<Animation>() };
+            foreach (Transform part in model)
+            {
+                Camera camera = part.GetComponent<Camera>();
+                references.Add(camera != null ? (Component)camera : part);
+            }
+            return references;
+        }
+
+        /// <summary>The weapon switch button swaps the held weapon for the next one of the switchable classes (primary, secondary) that the player owns, unless a reload holds it.</summary>
+        private void Update()
+        {
+            if (IsLocalPlayer() && weaponselector.CanSwitch && CnControls.CnInputManager.GetButtonDown(Constants.CnCycleWeaponInputString))
+            {
+                List<string> owned = new List<string>();
+                foreach (string name in weapons.Keys)
+                {
+                    if (GameManager.Instance.switchableWeaponCategories.Contains(WeaponUpgradeDataHolder.Instance.GetCategoryOfWeapon(name))
+                        && (name == DataManager.Instance.Gamedata.equipedPrimaryGunName || name == DataManager.Instance.Gamedata.equipedSecondaryGunName))
+                    {
+                        owned.Add(name);
+                    }
+                }
+                int next = (owned.IndexOf(currentWeapon.weaponName) + 1) % owned.Count;
+                SwitchWeapon(owned[next]);
+            }
         }
 
         #region IWeaponManagerParticipant
@@ -187,9 +250,23 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
         #endregion
 
+        /// <summary>Another player's copy readies its weapons too, so that the weapon it holds and its shots play here.</summary>
+        private void Start()
+        {
+            if (!IsLocalPlayer())
+            {
+                Initialization();
+            }
+        }
+
         private void Awake()
         {
             WeaponManagerMediator.CreateInstance(this);
+            foreach (WeaponCommonProperties weapon in GetComponentsInChildren<WeaponCommonProperties>(true))
+            {
+                weapons[weapon.weaponName] = weapon;
+            }
+            weaponsThirdPerson = weapons;
         }
     }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace Ixnenor.MazeMilitia.Gameplaycode
 {
-	public class shell : MonoBehaviour
+	public class shell : ShellCasingBase
 	{
 		public Rigidbody thisRigidbody;
 

@@ -89,6 +89,12 @@ namespace torrelio.ui.mazemilitia
 			EnableInUi();
 		}
 
+		/// <summary>A molotov, pulse or grenade was used: the match screen shows the count left.</summary>
+		public void OnNonLauncherWeaponFired(string weaponName)
+		{
+			inGamePlayui.gunStatus.SetGunAmmoText();
+		}
+
 		/// <summary>Adds bought ammo to the weapon's count and saves it under Gamedata.ammoCount.</summary>
 		public void OnWeaponAmmoPurchased(string gunName, int count)
 		{

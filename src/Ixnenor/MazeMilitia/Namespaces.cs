@@ -1,0 +1,3 @@
+// The namespaces minigunThirdPerson and revolverThirdPerson import; nothing of theirs is used yet.
+namespace Ixnenor.MazeMilitia.Common { }
+namespace Ixnenor.MazeMilitia.Network { }
