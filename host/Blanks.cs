@@ -1,5 +1,6 @@
 // Fields of engine types that a scene would fill and the builder does not get blank objects of their type.
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -9,12 +10,15 @@ namespace Host
     {
         static readonly Assembly Engine = typeof(GameObject).Assembly;
 
+        /// <summary>Components whose empty fields the scene leaves empty on purpose (they find their objects themselves).</summary>
+        public static readonly HashSet<MonoBehaviour> LeftEmpty = new HashSet<MonoBehaviour>();
+
         /// <summary>Fills every scene object's unset engine-type fields; objects are made under the component's object.</summary>
         public static void Fill()
         {
             foreach (GameObject root in UnityEngine.Engine.Roots())
                 foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
-                    if (mb.GetType().Assembly != Engine) Fill(mb);
+                    if (mb.GetType().Assembly != Engine && !LeftEmpty.Contains(mb)) Fill(mb);
         }
 
         public static void Fill(MonoBehaviour mb)

@@ -36,7 +36,11 @@ namespace Host
                     case "show": return Show(words.Count > 1 ? words[1] : null);
                     case "notifications": return Notifications();
                     case "axis": CnControls.CnInputManager.SetAxis(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture)); Engine.RunFor(Time.deltaTime); return "axis " + words[1] + " " + words[2];
-                    case "key": CnControls.CnInputManager.SetButton(words[1], words[2] == "1"); Engine.RunFor(Time.deltaTime); return "key " + words[1] + " " + words[2];
+                    case "key":
+                        if (Enum.TryParse(words[1], out KeyCode key)) Input.SetKey(key, words[2] == "1");
+                        else CnControls.CnInputManager.SetButton(words[1], words[2] == "1");
+                        Engine.RunFor(Time.deltaTime);
+                        return "key " + words[1] + " " + words[2];
                     case "lan-send": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerSends(words[1], words[2]); Engine.RunFor(Time.deltaTime); return "sent " + words[2] + " from " + words[1];
                     case "lan-join": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerJoins(words[1]); Engine.RunFor(Time.deltaTime); return "joined " + words[1];
                     default: return "unknown command: " + words[0];

@@ -117,6 +117,15 @@ namespace Host
             up.climbingUp = true;
             up.climbUpTeleportPoint = top;
             Climb(tower, "ClimbDown", new Vector3(1.5f, 7f, 1.5f), new Vector3(1f, 2f, 1f)).climbDownTeleportPoint = foot;
+
+            // A clip of 30 rounds for the first weapon (the P26) lying in the maze.
+            GameObject clip = Object("AmmoClip", null, maze.gameObject);
+            clip.transform.localPosition = new Vector3(0f, 0.5f, -10f);
+            BoxCollider pickup = clip.AddComponent<BoxCollider>();
+            pickup.isTrigger = true;
+            TriggerClip ammo = clip.AddComponent<TriggerClip>();
+            ammo.ammo = 30;
+            Blanks.LeftEmpty.Add(ammo);
             return maze;
         }
 

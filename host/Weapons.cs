@@ -81,6 +81,7 @@ namespace Host
             inventory.weaponManager = weapons;
             inventory.aim = Panel(player.fpsCamera.gameObject, "Crosshair");
             (player.inputTrigger = player.gameObject.AddComponent<WeaponsInputTrigger>()).player = player;
+            player.gameObject.AddComponent<BasicInputExample>().playerManager = player;
             player.fpsCamera.gameObject.AddComponent<camerarotate>();
             IKTargetSetter ik = model.gameObject.AddComponent<IKTargetSetter>();
             ik.aimIk = model.aimIk;

@@ -125,5 +125,19 @@ namespace Tests
             Assert.False(flying.gameObject.activeSelf);
             Assert.Single(Object.FindObjectsOfType<explosionForce>());
         }
+
+        [Fact]
+        public void AClipPickedUpAddsItsRoundsToItsGunAndTheFKeyFires()
+        {
+            (PlayerManager player, PlayerManager bob) = Match();
+            WeaponCommonProperties gun = player.weaponManager.weapons["P26"];
+            player.transform.position = GameHost.Find(MatchManager.Instance.maze.name + "/AmmoClip").transform.position;
+            host.Execute("wait 0.2");
+            Assert.Equal(120, gun.TotalAmmo);
+
+            Press("F");
+            host.Execute("wait 0.2");
+            Assert.Equal(29, gun.CurrentAmmo);
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Engine stand-in for UnityEngine.Input and KeyCode: the keys and mouse buttons held (nothing presses them here);
+// Engine stand-in for UnityEngine.Input and KeyCode: the keys and mouse buttons held (the host and tests press them);
 // GetKeyDown is true only in the frame after the key went down.
 using System;
 using System.Collections.Generic;
@@ -34,6 +34,13 @@ namespace UnityEngine
         }
 
         public static bool GetKeyDown(KeyCode key) { return _wentDown.Contains(key); }
+
+        /// <summary>For the host and tests: a key pressed (true) or let go.</summary>
+        public static void SetKey(KeyCode key, bool down)
+        {
+            if (!down) _held.Remove(key);
+            else if (_held.Add(key)) _wentDown.Add(key);
+        }
 
         /// <summary>Button 0 is the left, 1 the right, 2 the middle button.</summary>
         public static bool GetMouseButton(int button)
