@@ -118,6 +118,31 @@ namespace Host
             up.climbUpTeleportPoint = top;
             Climb(tower, "ClimbDown", new Vector3(1.5f, 7f, 1.5f), new Vector3(1f, 2f, 1f)).climbDownTeleportPoint = foot;
 
+            // Along the north wall: a saw that hurts whoever touches it, the sea, and the gate to the target.
+            GameObject saw = Object("SawTrap", null, maze.gameObject);
+            saw.transform.localPosition = new Vector3(-10f, 1f, 24f);
+            BoxCollider blade = saw.AddComponent<BoxCollider>();
+            blade.isTrigger = true;
+            triggerdamage sawDamage = saw.AddComponent<triggerdamage>();
+            sawDamage.setOn = true;
+            sawDamage.damage = 20f;
+            sawDamage.owner = saw;
+            GameObject sea = Object("Sea", typeof(Sea), maze.gameObject);
+            sea.transform.localPosition = new Vector3(10f, 0.5f, 24f);
+            BoxCollider water = sea.AddComponent<BoxCollider>();
+            water.size = new Vector3(6f, 1f, 6f);
+            water.isTrigger = true;
+            GameObject gate = Object("Gate", null, maze.gameObject, typeof(bl_MiniMapItem));
+            gate.transform.localPosition = new Vector3(0f, 0f, 18f);
+            GateController controller = gate.AddComponent<GateController>();
+            controller.gateType = GateController.GateType.Simple;
+            controller.timeToOpen = 1f;
+            controller.gateDoors = Object("Doors", null, gate).transform;
+            controller.gateDoors.gameObject.tag = Constants.GateTag;
+            controller.gateDoors.localPosition = new Vector3(0f, 2f, 0f);
+            controller.gateDoors.gameObject.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 0.5f);
+            gate.AddComponent<MinimapMaGateNuBhavishya>();
+
             // A clip of 30 rounds for the first weapon (the P26) lying in the maze.
             GameObject clip = Object("AmmoClip", null, maze.gameObject);
             clip.transform.localPosition = new Vector3(0f, 0.5f, -10f);
@@ -187,6 +212,7 @@ namespace Host
             model.rightHandWeapons = Object("RightHandWeapons", null, model.gameObject).transform;
             model.rightHandWeapons.localPosition = new Vector3(0.3f, 1.4f, 0.7f);
             model.leftHandWeapons = Object("LeftHandWeapons", null, model.gameObject).transform;
+            Items(player, model);
             BoxCollider head = Add<BoxCollider>(model.rootBone.gameObject, "HeadBone");
             head.transform.localPosition = new Vector3(0f, 1.7f, 0f);
             head.size = new Vector3(0.3f, 0.3f, 0.3f);
@@ -217,6 +243,26 @@ namespace Host
             body.gunTarget = Object("GunTarget", null, arms).transform;
             body.gunTarget.localPosition = new Vector3(0f, -0.1f, 0.4f);
             body.aimTarget = Object("AimTarget", null, arms).transform;
+        }
+
+        /// <summary>
+        /// The model's worn items: a part for each item of the customisation catalogue (body parts with their inner
+        /// part), each in a plain material until the player's texture is put on; the config that keeps the worn ones.
+        /// </summary>
+        static void Items(PlayerManager player, ThirdPersonAnimationController model)
+        {
+            PlayerConfig config = player.playerConfig = model.gameObject.AddComponent<PlayerConfig>();
+            config.player = player;
+            config.meshcombiner = model.gameObject.AddComponent<SkinnedMeshCombiner>();
+            player.playerHighlighter = model.gameObject.AddComponent<PlayerHighlighter>();
+            foreach (PlayerCustomizableItem item in PlayerCustomizableItemsHolder.Instance.playerCustomizableItemList)
+            {
+                SkinnedMeshRenderer part = Add<SkinnedMeshRenderer>(model.gameObject, "Item" + item.itemId, false);
+                part.sharedMaterial = new Material { name = "plain" };
+                if (item.category == ItemCategory.body)
+                    Add<SkinnedMeshRenderer>(part.gameObject, "Inner").sharedMaterial = new Material { name = "plain" };
+                config.bodyItems.Add(new PlayerItem { item = part, texturePrefix = item.category + "_", itemId = item.itemId });
+            }
         }
 
         static CameraController Camera(GameObject parent, string name, CameraMode mode, Vector3 localPosition)

@@ -161,6 +161,9 @@ namespace Tests
         public void SticksMoveTurnAndTiltThePlayerAndWallsStopIt()
         {
             PlayerManager player = StartMatch();
+            // From the open south-west of the maze, where the walk east meets no wall before the east wall.
+            player.transform.position = new Vector3(-20f, 0f, -24f);
+            host.Execute("wait 0.1");
             Vector3 start = player.transform.position;
             Hold("CnVertical", 1f, 1f);
             host.Execute("wait 0.5");

@@ -251,5 +251,8 @@ namespace UnityEngine
         internal readonly Collider other;
 
         internal Collision(Collider other) { this.other = other; }
+
+        /// <summary>The object of the collider met.</summary>
+        public GameObject gameObject { get { return other.gameObject; } }
     }
 }

@@ -19,5 +19,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public Transform originalSource;
         public DamageType damageType;
         public int detectedAccessoryNo;
+        public byte sourceWeaponId = byte.MaxValue;   // The weapon that made the hit; none for a hazard.
     }
 }

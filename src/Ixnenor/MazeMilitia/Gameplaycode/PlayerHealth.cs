@@ -220,9 +220,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         }
 
-        /// <summary>The "Damage" message that shots and hazards send to a player's object.</summary>
+        /// <summary>
+        /// The "Damage" message that shots and hazards send to a player's object: the hit, less what
+        /// the player's item bonuses take off, is taken.
+        /// </summary>
         public void Damage(DamageParameters damageParameters)
         {
+            damageParameters.damage = playerManager.damageHandler.GetDamage(damageParameters);
             TakeDamage(damageParameters);
         }
 

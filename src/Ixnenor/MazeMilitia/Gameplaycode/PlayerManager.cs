@@ -27,7 +27,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public CameraController thirdPersonCamera;
         public GameObject playerBody;                   // The character model the others see.
         public bool isInTutorial;
+        public float respawnTime = 5f;                  // Seconds from death to the next life, outside a survival match.
 
+        public DamageHandler damageHandler = new DamageHandler();
+        public PlayerConfig playerConfig;
+        public PlayerHighlighter playerHighlighter;
+        public Action killedEnemy;
         public Action playerDied;
         public Action playerRespawned;
         public Action<float> verticalRotationReceived;   // The aim's pitch, in degrees.
@@ -82,6 +87,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         public void Initialization()
         {
+            playerConfig.Initialize();
             GameManager.Instance.SetLocalPlayer(!PhotonNetwork.inRoom);
         }
 
@@ -159,6 +165,40 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 SendDeathCount(playerMissionProgress.NoOfDeaths);
             }
             GameManager.Instance.CheckForNotification();
+            // A survival match has no second life: the last one standing may reach the target.
+            if (IsLocalPlayer() && GameModeManager.Instance.gameMode != GameMode.SurvivalMatch)
+            {
+                MainMenuManager.Instance.inGamePlayui.respawningUiPanel.EnableInUi();
+                this.InvokeActionCancelOnDestroy(RespawnPlayer, respawnTime);
+            }
+        }
+
+        /// <summary>The next life starts at a spawn point far from every player, with full health.</summary>
+        public void RespawnPlayer()
+        {
+            _isAlive = true;
+            myTransform.position = GameManager.Instance.GetSpawnPositionAt(GameManager.Instance.GetNextSpawnPositionOnRespawn());
+            playerHealth.OnPlayerSpawned();
+            playerId.OnPlayerSpawned();
+            if (playerRespawned != null)
+            {
+                playerRespawned();
+            }
+            if (IsLocalPlayer())
+            {
+                MainMenuManager.Instance.inGamePlayui.respawningUiPanel.DisableInUi();
+                GameManager.Instance.OnLocalPlayerRespawn();
+            }
+        }
+
+        /// <summary>A player the mode lets open the gate, once the match allows it, opens it by walking into it.</summary>
+        private void OnCollisionEnter(Collision collision)
+        {
+            if (IsLocalPlayer() && collision.gameObject.tag == Constants.GateTag
+                && playerAbilityParameters.CanPlayerOpenGate() && GameManager.Instance.IsPlayerAllowedToOpenGate())
+            {
+                collision.gameObject.GetComponentInParent<GateController>().OpenGate();
+            }
         }
 
         public void YouKilledEnemy(Transform victim, bool headshot)
@@ -168,6 +208,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             if (headshot)
             {
                 playerMissionProgress.NoOfHeadShots++;
+            }
+            if (killedEnemy != null)
+            {
+                killedEnemy();
             }
             if (IsLocalPlayer())
             {

@@ -59,6 +59,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     {
                         damage = damage * Mathf.Clamp01(1f - distance / radius),
                         originalSource = owner != null ? owner.transform : null,
+                        sourceWeaponId = sourceWeaponId,
                         damageType = DamageParameters.DamageType.bullet
                     });
                 }

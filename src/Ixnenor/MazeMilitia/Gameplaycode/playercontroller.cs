@@ -41,6 +41,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             }
         }
 
+        /// <summary>A speed bonus, in percent: 10 makes the player a tenth faster.</summary>
+        public void IncreaseSpeedBy(float percentage)
+        {
+            speed *= 1f + percentage / 100f;
+        }
+
         public bool IsGrounded()
         {
             return _isGrounded;

@@ -126,6 +126,16 @@ namespace torrelio.ui.mazemilitia
 			mainMenuUi.SetActive(showMainMenu);
 		}
 
+		public void IncreaseFragGrenadeUsageLimitBy(int count)
+		{
+			fragGrenadeUsageLimit += count;
+		}
+
+		public void IncreaseRemoterUsageLimitBy(int count)
+		{
+			remoterUsageLimit += count;
+		}
+
 		/// <summary>A match's grenade and remote C4 allowances, which the item perks raise, start again from the default.</summary>
 		public void ResetUsageLimits()
 		{

@@ -7,6 +7,11 @@ namespace torrelio.ui.mazemilitia
     /// </summary>
     public class RespawningUiPanel : MonoBehaviour
     {
+        public void EnableInUi()
+        {
+            gameObject.SetActive(true);
+        }
+
         public void DisableInUi()
         {
             gameObject.SetActive(false);

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Ixnenor.MazeMilitia.Gameplaycode
+{
+    public partial class UIBackgroundCameraController
+    {
+        private Vector3[] path1Points;     // The points of the first path's children, kept at Start.
+        private Vector3[] path2Points;
+    }
+}
