@@ -90,6 +90,28 @@ namespace Host
         }
 
         /// <summary>
+        /// The menu's background: a maze with a gate at its entrance, and the camera that runs in past the gate along
+        /// the first path's points, then circles the maze.
+        /// </summary>
+        static void Background(MainMenuManager menu)
+        {
+            GameObject centre = Object("BackgroundMaze");
+            centre.transform.position = new Vector3(0f, 0f, 200f);
+            GameObject gate = Object("Gate", null, centre);
+            GateController controller = gate.AddComponent<GateController>();
+            controller.timeToOpen = 2f;
+            controller.gateDoors = Object("Doors", null, gate).transform;
+            UIBackgroundCameraController camera = menu.backgroundCamera = Object("BackgroundCamera", typeof(Camera), centre).AddComponent<UIBackgroundCameraController>();
+            camera.transform.localPosition = new Vector3(0f, 5f, -30f);
+            camera.path1ParentTransform = Object("Path1", null, centre).transform;
+            camera.path2ParentTransform = Object("Path2", null, centre).transform;
+            foreach (Transform path in new[] { camera.path1ParentTransform, camera.path2ParentTransform })
+                for (int i = 0; i < 4; i++)
+                    Object("Point" + i, null, path.gameObject).transform.localPosition = new Vector3(i % 2 == 0 ? -5f : 5f, 5f, -30f + i * 10f);
+            camera.gateController = controller;
+        }
+
+        /// <summary>
         /// A maze: a floor and four walls as colliders, a wall across the middle, spawn points "1" to "8", and a watch
         /// tower whose foot takes a player up to its platform and whose platform edge takes it down.
         /// </summary>

@@ -176,6 +176,7 @@ namespace Host
             Button(menu.inGamePlayui.gameObject, "LeaveButton", menu.inGamePlayui.OnDisconnectButton);
             Button(menu.mainMenuUi, "StoreButton", Store(canvas, packs).EnableInUI);
             Customization(canvas, menu);
+            Background(menu);
             Button(menu.mainMenuUi, "CustomizeButton", () =>
             {
                 menu.mainMenuUi.SetActive(false);

@@ -146,5 +146,16 @@ namespace Tests
             Assert.False(PlayerPrefs.HasKey("syncSuccess"));
             Assert.True(GameHost.Find("MainMenuCanvas/MainMenuUi").activeSelf);
         }
+
+        [Fact]
+        public void TheMenuBackgroundCameraRunsInPastTheGateItOpens()
+        {
+            GameHost host = Run.ToMainMenu();
+            Transform camera = GameHost.Find("BackgroundMaze/BackgroundCamera").transform;
+            Vector3 start = camera.position;
+            host.Execute("wait 3");
+            Assert.Equal(270f, GameHost.Find("BackgroundMaze/Gate/Doors").transform.localEulerAngles.y, 1);
+            Assert.NotEqual(start, camera.position);
+        }
     }
 }

@@ -38,6 +38,7 @@ namespace torrelio.ui.mazemilitia
 		public ProfilePanel profilePanel;
 		public PlayerCustomization playerCustomization;
 		public UiCameraController uiCameraController;
+		public Ixnenor.MazeMilitia.Gameplaycode.UIBackgroundCameraController backgroundCamera;
 		public NewsFeedPanel newsFeedUiPanel;
 		public CratePanel cratePanelScript;
 		public BoostTimer propackTimer;
@@ -63,6 +64,12 @@ namespace torrelio.ui.mazemilitia
 		{
 			Instance = this;
 			gunSelectScript.InitWeaponData();
+		}
+
+		/// <summary>Behind the menu, the camera runs through the maze past its opening gate.</summary>
+		void Start()
+		{
+			backgroundCamera.StartCameraRun();
 		}
 
 		public void EnableInUi()
