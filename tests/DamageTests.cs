@@ -134,5 +134,43 @@ namespace Tests
             host.Execute("wait 2");
             Assert.Equal(0f, doors.localEulerAngles.y);
         }
+
+        [Fact]
+        public void EachPerkGivesItsValueAndHealthComesBackNoHigherThanItsMaximum()
+        {
+            (PlayerManager player, PlayerManager bob) = Match(alone: true);
+            PlayerHealth health = player.playerHealth;
+            DamageParameters Hit(int accessory = 1) => new DamageParameters { damage = 20f, detectedAccessoryNo = accessory };
+
+            new HealthIncreaseEffect().Initialize(player, 20f);
+            Assert.Equal(120f, health.maxHealth, 3);
+            new ArmourLifeIncreaseEffect().Initialize(player, 25f);
+            Assert.Equal(125f, health.maxKevlarHealth, 3);
+            new SpeedIncreaseEffect().Initialize(player, 10f);
+            Assert.Equal(5.5f, player.fpsController.speed, 3);
+            new ExtraMedkitEffect().Initialize(player, 1f);
+            new ExtraGrenadesEffect().Initialize(player, 2f);
+            new ExtraRemoterC4Effect().Initialize(player, 1f);
+            Assert.Equal((3, 4, 3), (torrelio.ui.mazemilitia.DataManager.Instance.medKitUsageLimit, MainMenuManager.Instance.fragGrenadeUsageLimit, MainMenuManager.Instance.remoterUsageLimit));
+
+            new DamageReductionEffect().Initialize(player, 10f);
+            Assert.Equal(18f, player.damageHandler.GetDamage(Hit()), 3);
+            new HeadshotDamageEffect().Initialize(player, 50f);
+            Assert.Equal(9f, player.damageHandler.GetDamage(Hit(DamageHandler.HeadAccessory)), 3);
+            new DamageReductionEffectAfterKill().Initialize(player, 50f, 5f);
+            Assert.Equal(18f, player.damageHandler.GetDamage(Hit()), 3);
+            player.YouKilledEnemy(player.transform, false);
+            Assert.Equal(9f, player.damageHandler.GetDamage(Hit()), 3);
+            host.Execute("wait 5.5");
+            Assert.Equal(18f, player.damageHandler.GetDamage(Hit()), 3);
+
+            health.Damage(Hit());
+            float hurt = health.Health;
+            new HealthIncreaseEffectAfterKill().Initialize(player, 10f);
+            player.YouKilledEnemy(player.transform, false);
+            Assert.Equal(hurt + 10f, health.Health, 0);
+            host.Execute("wait 30");
+            Assert.Equal(100f, health.Health);
+        }
     }
 }
