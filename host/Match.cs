@@ -173,7 +173,40 @@ namespace Host
             TriggerClip ammo = clip.AddComponent<TriggerClip>();
             ammo.ammo = 30;
             Blanks.LeftEmpty.Add(ammo);
+            Enemies(maze.gameObject);
             return maze;
+        }
+
+        /// <summary>
+        /// An enemy patrolling four way points in the north-west corner, out of the way between spawn points: it sees a player
+        /// within 6 m and its field of view, chases and fires small rockets, and dies of the players' rockets.
+        /// </summary>
+        static void Enemies(GameObject maze)
+        {
+            EnemyManager manager = Object("Enemies", typeof(EnemyManager), maze).GetComponent<EnemyManager>();
+            manager.wayPoints = Object("WayPoints", null, manager.gameObject).transform;
+            foreach (Vector3 point in new[] { new Vector3(-26f, 1f, 26f), new Vector3(-22f, 1f, 26f), new Vector3(-22f, 1f, 22f), new Vector3(-26f, 1f, 22f) })
+                Object("Point", null, manager.wayPoints.gameObject).transform.localPosition = point;
+            GameObject enemy = Panel(manager.gameObject, "Enemy");
+            enemy.transform.localPosition = new Vector3(-26f, 1f, 26f);
+            SphereCollider range = enemy.AddComponent<SphereCollider>();
+            range.isTrigger = true;
+            range.radius = 6f;
+            enemy.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            EnemySight sight = enemy.AddComponent<EnemySight>();
+            EnemyAI ai = enemy.AddComponent<EnemyAI>();
+            Wire(sight, ai);
+            EnemyHealth health = enemy.AddComponent<EnemyHealth>();
+            health.trigger = enemy.AddComponent<BoxCollider>();
+            health.trigger.isTrigger = true;
+            ai.gun = Add<BasicLauncherWeapon>(enemy, "Gun");
+            ai.gun.muzzle = Object("Muzzle", null, ai.gun.gameObject).transform;
+            ai.gun.muzzle.localPosition = new Vector3(0f, 0f, 1f);
+            ai.gun.bullet = Projectile<rocket>("EnemyRocket");
+            rocket bullet = ai.gun.bullet.GetComponent<rocket>();
+            bullet.damage = 5f;
+            bullet.radiusOfEffect = 1f;
+            enemy.SetActive(true);
         }
 
         static void Block(GameObject parent, string name, Vector3 localPosition, Vector3 size)
@@ -209,6 +242,7 @@ namespace Host
             (player.playerDetector = root.AddComponent<PlayerDetector>()).player = player;
             (player.animationController = root.AddComponent<PlayerAnimationController>()).playerManager = player;
             player.playerBoneColliderManager = root.AddComponent<PlayerBoneColliderManager>();
+            player.gamePlayEventSync = root.AddComponent<GamePlayEventSync>();
             playercontroller controller = player.playercontroller = root.AddComponent<playercontroller>();
             controller.player = player;
             controller.body = root.AddComponent<Rigidbody>();

@@ -159,8 +159,13 @@ namespace Host
             menu.inGamePlayui = Add<InGamePlayUI>(canvas, "InGamePlayUI", false);
             menu.inGamePlayui.gunStatus = Add<GunStatus>(menu.inGamePlayui.gameObject, "GunStatus");
             menu.inGamePlayui.respawningUiPanel = Add<RespawningUiPanel>(menu.inGamePlayui.gameObject, "RespawningUiPanel", false);
+            InGameEvents events = Add<InGameEvents>(menu.inGamePlayui.gameObject, "InGameEvents");
+            events.inGamePlayEvents = Panel(events.gameObject, "Banner");
+            events.inGamePlayEventImage = Add<Image>(events.inGamePlayEvents, "Image");
+            Add<Text>(events.inGamePlayEventImage.gameObject, "Name");
             menu.inGameRespawn = Add<InGameRespawn>(canvas, "InGameRespawn", false);
-            menu.scoreboardPanel = Panel(canvas, "ScoreboardPanel");
+            menu.scoreboardPanel = Scoreboard(canvas);
+            menu.globalRank = Add<GlobalRank>(canvas, "GlobalRank", false);
 
             menu.mainMenuUi = Panel(canvas, "MainMenuUi", true);
             menu.gunSelectScript = Armory(canvas);
@@ -216,6 +221,27 @@ namespace Host
         }
 
         /// <summary>The news feed: four slides with their dots, the offer list and the offer item prefab.</summary>
+        /// <summary>The end-of-round scoreboard: a row for each player, the rewards, the 2x bonus, Play Again and its reminder.</summary>
+        static ScoreboardPanel Scoreboard(GameObject canvas)
+        {
+            ScoreboardPanel board = Add<ScoreboardPanel>(canvas, "ScoreboardPanel", false);
+            board.containerTransform = Add<RectTransform>(board.gameObject, "Players");
+            board.scoreboardPlayerPrefab = Object("ScoreboardPlayer").AddComponent<ScoreboardPlayer>();
+            Blanks.Fill(board.scoreboardPlayerPrefab);
+            Engine.MakeAsset(board.scoreboardPlayerPrefab.gameObject);
+            board.animations = new[] { Add<FlashAnimation>(board.gameObject, "RewardXp"), Add<FlashAnimation>(board.gameObject, "RewardGold"), Add<FlashAnimation>(board.gameObject, "RewardCash") };
+            board.playAgainButton = Button(board.gameObject, "PlayAgainButton", board.PlayAgainButtonClicked);
+            board.twoXClaimButton = Button(board.gameObject, "TwoXClaimButton", board.OnX2ClaimButtonClicked);
+            board.gameRestartText = Add<Text>(Panel(board.gameObject, "GameRestart"), "Text");
+            DidNotClaimBonusPopup popup = board.didNotClaimBonusPopup = Add<DidNotClaimBonusPopup>(board.gameObject, "DidNotClaimBonusPopup", false);
+            popup.opportunityPopup = Panel(popup.gameObject, "OpportunityPopup");
+            Button(popup.opportunityPopup, "Claim2xButton", popup.OnClaim2xButtonClicked);
+            Button(popup.opportunityPopup, "LeaveButton", popup.OnLeaveButtonClick);
+            popup.afterClaimBonusPopup = Panel(popup.gameObject, "AfterClaimBonusPopup");
+            Button(popup.afterClaimBonusPopup, "CloseButton", popup.OnCloseButtonClick);
+            return board;
+        }
+
         static NewsFeedPanel NewsFeed(GameObject canvas)
         {
             NewsFeedPanel news = Add<NewsFeedPanel>(canvas, "NewsFeedPanel", false);

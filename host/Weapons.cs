@@ -87,6 +87,7 @@ namespace Host
             ik.aimIk = model.aimIk;
             ik.aimTransform = model.aimTargets;
             GameObject rocket = Projectile<rocket>("Rocket"), grenade = Projectile<grenade>("Grenade");
+            rocket.tag = Constants.PlayerBullet;
 
             List<Component> scripts = new List<Component>();
             foreach (WeaponUpgradeData gun in WeaponUpgradeDataHolder.Instance.weaponUpgradeDataList)

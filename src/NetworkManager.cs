@@ -30,6 +30,12 @@ public class NetworkManager : MonoBehaviour
         PhotonNetwork.LeaveRoom();
     }
 
+    /// <summary>Leaves the room for the master server.</summary>
+    public void LeaveRoom()
+    {
+        PhotonNetwork.LeaveRoom();
+    }
+
     /// <summary>Leaves the room and the Photon server.</summary>
     public void DisconnectPhoton()
     {

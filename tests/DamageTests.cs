@@ -10,10 +10,10 @@ namespace Tests
 {
     public class DamageTests
     {
-        static GameHost host;
+        internal static GameHost host;
 
         /// <summary>A LAN match in that mode hosted here, the save data made ready first, with Bob from another device unless alone.</summary>
-        static (PlayerManager player, PlayerManager bob) Match(string mode = "DeathMatch", System.Action<GameData> save = null, bool alone = false)
+        internal static (PlayerManager player, PlayerManager bob) Match(string mode = "DeathMatch", System.Action<GameData> save = null, bool alone = false)
         {
             host = Run.ToMainMenu();
             save?.Invoke(torrelio.ui.mazemilitia.DataManager.Instance.Gamedata);
@@ -28,11 +28,14 @@ namespace Tests
                 return (player, null);
             host.Execute("lan-join Bob");
             host.Execute("wait 2");
-            return (player, MatchManager.Instance.playerList.Values.Single(p => p != player));
+            PlayerManager bob = MatchManager.Instance.playerList.Values.Single(p => p != player);
+            // Near enough that the gun's spread cannot miss.
+            bob.transform.position = player.transform.position + new Vector3(3f, 0f, 3f);
+            return (player, bob);
         }
 
         /// <summary>Bob, turned to the local player, fires that many shots, a tenth of a second apart.</summary>
-        static void BobFires(PlayerManager bob, PlayerManager at, int shots)
+        internal static void BobFires(PlayerManager bob, PlayerManager at, int shots)
         {
             for (int i = 0; i < shots; i++)
             {

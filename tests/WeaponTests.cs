@@ -27,7 +27,10 @@ namespace Tests
             host.Execute("lan-join Bob");
             host.Execute("wait 2");
             PlayerManager player = MatchManager.Instance.LocalPlayer;
-            return (player, MatchManager.Instance.playerList.Values.Single(p => p != player));
+            PlayerManager bob = MatchManager.Instance.playerList.Values.Single(p => p != player);
+            // Near enough that the gun's spread cannot miss.
+            bob.transform.position = player.transform.position + new Vector3(3f, 0f, 3f);
+            return (player, bob);
         }
 
         static void Press(string button, float seconds = 0f)

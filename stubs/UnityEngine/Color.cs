@@ -31,6 +31,7 @@ namespace UnityEngine
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
+        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
         public override bool Equals(object other) { return other is Color c && Equals(c); }
         public bool Equals(Color other) { return r == other.r && g == other.g && b == other.b && a == other.a; }

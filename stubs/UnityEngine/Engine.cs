@@ -296,10 +296,21 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(AnyInstance | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsNotSerialized || f.IsInitOnly && t.Assembly != StubAssembly) continue;
-                    if (t.Assembly != StubAssembly && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (t.Assembly != StubAssembly && (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || !Serialised(f.GetValue(from)))) continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }
             }
+        }
+
+        /// <summary>
+        /// Whether Unity would serialise a script's field holding this value: not a dictionary, nor an instance of a
+        /// class without [Serializable] (the copy keeps its own initial value of such a field, as a Unity clone does).
+        /// </summary>
+        static bool Serialised(object value)
+        {
+            if (value == null || value is IDictionary) return value == null;
+            Type type = value.GetType();
+            return type.IsValueType || value is string || value is Object || value is Delegate || value is IList || type.IsSerializable || value is Events.UnityEvent;
         }
 
         static object CopyValue(object value, Dictionary<object, object> map)

@@ -13,7 +13,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         void OnCameraModeChanged()
         {
-            SetOutlineWidth(CameraManager.Instance.cameraMode == eCAMERAMODE.ORTHOGRAHPIC ? DataManager.Instance.remoterOutlineOrhoSize : DataManager.Instance.remoterOutlinePerspecSize);
+            SetOutlineWidth(CameraManager.Instance.cameraMode == CameraMode.TopView ? DataManager.Instance.remoterOutlineOrhoSize : DataManager.Instance.remoterOutlinePerspecSize);
         }
 
         void SetOutlineWidth(float width)

@@ -9,5 +9,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     public class PlayerHighlighter : MonoBehaviour
     {
         public List<SkinnedMeshRenderer> skinnedMeshes = new List<SkinnedMeshRenderer>();
+        public bool visible;    // Seen by the local player's camera.
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using torrelio.ui.mazemilitia;
@@ -32,6 +34,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public DamageHandler damageHandler = new DamageHandler();
         public PlayerConfig playerConfig;
         public PlayerHighlighter playerHighlighter;
+        public bl_MiniMapItem miniMapItem;
+        public GamePlayEventSync gamePlayEventSync;
+        /// <summary>The players the local player's camera sees now: the ones its auto fire may aim at.</summary>
+        public readonly HashSet<GameObject> visiblePlayers = new HashSet<GameObject>();
         public Action killedEnemy;
         public Action playerDied;
         public Action playerRespawned;
@@ -45,6 +51,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         [SerializeField]
         private bool _isAi;
         private bool _isAlive = true;
+        private int _killStreak;    // Kills since the last death, this round.
 
         public PlayerManagerMediator Mediator { get; set; }
 
@@ -68,6 +75,25 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public bool IsLocalPlayer()
         {
             return Mediator.IsLocalPlayer();
+        }
+
+        /// <summary>The player's body is not shown.</summary>
+        public bool isPlayerHidden
+        {
+            get { return !playerBody.activeSelf; }
+        }
+
+        /// <summary>Another player came into the camera's sight (or left it).</summary>
+        public void PlayerVisible(GameObject player, bool visible)
+        {
+            if (visible)
+            {
+                visiblePlayers.Add(player);
+            }
+            else
+            {
+                visiblePlayers.Remove(player);
+            }
         }
 
         public bool IsAlive()
@@ -151,6 +177,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public void MakePlayerDead(bool headshot)
         {
             _isAlive = false;
+            _killStreak = 0;
             playerMissionProgress.NoOfDeaths++;
             playerRoundProgress.NoOfDeaths++;
             playerId.OnPlayerDied();
@@ -213,8 +240,19 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 killedEnemy();
             }
+            // A streak of two kills or more without dying is an award (double kill and up).
+            gamePlayEventSync.EventKillSet(++_killStreak);
             if (IsLocalPlayer())
             {
+                if (GameManager.Instance.playerList.Values.Sum(p => p.playerRoundProgress.NoOfKills) == 1)
+                {
+                    InGameEvents.Instance.FirstBloodEventCall();
+                }
+                if (headshot)
+                {
+                    InGameEvents.Instance.HeadShotKillEventCall();
+                }
+                InGameEvents.Instance.EventKill = _killStreak;
                 DataManager.Instance.Gamedata.Kills++;
                 weaponManager.currentWeapon.UpdateKillCounter();
                 SendKillCount(playerMissionProgress.NoOfKills);
@@ -258,6 +296,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public void OnGameRestart()
         {
             _isAlive = true;
+            _killStreak = 0;
             playerRoundProgress = new PlayerProgress();
         }
 

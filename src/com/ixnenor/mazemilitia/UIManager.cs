@@ -19,5 +19,11 @@ namespace com.ixnenor.mazemilitia
         {
             Instance = this;
         }
+
+        /// <summary>Counts seconds down to zero, telling onTick the time left each frame, then runs onCompleted.</summary>
+        public LTDescr StartCountDown(float seconds, System.Action<float> onTick, System.Action onCompleted)
+        {
+            return LeanTween.value(gameObject, seconds, 0f, seconds).setOnUpdate(onTick).setOnComplete(onCompleted);
+        }
     }
 }

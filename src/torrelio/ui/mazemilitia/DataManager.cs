@@ -67,6 +67,28 @@ namespace torrelio.ui.mazemilitia
 		/// <summary>The LAN maps, numbered 1 to totalMaps; the ones a survival match skips.</summary>
 		public int totalMaps = 12;
 		public List<int> notAllowedMapInSurvival = new List<int>();
+		/// <summary>Seconds the scoreboard shows before the next round, and before a quick-play room offers Play Again.</summary>
+		public float timeToWaitAfterRoundLimitReached = 15f;
+		public float timeToWaitScoreToBonusLimitReached = 10f;
+		/// <summary>The remote bomb's outline width seen from the top and in the other camera modes.</summary>
+		public float remoterOutlineOrhoSize = 0.02f;
+		public float remoterOutlinePerspecSize = 0.005f;
+
+		[Header("Round rewards")]
+		/// <summary>XP, gold and cash for a won round, for second and third place, and for any other round.</summary>
+		public int victoryXp = 300, victoryGold = 30, victoryCash = 1500;
+		public int runnerUpXp = 200, runnerUpGold = 20, runnerUpCash = 1000;
+		public int secondRunnerUpXp = 150, secondRunnerUpGold = 15, secondRunnerUpCash = 750;
+		public int roundXp = 100, roundGold = 10, roundCash = 500;
+		/// <summary>The XP that level n needs to reach level n + 1, for the levels 0 to 50.</summary>
+		public List<int> requiredXpForLevelUp = Enumerable.Range(1, 51).Select(level => level * 1000).ToList();
+
+		/// <summary>The global rank the rank panel showed last.</summary>
+		public int LastGlobalRank
+		{
+			get { return LoadData<int>("LastGlobalRank"); }
+			set { SaveData(value, "LastGlobalRank"); }
+		}
 
 		/// <summary>The save data, read from the store on first use.</summary>
 		public GameData Gamedata

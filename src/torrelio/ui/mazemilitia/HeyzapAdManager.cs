@@ -22,12 +22,39 @@ namespace torrelio.ui.mazemilitia
 			Instance = this;
 			DontDestroyOnLoad(gameObject);
 			HZIncentivizedAd.SetDisplayListener(OnIncentivizedAdStateChanged);
+			HZInterstitialAd.SetDisplayListener(OnInterstitialAdStateChanged);
+		}
+
+		public bool IsRewardVideoAvailable()
+		{
+			return HZIncentivizedAd.IsAvailable("default");
+		}
+
+		public bool IsInterstitialAvailable()
+		{
+			return HZInterstitialAd.IsAvailable("default");
+		}
+
+		/// <summary>Shows an interstitial for the placement and runs onClosed once it is closed; runs onNotAvailable instead when there is none.</summary>
+		public void ViewInterstitialAd(Action onClosed, Action onNotAvailable = null, bool isRewardForStore = true, string placement = "default")
+		{
+			View(HZInterstitialAd.IsAvailable, HZInterstitialAd.Show, onClosed, onNotAvailable, isRewardForStore, placement);
+		}
+
+		private void OnInterstitialAdStateChanged(string state, string tag)
+		{
+			OnIncentivizedAdStateChanged(state == "hide" ? "incentivized_result_complete" : state, tag);
 		}
 
 		/// <summary>Shows a rewarded video for the placement; runs onNotAvailable instead when there is none.</summary>
 		public void ViewRewardBasedVideo(Action onRewarded, Action onNotAvailable = null, bool isRewardForStore = true, string placement = "default")
 		{
-			if (!HZIncentivizedAd.IsAvailable(placement))
+			View(HZIncentivizedAd.IsAvailable, HZIncentivizedAd.Show, onRewarded, onNotAvailable, isRewardForStore, placement);
+		}
+
+		private void View(Func<string, bool> isAvailable, Action<string> show, Action onRewarded, Action onNotAvailable, bool isRewardForStore, string placement)
+		{
+			if (!isAvailable(placement))
 			{
 				if (onNotAvailable != null)
 					onNotAvailable();
@@ -35,7 +62,7 @@ namespace torrelio.ui.mazemilitia
 			}
 			_onRewarded = onRewarded;
 			_isRewardForStore = isRewardForStore;
-			HZIncentivizedAd.Show(placement);
+			show(placement);
 		}
 
 		private void OnIncentivizedAdStateChanged(string state, string tag)

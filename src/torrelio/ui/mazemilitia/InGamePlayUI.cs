@@ -55,6 +55,13 @@ namespace torrelio.ui.mazemilitia
             }
         }
 
+        /// <summary>Leaving from the unclaimed-bonus popup: the bonus is given up, and the player leaves as Play Again does.</summary>
+        public void OnDisconnectFromDidNotClaim()
+        {
+            MainMenuManager.Instance.scoreboardPanel.didNotClaimBonus = false;
+            MainMenuManager.Instance.scoreboardPanel.PlayAgainButtonClicked();
+        }
+
         public void StopRoundTimeCountDown()
         {
             Timing.KillCoroutines(_roundTimer);
@@ -150,6 +157,48 @@ namespace torrelio.ui.mazemilitia
             damageIndicator.SetActive(true);
             yield return Timing.WaitForSeconds(DamageIndicatorTime);
             damageIndicator.SetActive(false);
+        }
+
+        private void OnEnable()
+        {
+            GameManager.Instance.winMission += OnRoundEnded;
+        }
+
+        private void OnDisable()
+        {
+            if (GameManager.Instance)
+            {
+                GameManager.Instance.winMission -= OnRoundEnded;
+            }
+            DataManager.Instance.Gamedata.DeRegisterDataValueChangedEvent(MainMenuManager.Instance.scoreboardPanel.ValueChanged);
+        }
+
+        /// <summary>
+        /// The round is over: the scoreboard shows the result, credits the rewards and counts down
+        /// to the next round; in a quick-play room the player's new global rank shows first.
+        /// </summary>
+        private void OnRoundEnded(bool won)
+        {
+            ScoreboardPanel scoreboard = MainMenuManager.Instance.scoreboardPanel;
+            scoreboard.IsGameVictory = won;
+            Action showScoreboard = () =>
+            {
+                // The rewards credited as it opens count the cash and gold up.
+                DataManager.Instance.Gamedata.DeRegisterDataValueChangedEvent(scoreboard.ValueChanged);
+                DataManager.Instance.Gamedata.RegisterDataValueChangedEvent(scoreboard.ValueChanged);
+                scoreboard.gameObject.SetActive(true);
+                scoreboard.CheckAdAvailable();
+                scoreboard.StartRestartCountDown();
+            };
+            if (PhotonNetwork.connected && NetworkManager.Instance.IsQuickJoin)
+            {
+                MainMenuManager.Instance.globalRank.postRankPanelAction = showScoreboard;
+                MainMenuManager.Instance.globalRank.EnableInUi();
+            }
+            else
+            {
+                showScoreboard();
+            }
         }
 
         /// <summary>

@@ -49,7 +49,8 @@ namespace torrelio.ui.mazemilitia
 		[Header("In match")]
 		public InGamePlayUI inGamePlayui;
 		public InGameRespawn inGameRespawn;
-		public GameObject scoreboardPanel;
+		public ScoreboardPanel scoreboardPanel;
+		public GlobalRank globalRank;
 
 		/// <summary>What the back button does next; null when it does nothing.</summary>
 		public Action backButtonDelegate;

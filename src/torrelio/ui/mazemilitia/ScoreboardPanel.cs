@@ -14,6 +14,7 @@ using Utility = Ixnenor.MazeMilitia.Gameplaycode.Utility;
 using Debug = UnityEngine.Debug;
 using ScoreboardPlayer = Ixnenor.MazeMilitia.Gameplaycode.ScoreboardPlayer;
 using GamePlayEventSync = Ixnenor.MazeMilitia.Gameplaycode.GamePlayEventSync;
+using GameManager = Ixnenor.MazeMilitia.Gameplaycode.GameManager;
 
 namespace torrelio.ui.mazemilitia
 {

@@ -26,6 +26,18 @@ namespace torrelio.ui.mazemilitia
 			StartCoroutine(FadeInOut(fadeIn, fadeOut, onStart, onCovered, onDone));
 		}
 
+		/// <summary>Covers the screen over time seconds and runs onCovered; it stays covered until Fadeout.</summary>
+		public void FadeIn(float time, Action onStart = null, Action onCovered = null)
+		{
+			StartCoroutine(Cover(time, onStart, onCovered));
+		}
+
+		/// <summary>Uncovers the screen over time seconds.</summary>
+		public void Fadeout(float time = 0.5f)
+		{
+			StartCoroutine(Uncover(time));
+		}
+
 		private IEnumerator FadeInOut(float fadeIn, float fadeOut, Action onStart, Action onCovered, Action onDone)
 		{
 			fadeGroup.blocksRaycasts = true;
@@ -38,6 +50,22 @@ namespace torrelio.ui.mazemilitia
 			fadeGroup.blocksRaycasts = false;
 			if (onDone != null)
 				onDone();
+		}
+
+		private IEnumerator Cover(float time, Action onStart, Action onCovered)
+		{
+			fadeGroup.blocksRaycasts = true;
+			if (onStart != null)
+				onStart();
+			yield return StartCoroutine(Fade(fadeGroup.alpha, 1f, time));
+			if (onCovered != null)
+				onCovered();
+		}
+
+		private IEnumerator Uncover(float time)
+		{
+			yield return StartCoroutine(Fade(fadeGroup.alpha, 0f, time));
+			fadeGroup.blocksRaycasts = false;
 		}
 
 		private IEnumerator Fade(float from, float to, float duration)
