@@ -83,6 +83,9 @@ namespace Host
             topView.camera2D = topView.gameObject.AddComponent<Camera>();
             topView.transform.position = new Vector3(0f, topView.topViewCameraHeight, 0f);
             topView.transform.eulerAngles = new Vector3(90f, 0f, 0f);
+            match.minimap = Object("Minimap").AddComponent<bl_MiniMap>();
+            Object("MinimapCamera", typeof(Camera), match.minimap.gameObject).transform.localEulerAngles = new Vector3(90f, 0f, 0f);
+            match.minimap.gameObject.AddComponent<MinimapCameraController>();
             CameraManager cameras = Object("CameraManager").AddComponent<CameraManager>();
             cameras.playerCamera2D = topView;
             Object("AudioListener").AddComponent<AudioListenerInstance>();
@@ -269,6 +272,10 @@ namespace Host
             model.rightHandWeapons.localPosition = new Vector3(0.3f, 1.4f, 0.7f);
             model.leftHandWeapons = Object("LeftHandWeapons", null, model.gameObject).transform;
             Items(player, model);
+            RendererVisibilityManager visibility = root.AddComponent<RendererVisibilityManager>();
+            (visibility.animator, visibility.aimik, visibility.player) = (model.animator, model.aimIk, player);
+            player.miniMapItem = root.AddComponent<bl_MiniMapItem>();
+            Wire(root.AddComponent<MinimapsItemsController>(), player);
             BoxCollider head = Add<BoxCollider>(model.rootBone.gameObject, "HeadBone");
             head.transform.localPosition = new Vector3(0f, 1.7f, 0f);
             head.size = new Vector3(0.3f, 0.3f, 0.3f);

@@ -78,5 +78,25 @@ namespace Tests
             Assert.False(GameHost.Find(Board + "TwoXClaimButton").activeSelf);
             Assert.False(MainMenuManager.Instance.scoreboardPanel.didNotClaimBonus);
         }
+
+        [Fact]
+        public void TheLocalPlayersKillsShowFirstBloodHeadShotAndStreakBannersOneAfterAnother()
+        {
+            (PlayerManager player, PlayerManager bob) = DamageTests.Match();
+            const string Banner = "MainMenuCanvas/InGamePlayUI/InGameEvents/Banner";
+            player.YouKilledEnemy(bob.transform, true);
+            player.YouKilledEnemy(bob.transform, false);
+            DamageTests.host.Execute("wait 0.1");
+            Assert.Equal("FIRST BLOOD", Text(Banner + "/Image/Name"));
+            Assert.Equal(new[] { "Head Shot", "Double Kill" }, InGameEvents.Instance.eventList);
+            Assert.Equal(1, player.gamePlayEventSync.NoOfDoubleKill);
+            DamageTests.host.Execute("wait 3");
+            Assert.Equal("HEAD SHOT", Text(Banner + "/Image/Name"));
+
+            // A death ends the streak.
+            player.MakePlayerDead(false);
+            player.YouKilledEnemy(bob.transform, false);
+            Assert.Equal((1, 0), (player.gamePlayEventSync.NoOfDoubleKill, player.gamePlayEventSync.NoOfTripleKill));
+        }
     }
 }

@@ -83,6 +83,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 			// Restart and camera events in the first 2 s are not received.
 			GameManager.gameRestart += OnGameRestart;
 			GameManager.cameraModeChanged += OnCameraModeChanged;
+			EnableMinimapItemController();
 		}
 
 		private void OnDestroy() {

@@ -1,0 +1,67 @@
+using Host;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using UnityEngine;
+using Xunit;
+using MatchManager = Ixnenor.MazeMilitia.Gameplaycode.GameManager;
+
+namespace Tests
+{
+    public class EnemyTests
+    {
+        [Fact]
+        public void TheMinimapFollowsThePlayerMarksPlayersNearbyAndAHiddenBodyIsNotAnimated()
+        {
+            (PlayerManager player, PlayerManager bob) = DamageTests.Match();
+            DamageTests.host.Execute("wait 3");
+            Assert.Equal(player.transform.position + Vector3.up * MatchManager.Instance.minimap.height, MatchManager.Instance.minimap.transform.position);
+            Assert.True(bob.miniMapItem.enabled);
+            Assert.True(player.thirdPersonAnimationController.animator.enabled);
+
+            bob.transform.position = player.transform.position + new Vector3(20f, 0f, 0f);
+            player.playerBody.SetActive(false);
+            DamageTests.host.Execute("wait 1.1");
+            Assert.False(bob.miniMapItem.enabled);
+            Assert.False(player.thirdPersonAnimationController.animator.enabled);
+        }
+
+        [Fact]
+        public void TheEnemySeesAPlayerOnlyInItsRangeAndFieldOfViewFiresAtItAndDiesOfThePlayersRockets()
+        {
+            (PlayerManager player, PlayerManager _) = DamageTests.Match(alone: true);
+            GameObject enemy = GameHost.Find(MatchManager.Instance.maze.name + "/Enemies/Enemy");
+            EnemySight sight = enemy.GetComponent<EnemySight>();
+            EnemyAI ai = enemy.GetComponent<EnemyAI>();
+            Vector3 start = enemy.transform.position;
+            DamageTests.host.Execute("wait 2");
+            Assert.NotEqual(start, enemy.transform.position);
+            Assert.False(sight.playerInRange);
+
+            // Behind it, within range: in range, not in sight.
+            ai.enabled = false;
+            player.transform.position = enemy.transform.position - enemy.transform.forward * 3f - Vector3.up;
+            DamageTests.host.Execute("wait 0.2");
+            Assert.True(sight.playerInRange);
+            Assert.False(sight.playerInSight);
+
+            // In front of it: seen, shot at.
+            ai.enabled = true;
+            player.transform.position = enemy.transform.position + enemy.transform.forward * 3f - Vector3.up;
+            DamageTests.host.Execute("wait 1");
+            Assert.True(sight.playerInSight);
+            Assert.True(ai.gun.currentAmmo < ai.gun.clipSize);
+            Assert.True(player.playerHealth.Health < 100f);
+
+            // A player's rocket passing through it, then enough damage to kill it.
+            EnemyHealth health = enemy.GetComponent<EnemyHealth>();
+            GameObject rocket = new GameObject("Rocket");
+            rocket.tag = Constants.PlayerBullet;
+            rocket.AddComponent<SphereCollider>().radius = 0.1f;
+            rocket.transform.position = enemy.transform.position;
+            DamageTests.host.Execute("wait 0.1");
+            // It is inside both of the enemy's triggers, its range and its body: two hits.
+            Assert.Equal(90f, health.Health);
+            health.TakeDamage(90f);
+            Assert.False(enemy.activeSelf);
+        }
+    }
+}
