@@ -43,7 +43,8 @@ namespace Host
                 GameObject.Find("ScreenFader").GetComponent<CanvasGroup>();
 
             Object("GameModeManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameModeManager>();
-            Object("AWSManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.AWSManager>().identityPoolID = "us-east-2:game";
+            GameObject aws = Object("AWSManager", typeof(Ixnenor.MazeMilitia.Gameplaycode.AWSCognitoDatabaseManager));
+            aws.AddComponent<Ixnenor.MazeMilitia.Gameplaycode.AWSManager>().identityPoolID = "us-east-2:game";
             Object("SendToDB").AddComponent<com.ixnenor.mazemilitia.SendToDB>();
             Object("Server").AddComponent<com.ixnenor.mazemilitia.Server>();
             Object("MyFB").AddComponent<com.ixnenor.mazemilitia.MyFB>();

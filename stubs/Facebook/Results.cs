@@ -1,5 +1,5 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): the result types its callbacks receive, the access token
-// (none, the device is signed out) and the graph request methods.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): the result types its callbacks receive, the signed-in
+// user's access token and the graph request methods.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -34,25 +34,34 @@ namespace Facebook.Unity
     {
     }
 
-    /// <summary>The signed-in user's token; null while signed out, and nobody signs in here.</summary>
+    /// <summary>The signed-in user's token; null while signed out. The same user always gets the same token here.</summary>
     public class AccessToken
     {
-        public static AccessToken CurrentAccessToken { get; }
+        public static AccessToken CurrentAccessToken { get; internal set; }
 
         public string UserId { get; }
         public string TokenString { get; }
+        internal string Name { get; }
 
-        AccessToken()
+        internal AccessToken(string userId, string name)
         {
+            UserId = userId;
+            Name = name;
+            TokenString = "token-" + userId;
         }
     }
 
-    /// <summary>One answer: a cancelled dialog, or an error. No picture comes, so Texture stays null.</summary>
+    /// <summary>One answer: a cancelled dialog, an error, or what was asked for (a picture as a blank texture).</summary>
     class Result : ILoginResult, IGraphResult, IAppRequestResult
     {
         public string Error { get; private set; }
         public IDictionary<string, object> ResultDictionary { get; private set; }
-        public Texture2D Texture { get; }
+        public Texture2D Texture { get; private set; }
+
+        internal static Result Success(IDictionary<string, object> values, Texture2D texture = null)
+        {
+            return new Result { ResultDictionary = values, Texture = texture };
+        }
 
         internal static Result Cancel()
         {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Facebook.Unity;
 using Ixnenor.MazeMilitia.Gameplaycode;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace com.ixnenor.mazemilitia
 {
@@ -26,8 +27,25 @@ namespace com.ixnenor.mazemilitia
         void OnInitComplete()
         {
             FB.ActivateApp();
-            // A Facebook session kept from an earlier start goes straight to the cloud save.
-            LoginTOAWSCognito(false);
+            // A Facebook session kept from an earlier start goes to the cloud save once the main
+            // menu, which shows the result, is up.
+            if (torrelio.ui.mazemilitia.MainMenuManager.Instance)
+            {
+                LoginTOAWSCognito(false);
+            }
+            else
+            {
+                SceneManager.sceneLoaded += OnMainMenuLoaded;
+            }
+        }
+
+        void OnMainMenuLoaded(Scene scene, LoadSceneMode mode)
+        {
+            if (scene.name == Constants.MainMenuSceneName)
+            {
+                SceneManager.sceneLoaded -= OnMainMenuLoaded;
+                LoginTOAWSCognito(false);
+            }
         }
 
         /// <summary>

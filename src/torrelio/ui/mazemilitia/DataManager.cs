@@ -110,6 +110,12 @@ namespace torrelio.ui.mazemilitia
 			DontDestroyOnLoad(gameObject);
 		}
 
+		void Start()
+		{
+			// A player whose cloud save exists gets it on this device when signing in.
+			Ixnenor.MazeMilitia.Gameplaycode.AWSManager.Instance.newUserDataSynced += RefreshUserDatabase;
+		}
+
 		/// <summary>The stored value, or the type's default when the key was never saved.</summary>
 		public T LoadData<T>(string key, bool isCloudValue = false)
 		{

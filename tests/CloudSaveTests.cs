@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using Facebook.Unity;
+using Host;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using torrelio.ui.mazemilitia;
+using UnityEngine;
+using Xunit;
+using DataManager = torrelio.ui.mazemilitia.DataManager;
+
+namespace Tests
+{
+    public class CloudSaveTests
+    {
+        static GameHost host;
+
+        static void Tap(string path)
+        {
+            Assert.StartsWith("called", host.Execute("call MainMenuCanvas/" + path + " Button.onClick"));
+        }
+
+        /// <summary>The Facebook log-in dialog signs in that user, through the menu's connect popup.</summary>
+        static void SignIn(string user)
+        {
+            host.Execute("facebook-user " + user);
+            Tap("MainMenuUi/ConnectFBButton");
+            Tap("TwoButtonPopup/ConnectFBPopup/ConnectButton");
+            host.Execute("wait 2");
+        }
+
+        static void LogOut()
+        {
+            Tap("MainMenuUi/ProfileButton");
+            Tap("ProfilePanel/LogOutButton");
+            Tap("TwoButtonPopup/LogOutPopup/YesButton");
+            host.Execute("wait 1");
+        }
+
+        static string NewDataFolder()
+        {
+            return Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        }
+
+        [Fact]
+        public void AFirstSignInGivesTheSignUpBonusMirrorsTheSaveInTheAccountAndLastsUntilLogOut()
+        {
+            string data = NewDataFolder();
+            host = Run.Start(data);
+            host.Execute("call SelectLanguageBox/OkButton Button.onClick");
+            host.Execute("wait 3");
+            Tap("MainMenuUi/ConnectFBButton");
+            Tap("TwoButtonPopup/ConnectFBPopup/ConnectButton");
+            host.Execute("wait 2");
+            // Nobody signs in in the dialog: nothing changes.
+            Assert.False(FB.IsLoggedIn);
+            Assert.Equal(0, DataManager.Instance.Gamedata.Cash);
+
+            SignIn("1001 Alice Smith");
+            GameData save = DataManager.Instance.Gamedata;
+            Assert.Equal((5000, 100), (save.Cash, save.Gold));
+            Assert.True(AWSManager.Instance.isUserAuthorized);
+            Assert.Equal(("1001", "5000"), (AWSManager.Instance.playerData.Get("uid"), AWSManager.Instance.playerData.Get("cash")));
+            save.Gold += 5;
+            DataManager.Instance.SaveGameData(false);
+            host.Execute("wait 0.5");
+            Assert.Equal("105", AWSManager.Instance.playerData.Get("gold"));
+
+            // The next start signs the same user in again: no second bonus.
+            host = Run.Start(data);
+            host.Execute("wait 3");
+            Assert.True(FB.IsLoggedIn);
+            Assert.True(AWSManager.Instance.isUserAuthorized);
+            Assert.Equal((5000, 105), (DataManager.Instance.Gamedata.Cash, DataManager.Instance.Gamedata.Gold));
+
+            LogOut();
+            Assert.False(FB.IsLoggedIn);
+            Assert.False(AWSManager.Instance.isUserAuthorized);
+            host = Run.Start(data);
+            host.Execute("wait 3");
+            Assert.False(FB.IsLoggedIn);
+        }
+
+        [Fact]
+        public void SigningInAsAUserWhoseSaveIsInTheCloudReplacesTheDevicesSaveWithIt()
+        {
+            host = Run.ToMainMenu();
+            SignIn("1001 Alice");
+            host.Execute("call AWSManager AWSManager.SyncOnVideoAd");
+            host.Execute("wait 1");
+            LogOut();
+
+            SignIn("2002 Bob");
+            DataManager.Instance.Gamedata.Cash = 12345;
+            host.Execute("wait 1");
+            LogOut();
+
+            SignIn("1001 Alice");
+            Assert.Equal(5000, DataManager.Instance.Gamedata.Cash);
+            Assert.Equal("1001", AWSManager.Instance.playerData.Get("uid"));
+        }
+    }
+}
