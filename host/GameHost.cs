@@ -42,6 +42,7 @@ namespace Host
                         Engine.RunFor(Time.deltaTime);
                         return "key " + words[1] + " " + words[2];
                     case "lan-send": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerSends(words[1], words[2]); Engine.RunFor(Time.deltaTime); return "sent " + words[2] + " from " + words[1];
+                    case "push": Firebase.Messaging.FirebaseMessaging.Arrive(words.Skip(1).Select(w => w.Split('=', 2)).ToDictionary(w => w[0], w => w[1])); Engine.RunFor(Time.deltaTime); return "a push message arrived";
                     case "facebook-user": Facebook.Unity.FB.DialogUser = string.Join(" ", words.Skip(1)); return "the Facebook log-in dialog signs in " + Facebook.Unity.FB.DialogUser;
                     case "lan-join": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerJoins(words[1]); Engine.RunFor(Time.deltaTime); return "joined " + words[1];
                     default: return "unknown command: " + words[0];

@@ -47,7 +47,8 @@ namespace Host
             aws.AddComponent<Ixnenor.MazeMilitia.Gameplaycode.AWSManager>().identityPoolID = "us-east-2:game";
             Object("SendToDB").AddComponent<com.ixnenor.mazemilitia.SendToDB>();
             Object("Server").AddComponent<com.ixnenor.mazemilitia.Server>();
-            Object("MyFB").AddComponent<com.ixnenor.mazemilitia.MyFB>();
+            Object("MyFB", typeof(com.ixnenor.mazemilitia.MyFB), null, typeof(com.ixnenor.mazemilitia.FireBaseHandler), typeof(com.ixnenor.mazemilitia.FBAppRequestReader));
+            Object("ClanManager", typeof(com.clans.server.ClanManager), null, typeof(com.clans.support.ClanTimer));
             Object("NetworkManager").AddComponent<NetworkManager>();
             StartGameUI start = Object("StartGameUI").AddComponent<StartGameUI>();
             NoInternetPopup popup = start.noInternetPopup = Add<NoInternetPopup>(start.gameObject, "InternetPopup", false);
@@ -173,6 +174,7 @@ namespace Host
             Button(menu.mainMenuUi, "ArmoryButton", menu.OnWeaponCameraMovement).onClick.AddListener(menu.gunSelectScript.EnableInUi);
             menu.backButton = Button(canvas, "BackButton", menu.OnBackButtonPressed).gameObject;
             com.ixnenor.mazemilitia.UIManager lan = Lan(canvas);
+            lan.clanPanel = Clans(canvas);
             Button(menu.mainMenuUi, "LANButton", () =>
             {
                 menu.mainMenuUi.SetActive(false);
@@ -222,6 +224,16 @@ namespace Host
         }
 
         /// <summary>The news feed: four slides with their dots, the offer list and the offer item prefab.</summary>
+        /// <summary>The clan screen: header buttons, the join panel, the player's clan and its war.</summary>
+        static com.clans.UI.ClanPanel Clans(GameObject canvas)
+        {
+            com.clans.UI.ClanPanel clans = Add<com.clans.UI.ClanPanel>(canvas, "ClanPanel", false);
+            clans.headerButtonPanel = Add<com.clans.UI.ClanHeaderButtonPanel>(clans.gameObject, "HeaderButtonPanel");
+            clans.joinClanPanel = Add<com.clans.UI.JoinClanPanel>(clans.gameObject, "JoinClanPanel");
+            clans.myClanWarPanel = Add<com.clans.UI.MyClanWarPanel>(clans.gameObject, "MyClanWarPanel", false);
+            return clans;
+        }
+
         /// <summary>The end-of-round scoreboard: a row for each player, the rewards, the 2x bonus, Play Again and its reminder.</summary>
         static ScoreboardPanel Scoreboard(GameObject canvas)
         {

@@ -30,6 +30,19 @@ public class NetworkManager : MonoBehaviour
         PhotonNetwork.LeaveRoom();
     }
 
+    /// <summary>The mode of a room: the game names its rooms after their mode ("DeathMatch_..."); null for another name.</summary>
+    public string GetGameModeFromRoomName(string roomName)
+    {
+        foreach (GameMode mode in System.Enum.GetValues(typeof(GameMode)))
+        {
+            if (roomName.StartsWith(mode + "_"))
+            {
+                return mode.ToString();
+            }
+        }
+        return null;
+    }
+
     /// <summary>Leaves the room for the master server.</summary>
     public void LeaveRoom()
     {
@@ -68,7 +81,7 @@ public class NetworkManager : MonoBehaviour
                 return;
             }
         }
-        PhotonNetwork.CreateRoom(null, new RoomOptions { MaxPlayers = maxPlayersInRoom }, null);
+        PhotonNetwork.CreateRoom(GameModeManager.Instance.GameMode + "_" + System.Guid.NewGuid().ToString("N"), new RoomOptions { MaxPlayers = maxPlayersInRoom }, null);
     }
 
     void OnJoinedRoom()

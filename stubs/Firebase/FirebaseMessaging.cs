@@ -1,7 +1,9 @@
 // Stand-in for Firebase Cloud Messaging (namespace Firebase.Messaging). There is no push service here. The device's
 // registration token comes from the setting FIREBASE_TOKEN (an environment variable; "local-device-token" when it is
 // unset or empty) and is handed to each TokenReceived handler in the frame after it subscribes, on the main thread
-// (Engine.AfterUpdate). No push message arrives, so MessageReceived is never raised. Engine.Reset clears the handlers.
+// (Engine.AfterUpdate). No push message arrives unless the host or a test hands one in (Arrive), as the push service
+// would deliver it. The handlers stay across Engine.Reset, as the game's own statics do (the game subscribes once a
+// process), and each start hands the token to the token handlers again.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,12 +12,12 @@ namespace Firebase.Messaging
 {
     public class FirebaseMessage
     {
-        public IDictionary<string, string> Data { get; private set; }
+        public IDictionary<string, string> Data { get; internal set; }
     }
 
     public class MessageReceivedEventArgs : EventArgs
     {
-        public FirebaseMessage Message { get; private set; }
+        public FirebaseMessage Message { get; internal set; }
     }
 
     public class TokenReceivedEventArgs : EventArgs
@@ -38,6 +40,7 @@ namespace Firebase.Messaging
         static readonly object _lock = new object();
         static EventHandler<MessageReceivedEventArgs> _messageHandlers;
         static List<TokenDue> _tokens = new List<TokenDue>();
+        static EventHandler<TokenReceivedEventArgs> _tokenHandlers;
 
         static FirebaseMessaging()
         {
@@ -58,6 +61,7 @@ namespace Firebase.Messaging
                 if (value == null) return;
                 lock (_lock)
                 {
+                    _tokenHandlers += value;
                     _tokens.Add(new TokenDue { handler = value, frame = Time.frameCount });
                 }
             }
@@ -65,6 +69,7 @@ namespace Firebase.Messaging
             {
                 lock (_lock)
                 {
+                    _tokenHandlers -= value;
                     int i = _tokens.FindIndex(t => t.handler == value);
                     if (i >= 0) _tokens.RemoveAt(i);
                 }
@@ -77,6 +82,14 @@ namespace Firebase.Messaging
             foreach (char c in topic)
                 if (!char.IsAsciiLetterOrDigit(c) && "-_.~%".IndexOf(c) < 0)
                     throw new ArgumentException("Topic names take letters, digits and -_.~% only: " + topic, nameof(topic));
+        }
+
+        /// <summary>A push message with that data arrives: each MessageReceived handler gets it now.</summary>
+        public static void Arrive(IDictionary<string, string> data)
+        {
+            EventHandler<MessageReceivedEventArgs> handlers;
+            lock (_lock) handlers = _messageHandlers;
+            handlers?.Invoke(null, new MessageReceivedEventArgs { Message = new FirebaseMessage { Data = data } });
         }
 
         static string DeviceToken()
@@ -104,8 +117,10 @@ namespace Firebase.Messaging
         {
             lock (_lock)
             {
-                _messageHandlers = null;
                 _tokens = new List<TokenDue>();
+                if (_tokenHandlers != null)
+                    foreach (EventHandler<TokenReceivedEventArgs> handler in _tokenHandlers.GetInvocationList())
+                        _tokens.Add(new TokenDue { handler = handler, frame = -1 });
             }
         }
     }

@@ -98,6 +98,13 @@ namespace com.ixnenor.mazemilitia
             {
                 FB.LogOut();
             }
+            // The push token no longer reaches this player: the server forgets it, and the next
+            // sign-in registers it again.
+            if (!string.IsNullOrEmpty(UserProfileInfo.Uid) && !string.IsNullOrEmpty(SendToDB.Instance.fcmToken))
+            {
+                AWSManager.Instance.DeleteFcmFromDynamoDb(UserProfileInfo.Uid, SendToDB.Instance.fcmToken);
+                PlayerPrefs.DeleteKey("fcmToken");
+            }
             UserProfileInfo.Uid = null;
             UserProfileInfo.UserName = null;
             UserProfileInfo.ProfilePicture = null;

@@ -14,6 +14,7 @@ namespace com.ixnenor.mazemilitia
         public LANGameDataSetPanel lan_GameDataSetPanel;
         public LANJoinGamePanel lan_JoinGamePanel;
         public LANPlayerListPanel lan_PlayerListPanel;
+        public com.clans.UI.ClanPanel clanPanel;
 
         private void Awake()
         {

@@ -1,0 +1,79 @@
+using System.IO;
+using System.Linq;
+using com.clans.server;
+using com.clans.support;
+using com.clans.UI;
+using com.ixnenor.mazemilitia;
+using Host;
+using torrelio.ui.mazemilitia;
+using UnityEngine;
+using Xunit;
+using DataManager = torrelio.ui.mazemilitia.DataManager;
+
+namespace Tests
+{
+    public class PushTests
+    {
+        [Fact]
+        public void AServerRewardIsGrantedAndAPlayInvitationToARoomOfAModeIsKeptForTheJoinPopup()
+        {
+            GameHost host = Run.ToMainMenu();
+            GameData save = DataManager.Instance.Gamedata;
+            host.Execute("push \"title=A gift\" cash=500 diamond=2");
+            host.Execute("wait 1");
+            Assert.Equal((500, 2), (save.Cash, save.Diamond));
+            Assert.True(GameHost.Find("MainMenuCanvas/RewardFromServerPopup").activeSelf);
+
+            host.Execute("push roomregion=DeathMatch_abc,eu username=Bob");
+            host.Execute("push roomregion=abc,eu username=Ann");
+            FBAppRequestReader invitations = FBAppRequestReader.Instance;
+            Assert.Equal("DeathMatch_abc Bob DeathMatch eu", string.Join(" ", new[] { invitations.roomnameList, invitations.usernameList, invitations.playmodeList, invitations.regionList }.SelectMany(l => l)));
+        }
+
+        [Fact]
+        public void ClanMessagesKeepTheClanSwitchItsPanelsAddAFetchedMemberAndSetTheWarTime()
+        {
+            GameHost host = Run.ToMainMenu();
+            ClanPanel clans = com.ixnenor.mazemilitia.UIManager.Instance.clanPanel;
+            host.Execute("push req=1 clanid=C42");
+            Assert.Equal("C42", ClanManager.Instance.MyClanId);
+            Assert.True(clans.myClanPanel.activeSelf && clans.headerButtonPanel.myClanButton.activeSelf);
+            Assert.False(clans.joinClanPanel.gameObject.activeSelf || clans.headerButtonPanel.joinClanButton.activeSelf);
+            Assert.Equal("Quick Join", clans.joinClanPanel.quickJoinButtonText.text);
+
+            host.Execute("push req=1 uid=U7");
+            Assert.Equal(new[] { "U7" }, clans.myClanWarPanel.members);
+            host.Execute("push req=1 clantime=2030-01-01T12:00:00Z");
+            Assert.Equal(new System.DateTime(2030, 1, 1, 12, 0, 0), ClanTimer.Instance.warStartsAt);
+
+            host.Execute("push req=1 kickme=1");
+            Assert.Null(ClanManager.Instance.MyClanId);
+            Assert.True(clans.joinClanPanel.gameObject.activeSelf && clans.headerButtonPanel.joinClanButton.activeSelf);
+            Assert.False(clans.myClanPanel.activeSelf);
+        }
+
+        [Fact]
+        public void ThePushTokenIsRegisteredOnceForTheSignedInPlayerAndForgottenOnLogOut()
+        {
+            GameHost host = Run.ToMainMenu();
+            string table = Path.Combine(Application.persistentDataPath, "aws", "dynamodb", "fcm.json");
+            host.Execute("facebook-user 1001 Alice");
+            host.Execute("call MainMenuCanvas/ProfilePanel ProfilePanel.FBConnectButtonPressed");
+            host.Execute("wait 2");
+            Assert.Contains("local-device-token", File.ReadAllText(table));
+            Assert.Equal("local-device-token", PlayerPrefs.GetString("fcmToken"));
+            File.Delete(table);
+            SendToDB.Instance.SendUserDataToServer();
+            host.Execute("wait 1");
+            Assert.False(File.Exists(table));
+
+            File.WriteAllText(table, "[]");
+            host.Execute("call MainMenuCanvas/ProfilePanel ProfilePanel.FBConnectButtonPressed");
+            host.Execute("wait 1");
+            MyFB.Instance.InitiateLogout();
+            host.Execute("wait 1");
+            Assert.DoesNotContain("local-device-token", File.ReadAllText(table));
+            Assert.False(PlayerPrefs.HasKey("fcmToken"));
+        }
+    }
+}
