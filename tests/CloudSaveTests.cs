@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Facebook.Unity;
 using Host;
 using Ixnenor.MazeMilitia.Gameplaycode;
@@ -97,6 +98,30 @@ namespace Tests
             SignIn("1001 Alice");
             Assert.Equal(5000, DataManager.Instance.Gamedata.Cash);
             Assert.Equal("1001", AWSManager.Instance.playerData.Get("uid"));
+        }
+
+        [Fact]
+        public void ThePlayersKillsGoOnTheLeaderboardAndTheGlobalRankCountsThePlayersWithMoreKills()
+        {
+            host = Run.ToMainMenu();
+            string table = Path.Combine(Application.persistentDataPath, "aws", "dynamodb", "leaderboard.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(table));
+            // Rows other players' rounds wrote.
+            File.WriteAllText(table, "[" + string.Join(",", new[] { ("a", 10), ("b", 5), ("c", 4), ("d", 2) }
+                .Select(r => "{\"uid\":{\"S\":\"" + r.Item1 + "\"},\"gametitle\":{\"S\":\"m\"},\"kills\":{\"N\":\"" + r.Item2 + "\"}}")) + "]");
+            DataManager.Instance.Gamedata.Kills = 4;
+            host.Execute("call AWSManager AWSManager.updateLeaderboard 4");
+            host.Execute("call AWSManager AWSManager.GetGlobalRank");
+            host.Execute("wait 0.5");
+            Assert.Contains("\"" + SystemInfo.deviceUniqueIdentifier + "\"", File.ReadAllText(table));
+            Assert.Equal(3, DataManager.Instance.currentGlobalRank);
+
+            host.Execute("call MainMenuCanvas/GlobalRank GlobalRank.EnableInUi");
+            host.Execute("wait 1.2");
+            Assert.Equal("3", GameHost.Find("MainMenuCanvas/GlobalRank/rankText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal(3, DataManager.Instance.LastGlobalRank);
+            host.Execute("wait 3");
+            Assert.False(GameHost.Find("MainMenuCanvas/GlobalRank").activeSelf);
         }
     }
 }
