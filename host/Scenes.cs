@@ -92,6 +92,8 @@ namespace Host
             GameObject canvas = Object("MainMenuCanvas");
             MainMenuManager menu = canvas.AddComponent<MainMenuManager>();
             menu.mainMenuHeading = Add<MainMenuHeading>(canvas, "MainMenuHeading");
+            InviteFriendGunSelect invite = InviteFriends(canvas);
+            menu.mainMenuHeading.inviteButton = Button(menu.mainMenuHeading.gameObject, "InviteButton", () => invite.gameObject.SetActive(true)).gameObject;
 
             menu.errorPopup = Add<ErrorPopup>(canvas, "ErrorPopup", false);
             Button(menu.errorPopup.gameObject, "OkButton", menu.errorPopup.OnOkButtonClicked);
@@ -224,6 +226,24 @@ namespace Host
         }
 
         /// <summary>The news feed: four slides with their dots, the offer list and the offer item prefab.</summary>
+        /// <summary>Inviting Facebook friends for cash: a row a friend, search, invite all, send.</summary>
+        static InviteFriendGunSelect InviteFriends(GameObject canvas)
+        {
+            InviteFriendGunSelect invite = Add<InviteFriendGunSelect>(canvas, "InviteFriendPanel", false);
+            invite.isCashGold = true;
+            invite.content = Object("Content", null, invite.gameObject).transform;
+            FreeFriendInvite row = Object("FriendRow").AddComponent<FreeFriendInvite>();
+            Blanks.Fill(row);
+            row.cashImage.SetActive(true);
+            invite.InitObject = Engine.MakeAsset(row.gameObject);
+            invite.ClearSearch = Button(invite.gameObject, "ClearSearchButton", invite.OnClearSearchBarButtonClicked);
+            Button(invite.gameObject, "SearchButton", invite.OnSearch);
+            Button(invite.gameObject, "InviteAllButton", invite.OnInviteAllButtonClicked);
+            Button(invite.gameObject, "SendButton", invite.OnSendButtonClicked);
+            Button(invite.gameObject, "CloseButton", () => invite.gameObject.SetActive(false));
+            return invite;
+        }
+
         /// <summary>The clan screen: header buttons, the join panel, the player's clan and its war.</summary>
         static com.clans.UI.ClanPanel Clans(GameObject canvas)
         {

@@ -123,5 +123,31 @@ namespace Tests
             host.Execute("wait 3");
             Assert.False(GameHost.Find("MainMenuCanvas/GlobalRank").activeSelf);
         }
+
+        [Fact]
+        public void TheInviteScreenListsTheFacebookFriendsAndTheirInvitationPaysCashOnce()
+        {
+            host = Run.ToMainMenu();
+            Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "facebook"));
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "facebook", "friends.json"),
+                "[{\"id\":\"2001\",\"name\":\"Bob Brown\",\"picture\":\"\"},{\"id\":\"2002\",\"name\":\"Carol\",\"picture\":\"\"}]");
+            SignIn("1001 Alice");
+            int cash = DataManager.Instance.Gamedata.Cash;
+            Tap("MainMenuHeading/InviteButton");
+            Transform rows = GameHost.Find("MainMenuCanvas/InviteFriendPanel/Content").transform;
+            Assert.Equal(new[] { "Bob Brown", "Carol" }, Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i).GetComponent<FreeFriendInvite>().friendName.text));
+
+            Tap("InviteFriendPanel/InviteAllButton");
+            Tap("InviteFriendPanel/SendButton");
+            host.Execute("wait 0.5");
+            Assert.Equal(cash + 2 * 5, DataManager.Instance.Gamedata.Cash);
+            Assert.Contains("\"to\":[\"2001\",\"2002\"]", File.ReadAllText(Path.Combine(Application.persistentDataPath, "facebook", "requests-sent.json")));
+            Assert.False(GameHost.Find("MainMenuCanvas/InviteFriendPanel").activeSelf);
+
+            Tap("MainMenuHeading/InviteButton");
+            Tap("InviteFriendPanel/SendButton");
+            host.Execute("wait 0.5");
+            Assert.Equal(cash + 2 * 5, DataManager.Instance.Gamedata.Cash);
+        }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB): signed out until a player signs in. The log-in dialog
 // signs in the user that the setting FACEBOOK_USER names ("ID NAME"; the host's facebook-user command and tests set
 // DialogUser); with none it answers Cancelled. The session lasts across starts in DATA/facebook/session.json until
-// LogOut. Graph queries answer from what is given: the user's name and (blank) picture, the scores posted
+// LogOut. Graph queries answer from what is given: the user's name and (blank) picture, the friends listed in
+// DATA/facebook/friends.json ([{"id", "name", "picture"}], the picture an address), the scores posted
 // (DATA/facebook/scores.json); app requests sent are recorded in DATA/facebook/requests-sent.json. Every callback runs
 // on the main thread in a later frame (Engine.Later).
 using System;
@@ -88,6 +89,12 @@ namespace Facebook.Unity
                 result = Result.Success(new Dictionary<string, object> { { "id", token.UserId }, { "name", token.Name } });
             else if (query.StartsWith("me/picture"))
                 result = Result.Success(new Dictionary<string, object>(), new Texture2D(200, 200) { name = token.UserId });
+            else if (query.StartsWith("me/invitable_friends"))
+            {
+                List<object> friends = Read<List<Dictionary<string, string>>>("friends")
+                    .Select(f => (object)new Dictionary<string, object> { { "id", f["id"] }, { "name", f["name"] }, { "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", f.GetValueOrDefault("picture", "") } } } } } }).ToList();
+                result = Result.Success(new Dictionary<string, object> { { "data", friends } });
+            }
             else if (query == "me/scores" && method == HttpMethod.POST)
             {
                 Dictionary<string, long> scores = Read<Dictionary<string, long>>("scores");

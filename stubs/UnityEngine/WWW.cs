@@ -1,5 +1,5 @@
-// Engine stand-in for UnityEngine.WWW and WWWForm: a real HTTP POST of the form to the address the game gives (runs point
-// it at a loopback listener), sent in the background. The answer is handed over on the main thread after the next
+// Engine stand-in for UnityEngine.WWW and WWWForm: a real HTTP POST of the form (or a GET without one) to the address the
+// game gives (runs point it at a loopback listener), sent in the background; a picture that came is a blank texture. The answer is handed over on the main thread after the next
 // Update, so a coroutine that yields the WWW goes on in the frame after the answer came.
 using System;
 using System.Collections.Generic;
@@ -47,6 +47,15 @@ namespace UnityEngine
             Task.Run(() => Post(url, fields));
         }
 
+        public WWW(string url)
+        {
+            lock (Gate) _inFlight.Add(this);
+            Task.Run(() => Post(url, null));
+        }
+
+        /// <summary>The picture that came, as a blank texture (there is no art here); null until it came or when it failed.</summary>
+        public Texture2D texture { get { return _done && _error == null ? new Texture2D(1, 1) : null; } }
+
         /// <summary>The body of the answer; empty until it came.</summary>
         public string text { get { return _text; } }
 
@@ -60,7 +69,7 @@ namespace UnityEngine
             string body = "", error = null;
             try
             {
-                using (HttpResponseMessage response = await Client.PostAsync(url, new FormUrlEncodedContent(fields)))
+                using (HttpResponseMessage response = await (fields == null ? Client.GetAsync(url) : Client.PostAsync(url, new FormUrlEncodedContent(fields))))
                 {
                     body = await response.Content.ReadAsStringAsync();
                     if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;

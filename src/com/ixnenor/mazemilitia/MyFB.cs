@@ -88,7 +88,29 @@ namespace com.ixnenor.mazemilitia
                     UserProfileInfo.ProfilePicture = result.Texture;
                 }
             });
+            GetFriends();
             AWSManager.Instance.InitCognitoLogin(token.UserId, token.TokenString);
+        }
+
+        /// <summary>Asks Facebook for the friends the player may invite and keeps the list on the device.</summary>
+        public void GetFriends()
+        {
+            FB.API("me/invitable_friends?fields=id,name,picture", HttpMethod.GET, result =>
+            {
+                if (result.Error != null)
+                {
+                    DebugHelper.Log(result.Error, GetType().Name);
+                    return;
+                }
+                List<Friend> friends = new List<Friend>();
+                foreach (IDictionary<string, object> friend in (List<object>)result.ResultDictionary["data"])
+                {
+                    IDictionary<string, object> picture = (IDictionary<string, object>)((IDictionary<string, object>)friend["picture"])["data"];
+                    friends.Add(new Friend { FId = (string)friend["id"], FName = (string)friend["name"], FPicURL = (string)picture["url"] });
+                }
+                FBInvitableFriendsData data = new FBInvitableFriendsData { Friends = friends.ToArray() };
+                data.Save(data);
+            });
         }
 
         /// <summary>Signs out of Facebook and of the cloud save; the player is a guest again.</summary>

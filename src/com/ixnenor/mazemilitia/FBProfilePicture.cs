@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using MovementEffects;
+using UnityEngine;
+
+namespace com.ixnenor.mazemilitia
+{
+    /// <summary>Profile pictures downloaded from their address; the callback gets null when there is none.</summary>
+    public static class FBProfilePicture
+    {
+        public static void GetProfilePictureByWebUrl(string url, Action<Texture2D> onLoaded)
+        {
+            if (string.IsNullOrEmpty(url))
+            {
+                onLoaded(null);
+                return;
+            }
+            Timing.RunCoroutine(Download(new WWW(url), onLoaded));
+        }
+
+        static IEnumerator<float> Download(WWW www, Action<Texture2D> onLoaded)
+        {
+            while (www.keepWaiting)
+            {
+                yield return 0f;
+            }
+            onLoaded(www.texture);
+        }
+    }
+}
