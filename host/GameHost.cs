@@ -17,6 +17,7 @@ namespace Host
         public GameHost(string dataPath)
         {
             Directory.CreateDirectory(dataPath);
+            GameServer.WebServer.StartUnlessSet();
             Engine.Reset(Path.GetFullPath(dataPath));
             NotificationManager.CancelAll();
             Scenes.Register();

@@ -75,5 +75,16 @@ namespace Tests
             Assert.DoesNotContain("local-device-token", File.ReadAllText(table));
             Assert.False(PlayerPrefs.HasKey("fcmToken"));
         }
+
+        [Fact]
+        public void TheOnlineStatusProbeIsAnsweredToTheGamesWebServer()
+        {
+            GameHost host = Run.ToMainMenu();
+            string calls = Path.Combine(Application.persistentDataPath, "webserver", "calls.json");
+            host.Execute("push usertoken=tok1 handshake=7");
+            for (int i = 0; i < 100 && !File.Exists(calls); i++)
+                System.Threading.Thread.Sleep(20);
+            Assert.Contains("\"token\":\"tok1\",\"handshake\":\"7\",\"isopen\":\"false\"", File.ReadAllText(calls));
+        }
     }
 }
