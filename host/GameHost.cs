@@ -45,6 +45,8 @@ namespace Host
                     case "lan-send": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerSends(words[1], words[2]); Engine.RunFor(Time.deltaTime); return "sent " + words[2] + " from " + words[1];
                     case "push": Firebase.Messaging.FirebaseMessaging.Arrive(words.Skip(1).Select(w => w.Split('=', 2)).ToDictionary(w => w[0], w => w[1])); Engine.RunFor(Time.deltaTime); return "a push message arrived";
                     case "facebook-user": Facebook.Unity.FB.DialogUser = string.Join(" ", words.Skip(1)); return "the Facebook log-in dialog signs in " + Facebook.Unity.FB.DialogUser;
+                    case "lan-host": Prototype.NetworkLobby.LobbyManager.s_Singleton.discovery.Hear(words[1], line.Trim().Substring(line.Trim().IndexOf(words[1], StringComparison.Ordinal) + words[1].Length).Trim()); Engine.RunFor(Time.deltaTime); return "heard a LAN host at " + words[1];
+                    case "lan-host-stops": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemoteHostStops(); Engine.RunFor(Time.deltaTime); return "the LAN host stopped";
                     case "lan-join": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerJoins(words[1]); Engine.RunFor(Time.deltaTime); return "joined " + words[1];
                     default: return "unknown command: " + words[0];
                 }

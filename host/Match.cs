@@ -52,6 +52,7 @@ namespace Host
                 Panel(join.searchingArea.gameObject, "Slot" + slot, true);
             join.hostPrefab = Object("HostCard").AddComponent<HostData>();
             Blanks.Fill(join.hostPrefab);
+            Button(join.hostPrefab.gameObject, "JoinButton", join.hostPrefab.OnJoinButtonClicked);
             Engine.MakeAsset(join.hostPrefab.gameObject);
 
             LANPlayerListPanel players = ui.lan_PlayerListPanel = Add<LANPlayerListPanel>(canvas, "LANPlayerListPanel", false);
@@ -68,6 +69,7 @@ namespace Host
             }
             lobby.playerListContentTransform = (RectTransform)Panel(players.gameObject, "Players", true).transform;
             lobby.clientDisconnected = dashboard.OnClientDisconnected;
+            lobby.discovery.serverDetected = join.OnServerDetected;
             return ui;
         }
 

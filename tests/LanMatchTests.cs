@@ -264,5 +264,39 @@ namespace Tests
             host.Execute("wait 0.5");
             Assert.True(InState(arms, "LegsLayer.Idle"));
         }
+
+        static string Broadcast(string name, string mode, int available, int joined)
+        {
+            return "{\"mazeName\":\"WarehouseMaze\",\"gameMode\":\"" + mode + "\",\"gameName\":\"" + name + "\",\"maxPlayers\":4,\"AvailablePlayerCount\":" + available + ",\"JoinedPlayerCount\":" + joined + "}";
+        }
+
+        [Fact]
+        public void HostsHeardOnTheLanAreListedUntilTheyFallSilentAndJoiningOneShowsItsLobbyUntilItStops()
+        {
+            host = Run.ToMainMenu();
+            Tap("MainMenuUi/LANButton");
+            Tap("LANCreateJoinPanel/JoinButton");
+            host.Execute("wait 1");
+            host.Execute("lan-host 192.168.1.7 " + Broadcast("Bob", "DeathMatch", 3, 1));
+            host.Execute("lan-host 192.168.1.9 " + Broadcast("Ann", "SurvivalMatch", 3, 1));
+            GameObject join = GameHost.Find(Canvas + "LANJoinGamePanel");
+            Assert.Equal(new[] { "Ann", "Bob" }, join.GetComponentsInChildren<HostData>().Select(h => h.hostName.text).OrderBy(n => n));
+
+            host.Execute("wait 2");
+            host.Execute("lan-host 192.168.1.7 " + Broadcast("Bob", "DeathMatch", 2, 2));
+            host.Execute("wait 2");
+            HostData bob = join.GetComponentsInChildren<HostData>().Single();
+            Assert.Equal(("Bob", "DeathMatch", "Joined : 2", "Available : 2"), (bob.hostName.text, bob.modeName.text, bob.joinedText.text, bob.availableText.text));
+
+            Tap("LANJoinGamePanel/HostList/SearchingArea/" + bob.transform.parent.name + "/HostCard(Clone)/JoinButton");
+            Assert.True(NetworkClient.active && !NetworkServer.active);
+            Assert.Equal(new[] { "192.168.1.7", "Player 2" }, GameHost.Find(Canvas + "LANPlayerListPanel/Players").GetComponentsInChildren<Text>().Select(t => t.text));
+
+            host.Execute("lan-host-stops");
+            host.Execute("wait 4");
+            Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
+            Assert.Equal("SD", GameHost.Find(Canvas + "ErrorPopup/descriptionText").GetComponent<Text>().text);
+            Assert.True(GameHost.Find(Canvas + "LANCreateJoinPanel").activeSelf);
+        }
     }
 }

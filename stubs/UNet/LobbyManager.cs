@@ -6,7 +6,9 @@
 // playerListContentTransform. When every lobby player is ready (this device through SendReadyToBeginMessage), the
 // server counts down prematchCountdown seconds, loads playScene and spawns a gamePlayerPrefab for each lobby player,
 // this device's own as its local player. Another device is only what the host or a test injects (RemotePlayerJoins):
-// it joins ready, joins the match at once if it runs, and sends its player's commands (RemotePlayerSends). Stopping the host ends the game for this device's client
+// it joins ready, joins the match at once if it runs, and sends its player's commands (RemotePlayerSends). This device
+// may instead join another device's game as its client (JoinHost): the lobby then lists that host's player, ready. Stopping
+// the host, or the other device's host going away (RemoteHostStops), ends the game for this device's client
 // (clientDisconnected, which the scene points at the game's handler) and goes back to lobbyScene. One LobbyManager
 // lives at a time and is kept across scene loads.
 using System;
@@ -124,6 +126,31 @@ namespace Prototype.NetworkLobby
             NetworkBehaviour.SendRemoteCommand(player.gamePlayer.GetComponent<NetworkIdentity>(), command);
         }
 
+        /// <summary>Joins the LAN game the host at that address runs, as its client: the lobby lists the host's player, ready, and this device's.</summary>
+        public void JoinHost(string address)
+        {
+            if (NetworkServer.active || NetworkClient.active)
+            {
+                Debug.LogWarning("LobbyManager: already in a LAN game");
+                return;
+            }
+            LocalNetwork.StartClient();
+            discovery?.StopBroadcastOrReceiving();
+            AddPlayer(address, true, false);
+            AddPlayer("Player " + (_players.Count + 1), false, true);
+        }
+
+        /// <summary>The other device whose game this device joined stops hosting: the game ends for this device.</summary>
+        public void RemoteHostStops()
+        {
+            if (NetworkServer.active || !NetworkClient.active)
+            {
+                Debug.LogWarning("LobbyManager: not a client of another device");
+                return;
+            }
+            EndGame();
+        }
+
         /// <summary>Stops hosting: the server and the local client stop, the game ends for this device and the lobby scene comes back.</summary>
         public void StopHostRequest()
         {
@@ -132,6 +159,11 @@ namespace Prototype.NetworkLobby
                 Debug.LogWarning("LobbyManager: not hosting");
                 return;
             }
+            EndGame();
+        }
+
+        void EndGame()
+        {
             LocalNetwork.StopHost();
             if (_countdown != null) StopCoroutine(_countdown);
             _countdown = null;

@@ -40,6 +40,11 @@ namespace UnityEngine.Networking
             clientActive = true;
         }
 
+        internal static void StartClient()
+        {
+            clientActive = true;
+        }
+
         internal static void StopHost()
         {
             serverActive = false;

@@ -1,5 +1,6 @@
 // Stand-in for UNet (UnityEngine.Networking): LAN discovery. There is no other device here: a broadcast
-// (StartAsServer) is heard by nobody, and receiving (StartAsClient) hears no host.
+// (StartAsServer) is heard by nobody, and receiving (StartAsClient) hears only what the host or a test hands in as
+// another device's broadcast (Hear).
 namespace UnityEngine.Networking
 {
     public class NetworkDiscovery : MonoBehaviour
@@ -32,6 +33,16 @@ namespace UnityEngine.Networking
             isServer = false;
             isClient = true;
             return true;
+        }
+
+        /// <summary>Another device's broadcast reaches this device: heard while receiving.</summary>
+        public void Hear(string fromAddress, string data)
+        {
+            if (running && isClient) OnReceivedBroadcast(fromAddress, data);
+        }
+
+        public virtual void OnReceivedBroadcast(string fromAddress, string data)
+        {
         }
 
         public void StopBroadcast()

@@ -315,6 +315,8 @@ namespace UnityEngine
 
         static object CopyValue(object value, Dictionary<object, object> map)
         {
+            // A listener on a method of an object inside the clone calls that object's copy, as a scene's listeners do.
+            if (value is Delegate d && d.Target != null && map.TryGetValue(d.Target, out object target)) return Delegate.CreateDelegate(d.GetType(), target, d.Method);
             if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Delegate) return value;
             if (map.TryGetValue(value, out object mapped)) return mapped;
             if (value is Object) return value;

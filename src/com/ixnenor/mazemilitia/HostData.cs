@@ -1,3 +1,4 @@
+using System.Collections;
 using Ixnenor.MazeMilitia.Gameplaycode;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +17,29 @@ namespace com.ixnenor.mazemilitia
         public Text joinedText;
         public GameMode gameMode;
         public bool isSignalGetting;
+
+        /// <summary>A host heard no more within three seconds has gone: its card leaves the list.</summary>
+        IEnumerator Start()
+        {
+            while (true)
+            {
+                yield return new WaitForSeconds(3f);
+                if (!isSignalGetting)
+                {
+                    UIManager.Instance.lan_JoinGamePanel.RemoveFromHostList(ipAddress);
+                    yield break;
+                }
+                isSignalGetting = false;
+            }
+        }
+
+        /// <summary>Joins this host's game: this device connects as its client and the lobby's players show.</summary>
+        public void OnJoinButtonClicked()
+        {
+            Prototype.NetworkLobby.LobbyManager.s_Singleton.JoinHost(ipAddress);
+            UIManager.Instance.lan_JoinGamePanel.EnablePlayerList();
+            UIManager.Instance.lan_PlayerListPanel.EnableReadyButton(true);
+        }
 
         public void OnJoinedValueChanged(int joined)
         {
