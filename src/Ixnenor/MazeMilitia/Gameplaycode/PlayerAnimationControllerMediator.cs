@@ -42,5 +42,17 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 _networked.ChangeAnimationClientMethod(trigger);
             }
         }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void ChangeAnimation(string trigger)
+        {
+            ((PlayerAnimationController)_local).ChangeAnimation(trigger);
+        }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void SetReceivedAnimationParameterValues(float horizontal, float vertical)
+        {
+            ((PlayerAnimationController)_local).SetReceivedAnimationParameterValues(horizontal, vertical);
+        }
     }
 }

@@ -50,5 +50,17 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 _networked.SendEquippedItems(pItems);
             }
         }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void ReceivePlayerAvatarId(byte playerId)
+        {
+            ((PlayerConfig)_local).ReceivePlayerAvatarId(playerId);
+        }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void ReceiveEquippedItems(string pItems)
+        {
+            ((PlayerConfig)_local).ReceiveEquippedItems(pItems);
+        }
     }
 }

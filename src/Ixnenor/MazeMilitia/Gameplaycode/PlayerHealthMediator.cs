@@ -58,5 +58,23 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 _networked.SendLastShooterName(lastShooterId);
             }
         }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void SetHealth(float health)
+        {
+            ((PlayerHealth)_local).SetHealth(health);
+        }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void SetKevlarHealth(float health)
+        {
+            ((PlayerHealth)_local).SetKevlarHealth(health);
+        }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void SetLastAmmoShooter(int lastShooterId)
+        {
+            ((PlayerHealth)_local).SetLastAmmoShooter(lastShooterId);
+        }
     }
 }

@@ -85,5 +85,29 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 _playerIdNetworked.SendPlayerFbId(fbId);
             }
         }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void SetReceivedPlayerId(int playerId)
+        {
+            ((PlayerId)_playerId).SetReceivedPlayerId(playerId);
+        }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void SetReceivedPlayerName(string playerName)
+        {
+            ((PlayerId)_playerId).SetReceivedPlayerName(playerName);
+        }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void SetReceivedPlayerAvatarName(string playerAvatarName)
+        {
+            ((PlayerId)_playerId).SetReceivedPlayerAvatarName(playerAvatarName);
+        }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void SetReceivedPlayerFbId(string fbId)
+        {
+            ((PlayerId)_playerId).SetReceivedPlayerFbId(fbId);
+        }
     }
 }

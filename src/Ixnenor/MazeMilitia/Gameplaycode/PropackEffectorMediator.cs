@@ -42,5 +42,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 _networked.SendPropackStatus(enabled);
             }
         }
+
+        /// <summary>Received from the networked participant: handed to the local one.</summary>
+        public void ReceivePropackStatus(bool enabled)
+        {
+            ((PropackEffector)_local).ReceivePropackStatus(enabled);
+        }
     }
 }
