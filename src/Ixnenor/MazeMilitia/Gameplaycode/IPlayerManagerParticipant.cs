@@ -13,5 +13,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         void SendDeathCount(int deathCount);
         void SendHeadShotCount(int headShotCount);
         void SendAvailabilityMessage();
+        void RespawnPlayerReceived();
     }
 }

@@ -260,6 +260,28 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             }
         }
 
+        /// <summary>Another device's player came back to life there: it lives again here.</summary>
+        public void RespawnPlayerReceived()
+        {
+            RespawnPlayer();
+        }
+
+        /// <summary>Another device's player's tallies, as its device counts them.</summary>
+        public void ReceiveKillCount(int killCount)
+        {
+            playerMissionProgress.NoOfKills = killCount;
+        }
+
+        public void ReceiveDeathCount(int deathCount)
+        {
+            playerMissionProgress.NoOfDeaths = deathCount;
+        }
+
+        public void ReceiveHeadShotCount(int headShotCount)
+        {
+            playerMissionProgress.NoOfHeadShots = headShotCount;
+        }
+
         /// <summary>The player jumped: the model others see jumps too.</summary>
         public void Jump()
         {

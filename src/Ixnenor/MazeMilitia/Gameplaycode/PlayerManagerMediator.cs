@@ -73,5 +73,46 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 _networked.SendAvailabilityMessage();
             }
         }
+
+        /// <summary>Received from the networked participant: handed to the local player.</summary>
+        public void RespawnPlayerReceived()
+        {
+            _local.RespawnPlayerReceived();
+        }
+
+        public void ReceivedAvailabilityMessage()
+        {
+            ((PlayerManager)_local).ShowPlayer();
+        }
+
+        public void CrouchingReceived(bool start)
+        {
+            ((PlayerManager)_local).Crouching(start);
+        }
+
+        public void JumpReceived()
+        {
+            ((PlayerManager)_local).Jump();
+        }
+
+        public void ClimbingReceived(bool start)
+        {
+            ((PlayerManager)_local).thirdPersonAnimationController.Climbing(start);
+        }
+
+        public void ReceiveKillCount(int killCount)
+        {
+            ((PlayerManager)_local).ReceiveKillCount(killCount);
+        }
+
+        public void ReceiveDeathCount(int deathCount)
+        {
+            ((PlayerManager)_local).ReceiveDeathCount(deathCount);
+        }
+
+        public void ReceiveHeadShotCount(int headShotCount)
+        {
+            ((PlayerManager)_local).ReceiveHeadShotCount(headShotCount);
+        }
     }
 }
