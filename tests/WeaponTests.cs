@@ -142,5 +142,38 @@ namespace Tests
             host.Execute("wait 0.2");
             Assert.Equal(29, gun.CurrentAmmo);
         }
+
+        [Fact]
+        public void AGunHitsAsHardAsItsUpgradeLevelAndALevelTheTableLacksTakesTheDefault()
+        {
+            (PlayerManager player, PlayerManager bob) = Match(save => save.upgradeLevel["P26"] = 1);
+            torrelio.ui.mazemilitia.WeaponUpgradeData p26 = torrelio.ui.mazemilitia.WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf("P26");
+            Assert.Equal(p26.weaponUpgradeParameters[1].damage, player.weaponManager.currentWeapon.Damage);
+
+            // Bob's device says which level his gun is at; 255 is "not upgraded".
+            byte id = player.weaponManager.currentWeapon.weaponId;
+            bob.weaponManager.OnWeaponChangedListener(id, 2);
+            Assert.Equal(p26.weaponUpgradeParameters[2].damage, bob.weaponManager.currentWeapon.Damage);
+            bob.weaponManager.OnWeaponChangedListener(id, 255);
+            Assert.Equal(p26.defaultParameters.damage, bob.weaponManager.currentWeapon.Damage);
+        }
+
+        [Fact]
+        public void AShotgunsPelletsStopAtItsRange()
+        {
+            (PlayerManager player, PlayerManager bob) = Match();
+            bob.weaponManager.OnWeaponChangedListener(bob.weaponManager.weapons["Remington"].weaponId, 255);
+            bob.transform.position = player.transform.position + new Vector3(0f, 0f, 40f);
+            bob.transform.LookAt(player.transform);
+            host.Execute("lan-send Bob CmdSendWeaponFire");
+            host.Execute("wait 0.5");
+            Assert.Equal(100f, player.playerHealth.Health);
+
+            bob.transform.position = player.transform.position + new Vector3(0f, 0f, 10f);
+            bob.transform.LookAt(player.transform);
+            host.Execute("lan-send Bob CmdSendWeaponFire");
+            host.Execute("wait 0.5");
+            Assert.True(player.playerHealth.Health < 100f);
+        }
     }
 }
