@@ -36,7 +36,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public PlayerHighlighter playerHighlighter;
         public bl_MiniMapItem miniMapItem;
         public GamePlayEventSync gamePlayEventSync;
-        /// <summary>The players the local player's camera sees now: the ones its auto fire may aim at.</summary>
+        /// <summary>The other players the local player's camera sees now, as RendererVisibilityManager reports them.</summary>
         public readonly HashSet<GameObject> visiblePlayers = new HashSet<GameObject>();
         public Action killedEnemy;
         public Action playerDied;
