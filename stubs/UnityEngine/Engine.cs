@@ -308,7 +308,8 @@ namespace UnityEngine
         /// </summary>
         static bool Serialised(object value)
         {
-            if (value == null || value is IDictionary) return value == null;
+            if (value == null) return true;
+            if (value is IDictionary) return false;
             Type type = value.GetType();
             return type.IsValueType || value is string || value is Object || value is Delegate || value is IList || type.IsSerializable || value is Events.UnityEvent;
         }

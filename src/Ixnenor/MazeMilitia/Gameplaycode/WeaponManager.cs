@@ -18,9 +18,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public WeaponCommonProperties currentWeapon;
 
         /// <summary>The player's weapons by name, in the order they are on the player: the first-person ones and the ones the others see (the same weapons here).</summary>
-        [System.NonSerialized]
         public Dictionary<string, WeaponCommonProperties> weapons = new Dictionary<string, WeaponCommonProperties>();
-        [System.NonSerialized]
         public Dictionary<string, WeaponCommonProperties> weaponsThirdPerson;
 
         [SerializeField]
