@@ -13,24 +13,12 @@ namespace Tests
     {
         static GameHost host;
 
-        /// <summary>A LAN match hosted here with the save data made ready first, and a second device's player, Bob.</summary>
+        /// <summary>A LAN death match hosted here with the save data made ready first, and a second device's player, Bob.</summary>
         static (PlayerManager player, PlayerManager bob) Match(System.Action<torrelio.ui.mazemilitia.GameData> save = null)
         {
-            host = Run.ToMainMenu();
-            save?.Invoke(torrelio.ui.mazemilitia.DataManager.Instance.Gamedata);
-            foreach (string tap in new[] { "MainMenuUi/LANButton", "LANCreateJoinPanel/HostButton", "LANModeSelectPanel/NextButton", "LANGameDataSetPanel/CreateButton", "LANPlayerListPanel/ReadyButton" })
-            {
-                host.Execute("call MainMenuCanvas/" + tap + " Button.onClick");
-                host.Execute("wait 1");
-            }
-            host.Execute("wait 7");
-            host.Execute("lan-join Bob");
-            host.Execute("wait 2");
-            PlayerManager player = MatchManager.Instance.LocalPlayer;
-            PlayerManager bob = MatchManager.Instance.playerList.Values.Single(p => p != player);
-            // Near enough that the gun's spread cannot miss.
-            bob.transform.position = player.transform.position + new Vector3(3f, 0f, 3f);
-            return (player, bob);
+            (PlayerManager player, PlayerManager bob) match = DamageTests.Match(save: save);
+            host = DamageTests.host;
+            return match;
         }
 
         static void Press(string button, float seconds = 0f)
@@ -169,7 +157,8 @@ namespace Tests
             host.Execute("wait 0.5");
             Assert.Equal(100f, player.playerHealth.Health);
 
-            bob.transform.position = player.transform.position + new Vector3(0f, 0f, 10f);
+            // In range and near enough that the pellet's spread cannot miss.
+            bob.transform.position = player.transform.position + new Vector3(0f, 0f, 4f);
             bob.transform.LookAt(player.transform);
             host.Execute("lan-send Bob CmdSendWeaponFire");
             host.Execute("wait 0.5");
