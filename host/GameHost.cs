@@ -48,6 +48,9 @@ namespace Host
                     case "lan-host": Prototype.NetworkLobby.LobbyManager.s_Singleton.discovery.Hear(words[1], line.Trim().Substring(line.Trim().IndexOf(words[1], StringComparison.Ordinal) + words[1].Length).Trim()); Engine.RunFor(Time.deltaTime); return "heard a LAN host at " + words[1];
                     case "lan-host-stops": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemoteHostStops(); Engine.RunFor(Time.deltaTime); return "the LAN host stopped";
                     case "lan-join": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerJoins(words[1]); Engine.RunFor(Time.deltaTime); return "joined " + words[1];
+                    case "online-join": return OnlineJoin(words[1], words.Count > 2 ? words[2] : null);
+                    case "online-spawn": Spawn(PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return "spawned " + words[1];
+                    case "online-leave": PhotonNetwork.OtherPlayerLeaves(PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return words[1] + " left the room";
                     default: return "unknown command: " + words[0];
                 }
             }
@@ -131,6 +134,23 @@ namespace Host
         }
 
         /// <summary>The screen: the active objects under a path (all scenes' roots by default) and what each UI element shows.</summary>
+        /// <summary>Another player joins this room (or the named room, making it), and spawns its player object here when this client plays in that room.</summary>
+        static string OnlineJoin(string name, string room)
+        {
+            PhotonPlayer other = PhotonNetwork.OtherPlayerJoins(name, room);
+            if (PhotonNetwork.inRoom && PhotonNetwork.OtherPlayer(name) == other && Ixnenor.MazeMilitia.Gameplaycode.PhotonPlayerInstantiation.Instance != null)
+                Spawn(other);
+            Engine.RunFor(Time.deltaTime);
+            return name + " joined " + (room ?? PhotonNetwork.room.Name);
+        }
+
+        /// <summary>What the other player's client sends on joining: its player object, under the first view id it allocates.</summary>
+        static void Spawn(PhotonPlayer other)
+        {
+            PhotonNetwork.ReceiveRpc(Ixnenor.MazeMilitia.Gameplaycode.PhotonPlayerInstantiation.Instance.photonView.viewID, "SpawnOnNetwork",
+                Vector3.zero, Quaternion.identity, other.ID * 1000 + 1, other.NickName, other);
+        }
+
         public string Show(string path)
         {
             StringBuilder text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");

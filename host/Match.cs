@@ -26,18 +26,8 @@ namespace Host
             Button(dashboard.gameObject, "HostButton", dashboard.OnPrivateButtonClicked);
             Button(dashboard.gameObject, "JoinButton", dashboard.OnJoinButtonClicked);
 
-            // A mode's button is named after the mode, its first child marks it chosen; the descriptions are listed
-            // survival, deathmatch, hardcore.
             LANModeSelectPanel modes = ui.lan_ModeSelectPanel = Add<LANModeSelectPanel>(canvas, "LANModeSelectPanel", false);
-            string[] descriptionOrder = { "SurvivalMatch", "DeathMatch", "HardcoreMode" };
-            modes.ModeButtons = descriptionOrder.Select(mode =>
-            {
-                Button button = Button(modes.gameObject, mode, () => modes.OnGamemodeShieldImage(mode));
-                button.onClick.AddListener(() => modes.DescriptionModeWise(Array.IndexOf(descriptionOrder, mode)));
-                Panel(button.gameObject, "Chosen");
-                return button;
-            }).ToArray();
-            Button(modes.gameObject, "NextButton", modes.OnClickNextButton);
+            modes.ModeButtons = ModeButtons(modes.gameObject, modes.OnGamemodeShieldImage, modes.DescriptionModeWise, modes.OnClickNextButton);
 
             LANGameDataSetPanel data = ui.lan_GameDataSetPanel = Add<LANGameDataSetPanel>(canvas, "LANGameDataSetPanel", false);
             Button(data.gameObject, "RoundTimeNextButton", () => data.OnNextButtonClicked("roundtime"));
@@ -73,6 +63,60 @@ namespace Host
             return ui;
         }
 
+        /// <summary>
+        /// The online panels: the dashboard (quick play or a room of one's own), the mode panel and the room's set-up
+        /// with the maze vote. The player object every player of a room spawns is kept by the NetworkManager.
+        /// </summary>
+        static void Online(GameObject canvas, com.ixnenor.mazemilitia.UIManager ui)
+        {
+            OnlineCreateJoinPanel dashboard = ui.online_CreateJoinPanel = Add<OnlineCreateJoinPanel>(canvas, "OnlineCreateJoinPanel", false);
+            Button(dashboard.gameObject, "QuickJoinButton", dashboard.OnQuickJoinButtonClicked);
+            Button(dashboard.gameObject, "CreateButton", dashboard.OnCreateButtonClicked);
+
+            OnlineModeSelectPanel modes = ui.online_ModeSelectPanel = Add<OnlineModeSelectPanel>(canvas, "OnlineModeSelectPanel", false);
+            modes.ModeButtons = ModeButtons(modes.gameObject, modes.OnGamemodeShieldImage, modes.DescriptionModeWise, modes.OnClickNextButton);
+
+            OnlineGameDataSetPanel data = ui.online_GameDataSetPanel = Add<OnlineGameDataSetPanel>(canvas, "OnlineGameDataSetPanel", false);
+            OnlineMazeVotingPanel vote = Add<OnlineMazeVotingPanel>(data.gameObject, "MazeVote");
+            foreach (string maze in new[] { "canyon", "forest", "desert", "industry", "snow", "military", "arabic", "warehouse" })
+                Button(vote.gameObject, maze, () => vote.MazeName = maze);
+            Button(data.gameObject, "CreateButton", data.OnCreateButtonClicked);
+
+            if (NetworkManager.Instance.onlinePlayerPrefab == null)
+                NetworkManager.Instance.onlinePlayerPrefab = Engine.MakeAsset(Player(true));
+        }
+
+        /// <summary>
+        /// A mode panel's buttons: each is named after its mode, its first child marks it chosen, and it shows the mode's
+        /// description (listed survival, deathmatch, hardcore); then the panel's next button.
+        /// </summary>
+        static Button[] ModeButtons(GameObject panel, Action<string> choose, Action<int> describe, UnityEngine.Events.UnityAction next)
+        {
+            string[] descriptionOrder = { "SurvivalMatch", "DeathMatch", "HardcoreMode" };
+            Button[] buttons = descriptionOrder.Select(mode =>
+            {
+                Button button = Button(panel, mode, () => choose(mode));
+                button.onClick.AddListener(() => describe(Array.IndexOf(descriptionOrder, mode)));
+                Panel(button.gameObject, "Chosen");
+                return button;
+            }).ToArray();
+            Button(panel, "NextButton", next);
+            return buttons;
+        }
+
+        /// <summary>
+        /// The online match: the LAN match's scene with the spawner of the room's players on the scene's view. Its match
+        /// screen shows from the start, where the room's first player waits for others.
+        /// </summary>
+        static void OnlineMultiplayer()
+        {
+            GameObject spawner = Object("PhotonPlayerInstantiation", typeof(PhotonView));
+            spawner.GetComponent<PhotonView>().viewID = 1;
+            spawner.AddComponent<PhotonPlayerInstantiation>();
+            LANMultiPlayer();
+            GameObject.Find("MainMenuCanvas").GetComponent<MainMenuManager>().PlayerIsInGamePlayScene();
+        }
+
         /// <summary>The LAN match: the menu's canvas with its match screens, the maze of the chosen map, the match's managers and the top-view camera.</summary>
         static void LANMultiPlayer()
         {
@@ -80,7 +124,8 @@ namespace Host
             BulletPool();
             Object("MazeManager").AddComponent<MazeManager>();
             Ixnenor.MazeMilitia.Gameplaycode.GameManager match = Object("MatchManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>();
-            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName);
+            // A room made before any maze was voted for plays the warehouse, the maze type the game starts with.
+            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName ?? "WarehouseMaze");
             TopViewCameraFollow topView = Add<TopViewCameraFollow>(Object("TopView"), "TopViewCamera", false);
             topView.camera2D = topView.gameObject.AddComponent<Camera>();
             topView.transform.position = new Vector3(0f, topView.topViewCameraHeight, 0f);
@@ -235,9 +280,9 @@ namespace Host
         /// The player the lobby spawns: a capsule body on the floor, the first-person view (head pitch, camera, arms
         /// animator), the third-person camera and model, the laser and one weapon for each gun of the weapon table.
         /// </summary>
-        static GameObject Player()
+        static GameObject Player(bool online = false)
         {
-            GameObject root = Object("Player", typeof(NetworkIdentity));
+            GameObject root = Object("Player", online ? typeof(PhotonView) : typeof(NetworkIdentity));
             root.tag = Constants.PlayerTag;
             root.AddComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
             PlayerManager player = root.AddComponent<PlayerManager>();
@@ -287,6 +332,10 @@ namespace Host
             weapons.playerManager = player;
             (weapons.laserBeam = Add<LaserBeam>(player.fpsCamera.gameObject, "LaserBeam")).weaponManager = weapons;
             Weapons(player, model);
+            // Online, each part's Photon relay carries it between the room's copies of the player.
+            if (online)
+                foreach (Type relay in new[] { typeof(PlayerIdPhoton), typeof(PlayerHealthPhoton), typeof(PlayerAnimationControllerPhoton), typeof(WeaponManagerPhoton), typeof(PropackEffectorPhoton), typeof(GamePlayEventSyncPhoton), typeof(PlayerManagerPhoton) })
+                    root.AddComponent(relay);
             Blanks.Fill(player.fpsCamera);
             Blanks.Fill(player.thirdPersonCamera);
             return root;

@@ -21,6 +21,7 @@ namespace Host
             // The LAN lobby's scene, where a LAN game that ended comes back to, is the menu too.
             Engine.SceneBuilders[Constants.LobbySceneName] = Mainmenu;
             Engine.SceneBuilders[Constants.LanSceneName] = LANMultiPlayer;
+            Engine.SceneBuilders[Constants.OnlineMultiPlayerSceneName] = OnlineMultiplayer;
             // The gun the armory shows; the art is blank.
             foreach (WeaponUpgradeData gun in WeaponUpgradeDataHolder.Instance.weaponUpgradeDataList)
                 Resources.Prefabs["Guns/" + gun.name] = () => new GameObject("Gun", typeof(AssetUnloader));
@@ -49,7 +50,8 @@ namespace Host
             Object("Server").AddComponent<com.ixnenor.mazemilitia.Server>();
             Object("MyFB", typeof(com.ixnenor.mazemilitia.MyFB), null, typeof(com.ixnenor.mazemilitia.FireBaseHandler), typeof(com.ixnenor.mazemilitia.FBAppRequestReader));
             Object("ClanManager", typeof(com.clans.server.ClanManager), null, typeof(com.clans.support.ClanTimer));
-            Object("NetworkManager").AddComponent<NetworkManager>();
+            // The online player object is built with the menu, which the armory's data makes ready.
+            Blanks.LeftEmpty.Add(Object("NetworkManager").AddComponent<NetworkManager>());
             StartGameUI start = Object("StartGameUI").AddComponent<StartGameUI>();
             NoInternetPopup popup = start.noInternetPopup = Add<NoInternetPopup>(start.gameObject, "InternetPopup", false);
             popup.messageText = Add<Text>(popup.gameObject, "Message");
@@ -181,6 +183,12 @@ namespace Host
             {
                 menu.mainMenuUi.SetActive(false);
                 lan.lan_CreateJoinPanel.EnableInUi();
+            });
+            Online(canvas, lan);
+            Button(menu.mainMenuUi, "OnlineButton", () =>
+            {
+                menu.mainMenuUi.SetActive(false);
+                lan.online_CreateJoinPanel.EnableInUi();
             });
             Button(menu.inGamePlayui.gameObject, "CameraButton", () => CameraManager.Instance.GotoNextCameraMode());
             Button(menu.inGamePlayui.gameObject, "LeaveButton", menu.inGamePlayui.OnDisconnectButton);

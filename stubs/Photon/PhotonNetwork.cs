@@ -4,8 +4,8 @@
 // SendMonoMessageTargets when set): OnConnectedToMaster or, with autoJoinLobby, OnJoinedLobby and
 // OnReceivedRoomListUpdate; OnCreatedRoom, OnJoinedRoom, OnPhotonCreateRoomFailed / OnPhotonJoinRoomFailed
 // (object[] { code, message }), OnLeftRoom, OnDisconnectedFromPhoton, OnMasterClientSwitched, OnPhotonCustomRoomPropertiesChanged (Hashtable).
-// No other player exists: CreateRoom makes a room whose only player and master client is this one. Engine.Reset
-// clears everything.
+// Other players are only those a test or the host hands in (OtherPlayerJoins, OtherPlayerLeaves, ReceiveRpc: what
+// their clients would send); CreateRoom makes a room whose master client is this one. Engine.Reset clears everything.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -84,6 +84,22 @@ public static class PhotonNetwork
     public static bool autoJoinLobby { get; set; }
 
     // ---------- connection ----------
+
+    /// <summary>Connects to the server: OnJoinedLobby (or OnConnectedToMaster) in a later frame.</summary>
+    public static bool ConnectUsingSettings(string gameVersion)
+    {
+        if (_state != State.Disconnected)
+        {
+            Debug.LogWarning("ConnectUsingSettings() failed. Can only connect while in state 'Disconnected'. Current state: " + _state);
+            return false;
+        }
+        _state = State.Joining;
+        Engine.Later(() =>
+        {
+            if (_state == State.Joining) ReachMaster();
+        });
+        return true;
+    }
 
     static void ReachMaster()
     {
@@ -256,12 +272,57 @@ public static class PhotonNetwork
         return lowest;
     }
 
+    // ---------- other clients ----------
+
+    /// <summary>
+    /// Another client joins the room of that name (the current one when null), making it when it does not exist, as
+    /// that client's master, for maxPlayers (0: any number); this client, when in that room, gets OnPhotonPlayerConnected.
+    /// Returns the new player.
+    /// </summary>
+    public static PhotonPlayer OtherPlayerJoins(string nickName, string roomName = null, byte maxPlayers = 0)
+    {
+        Room r = roomName == null ? _room : FindRoom(roomName) ?? NewRoom(roomName, new RoomOptions { MaxPlayers = maxPlayers }, null);
+        if (r == null) throw new InvalidOperationException("no room to join");
+        PhotonPlayer other = new PhotonPlayer(false, r.nextActorId++, nickName);
+        r.players.Add(other);
+        if (FindPlayerIn(r, r.masterId) == null) r.masterId = other.id;
+        if (inRoom && r == _room) Send("OnPhotonPlayerConnected", other);
+        return other;
+    }
+
+    /// <summary>Another client in this room leaves it: OnPhotonPlayerDisconnected, and OnMasterClientSwitched when it was the master.</summary>
+    public static void OtherPlayerLeaves(PhotonPlayer other)
+    {
+        if (!inRoom || other.IsLocal || !_room.players.Remove(other)) return;
+        Send("OnPhotonPlayerDisconnected", other);
+        if (_room.masterId != other.id) return;
+        _room.masterId = LowestId(_room);
+        Send("OnMasterClientSwitched", FindPlayer(_room.masterId));
+    }
+
+    /// <summary>The other player of this room with that nickname; null when none.</summary>
+    public static PhotonPlayer OtherPlayer(string nickName)
+    {
+        return inRoom ? _room.players.Find(p => !p.IsLocal && p.NickName == nickName) : null;
+    }
+
+    /// <summary>An RPC that another client sent to All: it runs here on the views with that id.</summary>
+    public static void ReceiveRpc(int viewID, string method, params object[] args)
+    {
+        ExecuteRpc(viewID, method, args);
+    }
+
     // ---------- players, properties ----------
 
     /// <summary>The player with that id in the room this client is in; null when none.</summary>
     internal static PhotonPlayer FindPlayer(int id)
     {
-        return _room == null || id <= 0 ? null : _room.players.Find(p => p.id == id);
+        return FindPlayerIn(_room, id);
+    }
+
+    static PhotonPlayer FindPlayerIn(Room r, int id)
+    {
+        return r == null || id <= 0 ? null : r.players.Find(p => p.id == id);
     }
 
     internal static bool IsMasterOfCurrentRoom(PhotonPlayer p)

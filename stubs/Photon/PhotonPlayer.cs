@@ -1,5 +1,5 @@
 // Stand-in for Photon PUN classic's PhotonPlayer: this client's player or another one in the room (those come only
-// from other clients, and there are none here), with its actor id in the room (-1 outside one) and nickname.
+// from other clients, handed in by PhotonNetwork.OtherPlayerJoins), with its actor id in the room (-1 outside one) and nickname.
 public class PhotonPlayer
 {
     readonly bool _isLocal;

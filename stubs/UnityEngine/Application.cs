@@ -8,6 +8,9 @@ namespace UnityEngine
         public static string persistentDataPath { get; internal set; } = "data";
         public static bool isEditor { get { return false; } }
 
+        /// <summary>The build's version, as a player's settings would give it.</summary>
+        public static string version { get { return "1.0"; } }
+
         /// <summary>This machine reaches its network over a local area network, as a phone on Wi-Fi.</summary>
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 

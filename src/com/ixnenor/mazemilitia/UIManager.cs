@@ -14,6 +14,9 @@ namespace com.ixnenor.mazemilitia
         public LANGameDataSetPanel lan_GameDataSetPanel;
         public LANJoinGamePanel lan_JoinGamePanel;
         public LANPlayerListPanel lan_PlayerListPanel;
+        public OnlineCreateJoinPanel online_CreateJoinPanel;
+        public OnlineModeSelectPanel online_ModeSelectPanel;
+        public OnlineGameDataSetPanel online_GameDataSetPanel;
         public com.clans.UI.ClanPanel clanPanel;
 
         private void Awake()

@@ -45,13 +45,22 @@ namespace torrelio.ui.mazemilitia
             _roundTimer = Timing.RunCoroutine(RoundTimeCountDown(seconds).CancelWithDestroy(gameObject));
         }
 
-        /// <summary>Leaves the match: a LAN host stops hosting and broadcasting, which ends the game.</summary>
+        /// <summary>Leaves the match: a LAN host stops hosting and broadcasting, which ends the game; online, the room is left.</summary>
         public void OnDisconnectButton()
         {
             if (NetworkServer.active)
             {
                 Prototype.NetworkLobby.LobbyManager.s_Singleton.StopHostRequest();
                 Prototype.NetworkLobby.LobbyManager.s_Singleton.discovery.StopBroadcastOrReceiving();
+            }
+            else if (PhotonNetwork.connected)
+            {
+                // Online, the player leaves the room (if still in it) for the main menu.
+                if (PhotonNetwork.inRoom)
+                {
+                    NetworkManager.Instance.LeaveRoom();
+                }
+                Utility.LoadScene(Constants.MainMenuSceneName);
             }
         }
 

@@ -1,0 +1,106 @@
+using System.Linq;
+using Host;
+using Ixnenor.MazeMilitia.Gameplaycode;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+using MatchManager = Ixnenor.MazeMilitia.Gameplaycode.GameManager;
+
+namespace Tests
+{
+    public class OnlineTests
+    {
+        const string Canvas = "MainMenuCanvas/";
+
+        static GameHost host;
+
+        static void Tap(string path)
+        {
+            Assert.StartsWith("called", host.Execute("call " + Canvas + path + " Button.onClick"));
+        }
+
+        static bool Shown(string path)
+        {
+            return GameHost.Find(Canvas + path).activeInHierarchy;
+        }
+
+        [Fact]
+        public void ARoomOfOnesOwnPlaysTheVotedMazeStartsWhenAnotherPlayerJoinsCarriesShotsToHimAndIsLeftForTheMainMenu()
+        {
+            host = Run.ToMainMenu();
+            Tap("MainMenuUi/OnlineButton");
+            Tap("OnlineCreateJoinPanel/CreateButton");
+            Tap("OnlineModeSelectPanel/HardcoreMode");
+            Tap("OnlineModeSelectPanel/NextButton");
+            host.Execute("wait 1");
+            Tap("OnlineGameDataSetPanel/MazeVote/snow");
+            Tap("OnlineGameDataSetPanel/CreateButton");
+            host.Execute("wait 6");
+
+            Assert.Equal(Constants.OnlineMultiPlayerSceneName, SceneManager.GetActiveScene().name);
+            Assert.Equal("SnowMaze", MatchManager.Instance.maze.name);
+            Assert.StartsWith("HardcoreMode_", PhotonNetwork.room.Name);
+            Assert.False(NetworkManager.Instance.IsQuickJoin);
+            Assert.True(Shown("InGamePlayUI/waitingForOthers"));
+
+            host.Execute("online-join Bob");
+            host.Execute("wait 6");
+            PlayerManager player = MatchManager.Instance.LocalPlayer;
+            PlayerManager bob = MatchManager.Instance.playerList.Values.Single(p => p != player);
+            Assert.Equal("Bob", bob.playerId.PlayerName);
+            Assert.False(Shown("InGamePlayUI/waitingForOthers"));
+            Assert.NotEqual("05:00", GameHost.Find(Canvas + "InGamePlayUI/roundTimeText").GetComponent<Text>().text);
+
+            bob.transform.position = player.transform.position + new Vector3(3f, 0f, 3f);
+            player.transform.LookAt(bob.transform);
+            host.Execute("key CnFire 1");
+            host.Execute("key CnFire 0");
+            Assert.Equal(player.transform, bob.playerHealth.GetLastAmmoShooter().transform);
+
+            Tap("InGamePlayUI/LeaveButton");
+            host.Execute("wait 2");
+            Assert.Equal(Constants.MainMenuSceneName, SceneManager.GetActiveScene().name);
+            Assert.False(PhotonNetwork.inRoom);
+        }
+
+        [Fact]
+        public void QuickPlayJoinsAnOpenRoomOfTheModeOrMakesOneAndItsNewMasterStartsTheMatchWhenTheOldOneLeaves()
+        {
+            // Another mode's room and a full one are passed over: a room is made.
+            host = Run.ToMainMenu();
+            PhotonNetwork.OtherPlayerJoins("Ann", "SurvivalMatch_1");
+            PhotonNetwork.OtherPlayerJoins("Cy", "DeathMatch_2", maxPlayers: 1);
+            Tap("MainMenuUi/OnlineButton");
+            Tap("OnlineCreateJoinPanel/QuickJoinButton");
+            host.Execute("wait 4");
+            Assert.StartsWith("DeathMatch_", PhotonNetwork.room.Name);
+            Assert.NotEqual("DeathMatch_2", PhotonNetwork.room.Name);
+            Assert.True(NetworkManager.Instance.IsQuickJoin);
+            Assert.True(PhotonNetwork.isMasterClient);
+
+            // An open room of the mode is joined; its master, Dan, runs the match, so nothing starts here.
+            QuickJoinInto("DeathMatch_3");
+            Assert.Equal("DeathMatch_3", PhotonNetwork.room.Name);
+            Assert.False(PhotonNetwork.isMasterClient);
+            host.Execute("online-spawn Dan");
+            host.Execute("wait 4");
+            Assert.Null(MatchManager.Instance.LocalPlayer);
+
+            host.Execute("online-leave Dan");
+            host.Execute("wait 5");
+            Assert.True(PhotonNetwork.isMasterClient);
+            Assert.NotNull(MatchManager.Instance.LocalPlayer);
+            Assert.True(MatchManager.Instance.LocalPlayer.IsAlive());
+        }
+
+        static void QuickJoinInto(string room)
+        {
+            host = Run.ToMainMenu();
+            host.Execute("online-join Dan " + room);
+            Tap("MainMenuUi/OnlineButton");
+            Tap("OnlineCreateJoinPanel/QuickJoinButton");
+            host.Execute("wait 4");
+        }
+    }
+}
