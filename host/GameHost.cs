@@ -50,6 +50,7 @@ namespace Host
                     case "lan-join": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerJoins(words[1]); Engine.RunFor(Time.deltaTime); return "joined " + words[1];
                     case "online-join": return OnlineJoin(words[1], words.Count > 2 ? words[2] : null);
                     case "online-spawn": Spawn(PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return "spawned " + words[1];
+                    case "online-chat": PhotonNetwork.ReceiveRpc(UnityEngine.Object.FindObjectOfType<torrelio.networking.mazemilitia.PhotonChatPeer>().photonView.viewID, "ReceiveBroadcastMessage", string.Join(" ", words.Skip(2)), PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return words[1] + " said it in the room";
                     case "online-leave": PhotonNetwork.OtherPlayerLeaves(PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return words[1] + " left the room";
                     default: return "unknown command: " + words[0];
                 }

@@ -87,6 +87,29 @@ namespace Host
         }
 
         /// <summary>
+        /// The room's chat: always listening, its window opened by the chat button of the match and respawn screens
+        /// (shown in an online room), the latest message shown on either screen.
+        /// </summary>
+        static void Chat(GameObject canvas, MainMenuManager menu)
+        {
+            ChatPanel chat = Add<ChatPanel>(canvas, "Chat");
+            GameObject window = Panel(chat.gameObject, "Window");
+            chat.messageInputField = Add<InputField>(window, "MessageInputField");
+            Button(window, "SendButton", chat.SendMessageButtonClicked);
+            Button(window, "CloseButton", () => window.SetActive(false));
+            foreach (GameObject screen in new[] { menu.inGamePlayui.gameObject, menu.inGameRespawn.gameObject })
+            {
+                GameObject chatButton = Button(screen, "ChatButton", () => window.SetActive(true)).gameObject;
+                chatButton.SetActive(false);
+                Text log = Add<Text>(screen, "ChatMessageLog", false);
+                if (screen == menu.inGamePlayui.gameObject)
+                    (menu.inGamePlayui.chatButton, menu.inGamePlayui.chatMessageLog) = (chatButton, log);
+                else
+                    (menu.inGameRespawn.chatButton, menu.inGameRespawn.chatMessageLog) = (chatButton, log);
+            }
+        }
+
+        /// <summary>
         /// A mode panel's buttons: each is named after its mode, its first child marks it chosen, and it shows the mode's
         /// description (listed survival, deathmatch, hardcore); then the panel's next button.
         /// </summary>
@@ -105,7 +128,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The online match: the LAN match's scene with the spawner of the room's players on the scene's view. Its match
+        /// The online match: the LAN match's scene with the spawner of the room's players and the chat's peer, each on a
+        /// view of the scene. Its match
         /// screen shows from the start, where the room's first player waits for others.
         /// </summary>
         static void OnlineMultiplayer()
@@ -113,6 +137,9 @@ namespace Host
             GameObject spawner = Object("PhotonPlayerInstantiation", typeof(PhotonView));
             spawner.GetComponent<PhotonView>().viewID = 1;
             spawner.AddComponent<PhotonPlayerInstantiation>();
+            GameObject chat = Object("PhotonChatPeer", typeof(PhotonView));
+            chat.GetComponent<PhotonView>().viewID = 2;
+            chat.AddComponent<torrelio.networking.mazemilitia.PhotonChatPeer>();
             LANMultiPlayer();
             GameObject.Find("MainMenuCanvas").GetComponent<MainMenuManager>().PlayerIsInGamePlayScene();
         }

@@ -190,6 +190,7 @@ namespace Host
                 menu.mainMenuUi.SetActive(false);
                 lan.online_CreateJoinPanel.EnableInUi();
             });
+            Chat(canvas, menu);
             Button(menu.inGamePlayui.gameObject, "CameraButton", () => CameraManager.Instance.GotoNextCameraMode());
             Button(menu.inGamePlayui.gameObject, "LeaveButton", menu.inGamePlayui.OnDisconnectButton);
             Button(menu.mainMenuUi, "StoreButton", Store(canvas, packs).EnableInUI);

@@ -102,5 +102,30 @@ namespace Tests
             Tap("OnlineCreateJoinPanel/QuickJoinButton");
             host.Execute("wait 4");
         }
+    
+        [Fact]
+        public void AChatMessageIsShownWithItsSenderOnTheMatchScreenForThreeSeconds()
+        {
+            host = Run.ToMainMenu();
+            Tap("MainMenuUi/OnlineButton");
+            Tap("OnlineCreateJoinPanel/QuickJoinButton");
+            host.Execute("wait 6");
+            host.Execute("online-join Bob");
+            host.Execute("wait 6");
+            Tap("InGamePlayUI/ChatButton");
+            host.Execute("call " + Canvas + "Chat/Window/MessageInputField InputField.set_text \"  hello Bob \"");
+            Tap("Chat/Window/SendButton");
+            Text log = GameHost.Find(Canvas + "InGamePlayUI/ChatMessageLog").GetComponent<Text>();
+            Assert.Equal("Me : hello Bob", log.text);
+            Assert.Equal("", GameHost.Find(Canvas + "Chat/Window/MessageInputField").GetComponent<InputField>().text);
+
+            host.Execute("wait 2");
+            host.Execute("online-chat Bob hi there");
+            Assert.Equal("Bob : hi there", log.text);
+            host.Execute("wait 2");
+            Assert.True(log.gameObject.activeSelf);
+            host.Execute("wait 1.5");
+            Assert.False(log.gameObject.activeSelf);
+        }
     }
 }

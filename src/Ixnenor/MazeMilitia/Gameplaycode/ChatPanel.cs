@@ -26,6 +26,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private void Start()
         {
+            MethodRegistration();
         }
 
         private void OnDestroy()

@@ -25,6 +25,8 @@ namespace torrelio.ui.mazemilitia
         public Text notificationText;
         public GameObject waitingForOthers;
         public GameObject chatButton;
+        /// <summary>The latest chat message, shown for a while.</summary>
+        public Text chatMessageLog;
         public GameObject optionMenuPanel;
 
         private const float DamageIndicatorTime = 0.5f;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace torrelio.ui.mazemilitia
 {
@@ -8,6 +9,8 @@ namespace torrelio.ui.mazemilitia
     public class InGameRespawn : MonoBehaviour
     {
         public GameObject chatButton;
+        /// <summary>The latest chat message, shown for a while.</summary>
+        public Text chatMessageLog;
 
         public void EnableChatButton()
         {
