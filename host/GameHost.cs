@@ -33,10 +33,10 @@ namespace Host
                 switch (words[0])
                 {
                     case "call": return Call(words[1], words[2], words.Skip(3).ToList());
-                    case "wait": Engine.RunFor(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return "waited " + words[1] + " s";
+                    case "wait": Engine.RunFor(Number(words[1])); return "waited " + words[1] + " s";
                     case "show": return Show(words.Count > 1 ? words[1] : null);
                     case "notifications": return Notifications();
-                    case "axis": CnControls.CnInputManager.SetAxis(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture)); Engine.RunFor(Time.deltaTime); return "axis " + words[1] + " " + words[2];
+                    case "axis": CnControls.CnInputManager.SetAxis(words[1], Number(words[2])); Engine.RunFor(Time.deltaTime); return "axis " + words[1] + " " + words[2];
                     case "key":
                         if (Enum.TryParse(words[1], out KeyCode key)) Input.SetKey(key, words[2] == "1");
                         else CnControls.CnInputManager.SetButton(words[1], words[2] == "1");
@@ -51,6 +51,7 @@ namespace Host
                     case "online-join": return OnlineJoin(words[1], words.Count > 2 ? words[2] : null);
                     case "online-spawn": Spawn(PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return "spawned " + words[1];
                     case "online-chat": PhotonNetwork.ReceiveRpc(UnityEngine.Object.FindObjectOfType<torrelio.networking.mazemilitia.PhotonChatPeer>().photonView.viewID, "ReceiveBroadcastMessage", string.Join(" ", words.Skip(2)), PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return words[1] + " said it in the room";
+                    case "online-move": PhotonNetwork.ReceiveRpc(ViewOf(PhotonNetwork.OtherPlayer(words[1])), "ReceiveTransformData", new Vector3(Number(words[2]), Number(words[3]), Number(words[4])), 0f, Number(words[5])); Engine.RunFor(Time.deltaTime); return words[1] + " moved";
                     case "online-leave": PhotonNetwork.OtherPlayerLeaves(PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return words[1] + " left the room";
                     default: return "unknown command: " + words[0];
                 }
@@ -149,7 +150,18 @@ namespace Host
         static void Spawn(PhotonPlayer other)
         {
             PhotonNetwork.ReceiveRpc(Ixnenor.MazeMilitia.Gameplaycode.PhotonPlayerInstantiation.Instance.photonView.viewID, "SpawnOnNetwork",
-                Vector3.zero, Quaternion.identity, other.ID * 1000 + 1, other.NickName, other);
+                Vector3.zero, Quaternion.identity, ViewOf(other), other.NickName, other);
+        }
+
+        /// <summary>The view of another player's player object: the first id its client allocates.</summary>
+        static int ViewOf(PhotonPlayer other)
+        {
+            return other.ID * 1000 + 1;
+        }
+
+        static float Number(string text)
+        {
+            return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public string Show(string path)

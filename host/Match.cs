@@ -361,8 +361,11 @@ namespace Host
             Weapons(player, model);
             // Online, each part's Photon relay carries it between the room's copies of the player.
             if (online)
-                foreach (Type relay in new[] { typeof(PlayerIdPhoton), typeof(PlayerHealthPhoton), typeof(PlayerAnimationControllerPhoton), typeof(WeaponManagerPhoton), typeof(PropackEffectorPhoton), typeof(GamePlayEventSyncPhoton), typeof(PlayerManagerPhoton) })
+            {
+                foreach (Type relay in new[] { typeof(PlayerIdPhoton), typeof(PlayerHealthPhoton), typeof(PlayerAnimationControllerPhoton), typeof(WeaponManagerPhoton), typeof(PropackEffectorPhoton), typeof(GamePlayEventSyncPhoton), typeof(PlayerManagerPhoton), typeof(TransformSyncPhoton) })
                     root.AddComponent(relay);
+                root.AddComponent<TransformSync>().playerManager = player;
+            }
             Blanks.Fill(player.fpsCamera);
             Blanks.Fill(player.thirdPersonCamera);
             return root;

@@ -103,8 +103,8 @@ namespace Tests
             host.Execute("wait 4");
         }
     
-        [Fact]
-        public void AChatMessageIsShownWithItsSenderOnTheMatchScreenForThreeSeconds()
+        /// <summary>Quick play in a new room, which Bob joins: the match starts.</summary>
+        static PlayerManager QuickPlayWithBob()
         {
             host = Run.ToMainMenu();
             Tap("MainMenuUi/OnlineButton");
@@ -112,6 +112,30 @@ namespace Tests
             host.Execute("wait 6");
             host.Execute("online-join Bob");
             host.Execute("wait 6");
+            return MatchManager.Instance.playerList.Values.Single(p => p != MatchManager.Instance.LocalPlayer);
+        }
+
+        [Fact]
+        public void AnotherPlayersCopyGoesWhereHisDeviceSendsItAndADeadOneComesBackOnlyFourSecondsAfterDying()
+        {
+            PlayerManager bob = QuickPlayWithBob();
+            host.Execute("online-move Bob 10 0 10 90");
+            host.Execute("wait 2");
+            Assert.True(Vector3.Distance(new Vector3(10f, 0f, 10f), bob.transform.position) < 0.1f);
+            Assert.Equal(90f, bob.transform.eulerAngles.y, 0.5f);
+
+            bob.MakePlayerDead(false);
+            host.Execute("online-move Bob 12 0 10 90");
+            Assert.False(bob.IsAlive());
+            host.Execute("wait 4");
+            host.Execute("online-move Bob 14 0 10 90");
+            Assert.True(bob.IsAlive());
+        }
+
+        [Fact]
+        public void AChatMessageIsShownWithItsSenderOnTheMatchScreenForThreeSeconds()
+        {
+            QuickPlayWithBob();
             Tap("InGamePlayUI/ChatButton");
             host.Execute("call " + Canvas + "Chat/Window/MessageInputField InputField.set_text \"  hello Bob \"");
             Tap("Chat/Window/SendButton");

@@ -54,7 +54,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             return Mathf.Sqrt((a - b).GetSqrMagnitude());
         }
 
-        public static bool Equal(Vector3 a, Vector3 b)
+        public static bool Equal(this Vector3 a, Vector3 b)
         {
             return Equal(a, b, 1e-5f);
         }

@@ -288,6 +288,15 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             thirdPersonAnimationController.Jump();
         }
 
+        /// <summary>The aim's pitch, in degrees, for the model others see.</summary>
+        public void SetVerticalRotationForThirdPersonPlayer(float verticalRotation)
+        {
+            if (verticalRotationReceived != null)
+            {
+                verticalRotationReceived(verticalRotation);
+            }
+        }
+
         /// <summary>The player crouched or stood up: so does the model others see.</summary>
         public void Crouching(bool crouching)
         {

@@ -175,6 +175,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             _targetPosition = _currentPosition;
 
             yield return null;
+            StartTransformDataTransmission();
+            playerManager.playerDied += OnPlayerDead;
         }
 
         void Update(){

@@ -100,10 +100,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             if (player.IsLocalPlayer() && player.IsAlive())
             {
                 player.playerVerticalRotation.LateUpdateCall(transform);
-                if (player.verticalRotationReceived != null)
-                {
-                    player.verticalRotationReceived(player.playerVerticalRotation.myTransform.localEulerAngles.x);
-                }
+                player.SetVerticalRotationForThirdPersonPlayer(player.playerVerticalRotation.myTransform.localEulerAngles.x);
             }
         }
     }
