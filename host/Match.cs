@@ -64,8 +64,8 @@ namespace Host
         }
 
         /// <summary>
-        /// The online panels: the dashboard (quick play or a room of one's own), the mode panel and the room's set-up
-        /// with the maze vote. The player object every player of a room spawns is kept by the NetworkManager.
+        /// The online panels: the dashboard (quick play or a room of one's own), the mode panel, the room's set-up
+        /// with the maze vote, and the popup of play invitations that the main menu's invitations button opens. The player object every player of a room spawns is kept by the NetworkManager.
         /// </summary>
         static void Online(GameObject canvas, com.ixnenor.mazemilitia.UIManager ui)
         {
@@ -81,6 +81,19 @@ namespace Host
             foreach (string maze in new[] { "canyon", "forest", "desert", "industry", "snow", "military", "arabic", "warehouse" })
                 Button(vote.gameObject, maze, () => vote.MazeName = maze);
             Button(data.gameObject, "CreateButton", data.OnCreateButtonClicked);
+
+            OnlineJoinPopupPanel invitations = Add<OnlineJoinPopupPanel>(canvas, "OnlineJoinPopupPanel", false);
+            invitations.content = Object("Content", null, invitations.gameObject).transform;
+            invitations.noPendingInvitationText = Add<Text>(invitations.gameObject, "NoPendingInvitationText");
+            invitations.declineAllButton = Button(invitations.gameObject, "DeclineAllButton", invitations.OnDeclineAllButtonClicked);
+            Button(invitations.gameObject, "CloseButton", () => invitations.gameObject.SetActive(false));
+            JoinButton row = Object("InvitedFriend").AddComponent<JoinButton>();
+            Add<Text>(row.gameObject, "Name");
+            Add<Text>(row.gameObject, "Mode");
+            Button(row.gameObject, "YesButton", row.YesButtonClicked);
+            Button(row.gameObject, "NoButton", row.NoButtonClicked);
+            invitations.InvitedFriendPrefab = Engine.MakeAsset(row.gameObject);
+            Button(canvas.GetComponent<MainMenuManager>().mainMenuUi, "InvitationsButton", () => invitations.gameObject.SetActive(true));
 
             if (NetworkManager.Instance.onlinePlayerPrefab == null)
                 NetworkManager.Instance.onlinePlayerPrefab = Engine.MakeAsset(Player(true));
@@ -128,7 +141,7 @@ namespace Host
         }
 
         /// <summary>
-        /// The online match: the LAN match's scene with the spawner of the room's players and the chat's peer, each on a
+        /// The online match: a match's scene with the spawner of the room's players and the chat's peer, each on a
         /// view of the scene. Its match
         /// screen shows from the start, where the room's first player waits for others.
         /// </summary>
@@ -140,19 +153,34 @@ namespace Host
             GameObject chat = Object("PhotonChatPeer", typeof(PhotonView));
             chat.GetComponent<PhotonView>().viewID = 2;
             chat.AddComponent<torrelio.networking.mazemilitia.PhotonChatPeer>();
-            LANMultiPlayer();
-            GameObject.Find("MainMenuCanvas").GetComponent<MainMenuManager>().PlayerIsInGamePlayScene();
+            Match(false);
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += ShowMatchScreen;
+        }
+
+        static void ShowMatchScreen(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+        {
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded -= ShowMatchScreen;
+            MainMenuManager.Instance.PlayerIsInGamePlayScene();
         }
 
         /// <summary>The LAN match: the menu's canvas with its match screens, the maze of the chosen map, the match's managers and the top-view camera.</summary>
         static void LANMultiPlayer()
+        {
+            Match(true);
+        }
+
+        /// <summary>
+        /// A match's scene. The ammo clip finds its player when the scene starts, so it lies only in a LAN match's maze,
+        /// whose players the lobby spawns with the scene; an online room's come two seconds later.
+        /// </summary>
+        static void Match(bool ammoClip)
         {
             Menu();
             BulletPool();
             Object("MazeManager").AddComponent<MazeManager>();
             Ixnenor.MazeMilitia.Gameplaycode.GameManager match = Object("MatchManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>();
             // A room made before any maze was voted for plays the warehouse, the maze type the game starts with.
-            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName ?? "WarehouseMaze");
+            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName ?? "WarehouseMaze", ammoClip);
             TopViewCameraFollow topView = Add<TopViewCameraFollow>(Object("TopView"), "TopViewCamera", false);
             topView.camera2D = topView.gameObject.AddComponent<Camera>();
             topView.transform.position = new Vector3(0f, topView.topViewCameraHeight, 0f);
@@ -192,7 +220,7 @@ namespace Host
         /// A maze: a floor and four walls as colliders, a wall across the middle, spawn points "1" to "8", and a watch
         /// tower whose foot takes a player up to its platform and whose platform edge takes it down.
         /// </summary>
-        static Maze Maze(string name)
+        static Maze Maze(string name, bool ammoClip)
         {
             Maze maze = Object(name).AddComponent<Maze>();
             Block(maze.gameObject, "Floor", new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 60f));
@@ -243,13 +271,16 @@ namespace Host
             gate.AddComponent<MinimapMaGateNuBhavishya>();
 
             // A clip of 30 rounds for the first weapon (the P26) lying in the maze.
-            GameObject clip = Object("AmmoClip", null, maze.gameObject);
-            clip.transform.localPosition = new Vector3(0f, 0.5f, -10f);
-            BoxCollider pickup = clip.AddComponent<BoxCollider>();
-            pickup.isTrigger = true;
-            TriggerClip ammo = clip.AddComponent<TriggerClip>();
-            ammo.ammo = 30;
-            Blanks.LeftEmpty.Add(ammo);
+            if (ammoClip)
+            {
+                GameObject clip = Object("AmmoClip", null, maze.gameObject);
+                clip.transform.localPosition = new Vector3(0f, 0.5f, -10f);
+                BoxCollider pickup = clip.AddComponent<BoxCollider>();
+                pickup.isTrigger = true;
+                TriggerClip ammo = clip.AddComponent<TriggerClip>();
+                ammo.ammo = 30;
+                Blanks.LeftEmpty.Add(ammo);
+            }
             Enemies(maze.gameObject);
             return maze;
         }

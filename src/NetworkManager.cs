@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The game's Photon room side: whether the match is a quick join, the name of the room this
-/// client is in, joining or making a room of the chosen mode and maze, the match scene once in
+/// client is in, joining or making a room of the chosen mode and maze or joining the room of an
+/// invitation, the match scene once in
 /// it, and the move to another room once a quick-join room has played its rounds. A PunBehaviour,
 /// as the match sends PUN's callbacks only to those.
 /// </summary>
@@ -21,6 +22,7 @@ public class NetworkManager : Photon.PunBehaviour
     public GameObject onlinePlayerPrefab;
 
     private string _leftRoomname;
+    private string _invitedRoomname;
     private bool _quickJoinRequested, _createRequested;
 
     /// <summary>The players in the room, each of whom spawns a player object on joining.</summary>
@@ -58,6 +60,14 @@ public class NetworkManager : Photon.PunBehaviour
     {
         IsQuickJoin = false;
         _createRequested = true;
+        ReachMaster();
+    }
+
+    /// <summary>The room a friend invited the player to.</summary>
+    public void JoinInvitedRoom(string roomName)
+    {
+        IsQuickJoin = false;
+        _invitedRoomname = roomName;
         ReachMaster();
     }
 
@@ -121,6 +131,12 @@ public class NetworkManager : Photon.PunBehaviour
 
     void JoinRoomOtherThanTheLeftOne()
     {
+        if (_invitedRoomname != null)
+        {
+            PhotonNetwork.JoinRoom(_invitedRoomname);
+            _invitedRoomname = null;
+            return;
+        }
         if (!_quickJoinRequested && !_createRequested)
         {
             return;

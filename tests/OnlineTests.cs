@@ -151,5 +151,29 @@ namespace Tests
             host.Execute("wait 1.5");
             Assert.False(log.gameObject.activeSelf);
         }
+    
+        [Fact]
+        public void PushedInvitationsAreListedInTheJoinPopupDecliningOneDropsItAndAcceptingOneJoinsItsRoom()
+        {
+            host = Run.ToMainMenu();
+            host.Execute("online-join Bob DeathMatch_bob");
+            host.Execute("push roomregion=DeathMatch_bob,eu username=Bob");
+            Tap("MainMenuUi/InvitationsButton");
+            host.Execute("push roomregion=SurvivalMatch_ann,eu username=Ann");
+            Transform rows = GameHost.Find(Canvas + "OnlineJoinPopupPanel/Content").transform;
+            Assert.Equal(new[] { "Bob DeathMatch", "Ann SurvivalMatch" }, rows.GetComponentsInChildren<com.ixnenor.mazemilitia.JoinButton>().Select(r => r.username + " " + r.playmode));
+
+            Tap("OnlineJoinPopupPanel/Content/InvitedFriend(Clone)[1]/NoButton");
+            host.Execute("wait 1.5");
+            Assert.Equal(1, rows.childCount);
+            Assert.Equal(new[] { "Bob" }, com.ixnenor.mazemilitia.FBAppRequestReader.Instance.usernameList);
+
+            Tap("OnlineJoinPopupPanel/Content/InvitedFriend(Clone)/YesButton");
+            host.Execute("wait 4");
+            Assert.Equal(Constants.OnlineMultiPlayerSceneName, SceneManager.GetActiveScene().name);
+            Assert.Equal("DeathMatch_bob", PhotonNetwork.room.Name);
+            Assert.Equal(GameMode.DeathMatch, GameModeManager.Instance.gameMode);
+            Assert.False(PhotonNetwork.isMasterClient);
+        }
     }
 }

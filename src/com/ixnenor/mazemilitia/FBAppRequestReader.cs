@@ -27,6 +27,12 @@ namespace com.ixnenor.mazemilitia
             usernameList.Add(username);
             playmodeList.Add(playmode);
             regionList.Add(region);
+            // An open join popup lists it at once.
+            OnlineJoinPopupPanel popup = FindObjectOfType<OnlineJoinPopupPanel>();
+            if (popup != null)
+            {
+                popup.SetFcmRequest();
+            }
         }
     }
 }
