@@ -46,6 +46,7 @@ namespace Host
                     case "push": Firebase.Messaging.FirebaseMessaging.Arrive(words.Skip(1).Select(w => w.Split('=', 2)).ToDictionary(w => w[0], w => w[1])); Engine.RunFor(Time.deltaTime); return "a push message arrived";
                     case "facebook-user": Facebook.Unity.FB.DialogUser = string.Join(" ", words.Skip(1)); return "the Facebook log-in dialog signs in " + Facebook.Unity.FB.DialogUser;
                     case "lan-host": Prototype.NetworkLobby.LobbyManager.s_Singleton.discovery.Hear(words[1], line.Trim().Substring(line.Trim().IndexOf(words[1], StringComparison.Ordinal) + words[1].Length).Trim()); Engine.RunFor(Time.deltaTime); return "heard a LAN host at " + words[1];
+                    case "lan-host-sends": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemoteHostSends(Find("MatchManager").GetComponent<UnityEngine.Networking.NetworkIdentity>(), words[1], words.Skip(2).Select(int.Parse).ToArray()); Engine.RunFor(Time.deltaTime); return "the LAN host sent " + words[1];
                     case "lan-host-stops": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemoteHostStops(); Engine.RunFor(Time.deltaTime); return "the LAN host stopped";
                     case "lan-join": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerJoins(words[1]); Engine.RunFor(Time.deltaTime); return "joined " + words[1];
                     case "online-join": return OnlineJoin(words[1], words.Count > 2 ? words[2] : null);

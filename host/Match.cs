@@ -170,17 +170,24 @@ namespace Host
         }
 
         /// <summary>
-        /// A match's scene. The ammo clip finds its player when the scene starts, so it lies only in a LAN match's maze,
-        /// whose players the lobby spawns with the scene; an online room's come two seconds later.
+        /// A match's scene. On a LAN the match manager's round messages go over UNet. The ammo clip finds its player
+        /// when the scene starts, so it lies only in a LAN match's maze, whose players the lobby spawns with the scene;
+        /// an online room's come two seconds later.
         /// </summary>
-        static void Match(bool ammoClip)
+        static void Match(bool lan)
         {
             Menu();
             BulletPool();
             Object("MazeManager").AddComponent<MazeManager>();
-            Ixnenor.MazeMilitia.Gameplaycode.GameManager match = Object("MatchManager").AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>();
+            GameObject manager = Object("MatchManager");
+            if (lan)
+            {
+                manager.AddComponent<NetworkIdentity>();
+                manager.AddComponent<GameManagerUnet>();
+            }
+            Ixnenor.MazeMilitia.Gameplaycode.GameManager match = manager.AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>();
             // A room made before any maze was voted for plays the warehouse, the maze type the game starts with.
-            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName ?? "WarehouseMaze", ammoClip);
+            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName ?? "WarehouseMaze", lan);
             TopViewCameraFollow topView = Add<TopViewCameraFollow>(Object("TopView"), "TopViewCamera", false);
             topView.camera2D = topView.gameObject.AddComponent<Camera>();
             topView.transform.position = new Vector3(0f, topView.topViewCameraHeight, 0f);

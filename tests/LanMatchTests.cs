@@ -271,7 +271,7 @@ namespace Tests
         }
 
         [Fact]
-        public void HostsHeardOnTheLanAreListedUntilTheyFallSilentAndJoiningOneShowsItsLobbyUntilItStops()
+        public void HostsHeardOnTheLanAreListedUntilTheyFallSilentAndJoiningOnePlaysItsMatchWhenItsServerStartsItUntilItStops()
         {
             host = Run.ToMainMenu();
             Tap("MainMenuUi/LANButton");
@@ -291,6 +291,17 @@ namespace Tests
             Tap("LANJoinGamePanel/HostList/SearchingArea/" + bob.transform.parent.name + "/HostCard(Clone)/JoinButton");
             Assert.True(NetworkClient.active && !NetworkServer.active);
             Assert.Equal(new[] { "192.168.1.7", "Player 2" }, GameHost.Find(Canvas + "LANPlayerListPanel/Players").GetComponentsInChildren<Text>().Select(t => t.text));
+
+            // The server on Bob's device places its player and starts the match.
+            Tap("LANPlayerListPanel/ReadyButton");
+            host.Execute("wait 8");
+            Assert.False(GameHost.Find(Canvas + "InGamePlayUI").activeSelf);
+            PlayerManager bobsPlayer = Match.Instance.playerList.Values.Single(p => p != Match.Instance.LocalPlayer);
+            host.Execute("lan-host-sends EventSetPlayersPosition " + bobsPlayer.playerId.Id + " 4");
+            host.Execute("lan-host-sends EventStartGame");
+            host.Execute("wait 1");
+            Assert.True(GameHost.Find(Canvas + "InGamePlayUI").activeSelf);
+            Assert.True(Vector3.Distance(Match.Instance.GetSpawnPositionAt(4), bobsPlayer.transform.position) < 0.01f);
 
             host.Execute("lan-host-stops");
             host.Execute("wait 4");

@@ -157,9 +157,10 @@ namespace Tests
         {
             host = Run.ToMainMenu();
             host.Execute("online-join Bob DeathMatch_bob");
-            host.Execute("push roomregion=DeathMatch_bob,eu username=Bob");
+            // The sender first: the push handler keeps what an incomplete invitation left until all four parts are there.
+            host.Execute("push username=Bob roomregion=DeathMatch_bob,eu");
             Tap("MainMenuUi/InvitationsButton");
-            host.Execute("push roomregion=SurvivalMatch_ann,eu username=Ann");
+            host.Execute("push username=Ann roomregion=SurvivalMatch_ann,eu");
             Transform rows = GameHost.Find(Canvas + "OnlineJoinPopupPanel/Content").transform;
             Assert.Equal(new[] { "Bob DeathMatch", "Ann SurvivalMatch" }, rows.GetComponentsInChildren<com.ixnenor.mazemilitia.JoinButton>().Select(r => r.username + " " + r.playmode));
 

@@ -7,7 +7,8 @@
 // server counts down prematchCountdown seconds, loads playScene and spawns a gamePlayerPrefab for each lobby player,
 // this device's own as its local player. Another device is only what the host or a test injects (RemotePlayerJoins):
 // it joins ready, joins the match at once if it runs, and sends its player's commands (RemotePlayerSends). This device
-// may instead join another device's game as its client (JoinHost): the lobby then lists that host's player, ready. Stopping
+// may instead join another device's game as its client (JoinHost): the lobby then lists that host's player, ready, and that
+// host's server events reach this client (RemoteHostSends). Stopping
 // the host, or the other device's host going away (RemoteHostStops), ends the game for this device's client
 // (clientDisconnected, which the scene points at the game's handler) and goes back to lobbyScene. One LobbyManager
 // lives at a time and is kept across scene loads.
@@ -138,6 +139,17 @@ namespace Prototype.NetworkLobby
             discovery?.StopBroadcastOrReceiving();
             AddPlayer(address, true, false);
             AddPlayer("Player " + (_players.Count + 1), false, true);
+        }
+
+        /// <summary>The other device whose game this device joined raises a [SyncEvent] of that object (e.g. "EventStartGame"), as its server would.</summary>
+        public void RemoteHostSends(NetworkIdentity target, string eventName, params int[] args)
+        {
+            if (NetworkServer.active || !NetworkClient.active)
+            {
+                Debug.LogWarning("LobbyManager: not a client of another device");
+                return;
+            }
+            NetworkBehaviour.SendRemoteEvent(target, eventName, args);
         }
 
         /// <summary>The other device whose game this device joined stops hosting: the game ends for this device.</summary>

@@ -132,6 +132,29 @@ namespace UnityEngine.Networking
             Debug.LogError("UNet: no command " + command + " on " + identity.name);
         }
 
+        /// <summary>
+        /// What another device's server raises on this client: the [SyncEvent] of that name under the weaver's hash
+        /// "kEvent" + name, its arguments packed, for the object with that identity.
+        /// </summary>
+        internal static void SendRemoteEvent(NetworkIdentity identity, string eventName, int[] args)
+        {
+            foreach (NetworkBehaviour behaviour in identity.GetComponents<NetworkBehaviour>())
+            {
+                FieldInfo hash = behaviour.GetType().GetField("kEvent" + eventName, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                if (hash == null) continue;
+                NetworkWriter writer = new NetworkWriter();
+                writer.Write((short)0);
+                writer.Write(SyncEventMessage);
+                writer.WritePackedUInt32((uint)(int)hash.GetValue(null));
+                writer.Write(identity.netId);
+                foreach (int arg in args) writer.WritePackedUInt32((uint)arg);
+                writer.FinishMessage();
+                LocalNetwork.Send(false, writer.ToArray());
+                return;
+            }
+            Debug.LogError("UNet: no event " + eventName + " on " + identity.name);
+        }
+
         /// <summary>Reads a command or event message and runs its registered delegate on the target object.</summary>
         internal static void HandleMessage(byte[] message)
         {
