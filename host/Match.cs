@@ -400,7 +400,7 @@ namespace Host
             // Online, each part's Photon relay carries it between the room's copies of the player.
             if (online)
             {
-                foreach (Type relay in new[] { typeof(PlayerIdPhoton), typeof(PlayerHealthPhoton), typeof(PlayerAnimationControllerPhoton), typeof(WeaponManagerPhoton), typeof(PropackEffectorPhoton), typeof(GamePlayEventSyncPhoton), typeof(PlayerManagerPhoton), typeof(TransformSyncPhoton) })
+                foreach (Type relay in new[] { typeof(PlayerIdPhoton), typeof(PlayerHealthPhoton), typeof(PlayerAnimationControllerPhoton), typeof(WeaponManagerPhoton), typeof(PropackEffectorPhoton), typeof(GamePlayEventSyncPhoton), typeof(PlayerManagerPhoton), typeof(TransformSyncPhoton), typeof(PlayerConfigPhoton) })
                     root.AddComponent(relay);
                 root.AddComponent<TransformSync>().playerManager = player;
             }
@@ -433,7 +433,8 @@ namespace Host
         /// </summary>
         static void Items(PlayerManager player, ThirdPersonAnimationController model)
         {
-            PlayerConfig config = player.playerConfig = model.gameObject.AddComponent<PlayerConfig>();
+            // On the player's own object, where its Photon relay and view are.
+            PlayerConfig config = player.playerConfig = player.gameObject.AddComponent<PlayerConfig>();
             config.player = player;
             config.meshcombiner = model.gameObject.AddComponent<SkinnedMeshCombiner>();
             player.playerHighlighter = model.gameObject.AddComponent<PlayerHighlighter>();

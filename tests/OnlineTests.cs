@@ -116,9 +116,14 @@ namespace Tests
         }
 
         [Fact]
-        public void AnotherPlayersCopyGoesWhereHisDeviceSendsItAndADeadOneComesBackOnlyFourSecondsAfterDying()
+        public void AnotherPlayersCopyGoesWhereHisDeviceSendsItWearsWhatItSendsAndADeadOneComesBackOnlyFourSecondsAfterDying()
         {
             PlayerManager bob = QuickPlayWithBob();
+            host.Execute("online-send Bob ReceiveEquippedItems 7,17,27:2");
+            host.Execute("wait 1");
+            Assert.Equal(new[] { "Item17", "Item27", "Item7" }, bob.thirdPersonAnimationController.GetComponentsInChildren<SkinnedMeshRenderer>()
+                .Select(part => part.name).Where(name => name.StartsWith("Item")).OrderBy(name => name, System.StringComparer.Ordinal));
+
             host.Execute("online-move Bob 10 0 10 90");
             host.Execute("wait 2");
             Assert.True(Vector3.Distance(new Vector3(10f, 0f, 10f), bob.transform.position) < 0.1f);
