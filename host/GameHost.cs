@@ -54,6 +54,7 @@ namespace Host
                     case "online-chat": PhotonNetwork.ReceiveRpc(UnityEngine.Object.FindObjectOfType<torrelio.networking.mazemilitia.PhotonChatPeer>().photonView.viewID, "ReceiveBroadcastMessage", string.Join(" ", words.Skip(2)), PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return words[1] + " said it in the room";
                     case "online-move": PhotonNetwork.ReceiveRpc(ViewOf(PhotonNetwork.OtherPlayer(words[1])), "ReceiveTransformData", new Vector3(Number(words[2]), Number(words[3]), Number(words[4])), 0f, Number(words[5])); Engine.RunFor(Time.deltaTime); return words[1] + " moved";
                     case "online-send": PhotonNetwork.ReceiveRpc(ViewOf(PhotonNetwork.OtherPlayer(words[1])), words[2], words.Skip(3).Cast<object>().ToArray()); Engine.RunFor(Time.deltaTime); return words[1] + "'s device sent " + words[2];
+                    case "online-master-sends": PhotonNetwork.ReceiveRpc(Find("MatchManager").GetComponent<PhotonView>().viewID, words[1], words.Skip(2).Select(int.Parse).Cast<object>().ToArray()); Engine.RunFor(Time.deltaTime); return "the master client sent " + words[1];
                     case "online-leave": PhotonNetwork.OtherPlayerLeaves(PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return words[1] + " left the room";
                     default: return "unknown command: " + words[0];
                 }

@@ -170,7 +170,7 @@ namespace Host
         }
 
         /// <summary>
-        /// A match's scene. On a LAN the match manager's round messages go over UNet. The ammo clip finds its player
+        /// A match's scene. The match manager's round messages go over UNet on a LAN, over Photon online. The ammo clip finds its player
         /// when the scene starts, so it lies only in a LAN match's maze, whose players the lobby spawns with the scene;
         /// an online room's come two seconds later.
         /// </summary>
@@ -184,6 +184,11 @@ namespace Host
             {
                 manager.AddComponent<NetworkIdentity>();
                 manager.AddComponent<GameManagerUnet>();
+            }
+            else
+            {
+                manager.AddComponent<PhotonView>().viewID = 3;
+                manager.AddComponent<GameManagerPhoton>();
             }
             Ixnenor.MazeMilitia.Gameplaycode.GameManager match = manager.AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>();
             // A room made before any maze was voted for plays the warehouse, the maze type the game starts with.

@@ -65,7 +65,7 @@ namespace Tests
         }
 
         [Fact]
-        public void QuickPlayJoinsAnOpenRoomOfTheModeOrMakesOneAndItsNewMasterStartsTheMatchWhenTheOldOneLeaves()
+        public void QuickPlayJoinsAnOpenRoomOfTheModeOrMakesOneWhoseMasterRunsTheMatchAndANewMasterTakesOverWhenTheOldOneLeaves()
         {
             // Another mode's room and a full one are passed over: a room is made.
             host = Run.ToMainMenu();
@@ -79,14 +79,26 @@ namespace Tests
             Assert.True(NetworkManager.Instance.IsQuickJoin);
             Assert.True(PhotonNetwork.isMasterClient);
 
-            // An open room of the mode is joined; its master, Dan, runs the match, so nothing starts here.
+            // An open room of the mode is joined; its master, Dan, runs the match: nothing starts here until he names
+            // the players and starts it.
             QuickJoinInto("DeathMatch_3");
             Assert.Equal("DeathMatch_3", PhotonNetwork.room.Name);
             Assert.False(PhotonNetwork.isMasterClient);
             host.Execute("online-spawn Dan");
             host.Execute("wait 4");
             Assert.Null(MatchManager.Instance.LocalPlayer);
+            PlayerManager mine = Object.FindObjectsOfType<PlayerManager>().Single(p => p.GetComponent<PhotonView>().isMine);
+            PhotonNetwork.ReceiveRpc(mine.GetComponent<PhotonView>().viewID, "SetReceivedPlayerName", "Player");
+            host.Execute("online-send Dan SetReceivedPlayerName Dan");
+            host.Execute("online-master-sends RpcStartGameReceived");
+            host.Execute("wait 3");
+            Assert.Equal(mine, MatchManager.Instance.LocalPlayer);
+            Assert.NotEqual("", GameHost.Find(Canvas + "InGamePlayUI/roundTimeText").GetComponent<Text>().text);
 
+            // Dan leaves before starting a match: this client, the new master, starts it.
+            QuickJoinInto("DeathMatch_4");
+            host.Execute("online-spawn Dan");
+            host.Execute("wait 4");
             host.Execute("online-leave Dan");
             host.Execute("wait 5");
             Assert.True(PhotonNetwork.isMasterClient);

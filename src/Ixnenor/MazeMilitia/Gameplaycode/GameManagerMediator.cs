@@ -1,24 +1,23 @@
 namespace Ixnenor.MazeMilitia.Gameplaycode
 {
     /// <summary>
-    /// Carries the GameManager's match messages. In a LAN match the server's messages to its
-    /// clients go out through the UNet relay on the same object and come back from it on every
-    /// client; otherwise (offline, or a Photon room, whose one match runs on its master client)
-    /// every message sent is received by the same GameManager, as on the server.
+    /// Carries the GameManager's match messages. In a LAN match or a Photon room the messages for
+    /// every device go out through the relay on the same object (UNet or Photon) and come back
+    /// from it on each; offline every message sent is received by the same GameManager.
     /// </summary>
     public class GameManagerMediator
     {
         private IGameManagerParticipant _gameManager;
-        private GameManagerUnet _networked;
+        private IGameManagerRelay _networked;
 
         private GameManagerMediator(IGameManagerParticipant gameManager)
         {
             _gameManager = gameManager;
             _gameManager.Mediator = this;
-            _networked = ((UnityEngine.Component)gameManager).GetComponent<GameManagerUnet>();
-            if (_networked != null)
+            foreach (IGameManagerRelay relay in InterfaceHelper.GetInterfaceComponents<IGameManagerRelay>((GameManager)gameManager, false))
             {
-                _networked.Mediator = this;
+                _networked = relay;
+                relay.Mediator = this;
             }
         }
 
@@ -34,7 +33,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (_networked != null)
             {
-                _networked.CallEventRemainingTime(seconds);
+                _networked.SendRemainingTime(seconds);
             }
             else
             {
@@ -46,7 +45,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (_networked != null)
             {
-                _networked.CallEventGameRestartAfterRoundComplete();
+                _networked.RpcGameRestartAfterRoundComplete();
             }
             else
             {
@@ -63,7 +62,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (_networked != null)
             {
-                _networked.CallEventRedirectToGameRestart();
+                _networked.RpcRedirectToGameRestart();
             }
             else
             {
@@ -75,7 +74,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (_networked != null)
             {
-                _networked.CallEventRoundLimitReached();
+                _networked.LogRoundLimitReachedEvent();
             }
             else
             {
@@ -87,7 +86,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (_networked != null)
             {
-                _networked.CallEventSetPlayersPosition(id, positionIndex);
+                _networked.RpcSetPlayersPosition(id, positionIndex);
             }
             else
             {
@@ -99,7 +98,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (_networked != null)
             {
-                _networked.CallEventRestartGame();
+                _networked.RpcRestartGame();
             }
             else
             {
@@ -116,7 +115,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (_networked != null)
             {
-                _networked.CallEventStartGame();
+                _networked.RpcStartGame();
             }
             else
             {
@@ -124,7 +123,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             }
         }
 
-        /// <summary>Received from the UNet relay: handed to the GameManager.</summary>
+        /// <summary>Received from the relay: handed to the GameManager.</summary>
         public void ReceiveRemainingTime(int seconds)
         {
             _gameManager.ReceiveRemainingTime(seconds);

@@ -6,9 +6,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// The UNet relay of the round's messages on a LAN: what the server's GameManager sends goes
     /// to every client, the host's own included, as a [SyncEvent], and each client's copy hands it
     /// to its GameManager through the mediator. Like WeaponManagerUnet it holds the code Unity's
-    /// weaver would generate for its events (CallEvent*, InvokeSyncEvent*).
+    /// weaver would generate for its events (the writing in SendEvent, InvokeSyncEvent*).
     /// </summary>
-    public class GameManagerUnet : NetworkBehaviour
+    public class GameManagerUnet : NetworkBehaviour, IGameManagerRelay
     {
         public delegate void RoundEvent();
         public delegate void SecondsEvent(int seconds);
@@ -42,37 +42,37 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             EventSetPlayersPosition += (id, positionIndex) => Mediator.RpcSetPlayersPositionReceived(id, positionIndex);
         }
 
-        public void CallEventStartGame()
+        public void RpcStartGame()
         {
             SendEvent(kEventEventStartGame, "EventStartGame");
         }
 
-        public void CallEventRestartGame()
+        public void RpcRestartGame()
         {
             SendEvent(kEventEventRestartGame, "EventRestartGame");
         }
 
-        public void CallEventGameRestartAfterRoundComplete()
+        public void RpcGameRestartAfterRoundComplete()
         {
             SendEvent(kEventEventGameRestartAfterRoundComplete, "EventGameRestartAfterRoundComplete");
         }
 
-        public void CallEventRedirectToGameRestart()
+        public void RpcRedirectToGameRestart()
         {
             SendEvent(kEventEventRedirectToGameRestart, "EventRedirectToGameRestart");
         }
 
-        public void CallEventRoundLimitReached()
+        public void LogRoundLimitReachedEvent()
         {
             SendEvent(kEventEventRoundLimitReached, "EventRoundLimitReached");
         }
 
-        public void CallEventRemainingTime(int seconds)
+        public void SendRemainingTime(int seconds)
         {
             SendEvent(kEventEventRemainingTime, "EventRemainingTime", seconds);
         }
 
-        public void CallEventSetPlayersPosition(int id, int positionIndex)
+        public void RpcSetPlayersPosition(int id, int positionIndex)
         {
             SendEvent(kEventEventSetPlayersPosition, "EventSetPlayersPosition", id, positionIndex);
         }
