@@ -138,7 +138,6 @@ namespace Host
             return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The screen: the active objects under a path (all scenes' roots by default) and what each UI element shows.</summary>
         /// <summary>Another player joins this room (or the named room, making it), and spawns its player object here when this client plays in that room.</summary>
         static string OnlineJoin(string name, string room)
         {
@@ -167,6 +166,7 @@ namespace Host
             return float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The screen: the active objects under a path (all scenes' roots by default) and what each UI element shows.</summary>
         public string Show(string path)
         {
             StringBuilder text = new StringBuilder("scene " + SceneManager.GetActiveScene().name + "\n");

@@ -65,7 +65,8 @@ namespace Host
 
         /// <summary>
         /// The online panels: the dashboard (quick play or a room of one's own), the mode panel, the room's set-up
-        /// with the maze vote, and the popup of play invitations that the main menu's invitations button opens. The player object every player of a room spawns is kept by the NetworkManager.
+        /// with the maze vote, and the popup of play invitations that the main menu's invitations button opens. The
+        /// player object every player of a room spawns is kept by the NetworkManager.
         /// </summary>
         static void Online(GameObject canvas, com.ixnenor.mazemilitia.UIManager ui)
         {
@@ -142,8 +143,7 @@ namespace Host
 
         /// <summary>
         /// The online match: a match's scene with the spawner of the room's players and the chat's peer, each on a
-        /// view of the scene. Its match
-        /// screen shows from the start, where the room's first player waits for others.
+        /// view of the scene. Its match screen shows from the start, where the room's first player waits for others.
         /// </summary>
         static void OnlineMultiplayer()
         {
@@ -170,9 +170,9 @@ namespace Host
         }
 
         /// <summary>
-        /// A match's scene. The match manager's round messages go over UNet on a LAN, over Photon online. The ammo clip finds its player
-        /// when the scene starts, so it lies only in a LAN match's maze, whose players the lobby spawns with the scene;
-        /// an online room's come two seconds later.
+        /// A match's scene. The match manager's round messages go over UNet on a LAN, over Photon online. The ammo
+        /// clip finds its player when the scene starts, so it lies only in a LAN match's maze, whose players the lobby
+        /// spawns with the scene; an online room's come two seconds later.
         /// </summary>
         static void Match(bool lan)
         {

@@ -4,10 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// The game's Photon room side: whether the match is a quick join, the name of the room this
-/// client is in, joining or making a room of the chosen mode and maze or joining the room of an
-/// invitation, the match scene once in
-/// it, and the move to another room once a quick-join room has played its rounds. A PunBehaviour,
-/// as the match sends PUN's callbacks only to those.
+/// client is in, joining or making a room of the chosen mode and maze or joining an invitation's
+/// room, the match scene once in it, and the move to another room once a quick-join room has
+/// played its rounds. A PunBehaviour, as the match sends PUN's callbacks only to those.
 /// </summary>
 public class NetworkManager : Photon.PunBehaviour
 {
@@ -81,7 +80,7 @@ public class NetworkManager : Photon.PunBehaviour
         }
         else if (!PhotonNetwork.inRoom)
         {
-            JoinRoomOtherThanTheLeftOne();
+            JoinRequestedRoom();
         }
     }
 
@@ -121,15 +120,15 @@ public class NetworkManager : Photon.PunBehaviour
 
     void OnJoinedLobby()
     {
-        JoinRoomOtherThanTheLeftOne();
+        JoinRequestedRoom();
     }
 
     void OnConnectedToMaster()
     {
-        JoinRoomOtherThanTheLeftOne();
+        JoinRequestedRoom();
     }
 
-    void JoinRoomOtherThanTheLeftOne()
+    void JoinRequestedRoom()
     {
         if (_invitedRoomname != null)
         {

@@ -7,9 +7,9 @@
 // server counts down prematchCountdown seconds, loads playScene and spawns a gamePlayerPrefab for each lobby player,
 // this device's own as its local player. Another device is only what the host or a test injects (RemotePlayerJoins):
 // it joins ready, joins the match at once if it runs, and sends its player's commands (RemotePlayerSends). This device
-// may instead join another device's game as its client (JoinHost): the lobby then lists that host's player, ready, and that
-// host's server events reach this client (RemoteHostSends). Stopping
-// the host, or the other device's host going away (RemoteHostStops), ends the game for this device's client
+// may instead join another device's game as its client (JoinHost): the lobby then lists that host's player, ready, and
+// that host's server events reach this client (RemoteHostSends). Stopping the host, or the other device's host going
+// away (RemoteHostStops), ends the game for this device's client
 // (clientDisconnected, which the scene points at the game's handler) and goes back to lobbyScene. One LobbyManager
 // lives at a time and is kept across scene loads.
 using System;

@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 namespace torrelio.networking.mazemilitia
 {
@@ -9,7 +8,7 @@ namespace torrelio.networking.mazemilitia
     /// </summary>
     public class PhotonChatPeer : Photon.PunBehaviour
     {
-        /// <summary>A message sent to chosen players: sender, text.</summary>
+        /// <summary>A message sent to chosen players: sender, text (the chat panel listens; nothing sends one yet).</summary>
         public static Action<PhotonPlayer, string> messageReceived;
         /// <summary>A message sent to the whole room: sender, text.</summary>
         public static Action<PhotonPlayer, string> broadcastMessageReceived;
