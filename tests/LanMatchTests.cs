@@ -308,6 +308,19 @@ namespace Tests
             Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
             Assert.Equal("SD", GameHost.Find(Canvas + "ErrorPopup/descriptionText").GetComponent<Text>().text);
             Assert.True(GameHost.Find(Canvas + "LANCreateJoinPanel").activeSelf);
+
+            // Joined again, the match's leave button takes this device out of the game.
+            Tap("LANCreateJoinPanel/JoinButton");
+            host.Execute("wait 1");
+            host.Execute("lan-host 192.168.1.7 " + Broadcast("Bob", "DeathMatch", 3, 1));
+            Tap("LANJoinGamePanel/HostList/SearchingArea/" + GameHost.Find(Canvas + "LANJoinGamePanel").GetComponentInChildren<HostData>().transform.parent.name + "/HostCard(Clone)/JoinButton");
+            Tap("LANPlayerListPanel/ReadyButton");
+            host.Execute("wait 8");
+            host.Execute("lan-host-sends EventStartGame");
+            Tap("InGamePlayUI/LeaveButton");
+            host.Execute("wait 4");
+            Assert.Equal("LobbyScene", SceneManager.GetActiveScene().name);
+            Assert.False(NetworkClient.active);
         }
     }
 }

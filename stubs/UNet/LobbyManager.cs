@@ -8,8 +8,8 @@
 // this device's own as its local player. Another device is only what the host or a test injects (RemotePlayerJoins):
 // it joins ready, joins the match at once if it runs, and sends its player's commands (RemotePlayerSends). This device
 // may instead join another device's game as its client (JoinHost): the lobby then lists that host's player, ready, and
-// that host's server events reach this client (RemoteHostSends). Stopping the host, or the other device's host going
-// away (RemoteHostStops), ends the game for this device's client
+// that host's server events reach this client (RemoteHostSends). Stopping the host, leaving as a client
+// (StopClientClbk), or the other device's host going away (RemoteHostStops), ends the game for this device's client
 // (clientDisconnected, which the scene points at the game's handler) and goes back to lobbyScene. One LobbyManager
 // lives at a time and is kept across scene loads.
 using System;
@@ -154,6 +154,17 @@ namespace Prototype.NetworkLobby
 
         /// <summary>The other device whose game this device joined stops hosting: the game ends for this device.</summary>
         public void RemoteHostStops()
+        {
+            if (NetworkServer.active || !NetworkClient.active)
+            {
+                Debug.LogWarning("LobbyManager: not a client of another device");
+                return;
+            }
+            EndGame();
+        }
+
+        /// <summary>The sample's leave for a client: this device leaves the other device's game, which ends for it.</summary>
+        public void StopClientClbk()
         {
             if (NetworkServer.active || !NetworkClient.active)
             {

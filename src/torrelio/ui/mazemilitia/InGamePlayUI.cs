@@ -47,13 +47,17 @@ namespace torrelio.ui.mazemilitia
             _roundTimer = Timing.RunCoroutine(RoundTimeCountDown(seconds).CancelWithDestroy(gameObject));
         }
 
-        /// <summary>Leaves the match: a LAN host stops hosting and broadcasting, which ends the game; online, the room is left.</summary>
+        /// <summary>Leaves the match: a LAN host stops hosting and broadcasting, which ends the game, a LAN client leaves it; online, the room is left.</summary>
         public void OnDisconnectButton()
         {
             if (NetworkServer.active)
             {
                 Prototype.NetworkLobby.LobbyManager.s_Singleton.StopHostRequest();
                 Prototype.NetworkLobby.LobbyManager.s_Singleton.discovery.StopBroadcastOrReceiving();
+            }
+            else if (NetworkClient.active)
+            {
+                Prototype.NetworkLobby.LobbyManager.s_Singleton.StopClientClbk();
             }
             else if (PhotonNetwork.connected)
             {
