@@ -106,6 +106,21 @@ namespace Tests
             Assert.True(MatchManager.Instance.LocalPlayer.IsAlive());
         }
 
+        [Fact]
+        public void AQuickPlayRoomThatPlayedItsRoundsIsLeftForAnotherOpenRoomOfTheMode()
+        {
+            // Bob stays in the room left, which is still open and listed before Cy's.
+            QuickPlayWithBob();
+            PhotonNetwork.OtherPlayerJoins("Cy", "DeathMatch_cy");
+            torrelio.ui.mazemilitia.DataManager.Instance.continousRoundsInQuickPlay = 1;
+            DataManager.Instance.gameStartData.roundTime = 1;
+            // A new round of a minute, the room's last.
+            MatchManager.Instance.RpcRestartGame();
+            host.Execute("wait 70");
+            Assert.Equal("DeathMatch_cy", PhotonNetwork.room.Name);
+            Assert.Equal(Constants.OnlineMultiPlayerSceneName, SceneManager.GetActiveScene().name);
+        }
+
         static void QuickJoinInto(string room)
         {
             host = Run.ToMainMenu();
