@@ -50,7 +50,7 @@ namespace Tests
             PlayerManager bob = MatchManager.Instance.playerList.Values.Single(p => p != player);
             Assert.Equal("Bob", bob.playerId.PlayerName);
             Assert.False(Shown("InGamePlayUI/waitingForOthers"));
-            Assert.NotEqual("05:00", GameHost.Find(Canvas + "InGamePlayUI/roundTimeText").GetComponent<Text>().text);
+            Assert.Matches("^04:[0-5][0-9]$", GameHost.Find(Canvas + "InGamePlayUI/roundTimeText").GetComponent<Text>().text);
 
             bob.transform.position = player.transform.position + new Vector3(3f, 0f, 3f);
             player.transform.LookAt(bob.transform);
