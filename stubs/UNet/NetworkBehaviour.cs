@@ -116,20 +116,7 @@ namespace UnityEngine.Networking
         /// </summary>
         internal static void SendRemoteCommand(NetworkIdentity identity, string command)
         {
-            foreach (NetworkBehaviour behaviour in identity.GetComponents<NetworkBehaviour>())
-            {
-                FieldInfo hash = behaviour.GetType().GetField("kCmd" + command, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-                if (hash == null) continue;
-                NetworkWriter writer = new NetworkWriter();
-                writer.Write((short)0);
-                writer.Write(CommandMessage);
-                writer.WritePackedUInt32((uint)(int)hash.GetValue(null));
-                writer.Write(identity.netId);
-                writer.FinishMessage();
-                LocalNetwork.Send(true, writer.ToArray());
-                return;
-            }
-            Debug.LogError("UNet: no command " + command + " on " + identity.name);
+            SendRemote(identity, "kCmd", CommandMessage, command, new int[0], true);
         }
 
         /// <summary>
@@ -138,21 +125,27 @@ namespace UnityEngine.Networking
         /// </summary>
         internal static void SendRemoteEvent(NetworkIdentity identity, string eventName, int[] args)
         {
+            SendRemote(identity, "kEvent", SyncEventMessage, eventName, args, false);
+        }
+
+        /// <summary>Writes the message the weaver's code would for that name's hash on the object, and queues it.</summary>
+        static void SendRemote(NetworkIdentity identity, string hashPrefix, short type, string name, int[] args, bool toServer)
+        {
             foreach (NetworkBehaviour behaviour in identity.GetComponents<NetworkBehaviour>())
             {
-                FieldInfo hash = behaviour.GetType().GetField("kEvent" + eventName, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                FieldInfo hash = behaviour.GetType().GetField(hashPrefix + name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
                 if (hash == null) continue;
                 NetworkWriter writer = new NetworkWriter();
                 writer.Write((short)0);
-                writer.Write(SyncEventMessage);
+                writer.Write(type);
                 writer.WritePackedUInt32((uint)(int)hash.GetValue(null));
                 writer.Write(identity.netId);
                 foreach (int arg in args) writer.WritePackedUInt32((uint)arg);
                 writer.FinishMessage();
-                LocalNetwork.Send(false, writer.ToArray());
+                LocalNetwork.Send(toServer, writer.ToArray());
                 return;
             }
-            Debug.LogError("UNet: no event " + eventName + " on " + identity.name);
+            Debug.LogError("UNet: no " + (toServer ? "command " : "event ") + name + " on " + identity.name);
         }
 
         /// <summary>Reads a command or event message and runs its registered delegate on the target object.</summary>
