@@ -65,8 +65,9 @@ namespace Host
 
         /// <summary>
         /// The online panels: the dashboard (quick play or a room of one's own), the mode panel, the room's set-up
-        /// with the maze vote, and the popup of play invitations that the main menu's invitations button opens. The
-        /// player object every player of a room spawns is kept by the NetworkManager.
+        /// with the maze vote, the popup of play invitations that the main menu's invitations button opens, and the
+        /// room's player list, opened while the match waits for others, with the friends panel that invites to the
+        /// room. The player object every player of a room spawns is kept by the NetworkManager.
         /// </summary>
         static void Online(GameObject canvas, com.ixnenor.mazemilitia.UIManager ui)
         {
@@ -95,6 +96,28 @@ namespace Host
             Button(row.gameObject, "NoButton", row.NoButtonClicked);
             invitations.InvitedFriendPrefab = Engine.MakeAsset(row.gameObject);
             Button(canvas.GetComponent<MainMenuManager>().mainMenuUi, "InvitationsButton", () => invitations.gameObject.SetActive(true));
+
+            OnlineInviteFriendPanel invite = Add<OnlineInviteFriendPanel>(canvas, "OnlineInviteFriendPanel", false);
+            invite.content = Object("Content", null, invite.gameObject).transform;
+            InvitableFriendToggle friend = Object("InvitableFriend").AddComponent<InvitableFriendToggle>();
+            Blanks.Fill(friend);
+            invite.InvitableFriendPrefab = Engine.MakeAsset(friend.gameObject);
+            invite.ClearSearch = Button(invite.gameObject, "ClearSearchButton", invite.OnClearSearchBarButtonClicked);
+            Button(invite.gameObject, "SearchButton", invite.OnSearch);
+            Button(invite.gameObject, "SyncButton", invite.OnClickSyncFriendsList);
+            Button(invite.gameObject, "InviteAllButton", invite.OnInviteAllButtonClicked);
+            Button(invite.gameObject, "SendButton", invite.OnSendButtonClicked);
+            Button(invite.gameObject, "CancelButton", invite.OnCancelButtonClicked).onClick.AddListener(invite.onSendButtonDisable);
+            ui.online_JoinGamePanel = Panel(canvas, "OnlineJoinGamePanel");
+            ui.online_preStatusHandler = FireBaseHandler.Instance;
+            OnlinePlayerListPanel players = ui.online_playerListPanel = Add<OnlinePlayerListPanel>(canvas, "OnlinePlayerListPanel", false);
+            players.playerNames = Add<Text>(players.gameObject, "PlayerNames");
+            players.inviteFriendPanel = invite;
+            Button(players.gameObject, "InviteButton", players.OnInviteButtonClicked);
+            Button(players.gameObject, "CloseButton", () => players.gameObject.SetActive(false));
+            InGamePlayUI screen = canvas.GetComponent<MainMenuManager>().inGamePlayui;
+            screen.waitingForOthers = Panel(screen.gameObject, "waitingForOthers");
+            Button(screen.waitingForOthers, "PlayersButton", players.OnEnableInUI);
 
             if (NetworkManager.Instance.onlinePlayerPrefab == null)
                 NetworkManager.Instance.onlinePlayerPrefab = Engine.MakeAsset(Player(true));
@@ -191,8 +214,7 @@ namespace Host
                 manager.AddComponent<GameManagerPhoton>();
             }
             Ixnenor.MazeMilitia.Gameplaycode.GameManager match = manager.AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>();
-            // A room made before any maze was voted for plays the warehouse, the maze type the game starts with.
-            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName ?? "WarehouseMaze", lan);
+            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName, lan);
             TopViewCameraFollow topView = Add<TopViewCameraFollow>(Object("TopView"), "TopViewCamera", false);
             topView.camera2D = topView.gameObject.AddComponent<Camera>();
             topView.transform.position = new Vector3(0f, topView.topViewCameraHeight, 0f);

@@ -86,11 +86,18 @@ namespace Host
 
         /// <summary>
         /// The menu's canvas, the same in every scene after the first: heading, popups, armory, store,
-        /// customisation, news, LAN panels and the match's own screens.
+        /// customisation, news, LAN panels and the match's own screens. The game's settings (GameManager: mode and maze)
+        /// are made with the first and kept across scenes, as its one instance.
         /// </summary>
         static MainMenuManager Menu()
         {
-            Object("GameManager").AddComponent<com.ixnenor.mazemilitia.GameManager>();
+            if (com.ixnenor.mazemilitia.GameManager.Instance == null)
+            {
+                GameObject settings = Object("GameManager", typeof(com.ixnenor.mazemilitia.GameManager));
+                UnityEngine.Object.DontDestroyOnLoad(settings);
+                // Until a maze is chosen or voted for, the game plays the warehouse, the maze type it starts with.
+                settings.GetComponent<com.ixnenor.mazemilitia.GameManager>().Mazename = "WarehouseMaze";
+            }
             GameObject canvas = Object("MainMenuCanvas");
             MainMenuManager menu = canvas.AddComponent<MainMenuManager>();
             menu.mainMenuHeading = Add<MainMenuHeading>(canvas, "MainMenuHeading");

@@ -208,5 +208,43 @@ namespace Tests
             Assert.Equal(GameMode.DeathMatch, GameModeManager.Instance.gameMode);
             Assert.False(PhotonNetwork.isMasterClient);
         }
+    
+
+        [Fact]
+        public void FriendsInvitedFromTheWaitingRoomArePushedItsRoomAndComeFirstInTheListNextTime()
+        {
+            host = Run.ToMainMenu();
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.persistentDataPath, "facebook"));
+            System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "facebook", "friends.json"),
+                "[{\"id\":\"2001\",\"name\":\"Bob\",\"plays\":\"true\"},{\"id\":\"2002\",\"name\":\"Carol\"},{\"id\":\"2003\",\"name\":\"Dan\",\"plays\":\"true\"}]");
+            host.Execute("facebook-user 1001 Alice");
+            Tap("MainMenuUi/ConnectFBButton");
+            Tap("TwoButtonPopup/ConnectFBPopup/ConnectButton");
+            host.Execute("wait 2");
+            Tap("MainMenuUi/OnlineButton");
+            Tap("OnlineCreateJoinPanel/QuickJoinButton");
+            host.Execute("wait 6");
+            Tap("InGamePlayUI/waitingForOthers/PlayersButton");
+            Tap("OnlinePlayerListPanel/InviteButton");
+            Transform rows = GameHost.Find(Canvas + "OnlineInviteFriendPanel/Content").transform;
+            Assert.Equal(new[] { "Bob OFFLINE", "Dan OFFLINE", "Carol INVITE" }, rows.GetComponentsInChildren<com.ixnenor.mazemilitia.InvitableFriendToggle>().Select(r => r.nameText.text + " " + r.statusText.text));
+
+            com.ixnenor.mazemilitia.InvitableFriendToggle dan = rows.GetChild(1).GetComponent<com.ixnenor.mazemilitia.InvitableFriendToggle>();
+            dan.toggle.isOn = true;
+            dan.OnToggleChanged();
+            Tap("OnlineInviteFriendPanel/SendButton");
+            host.Execute("wait 1");
+            string calls = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "aws", "lambda", "calls.json"));
+            var push = System.Text.Json.JsonSerializer.Deserialize<System.Collections.Generic.Dictionary<string, string>>(System.Text.Json.JsonDocument.Parse(calls).RootElement[0].GetProperty("payload").GetString());
+            Assert.Equal("2003", push["uid"]);
+            Assert.Equal(PhotonNetwork.room.Name + ",eu", push["data"]);
+            Assert.True(Shown("OnlinePlayerListPanel"));
+            Assert.False(Shown("OnlineInviteFriendPanel"));
+
+            Tap("OnlinePlayerListPanel/InviteButton");
+            Tap("OnlineInviteFriendPanel/SyncButton");
+            host.Execute("wait 1");
+            Assert.Equal(new[] { "Dan", "Bob", "Carol" }, rows.GetComponentsInChildren<com.ixnenor.mazemilitia.InvitableFriendToggle>().Select(r => r.nameText.text));
+        }
     }
 }

@@ -1,6 +1,8 @@
 // Stand-in for the AWS SDK for Unity, Amazon.Lambda: the functions are the game's server side and do not run here.
-// A call is answered on the main thread in a later frame with no payload.
+// A call is recorded in DATA/aws/lambda/calls.json (function and payload) and answered on the main thread in a later
+// frame with no payload.
 using System;
+using System.Collections.Generic;
 using Amazon.CognitoIdentity;
 using Amazon.Lambda.Model;
 using Amazon.Runtime;
@@ -33,7 +35,7 @@ namespace Amazon.Lambda
             _disposed = true;
         }
 
-        /// <summary>The call is signed now (it needs an identity); it is answered in a later frame.</summary>
+        /// <summary>The call is signed now (it needs an identity); it is recorded and answered in a later frame.</summary>
         public void InvokeAsync(InvokeRequest request, Action<AmazonServiceResult<InvokeRequest, InvokeResponse>> callback)
         {
             if (_disposed) throw new ObjectDisposedException(nameof(AmazonLambdaClient));
@@ -46,7 +48,17 @@ namespace Amazon.Lambda
                 Exception error = null;
                 if (identityId == null) error = new AmazonCognitoIdentityException(why);
                 else if (string.IsNullOrEmpty(functionName)) error = new AmazonLambdaException("ValidationException: FunctionName is required");
-                else response = new InvokeResponse();
+                else
+                {
+                    string path = AwsFiles.PathOf("lambda", "calls");
+                    lock (AwsFiles.Lock)
+                    {
+                        List<Dictionary<string, string>> calls = AwsFiles.Read<List<Dictionary<string, string>>>(path);
+                        calls.Add(new Dictionary<string, string> { { "function", functionName }, { "payload", request.Payload } });
+                        AwsFiles.Write(path, calls);
+                    }
+                    response = new InvokeResponse();
+                }
                 callback?.Invoke(new AmazonServiceResult<InvokeRequest, InvokeResponse>(response, error));
             });
         }

@@ -1,8 +1,9 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB): signed out until a player signs in. The log-in dialog
 // signs in the user that the setting FACEBOOK_USER names ("ID NAME"; the host's facebook-user command and tests set
 // DialogUser); with none it answers Cancelled. The session lasts across starts in DATA/facebook/session.json until
-// LogOut. Graph queries answer from what is given: the user's name and (blank) picture, the friends listed in
-// DATA/facebook/friends.json ([{"id", "name", "picture"}], the picture an address), the scores posted
+// LogOut. Graph queries answer from what is given: the user's name and (blank) pictures, the friends listed in
+// DATA/facebook/friends.json ([{"id", "name", "picture", "plays"}], the picture an address; those with "plays": "true"
+// play the game and are listed by me/friends, the others by me/invitable_friends), the scores posted
 // (DATA/facebook/scores.json); app requests sent are recorded in DATA/facebook/requests-sent.json. Every callback runs
 // on the main thread in a later frame (Engine.Later).
 using System;
@@ -77,7 +78,7 @@ namespace Facebook.Unity
             File.Delete(PathOf("session"));
         }
 
-        /// <summary>"me?fields=name", "me/picture..." and "me/scores" (GET, or POST with a score); anything else is an error.</summary>
+        /// <summary>"me?fields=name", "ID/picture...", the friends and "me/scores" (GET, or POST with a score); anything else is an error.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             RequireInit("API");
@@ -87,11 +88,12 @@ namespace Facebook.Unity
                 result = Result.Failure("An active access token must be used to query information about the current user.");
             else if (query.StartsWith("me?fields=name"))
                 result = Result.Success(new Dictionary<string, object> { { "id", token.UserId }, { "name", token.Name } });
-            else if (query.StartsWith("me/picture"))
-                result = Result.Success(new Dictionary<string, object>(), new Texture2D(200, 200) { name = token.UserId });
-            else if (query.StartsWith("me/invitable_friends"))
+            else if (query.Contains("/picture"))
+                result = Result.Success(new Dictionary<string, object>(), new Texture2D(200, 200) { name = query.StartsWith("me/") ? token.UserId : query.Substring(0, query.IndexOf('/')) });
+            else if (query.StartsWith("me/friends") || query.StartsWith("me/invitable_friends"))
             {
-                List<object> friends = Read<List<Dictionary<string, string>>>("friends")
+                bool playing = query.StartsWith("me/friends");
+                List<object> friends = Read<List<Dictionary<string, string>>>("friends").Where(f => (f.GetValueOrDefault("plays") == "true") == playing)
                     .Select(f => (object)new Dictionary<string, object> { { "id", f["id"] }, { "name", f["name"] }, { "picture", new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", f.GetValueOrDefault("picture", "") } } } } } }).ToList();
                 result = Result.Success(new Dictionary<string, object> { { "data", friends } });
             }

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Ixnenor.MazeMilitia.Gameplaycode
 {
     /// <summary>
-    /// Tells whether the device can reach the network it needs; a LAN game needs Wi-Fi.
+    /// Tells whether the device can reach the network it needs; a LAN game needs Wi-Fi, Facebook any network.
     /// </summary>
     public class InternetConnectionChecker
     {
@@ -12,6 +12,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public bool IsWifiConnectedForAndroid()
         {
             return Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+
+        public static bool IsDeviceConnectedToNetwork()
+        {
+            return Application.internetReachability != NetworkReachability.NotReachable;
         }
     }
 }

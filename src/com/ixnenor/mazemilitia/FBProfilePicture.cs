@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
+using Facebook.Unity;
 using MovementEffects;
 using UnityEngine;
 
 namespace com.ixnenor.mazemilitia
 {
-    /// <summary>Profile pictures downloaded from their address; the callback gets null when there is none.</summary>
+    /// <summary>Profile pictures downloaded from their address or asked of Facebook; the callback gets null when there is none.</summary>
     public static class FBProfilePicture
     {
+        public static void GetProfilePictureByGraphUrl(string query, Action<Texture2D> onLoaded)
+        {
+            FB.API(query, HttpMethod.GET, result => onLoaded(result.Error == null ? result.Texture : null));
+        }
+
         public static void GetProfilePictureByWebUrl(string url, Action<Texture2D> onLoaded)
         {
             if (string.IsNullOrEmpty(url))

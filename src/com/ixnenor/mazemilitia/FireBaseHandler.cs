@@ -292,6 +292,12 @@ namespace com.ixnenor.mazemilitia
             }
         }
 
+        /// <summary>Forgets the friends' online-status answers received so far, so none is taken for a later request's.</summary>
+        public void ClearEverything()
+        {
+            uid = handshakenumber = isopen = photonRoomName = playersCount = mapName = null;
+        }
+
         IEnumerator<float> RewardGiver()
         {
             while (MainMenuManager.Instance == null)

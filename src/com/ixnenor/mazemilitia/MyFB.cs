@@ -92,25 +92,50 @@ namespace com.ixnenor.mazemilitia
             AWSManager.Instance.InitCognitoLogin(token.UserId, token.TokenString);
         }
 
-        /// <summary>Asks Facebook for the friends the player may invite and keeps the list on the device.</summary>
+        /// <summary>True while the lists of friends are being fetched.</summary>
+        public bool gettingFriendsInfo;
+
+        /// <summary>
+        /// Asks Facebook for the friends who play the game and those the player may invite, and keeps both lists on the
+        /// device; a friend kept from before keeps how often the player has invited them.
+        /// </summary>
         public void GetFriends()
         {
-            FB.API("me/invitable_friends?fields=id,name,picture", HttpMethod.GET, result =>
+            gettingFriendsInfo = true;
+            FBFriendsData playing = FBFriendsData.IsFileExists() ? FBFriendsData.Load() : new FBFriendsData();
+            FBInvitableFriendsData invitable = FBInvitableFriendsData.IsFileExists() ? FBInvitableFriendsData.Load() : new FBInvitableFriendsData();
+            GetFriends("me/friends?fields=id,name,picture", playing, () =>
+                GetFriends("me/invitable_friends?fields=id,name,picture", invitable, () => gettingFriendsInfo = false));
+        }
+
+        void GetFriends<T>(string query, T data, Action onDone) where T : FBFriendsFile<T>
+        {
+            FB.API(query, HttpMethod.GET, result =>
             {
                 if (result.Error != null)
                 {
                     DebugHelper.Log(result.Error, GetType().Name);
-                    return;
                 }
-                List<Friend> friends = new List<Friend>();
-                foreach (IDictionary<string, object> friend in (List<object>)result.ResultDictionary["data"])
+                else
                 {
-                    IDictionary<string, object> picture = (IDictionary<string, object>)((IDictionary<string, object>)friend["picture"])["data"];
-                    friends.Add(new Friend { FId = (string)friend["id"], FName = (string)friend["name"], FPicURL = (string)picture["url"] });
+                    List<Friend> friends = new List<Friend>();
+                    foreach (IDictionary<string, object> friend in (List<object>)result.ResultDictionary["data"])
+                    {
+                        IDictionary<string, object> picture = (IDictionary<string, object>)((IDictionary<string, object>)friend["picture"])["data"];
+                        Friend kept = Array.Find(data.Friends, f => f.FId == (string)friend["id"]);
+                        friends.Add(new Friend { FId = (string)friend["id"], FName = (string)friend["name"], FPicURL = (string)picture["url"], FPriority = kept == null ? 0 : kept.FPriority });
+                    }
+                    data.Friends = friends.ToArray();
+                    data.Save(data);
                 }
-                FBInvitableFriendsData data = new FBInvitableFriendsData { Friends = friends.ToArray() };
-                data.Save(data);
+                onDone();
             });
+        }
+
+        /// <summary>The graph query for a user's profile picture of the given size.</summary>
+        public string GetPictureQuery(string fid, int width, int height)
+        {
+            return fid + "/picture?width=" + width + "&height=" + height;
         }
 
         /// <summary>Signs out of Facebook and of the cloud save; the player is a guest again.</summary>

@@ -17,6 +17,11 @@ namespace com.ixnenor.mazemilitia
         public OnlineCreateJoinPanel online_CreateJoinPanel;
         public OnlineModeSelectPanel online_ModeSelectPanel;
         public OnlineGameDataSetPanel online_GameDataSetPanel;
+        public OnlinePlayerListPanel online_playerListPanel;
+        /// <summary>The screen for joining a friend's game; with it open, the friends panel lays out join cards.</summary>
+        public GameObject online_JoinGamePanel;
+        /// <summary>Receives the friends' online-status answers (FireBaseHandler).</summary>
+        public FireBaseHandler online_preStatusHandler;
         public com.clans.UI.ClanPanel clanPanel;
 
         private void Awake()

@@ -19,8 +19,10 @@ namespace torrelio.ui.mazemilitia
 
 		public void AssignSprite(Image image, string spriteName)
 		{
-			Sprite sprite;
-			if (!_sprites.TryGetValue(spriteName, out sprite))
+			Sprite sprite = null;
+			// No name finds no sprite, as a name not in the folder does (the online friends panel asks for the mode panel's
+			// choice, and a match scene's mode panel has none).
+			if (spriteName != null && !_sprites.TryGetValue(spriteName, out sprite))
 			{
 				sprite = Resources.Load<Sprite>(_path + "/" + spriteName);
 				_sprites[spriteName] = sprite;

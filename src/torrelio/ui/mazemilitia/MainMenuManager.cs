@@ -45,6 +45,8 @@ namespace torrelio.ui.mazemilitia
 		public BoostTimer xpandBonusTimer;
 		public bool useFaderForBackButton = true;
 		public GameObject backButton;
+		/// <summary>Whether friends' online status is being checked; the online friends panel clears it on closing.</summary>
+		public bool checkPreOnlineStatus;
 
 		[Header("In match")]
 		public InGamePlayUI inGamePlayui;
