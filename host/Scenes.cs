@@ -241,7 +241,6 @@ namespace Host
             return menu;
         }
 
-        /// <summary>The news feed: four slides with their dots, the offer list and the offer item prefab.</summary>
         /// <summary>Inviting Facebook friends for cash: a row a friend, search, invite all, send.</summary>
         static InviteFriendGunSelect InviteFriends(GameObject canvas)
         {
@@ -291,6 +290,7 @@ namespace Host
             return board;
         }
 
+        /// <summary>The news feed: four slides with their dots, the offer list and the offer item prefab.</summary>
         static NewsFeedPanel NewsFeed(GameObject canvas)
         {
             NewsFeedPanel news = Add<NewsFeedPanel>(canvas, "NewsFeedPanel", false);

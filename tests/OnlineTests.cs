@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Host;
 using Ixnenor.MazeMilitia.Gameplaycode;
@@ -214,8 +215,8 @@ namespace Tests
         public void FriendsInvitedFromTheWaitingRoomArePushedItsRoomAndComeFirstInTheListNextTime()
         {
             host = Run.ToMainMenu();
-            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.persistentDataPath, "facebook"));
-            System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "facebook", "friends.json"),
+            Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "facebook"));
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "facebook", "friends.json"),
                 "[{\"id\":\"2001\",\"name\":\"Bob\",\"plays\":\"true\"},{\"id\":\"2002\",\"name\":\"Carol\"},{\"id\":\"2003\",\"name\":\"Dan\",\"plays\":\"true\"}]");
             host.Execute("facebook-user 1001 Alice");
             Tap("MainMenuUi/ConnectFBButton");
@@ -234,7 +235,7 @@ namespace Tests
             dan.OnToggleChanged();
             Tap("OnlineInviteFriendPanel/SendButton");
             host.Execute("wait 1");
-            string calls = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "aws", "lambda", "calls.json"));
+            string calls = File.ReadAllText(Path.Combine(Application.persistentDataPath, "aws", "lambda", "calls.json"));
             var push = System.Text.Json.JsonSerializer.Deserialize<System.Collections.Generic.Dictionary<string, string>>(System.Text.Json.JsonDocument.Parse(calls).RootElement[0].GetProperty("payload").GetString());
             Assert.Equal("2003", push["uid"]);
             Assert.Equal(PhotonNetwork.room.Name + ",eu", push["data"]);
