@@ -20,15 +20,6 @@ namespace Tests
             Assert.StartsWith("called", host.Execute("call MainMenuCanvas/" + path + " Button.onClick"));
         }
 
-        /// <summary>The Facebook log-in dialog signs in that user, through the menu's connect popup.</summary>
-        static void SignIn(string user)
-        {
-            host.Execute("facebook-user " + user);
-            Tap("MainMenuUi/ConnectFBButton");
-            Tap("TwoButtonPopup/ConnectFBPopup/ConnectButton");
-            host.Execute("wait 2");
-        }
-
         static void LogOut()
         {
             Tap("MainMenuUi/ProfileButton");
@@ -56,7 +47,7 @@ namespace Tests
             Assert.False(FB.IsLoggedIn);
             Assert.Equal(0, DataManager.Instance.Gamedata.Cash);
 
-            SignIn("1001 Alice Smith");
+            Run.SignIn(host, "1001 Alice Smith");
             GameData save = DataManager.Instance.Gamedata;
             Assert.Equal((5000, 100), (save.Cash, save.Gold));
             Assert.True(AWSManager.Instance.isUserAuthorized);
@@ -85,17 +76,17 @@ namespace Tests
         public void SigningInAsAUserWhoseSaveIsInTheCloudReplacesTheDevicesSaveWithIt()
         {
             host = Run.ToMainMenu();
-            SignIn("1001 Alice");
+            Run.SignIn(host, "1001 Alice");
             host.Execute("call AWSManager AWSManager.SyncOnVideoAd");
             host.Execute("wait 1");
             LogOut();
 
-            SignIn("2002 Bob");
+            Run.SignIn(host, "2002 Bob");
             DataManager.Instance.Gamedata.Cash = 12345;
             host.Execute("wait 1");
             LogOut();
 
-            SignIn("1001 Alice");
+            Run.SignIn(host, "1001 Alice");
             Assert.Equal(5000, DataManager.Instance.Gamedata.Cash);
             Assert.Equal("1001", AWSManager.Instance.playerData.Get("uid"));
         }
@@ -128,10 +119,8 @@ namespace Tests
         public void TheInviteScreenListsTheFacebookFriendsAndTheirInvitationPaysCashOnce()
         {
             host = Run.ToMainMenu();
-            Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "facebook"));
-            File.WriteAllText(Path.Combine(Application.persistentDataPath, "facebook", "friends.json"),
-                "[{\"id\":\"2001\",\"name\":\"Bob Brown\",\"picture\":\"\"},{\"id\":\"2002\",\"name\":\"Carol\",\"picture\":\"\"}]");
-            SignIn("1001 Alice");
+            Run.FacebookFriends("[{\"id\":\"2001\",\"name\":\"Bob Brown\",\"picture\":\"\"},{\"id\":\"2002\",\"name\":\"Carol\",\"picture\":\"\"}]");
+            Run.SignIn(host, "1001 Alice");
             int cash = DataManager.Instance.Gamedata.Cash;
             Tap("MainMenuHeading/InviteButton");
             Transform rows = GameHost.Find("MainMenuCanvas/InviteFriendPanel/Content").transform;

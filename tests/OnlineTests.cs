@@ -215,13 +215,8 @@ namespace Tests
         public void FriendsInvitedFromTheWaitingRoomArePushedItsRoomAndComeFirstInTheListNextTime()
         {
             host = Run.ToMainMenu();
-            Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "facebook"));
-            File.WriteAllText(Path.Combine(Application.persistentDataPath, "facebook", "friends.json"),
-                "[{\"id\":\"2001\",\"name\":\"Bob\",\"plays\":\"true\"},{\"id\":\"2002\",\"name\":\"Carol\"},{\"id\":\"2003\",\"name\":\"Dan\",\"plays\":\"true\"}]");
-            host.Execute("facebook-user 1001 Alice");
-            Tap("MainMenuUi/ConnectFBButton");
-            Tap("TwoButtonPopup/ConnectFBPopup/ConnectButton");
-            host.Execute("wait 2");
+            Run.FacebookFriends("[{\"id\":\"2001\",\"name\":\"Bob\",\"plays\":\"true\"},{\"id\":\"2002\",\"name\":\"Carol\"},{\"id\":\"2003\",\"name\":\"Dan\",\"plays\":\"true\"}]");
+            Run.SignIn(host, "1001 Alice");
             Tap("MainMenuUi/OnlineButton");
             Tap("OnlineCreateJoinPanel/QuickJoinButton");
             host.Execute("wait 6");

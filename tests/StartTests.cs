@@ -30,6 +30,22 @@ namespace Tests
             return host;
         }
 
+        /// <summary>The friends the Facebook stand-in lists (its friends.json).</summary>
+        public static void FacebookFriends(string json)
+        {
+            Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "facebook"));
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "facebook", "friends.json"), json);
+        }
+
+        /// <summary>The Facebook log-in dialog signs in that user, through the menu's connect popup.</summary>
+        public static void SignIn(GameHost host, string user)
+        {
+            host.Execute("facebook-user " + user);
+            Assert.StartsWith("called", host.Execute("call MainMenuCanvas/MainMenuUi/ConnectFBButton Button.onClick"));
+            Assert.StartsWith("called", host.Execute("call MainMenuCanvas/TwoButtonPopup/ConnectFBPopup/ConnectButton Button.onClick"));
+            host.Execute("wait 2");
+        }
+
         /// <summary>The main menu with a player at that level holding that cash and gold.</summary>
         public static GameHost ToMainMenu(int level, int cash, int gold)
         {
