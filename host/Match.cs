@@ -60,6 +60,13 @@ namespace Host
             lobby.playerListContentTransform = (RectTransform)Panel(players.gameObject, "Players", true).transform;
             lobby.clientDisconnected = dashboard.OnClientDisconnected;
             lobby.discovery.serverDetected = join.OnServerDetected;
+            lobby.broadcastData = joined =>
+            {
+                BroadcastData broadcast = Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.broadcastData;
+                broadcast.JoinedPlayerCount = joined;
+                broadcast.AvailablePlayerCount = broadcast.maxPlayers - joined;
+                return Newtonsoft.Json.JsonConvert.SerializeObject(broadcast);
+            };
             return ui;
         }
 
@@ -101,6 +108,7 @@ namespace Host
             invite.content = Object("Content", null, invite.gameObject).transform;
             InvitableFriendToggle friend = Object("InvitableFriend").AddComponent<InvitableFriendToggle>();
             Blanks.Fill(friend);
+            friend.toggle.onValueChanged.AddListener(friend.OnToggleChanged);
             invite.InvitableFriendPrefab = Engine.MakeAsset(friend.gameObject);
             invite.ClearSearch = Button(invite.gameObject, "ClearSearchButton", invite.OnClearSearchBarButtonClicked);
             Button(invite.gameObject, "SearchButton", invite.OnSearch);
@@ -121,6 +129,28 @@ namespace Host
 
             if (NetworkManager.Instance.onlinePlayerPrefab == null)
                 NetworkManager.Instance.onlinePlayerPrefab = Engine.MakeAsset(Player(true));
+        }
+
+        /// <summary>
+        /// The match screen's options: auto fire, sound effects and auto aim, each toggle showing the match's setting
+        /// when the options button opens the panel.
+        /// </summary>
+        static void Options(InGamePlayUI screen)
+        {
+            GameObject options = screen.optionMenuPanel = Panel(screen.gameObject, "OptionMenuPanel");
+            Toggle autoFire = Add<Toggle>(options, "AutoFireToggle");
+            Toggle sfx = Add<Toggle>(options, "SfxToggle");
+            Toggle autoAim = Add<Toggle>(options, "AutoAimToggle");
+            Button(screen.gameObject, "OptionsButton", () =>
+            {
+                Ixnenor.MazeMilitia.Gameplaycode.GameManager match = Ixnenor.MazeMilitia.Gameplaycode.GameManager.Instance;
+                (autoFire.isOn, sfx.isOn, autoAim.isOn) = (match.AutoFireOn, match.SfxOn, match.AutoAimOn);
+                options.SetActive(true);
+            });
+            autoFire.onValueChanged.AddListener(on => Ixnenor.MazeMilitia.Gameplaycode.GameManager.Instance.OnAutoFirePropertyChanged(on));
+            sfx.onValueChanged.AddListener(on => Ixnenor.MazeMilitia.Gameplaycode.GameManager.Instance.OnSfxChanged(on));
+            autoAim.onValueChanged.AddListener(on => Ixnenor.MazeMilitia.Gameplaycode.GameManager.Instance.AutoAimOn = on);
+            Button(options, "CloseButton", () => options.SetActive(false));
         }
 
         /// <summary>

@@ -200,6 +200,7 @@ namespace Host
             Chat(canvas, menu);
             Button(menu.inGamePlayui.gameObject, "CameraButton", () => CameraManager.Instance.GotoNextCameraMode());
             Button(menu.inGamePlayui.gameObject, "LeaveButton", menu.inGamePlayui.OnDisconnectButton);
+            Options(menu.inGamePlayui);
             Button(menu.mainMenuUi, "StoreButton", Store(canvas, packs).EnableInUI);
             Customization(canvas, menu);
             Background(menu);
@@ -249,6 +250,7 @@ namespace Host
             invite.content = Object("Content", null, invite.gameObject).transform;
             FreeFriendInvite row = Object("FriendRow").AddComponent<FreeFriendInvite>();
             Blanks.Fill(row);
+            row.toggle.onValueChanged.AddListener(row.OnToggleChanged);
             row.cashImage.SetActive(true);
             invite.InitObject = Engine.MakeAsset(row.gameObject);
             invite.ClearSearch = Button(invite.gameObject, "ClearSearchButton", invite.OnClearSearchBarButtonClicked);
@@ -302,6 +304,12 @@ namespace Host
             Button(news.gameObject, "NextSlideButton", news.NextSlide);
             Button(news.gameObject, "PreviousSlideButton", news.PreviousSlide);
             Button(news.gameObject, "BackButton", news.BackButton);
+            Button(news.gameObject, "FacebookButton", news.FacebookButtonClicked);
+            Button(news.gameObject, "InstagramButton", news.InstagramButtonCalled);
+            Button(news.gameObject, "ForumButton", news.ForumButtonClicked);
+            Button(news.gameObject, "WebsiteButton", news.GameWebsiteButtonClicked);
+            Button(news.gameObject, "YoutubeButton", news.YoutubeChannelButtonClicked);
+            Button(news.gameObject, "SupportButton", news.SupportButtonClicked);
             for (int i = 0; i < news.slidePanel.Length; i++)
             {
                 NewsScreens slide = news.slidePanel[i].AddComponent<NewsScreens>();

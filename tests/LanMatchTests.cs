@@ -83,6 +83,10 @@ namespace Tests
             Assert.Equal(data.gameStartData.NoOfPlayers - 1, data.broadcastData.AvailablePlayerCount);
             Assert.Equal("WarehouseMaze", data.broadcastData.mazeName);
             Assert.True(GameHost.Find(Canvas + "LANPlayerListPanel/Players/Player 1").activeInHierarchy);
+            // The discovery broadcasts that data, its counts following a device that joins.
+            host.Execute("lan-join Bob");
+            BroadcastData sent = BroadcastData.DeserializeBroadcastData(LobbyManager.s_Singleton.discovery.broadcastData);
+            Assert.Equal(("SurvivalMatch", "WarehouseMaze", 2, data.gameStartData.NoOfPlayers - 2), (sent.gameMode, sent.mazeName, sent.JoinedPlayerCount, sent.AvailablePlayerCount));
 
             Tap("LANPlayerListPanel/ReadyButton");
             host.Execute("wait 8");
@@ -237,18 +241,36 @@ namespace Tests
         }
 
         [Fact]
-        public void InMatchSettingsReachTheLocalPlayer()
+        public void TheSetUpsAutoFireFiresAtAPlayerInFrontAndTheMatchsOptionsChangeThePlayer()
         {
-            PlayerManager player = StartMatch();
-            Assert.Equal(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.autoFire, Match.Instance.AutoFireOn);
-            Match.Instance.OnAutoFirePropertyChanged(false);
-            Assert.False(player.weaponManager.laserBeam.IsAutoFireOn);
-            Match.Instance.OnSfxChanged(false);
+            OpenModeSelect();
+            Tap("LANModeSelectPanel/NextButton");
+            host.Execute("wait 1");
+            host.Execute("call " + Canvas + "LANGameDataSetPanel/autoFireToggle Toggle.set_isOn true");
+            Tap("LANGameDataSetPanel/CreateButton");
+            host.Execute("wait 1");
+            Tap("LANPlayerListPanel/ReadyButton");
+            host.Execute("wait 8");
+            PlayerManager player = Match.Instance.LocalPlayer;
+            host.Execute("lan-join Bob");
+            host.Execute("wait 1");
+            PlayerManager bob = Match.Instance.playerList.Values.Single(p => p != player);
+            bob.transform.position = player.transform.position + player.transform.forward * 4f;
+            host.Execute("wait 0.5");
+            Assert.True(player.weaponManager.currentWeapon.CurrentAmmo < 30);
+
+            Tap("InGamePlayUI/OptionsButton");
+            string options = "call " + Canvas + "InGamePlayUI/OptionMenuPanel/";
+            host.Execute(options + "AutoFireToggle Toggle.set_isOn false");
+            int ammo = player.weaponManager.currentWeapon.CurrentAmmo;
+            host.Execute("wait 0.5");
+            Assert.Equal(ammo, player.weaponManager.currentWeapon.CurrentAmmo);
+            host.Execute(options + "SfxToggle Toggle.set_isOn false");
             Assert.True(player.fpsController.movementSounds.All(s => s.mute));
-            Match.Instance.OnSfxChanged(true);
-            Assert.DoesNotContain(player.fpsController.movementSounds, s => s.mute);
-            Match.Instance.AutoAimOn = false;
+            host.Execute(options + "AutoAimToggle Toggle.set_isOn false");
             Assert.False(player.playerDetector.isAutoAimEnabled);
+            Tap("InGamePlayUI/OptionMenuPanel/CloseButton");
+            Assert.False(GameHost.Find(Canvas + "InGamePlayUI/OptionMenuPanel").activeSelf);
         }
 
         [Fact]
@@ -265,9 +287,9 @@ namespace Tests
             Assert.True(InState(arms, "LegsLayer.Idle"));
         }
 
-        static string Broadcast(string name, string mode, int available, int joined)
+        static string Broadcast(string name, string mode, int available, int joined, string maze = "WarehouseMaze")
         {
-            return "{\"mazeName\":\"WarehouseMaze\",\"gameMode\":\"" + mode + "\",\"gameName\":\"" + name + "\",\"maxPlayers\":4,\"AvailablePlayerCount\":" + available + ",\"JoinedPlayerCount\":" + joined + "}";
+            return "{\"mazeName\":\"" + maze + "\",\"gameMode\":\"" + mode + "\",\"gameName\":\"" + name + "\",\"maxPlayers\":4,\"AvailablePlayerCount\":" + available + ",\"JoinedPlayerCount\":" + joined + "}";
         }
 
         [Fact]
@@ -275,21 +297,31 @@ namespace Tests
         {
             host = Run.ToMainMenu();
             Tap("MainMenuUi/LANButton");
+            // Back from the join panel stops listening and returns to the LAN dashboard.
             Tap("LANCreateJoinPanel/JoinButton");
             host.Execute("wait 1");
-            host.Execute("lan-host 192.168.1.7 " + Broadcast("Bob", "DeathMatch", 3, 1));
-            host.Execute("lan-host 192.168.1.9 " + Broadcast("Ann", "SurvivalMatch", 3, 1));
+            Tap("BackButton");
+            host.Execute("wait 1");
+            Assert.False(LobbyManager.s_Singleton.discovery.running);
+            Assert.True(GameHost.Find(Canvas + "LANCreateJoinPanel").activeSelf && !GameHost.Find(Canvas + "LANJoinGamePanel").activeSelf);
+
+            Tap("LANCreateJoinPanel/JoinButton");
+            host.Execute("wait 1");
+            host.Execute("lan-host 192.168.1.7 " + Broadcast("Bob", "SurvivalMatch", 3, 1, "CanyonMaze"));
+            host.Execute("lan-host 192.168.1.9 " + Broadcast("Ann", "HardcoreMode", 3, 1, "SnowMaze"));
             GameObject join = GameHost.Find(Canvas + "LANJoinGamePanel");
             Assert.Equal(new[] { "Ann", "Bob" }, join.GetComponentsInChildren<HostData>().Select(h => h.hostName.text).OrderBy(n => n));
 
             host.Execute("wait 2");
-            host.Execute("lan-host 192.168.1.7 " + Broadcast("Bob", "DeathMatch", 2, 2));
+            host.Execute("lan-host 192.168.1.7 " + Broadcast("Bob", "SurvivalMatch", 2, 2, "CanyonMaze"));
             host.Execute("wait 2");
             HostData bob = join.GetComponentsInChildren<HostData>().Single();
-            Assert.Equal(("Bob", "DeathMatch", "Joined : 2", "Available : 2"), (bob.hostName.text, bob.modeName.text, bob.joinedText.text, bob.availableText.text));
+            Assert.Equal(("Bob", "SurvivalMatch", "Joined : 2", "Available : 2"), (bob.hostName.text, bob.modeName.text, bob.joinedText.text, bob.availableText.text));
 
+            // Joined, Bob's card plays its own mode and maze, not those of Ann's, heard last.
             Tap("LANJoinGamePanel/HostList/SearchingArea/" + bob.transform.parent.name + "/HostCard(Clone)/JoinButton");
             Assert.True(NetworkClient.active && !NetworkServer.active);
+            Assert.Equal((GameMode.SurvivalMatch, "CanyonMaze"), (GameModeManager.Instance.gameMode, com.ixnenor.mazemilitia.GameManager.Instance.Mazename));
             Assert.Equal(new[] { "192.168.1.7", "Player 2" }, GameHost.Find(Canvas + "LANPlayerListPanel/Players").GetComponentsInChildren<Text>().Select(t => t.text));
 
             // The server on Bob's device places its player and starts the match.

@@ -227,7 +227,6 @@ namespace Tests
 
             com.ixnenor.mazemilitia.InvitableFriendToggle dan = rows.GetChild(1).GetComponent<com.ixnenor.mazemilitia.InvitableFriendToggle>();
             dan.toggle.isOn = true;
-            dan.OnToggleChanged();
             Tap("OnlineInviteFriendPanel/SendButton");
             host.Execute("wait 1");
             string calls = File.ReadAllText(Path.Combine(Application.persistentDataPath, "aws", "lambda", "calls.json"));

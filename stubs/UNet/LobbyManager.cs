@@ -2,8 +2,8 @@
 // with the game's additions to it (StartHostRequested, StopHostRequest, startHostEvent). The sample's base classes
 // (NetworkLobbyManager, NetworkManager) and its lobby players are folded in: no UNet NetworkManager type is defined,
 // as the game has its own NetworkManager. Hosting starts the server in this process and connects this device's client
-// to it; the discovery then broadcasts, and this device is the lobby's first player, listed under
-// playerListContentTransform. When every lobby player is ready (this device through SendReadyToBeginMessage), the
+// to it; the discovery then broadcasts the game's data with the lobby's player count (kept up as devices join), and
+// this device is the lobby's first player, listed under playerListContentTransform. When every lobby player is ready (this device through SendReadyToBeginMessage), the
 // server counts down prematchCountdown seconds, loads playScene and spawns a gamePlayerPrefab for each lobby player,
 // this device's own as its local player. Another device is only what the host or a test injects (RemotePlayerJoins):
 // it joins ready, joins the match at once if it runs, and sends its player's commands (RemotePlayerSends). This device
@@ -44,6 +44,9 @@ namespace Prototype.NetworkLobby
 
         /// <summary>This device's client lost its game (the host stopped).</summary>
         public Action clientDisconnected;
+
+        /// <summary>What the discovery broadcasts for the number of players in the lobby; the scene points it at the game's data.</summary>
+        public Func<int, string> broadcastData;
 
         /// <summary>Raised once hosting has started.</summary>
         public event Action startHostEvent;
@@ -90,7 +93,13 @@ namespace Prototype.NetworkLobby
                 discovery.StartAsServer();
             }
             AddPlayer("Player " + (_players.Count + 1), false, true);
+            Broadcast();
             startHostEvent?.Invoke();
+        }
+
+        void Broadcast()
+        {
+            if (broadcastData != null && discovery != null) discovery.broadcastData = broadcastData(_players.Count);
         }
 
         /// <summary>This device's lobby player is ready to begin.</summary>
@@ -111,6 +120,7 @@ namespace Prototype.NetworkLobby
                 return;
             }
             LobbyPlayer player = AddPlayer(playerName, true, false);
+            Broadcast();
             if (_inMatch) Spawn(player);
             else CheckReadyToBegin();
         }

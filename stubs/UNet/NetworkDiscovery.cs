@@ -9,6 +9,9 @@ namespace UnityEngine.Networking
         public bool isServer { get; private set; }
         public bool isClient { get; private set; }
 
+        /// <summary>What this device broadcasts while it runs as the server.</summary>
+        public string broadcastData { get; set; } = "";
+
         public bool StartAsServer()
         {
             if (running)

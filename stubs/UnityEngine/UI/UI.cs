@@ -1,5 +1,5 @@
 // Engine stand-in for UnityEngine.UI and CanvasGroup: holders of what the game sets on the screen, with the
-// button's event; the host's `show` prints them.
+// button's and the toggle's events; the host's `show` prints them.
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -50,7 +50,24 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        public bool isOn { get; set; }
+        [System.Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        bool _isOn;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        /// <summary>A change raises onValueChanged, as a tap on the toggle does.</summary>
+        public bool isOn
+        {
+            get { return _isOn; }
+            set
+            {
+                if (_isOn == value) return;
+                _isOn = value;
+                onValueChanged.Invoke(value);
+            }
+        }
     }
 
     public class Slider : Selectable

@@ -912,6 +912,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
   
                 AudioListenerInstance.Instance.target = _localPlayer.transform;
 
+                // The match's settings, chosen before there was a local player, reach it now.
+                AutoFireOn = _autoFireOn;
+                SfxOn = _sfxOn;
+                AutoAimOn = _autoAimOn;
+
                 if (LocalPlayer.IsServer() || PhotonNetwork.isMasterClient)
                 {
                     _isLocalPlayerSet = true;

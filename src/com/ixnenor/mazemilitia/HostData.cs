@@ -33,9 +33,11 @@ namespace com.ixnenor.mazemilitia
             }
         }
 
-        /// <summary>Joins this host's game: this device connects as its client and the lobby's players show.</summary>
+        /// <summary>Joins this host's game in its mode and maze: this device connects as its client and the lobby's players show.</summary>
         public void OnJoinButtonClicked()
         {
+            GameModeManager.Instance.gameMode = GameManager.Instance.gametype = gameMode;
+            UIManager.Instance.lan_GameDataSetPanel.MapSelectButtons(UIManager.Instance.lan_JoinGamePanel.broadcastResults[ipAddress].mazeName, true);
             Prototype.NetworkLobby.LobbyManager.s_Singleton.JoinHost(ipAddress);
             UIManager.Instance.lan_JoinGamePanel.EnablePlayerList();
             UIManager.Instance.lan_PlayerListPanel.EnableReadyButton(true);

@@ -149,11 +149,11 @@ namespace com.ixnenor.mazemilitia
                     UIManager.Instance.lan_ModeSelectPanel.gameObject.SetActive(false);
                     UIManager.Instance.lan_JoinGamePanel.EnableInUi();
                     UIManager.Instance.lan_PlayerListPanel.EnableReadyButton(false);
-                    MainMenuManager.Instance.SetBackButtonPressEvent(() =>
+                    MainMenuManager.Instance.backButtonDelegate += () =>
                     {
                         Prototype.NetworkLobby.LobbyManager.s_Singleton.discovery.StopBroadcastOrReceiving();
 
-                    }, false);
+                    };
                     UIManager.Instance.lan_JoinGamePanel.EnableHostList();
                 
                     // Any running broadcast or receive is stopped before receiving starts, so

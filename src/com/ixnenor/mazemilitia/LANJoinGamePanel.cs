@@ -108,7 +108,7 @@ namespace com.ixnenor.mazemilitia
                 string mapName = index < 0 ? data1.mazeName.ToUpper() : data1.mazeName.Remove(data1.mazeName.Length - 4, 4).ToUpper();
                 UIManager.Instance.lan_GameDataSetPanel.mapName = mapName;
                 
-                UIManager.Instance.lan_GameDataSetPanel.MapSelectButtons(UIManager.Instance.lan_GameDataSetPanel.mapName, true);
+                UIManager.Instance.lan_GameDataSetPanel.MapSelectButtons(data1.mazeName, true);
                 // Only mapName and GameManager.Mazename are needed here, so the preview sprite
                 // loaded just above is released again.
                 MainMenuManager.Instance.UnloadResourceImage(UIManager.Instance.lan_GameDataSetPanel.SelectedMapImage);
