@@ -76,6 +76,12 @@ public class AndroidLocalNotification
 
     public static void ScheduleClanTimerNotification(System.TimeSpan delay15Minutes, System.TimeSpan delay5Minutes)
     {
+        // A new war time replaces both reminders of the last one.
+        CancelNotification(TypedNotification.ClanWar15Minutes);
+        CancelNotification(TypedNotification.ClanWar5Minutes);
+
+        NotificationManager.SendWithAppIcon(9, delay15Minutes, @I2.Loc.LocalizationManager.GetTranslation("ClanWar", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClanWarIn15Minutes", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon(10, delay5Minutes, @I2.Loc.LocalizationManager.GetTranslation("ClanWar", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClanWarIn5Minutes", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Clock, "sound");
     }
 
     public static void CancelNotification(TypedNotification id)

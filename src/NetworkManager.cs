@@ -157,11 +157,14 @@ public class NetworkManager : Photon.PunBehaviour
         PhotonNetwork.CreateRoom(mode + "_" + System.Guid.NewGuid().ToString("N"), new RoomOptions { MaxPlayers = maxPlayersInRoom, CustomRoomProperties = maze }, null);
     }
 
-    /// <summary>The room's mode and maze become this match's, and the match scene loads.</summary>
+    /// <summary>
+    /// The room's mode (kept as it is for a room not named after one, such as a clan war's) and maze become this
+    /// match's, and the match scene loads.
+    /// </summary>
     void OnJoinedRoom()
     {
         Roomname = PhotonNetwork.room.Name;
-        GameModeManager.Instance.SetGameMode(GetGameModeFromRoomName(Roomname));
+        GameModeManager.Instance.SetGameMode(GetGameModeFromRoomName(Roomname) ?? GameModeManager.Instance.GameMode.ToString());
         ReadMaze(PhotonNetwork.room.CustomProperties);
         Utility.LoadScene(Constants.OnlineMultiPlayerSceneName);
     }

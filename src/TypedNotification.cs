@@ -13,6 +13,8 @@ public enum TypedNotification
     NonPlaying480Hours = 6,
     CrateUnlockable = 7,
     CrateUnlock = CrateUnlockable,
+    ClanWar15Minutes = 9,
+    ClanWar5Minutes = 10,
     RendPeriodExpired = 11,
     NonPlaying24Hours = 12,
     RemindMe = 13

@@ -122,6 +122,31 @@ namespace Tests
             Assert.Equal(Constants.OnlineMultiPlayerSceneName, SceneManager.GetActiveScene().name);
         }
 
+        [Fact]
+        public void APlayerWhoLeavesIsGoneFromTheMatchAndTheScoreboardAndTheLastToLeaveBringsBackTheWait()
+        {
+            host = Run.ToMainMenu();
+            DataManager.Instance.gameStartData.roundTime = 1;
+            Tap("MainMenuUi/OnlineButton");
+            Tap("OnlineCreateJoinPanel/CreateButton");
+            Tap("OnlineModeSelectPanel/NextButton");
+            host.Execute("wait 1");
+            Tap("OnlineGameDataSetPanel/CreateButton");
+            host.Execute("wait 6");
+            host.Execute("online-join Bob");
+            host.Execute("online-join Carl");
+            host.Execute("wait 6");
+            host.Execute("online-leave Carl");
+            host.Execute("wait 1");
+            Assert.Equal(new[] { "Bob", "Player" }, Object.FindObjectsOfType<PlayerManager>().Select(p => p.playerId.PlayerName).OrderBy(n => n));
+            Assert.False(Shown("InGamePlayUI/waitingForOthers"));
+
+            host.Execute("wait 60");
+            Assert.Equal(new[] { "Bob", "Player" }, GameHost.Find(Canvas + "ScoreboardPanel/Players").GetComponentsInChildren<ScoreboardPlayer>().Select(r => r.playerNameText.text).OrderBy(n => n));
+            host.Execute("online-leave Bob");
+            Assert.True(GameHost.Find(Canvas + "InGamePlayUI/waitingForOthers").activeSelf);
+        }
+
         static void QuickJoinInto(string room)
         {
             host = Run.ToMainMenu();
@@ -222,6 +247,7 @@ namespace Tests
             host.Execute("wait 6");
             Tap("InGamePlayUI/waitingForOthers/PlayersButton");
             Tap("OnlinePlayerListPanel/InviteButton");
+            Assert.Equal("DeathMatch", GameHost.Find(Canvas + "OnlineInviteFriendPanel/selectedModeName").GetComponent<Text>().text);
             Transform rows = GameHost.Find(Canvas + "OnlineInviteFriendPanel/Content").transform;
             Assert.Equal(new[] { "Bob OFFLINE", "Dan OFFLINE", "Carol INVITE" }, rows.GetComponentsInChildren<com.ixnenor.mazemilitia.InvitableFriendToggle>().Select(r => r.nameText.text + " " + r.statusText.text));
 

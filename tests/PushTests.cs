@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Assets.SimpleAndroidNotifications;
 using com.clans.server;
 using com.clans.support;
 using com.clans.UI;
@@ -31,7 +32,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ClanMessagesKeepTheClanSwitchItsPanelsAddAFetchedMemberAndSetTheWarTime()
+        public void ClanMessagesKeepTheClanSwitchItsPanelsAddAFetchedMemberAndSetTheWarTimeWithItsReminders()
         {
             GameHost host = Run.ToMainMenu();
             ClanPanel clans = com.ixnenor.mazemilitia.UIManager.Instance.clanPanel;
@@ -45,11 +46,26 @@ namespace Tests
             Assert.Equal(new[] { "U7" }, clans.myClanWarPanel.members);
             host.Execute("push req=1 clantime=2030-01-01T12:00:00Z");
             Assert.Equal(new System.DateTime(2030, 1, 1, 12, 0, 0), ClanTimer.Instance.warStartsAt);
+            // A new time replaces the two reminders, 15 and 5 minutes before the war.
+            host.Execute("push req=4 clantime=2031-06-01T18:30:00Z");
+            System.TimeSpan left = new System.DateTime(2031, 6, 1, 18, 30, 0) - System.DateTime.UtcNow;
+            Assert.Equal(new[] { 15.0, 5.0 }, NotificationManager.Scheduled.Where(n => n.id == 9 || n.id == 10).OrderBy(n => n.id).Select(n => System.Math.Round((left - n.delay).TotalMinutes)));
 
             host.Execute("push req=1 kickme=1");
             Assert.Null(ClanManager.Instance.MyClanId);
             Assert.True(clans.joinClanPanel.gameObject.activeSelf && clans.headerButtonPanel.joinClanButton.activeSelf);
             Assert.False(clans.myClanPanel.activeSelf);
+        }
+
+        [Fact]
+        public void AClanWarPushJoinsTheWarRoom()
+        {
+            GameHost host = Run.ToMainMenu();
+            host.Execute("online-join Zed ClanWar_77");
+            host.Execute("push req=3 roomname=ClanWar_77");
+            host.Execute("wait 4");
+            Assert.Equal("ClanWar_77", PhotonNetwork.room.Name);
+            Assert.Equal(Ixnenor.MazeMilitia.Gameplaycode.Constants.OnlineMultiPlayerSceneName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
         [Fact]

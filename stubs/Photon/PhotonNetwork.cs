@@ -5,7 +5,8 @@
 // OnReceivedRoomListUpdate; OnCreatedRoom, OnJoinedRoom, OnPhotonCreateRoomFailed / OnPhotonJoinRoomFailed
 // (object[] { code, message }), OnLeftRoom, OnDisconnectedFromPhoton, OnMasterClientSwitched, OnPhotonCustomRoomPropertiesChanged (Hashtable).
 // Other players are only those a test or the host hands in (OtherPlayerJoins, OtherPlayerLeaves, ReceiveRpc: what
-// their clients would send); CreateRoom makes a room whose master client is this one. Engine.Reset clears everything.
+// their clients would send; a leaving player's objects go with it); CreateRoom makes a room whose master client is this
+// one. Engine.Reset clears everything.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -290,10 +291,17 @@ public static class PhotonNetwork
         return other;
     }
 
-    /// <summary>Another client in this room leaves it: OnPhotonPlayerDisconnected, and OnMasterClientSwitched when it was the master.</summary>
+    /// <summary>
+    /// Another client in this room leaves it: the objects of the views it made (its id * MaxViewIds + n) are destroyed
+    /// here, as the server cleans up a leaving player's objects; OnPhotonPlayerDisconnected, and OnMasterClientSwitched
+    /// when it was the master.
+    /// </summary>
     public static void OtherPlayerLeaves(PhotonPlayer other)
     {
         if (!inRoom || other.IsLocal || !_room.players.Remove(other)) return;
+        foreach (GameObject go in Engine.AllGameObjects())
+            foreach (PhotonView view in go.GetComponents<PhotonView>())
+                if (view.viewID / PhotonView.MaxViewIds == other.id) UnityEngine.Object.Destroy(go);
         Send("OnPhotonPlayerDisconnected", other);
         if (_room.masterId != other.id) return;
         _room.masterId = LowestId(_room);

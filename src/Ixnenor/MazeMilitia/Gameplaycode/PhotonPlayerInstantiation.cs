@@ -161,6 +161,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 				// The index is taken before removal so the same slot is dropped from players and
 				// playerNames.
 				int index = photonPlayers.IndexOf(otherPlayer);
+				players[index].playerId.UnRegisterFromGameManager();
 				players.RemoveAt(index);
 				playerNames.RemoveAt(index);
 				photonPlayers.Remove(otherPlayer);

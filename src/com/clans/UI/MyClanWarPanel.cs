@@ -18,7 +18,7 @@ namespace com.clans.UI
         /// <summary>The war starts: the player joins its room.</summary>
         public void StartWarRoom(string roomName)
         {
-            PhotonNetwork.JoinRoom(roomName);
+            NetworkManager.Instance.JoinInvitedRoom(roomName);
         }
     }
 }

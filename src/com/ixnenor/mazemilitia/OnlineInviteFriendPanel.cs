@@ -61,7 +61,7 @@ namespace com.ixnenor.mazemilitia
                 gameDataLoad = AtlasManager.Instance.LoadAtlasAtPath("GUI/MultiPlayer/PlayerList");
                 commonUI = AtlasManager.Instance.LoadAtlasAtPath("GUI/MultiPlayer/CommonUI");
 
-                string mode = UIManager.Instance.online_ModeSelectPanel.CurrentGamemode;
+                string mode = GameModeManager.Instance.GameMode.ToString();
                 selectedModeName.text = string.Empty + mode;
                 commonUI.AssignSprite(selectedMode, mode);
             }
