@@ -4,6 +4,7 @@ using System;
 using System.Linq;
 using com.ixnenor.mazemilitia;
 using Ixnenor.MazeMilitia.Gameplaycode;
+using PathologicalGames;
 using Prototype.NetworkLobby;
 using RootMotion.FinalIK;
 using torrelio.ui.mazemilitia;
@@ -194,13 +195,13 @@ namespace Host
 
         /// <summary>
         /// A match's scene. The match manager's round messages go over UNet on a LAN, over Photon online. The ammo
-        /// clip finds its player when the scene starts, so it lies only in a LAN match's maze, whose players the lobby
-        /// spawns with the scene; an online room's come two seconds later.
+        /// clip and the weapon pickup find their player when the scene starts, so they lie only in a LAN match's maze,
+        /// whose players the lobby spawns with the scene; an online room's come two seconds later.
         /// </summary>
         static void Match(bool lan)
         {
             Menu();
-            BulletPool();
+            SpawnPool pool = BulletPool();
             Object("MazeManager").AddComponent<MazeManager>();
             GameObject manager = Object("MatchManager");
             if (lan)
@@ -214,7 +215,7 @@ namespace Host
                 manager.AddComponent<GameManagerPhoton>();
             }
             Ixnenor.MazeMilitia.Gameplaycode.GameManager match = manager.AddComponent<Ixnenor.MazeMilitia.Gameplaycode.GameManager>();
-            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName, lan);
+            match.maze = Maze(Ixnenor.MazeMilitia.Gameplaycode.DataManager.Instance.gameStartData.MazeName, lan ? pool : null);
             TopViewCameraFollow topView = Add<TopViewCameraFollow>(Object("TopView"), "TopViewCamera", false);
             topView.camera2D = topView.gameObject.AddComponent<Camera>();
             topView.transform.position = new Vector3(0f, topView.topViewCameraHeight, 0f);
@@ -254,7 +255,7 @@ namespace Host
         /// A maze: a floor and four walls as colliders, a wall across the middle, spawn points "1" to "8", and a watch
         /// tower whose foot takes a player up to its platform and whose platform edge takes it down.
         /// </summary>
-        static Maze Maze(string name, bool ammoClip)
+        static Maze Maze(string name, SpawnPool pickups)
         {
             Maze maze = Object(name).AddComponent<Maze>();
             Block(maze.gameObject, "Floor", new Vector3(0f, -0.5f, 0f), new Vector3(60f, 1f, 60f));
@@ -304,16 +305,14 @@ namespace Host
             controller.gateDoors.gameObject.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 0.5f);
             gate.AddComponent<MinimapMaGateNuBhavishya>();
 
-            // A clip of 30 rounds for the first weapon (the P26) lying in the maze.
-            if (ammoClip)
+            // A clip of 30 rounds for the first weapon (the P26), from the pool that takes it back when it is picked up,
+            // and the minigun (a weapon number is its place in the table, as the player's weapons are in that order).
+            if (pickups != null)
             {
-                GameObject clip = Object("AmmoClip", null, maze.gameObject);
-                clip.transform.localPosition = new Vector3(0f, 0.5f, -10f);
-                BoxCollider pickup = clip.AddComponent<BoxCollider>();
-                pickup.isTrigger = true;
-                TriggerClip ammo = clip.AddComponent<TriggerClip>();
+                TriggerClip ammo = Pickup<TriggerClip>(null, "AmmoClip", Vector3.zero);
                 ammo.ammo = 30;
-                Blanks.LeftEmpty.Add(ammo);
+                Blanks.LeftEmpty.Add(pickups.Spawn(Engine.MakeAsset(ammo.gameObject), new Vector3(0f, 0.5f, -10f), Quaternion.identity).GetComponent<TriggerClip>());
+                Pickup<TriggerWeapon>(maze.gameObject, "WeaponPickup", new Vector3(-10f, 0.5f, -10f)).weaponNumber = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf("M61Vulcan").weaponId;
             }
             Enemies(maze.gameObject);
             return maze;
@@ -349,6 +348,17 @@ namespace Host
             bullet.damage = 5f;
             bullet.radiusOfEffect = 1f;
             enemy.SetActive(true);
+        }
+
+        /// <summary>A pickup taken on contact, which finds its player itself.</summary>
+        static T Pickup<T>(GameObject parent, string name, Vector3 localPosition) where T : MonoBehaviour
+        {
+            GameObject pickup = Object(name, null, parent);
+            pickup.transform.localPosition = localPosition;
+            pickup.AddComponent<BoxCollider>().isTrigger = true;
+            T trigger = pickup.AddComponent<T>();
+            Blanks.LeftEmpty.Add(trigger);
+            return trigger;
         }
 
         static void Block(GameObject parent, string name, Vector3 localPosition, Vector3 size)

@@ -200,6 +200,8 @@ namespace Host
             Chat(canvas, menu);
             Button(menu.inGamePlayui.gameObject, "CameraButton", () => CameraManager.Instance.GotoNextCameraMode());
             Button(menu.inGamePlayui.gameObject, "LeaveButton", menu.inGamePlayui.OnDisconnectButton);
+            Button(menu.inGamePlayui.gameObject, "MedkitButton", menu.inGamePlayui.OnMedkitButton);
+            Button(menu.inGamePlayui.gameObject, "RemoteC4Button", () => Ixnenor.MazeMilitia.Gameplaycode.GameManager.Instance.LocalPlayer.weaponManager.UseRemoter());
             Button(menu.mainMenuUi, "StoreButton", Store(canvas, packs).EnableInUI);
             Customization(canvas, menu);
             Background(menu);

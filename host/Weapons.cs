@@ -40,12 +40,14 @@ namespace Host
         };
 
         /// <summary>The match's pool of bullets, shells, projectiles and explosions.</summary>
-        static void BulletPool()
+        static SpawnPool BulletPool()
         {
-            Object("Bullet").AddComponent<SpawnPool>().poolName = "Bullet";
+            SpawnPool pool = Object("Bullet").AddComponent<SpawnPool>();
+            pool.poolName = "Bullet";
+            return pool;
         }
 
-        /// <summary>A pooled projectile that explodes: a rocket on contact, a grenade on its fuse.</summary>
+        /// <summary>A pooled projectile that explodes: a rocket on contact, a grenade on its fuse, a remote C4 when set off.</summary>
         static GameObject Projectile<T>(string name) where T : Component
         {
             GameObject projectile = Object(name, typeof(Rigidbody));
@@ -61,10 +63,11 @@ namespace Host
             }
             else
             {
-                grenade grenade = (grenade)script;
-                grenade.explosion = explosion.transform;
-                grenade.waitdetonate = 3f;
-                grenade.radiusOfEffect = 8f;
+                remotebomb bomb = (remotebomb)script;
+                bomb.explosion = explosion.transform;
+                bomb.radiusOfEffect = 8f;
+                if (bomb is grenade)
+                    bomb.waitdetonate = 3f;
             }
             return Engine.MakeAsset(projectile);
         }
@@ -87,6 +90,7 @@ namespace Host
             ik.aimIk = model.aimIk;
             ik.aimTransform = model.aimTargets;
             GameObject rocket = Projectile<rocket>("Rocket"), grenade = Projectile<grenade>("Grenade");
+            weapons.remoteBomb = Projectile<remotebomb>("RemoteBomb");
             rocket.tag = Constants.PlayerBullet;
 
             List<Component> scripts = new List<Component>();
@@ -114,6 +118,12 @@ namespace Host
                 Set(functions, "ikSetter", ik);
                 Set(functions, "ikTargetSetter", ik);
                 Set(functions, "projectile", kind == "Grenade" ? grenade : rocket);
+                // The chest layer's fire state lasts a tenth of a second at speed 1, and each gun sets that speed to its own
+                // less the animator's compensator (0.1): with this speed the state lasts one shot at the table's fire rate.
+                Set(functions, kind == "Shotgun" ? "fireAnimationStateSpeed" : "fireAnimSpeed", gun.defaultParameters.fireRate / 10f + 0.1f);
+                // The shotgun, shield and revolver each swap in a controller of their own, with the same states here.
+                foreach (string controller in new[] { "shotgunRuntimeAnimatorController", "shieldAnimatorController", "revolverRuntimeAnimatorController" })
+                    Set(functions, controller, Resources.Load<RuntimeAnimatorController>("Animators/ThirdPerson"));
                 if (functions is throwgrenade thrower)
                     (thrower.grenadeEventRegister = weapon.gameObject.AddComponent<GrenadeEventRegister>()).thrower = thrower;
                 scripts.Add(functions);
@@ -122,8 +132,8 @@ namespace Host
             foreach (Component script in scripts)
             {
                 Set(script, "grenadethrower", grenadeThrower);
-                // Each sound is the clip of its field's name ("fireSound"); the art is blank.
-                foreach (FieldInfo sound in script.GetType().GetFields().Where(f => f.FieldType == typeof(string) && f.Name.EndsWith("Sound")))
+                // Each sound is the clip of its field's name ("fireSound", "servosound"); the art is blank.
+                foreach (FieldInfo sound in script.GetType().GetFields().Where(f => f.FieldType == typeof(string) && f.Name.EndsWith("Sound", StringComparison.OrdinalIgnoreCase)))
                     sound.SetValue(script, sound.Name);
                 Blanks.Fill((MonoBehaviour)script);
             }

@@ -62,8 +62,10 @@ namespace Tests
             Press("CnFire", 0.3f);
             int left = gun.CurrentAmmo;
             Assert.InRange(left, 1, 29);
-            Assert.Equal(left + "/90", GameHost.Find("MainMenuCanvas/InGamePlayUI/GunStatus/ammoText").GetComponent<Text>().text);
+            Assert.Equal(left + "/90", AmmoText());
 
+            // A reload waits for the shot's animation to end.
+            host.Execute("wait 0.2");
             Press("CnReload");
             Assert.False(player.weaponManager.weaponselector.CanSwitch);
             Press("CnCycleWeapons");
@@ -73,6 +75,14 @@ namespace Tests
 
             Press("CnCycleWeapons");
             Assert.Equal("Glock19", player.weaponManager.currentWeapon.weaponName);
+            Assert.Equal("15/45", AmmoText());
+            Press("CnCycleWeapons");
+            Assert.Equal("30/" + (90 - (30 - left)), AmmoText());
+        }
+
+        static string AmmoText()
+        {
+            return GameHost.Find("MainMenuCanvas/InGamePlayUI/GunStatus/ammoText").GetComponent<Text>().text;
         }
 
         [Fact]
@@ -89,18 +99,27 @@ namespace Tests
         }
 
         [Fact]
-        public void AThrownGrenadeUsesOneOfTheSavedGrenadesAndExplodesAfterItsFuse()
+        public void TheLastGrenadeIsThrownAndUsedUpExplodesAfterItsFuseAndBobsThrowUsesNoneOfTheSavedOnes()
         {
-            (PlayerManager player, PlayerManager bob) = Match(save => save.ammoCount["FragGrenade"] = 2);
-            Assert.Equal(2, player.weaponManager.weaponselector.grenade);
+            (PlayerManager player, PlayerManager bob) = Match(save => save.ammoCount["FragGrenade"] = 1);
             Press("CnThrowGrenade");
             host.Execute("wait 1.2");
-            Assert.Equal(1, player.weaponManager.weaponselector.grenade);
-            Assert.Equal(1, torrelio.ui.mazemilitia.DataManager.Instance.LoadData<System.Collections.Generic.Dictionary<string, int>>("amc")["FragGrenade"]);
+            Assert.Equal(0, player.weaponManager.weaponselector.grenade);
+            Assert.Equal(0, SavedAmmo("FragGrenade"));
             grenade thrown = Object.FindObjectsOfType<grenade>().Single();
             host.Execute("wait 3.5");
             Assert.False(thrown.gameObject.activeSelf);
             Assert.Single(Object.FindObjectsOfType<explosionForce>());
+
+            torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.ammoCount["FragGrenade"] = 3;
+            host.Execute("lan-send Bob CmdThrowGreande");
+            host.Execute("wait 1.2");
+            Assert.Equal(3, torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.ammoCount["FragGrenade"]);
+        }
+
+        static int SavedAmmo(string item)
+        {
+            return torrelio.ui.mazemilitia.DataManager.Instance.LoadData<System.Collections.Generic.Dictionary<string, int>>("amc")[item];
         }
 
         [Fact]
@@ -118,13 +137,19 @@ namespace Tests
         }
 
         [Fact]
-        public void AClipPickedUpAddsItsRoundsToItsGunAndTheFKeyFires()
+        public void AClipIsPickedUpOnceAddingItsRoundsToItsGunAndTheFKeyFires()
         {
             (PlayerManager player, PlayerManager bob) = Match();
             WeaponCommonProperties gun = player.weaponManager.weapons["P26"];
-            player.transform.position = GameHost.Find(MatchManager.Instance.maze.name + "/AmmoClip").transform.position;
-            host.Execute("wait 0.2");
+            GameObject clip = GameHost.Find("Bullet/AmmoClip001");
+            Vector3 start = player.transform.position;
+            foreach (Vector3 place in new[] { clip.transform.position, start, clip.transform.position })
+            {
+                player.transform.position = place;
+                host.Execute("wait 0.2");
+            }
             Assert.Equal(120, gun.TotalAmmo);
+            Assert.False(clip.activeSelf);
 
             Press("F");
             host.Execute("wait 0.2");
@@ -163,6 +188,106 @@ namespace Tests
             host.Execute("lan-send Bob CmdSendWeaponFire");
             host.Execute("wait 0.5");
             Assert.True(player.playerHealth.Health < 100f);
+        }
+
+        [Theory]
+        [InlineData("M61Vulcan")]
+        [InlineData("Remington")]
+        public void TheMinigunAndAShotgunFireAtTheWeaponTablesRateAndHit(string name)
+        {
+            (PlayerManager player, PlayerManager bob) = Match(save => save.equipedPrimaryGunName = name);
+            WeaponCommonProperties gun = player.weaponManager.currentWeapon;
+            player.transform.LookAt(bob.transform);
+            int before = gun.CurrentAmmo;
+            // The minigun fires only while aim keeps its barrels spinning.
+            host.Execute("key CnAim 1");
+            Press("CnFire", 1f);
+            host.Execute("key CnAim 0");
+            // A shot waits for the first frame after its interval: at 30 frames a second the minigun's 1/20 s is 1/15 s.
+            float rate = torrelio.ui.mazemilitia.WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf(name).defaultParameters.fireRate;
+            Assert.InRange(before - gun.CurrentAmmo, rate * 3 / 4, rate + 1);
+            Assert.Equal(player.gameObject, bob.playerHealth.GetLastAmmoShooter());
+        }
+
+        [Fact]
+        public void ARocketsShotGoesToTheOtherDeviceFromItsLauncherAndBobsRocketFliesHereAndHits()
+        {
+            (PlayerManager player, PlayerManager bob) = Match(save => save.equipedPrimaryGunName = "RPG7");
+            Vector3 origin = Vector3.zero, look = Vector3.zero;
+            player.GetComponent<WeaponManagerUnet>().EventThrowGrenadeParam += (o, l) => (origin, look) = (o, l);
+            Press("CnFire");
+            Assert.True(Vector3.Distance(origin, player.transform.position) < 2f);
+            Assert.Equal(player.transform.forward, look);
+
+            // Bob's device fires his rocket from near him toward the local player: the server raises it for every device.
+            host.Execute("wait 2");
+            bob.weaponManager.OnWeaponChangedListener(bob.weaponManager.weapons["RPG7"].weaponId, 255);
+            bob.GetComponent<WeaponManagerUnet>().OnEventThrowGrenadeParam(bob.transform.position + Vector3.up, (player.transform.position - bob.transform.position).normalized);
+            host.Execute("wait 1");
+            Assert.True(player.playerHealth.Health < 100f);
+            Assert.Equal(bob.gameObject, player.playerHealth.GetLastAmmoShooter());
+        }
+
+        [Fact]
+        public void AWeaponLyingInTheMazeIsTakenOnContactAndTheSwitchButtonTakesIt()
+        {
+            (PlayerManager player, PlayerManager bob) = Match();
+            string pickup = MatchManager.Instance.maze.name + "/WeaponPickup";
+            player.transform.position = GameHost.Find(pickup).transform.position;
+            host.Execute("wait 0.2");
+            Assert.Throws<System.ArgumentException>(() => GameHost.Find(pickup));
+            Press("CnCycleWeapons");
+            Assert.Equal("M61Vulcan", player.weaponManager.currentWeapon.weaponName);
+        }
+
+        [Fact]
+        public void TheMatchScreensC4ButtonPlacesABombThenSetsItOffForEveryDeviceWithinTheLimitAndBobsGoesOffHere()
+        {
+            (PlayerManager player, PlayerManager bob) = Match(save => save.ammoCount["RemoteC4"] = 3);
+            int relayed = 0;
+            player.GetComponent<WeaponManagerUnet>().EventRemoterFire += () => relayed++;
+            Tap("RemoteC4Button");
+            Assert.Equal(2, SavedAmmo("RemoteC4"));
+            player.transform.position += new Vector3(-20f, 0f, 0f);
+            Tap("RemoteC4Button");
+            host.Execute("wait 1");
+            Assert.Equal(player.gameObject, bob.playerHealth.GetLastAmmoShooter());
+            Assert.Equal(100f, player.playerHealth.Health);
+            Assert.Equal(2, relayed);
+
+            // The second bomb is the match's last (the limit is 2).
+            Tap("RemoteC4Button");
+            Tap("RemoteC4Button");
+            Tap("RemoteC4Button");
+            Assert.Equal(1, SavedAmmo("RemoteC4"));
+
+            // Bob places his and sets it off beside the local player.
+            host.Execute("wait 1");
+            player.transform.position = bob.transform.position + new Vector3(2f, 0f, 0f);
+            host.Execute("lan-send Bob CmdRemoterFire");
+            host.Execute("lan-send Bob CmdRemoterFire");
+            host.Execute("wait 1");
+            Assert.True(player.playerHealth.Health < 100f);
+        }
+
+        [Fact]
+        public void TheMatchScreensMedkitButtonHealsWithOneOfTheSavedMedkitsWithinTheLimit()
+        {
+            (PlayerManager player, PlayerManager bob) = Match(save => save.ammoCount["Medkit"] = 3);
+            DamageTests.BobFires(bob, player, 4);
+            float hurt = player.playerHealth.Health;
+            Tap("MedkitButton");
+            // Health comes back at a point a second meanwhile.
+            Assert.InRange(player.playerHealth.Health, hurt + UpdateChecker.Instance.MedKitHealth, hurt + UpdateChecker.Instance.MedKitHealth + 1f);
+            Assert.Equal(2, SavedAmmo("Medkit"));
+            Tap("MedkitButton");
+            Tap("MedkitButton");
+            Assert.Equal(1, SavedAmmo("Medkit"));
+        }
+
+        static void Tap(string button)
+        {
+            Assert.StartsWith("called", host.Execute("call MainMenuCanvas/InGamePlayUI/" + button + " Button.onClick"));
         }
     }
 }

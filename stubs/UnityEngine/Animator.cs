@@ -167,6 +167,8 @@ namespace UnityEngine
             {
                 Layer layer = _layers[i];
                 if (layer.state < 0) continue;
+                // What the scripts set before this update starts its transition now, and the new state plays this frame.
+                if (layer.next < 0) Transit(i, layer);
                 layer.time += dt * StateSpeed(layer.data.states[layer.state]);
                 if (layer.next >= 0)
                 {

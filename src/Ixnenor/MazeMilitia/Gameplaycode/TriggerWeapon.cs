@@ -14,8 +14,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (player == null)
             {
-                // The fallback needs a scene object named exactly "playerController".
-                player = GameObject.Find("playerController");
+                player = FindObjectOfType<playercontroller>().gameObject;
             }
 
             inventory = player.GetComponent<weaponselector>();

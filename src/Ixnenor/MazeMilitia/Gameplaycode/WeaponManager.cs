@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using PathologicalGames;
 using UnityEngine;
 using torrelio.ui.mazemilitia;
 
@@ -11,11 +12,14 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     public class WeaponManager : MonoBehaviour, IWeaponManagerParticipant
     {
         public const string ModelName = "Model";
+        public const string RemoteC4Name = "RemoteC4";
 
         public PlayerManager playerManager;
         public LaserBeam laserBeam;
         public weaponselector weaponselector;
         public WeaponCommonProperties currentWeapon;
+        /// <summary>The remote C4's bomb, placed from the pool "Bullet".</summary>
+        public GameObject remoteBomb;
 
         /// <summary>The player's weapons by name, in the order they are on the player: the first-person ones and the ones the others see (the same weapons here).</summary>
         public Dictionary<string, WeaponCommonProperties> weapons = new Dictionary<string, WeaponCommonProperties>();
@@ -23,6 +27,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         [SerializeField]
         private bool _isAi;
+        private remotebomb _placedBomb;
 
         public WeaponManagerMediator Mediator { get; set; }
 
@@ -76,6 +81,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     weapon.transform.localRotation = Quaternion.identity;
                 }
             }
+            weaponselector.ShowAmmo();
             SendCurrentWeaponName();
         }
 
@@ -131,19 +137,24 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             return references;
         }
 
-        /// <summary>The weapon switch button swaps the held weapon for the next one of the switchable classes (primary, secondary) that the player owns, unless a reload holds it.</summary>
+        /// <summary>
+        /// The weapon switch button swaps the held weapon for the next one of the switchable classes (primary,
+        /// secondary) that the player has equipped or picked up, unless a reload holds it.
+        /// </summary>
         private void Update()
         {
             if (IsLocalPlayer() && weaponselector.CanSwitch && CnControls.CnInputManager.GetButtonDown(Constants.CnCycleWeaponInputString))
             {
                 List<string> owned = new List<string>();
+                int number = 0;
                 foreach (string name in weapons.Keys)
                 {
                     if (GameManager.Instance.switchableWeaponCategories.Contains(WeaponUpgradeDataHolder.Instance.GetCategoryOfWeapon(name))
-                        && (name == DataManager.Instance.Gamedata.equipedPrimaryGunName || name == DataManager.Instance.Gamedata.equipedSecondaryGunName))
+                        && (name == DataManager.Instance.Gamedata.equipedPrimaryGunName || name == DataManager.Instance.Gamedata.equipedSecondaryGunName || weaponselector.HaveWeapons[number]))
                     {
                         owned.Add(name);
                     }
+                    number++;
                 }
                 int next = (owned.IndexOf(currentWeapon.weaponName) + 1) % owned.Count;
                 SwitchWeapon(owned[next]);
@@ -228,10 +239,33 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             currentWeapon.FireReceived(origin, Quaternion.LookRotation(lookDirection));
         }
 
-        /// <summary>The remote C4's detonator is that weapon's fire.</summary>
+        /// <summary>
+        /// The match screen's C4 button: the first press places a bomb of the player's remote C4 (one used, within the
+        /// match's limit that the item perks raise), the next sets it off; the others' copies follow through the relay.
+        /// </summary>
+        public void UseRemoter()
+        {
+            if (_placedBomb != null || weaponselector.UseEquipment(RemoteC4Name, MainMenuManager.Instance.remoterUsageLimit))
+            {
+                SendRemoterFireEvent();
+                OnRemoterFire();
+            }
+        }
+
+        /// <summary>The remote C4: a bomb is placed where the player stands, or the one placed is set off.</summary>
         public void OnRemoterFire()
         {
-            currentWeapon.FireReceived();
+            if (_placedBomb == null)
+            {
+                _placedBomb = PoolManager.Pools["Bullet"].Spawn(remoteBomb, transform.position, transform.rotation).GetComponent<remotebomb>();
+                _placedBomb.owner = gameObject;
+                _placedBomb.sourceWeaponId = weapons[RemoteC4Name].weaponId;
+            }
+            else
+            {
+                _placedBomb.detonate();
+                _placedBomb = null;
+            }
         }
 
         public void ReceiveWeaponAmmoCount(byte weaponId, int currentAmmo, int totalAmmo)

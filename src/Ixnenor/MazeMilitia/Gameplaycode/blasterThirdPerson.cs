@@ -569,7 +569,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
 		public void ThrowGrenade()
 		{
-			// The inventory count is updated before the throw coroutine starts.
+			// The inventory is told before the throw coroutine starts; its count drops once the grenade has left the hand.
 			inventory.ThrowGrenade();
 
 			Timing.RunCoroutine(setThrowGrenade().CancelWithDestroy(gameObject));

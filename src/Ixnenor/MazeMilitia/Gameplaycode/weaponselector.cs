@@ -6,9 +6,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 {
     /// <summary>
     /// The player's inventory as the weapon scripts see it: the held weapon's clip and reserve (kept
-    /// in its WeaponCommonProperties and shown on the match screen), the grenades the armory sold,
-    /// whether the weapon may be switched, the crosshair, and the weapon events sent to the others.
-    /// Weapon numbers are the order of the player's weapons.
+    /// in its WeaponCommonProperties and shown on the match screen), the grenades, C4 and medkits the
+    /// armory sold, whether the weapon may be switched, the weapons picked up, the crosshair, and the
+    /// weapon events sent to the others. Weapon numbers are the order of the player's weapons.
     /// </summary>
     public class weaponselector : MonoBehaviour
     {
@@ -20,6 +20,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public float lastGrenade = -1f;
         public bool CanSwitch = true;
         public bool[] HaveWeapons = new bool[0];
+
+        /// <summary>How many of each equipment (grenade, remote C4, medkit) this match has used.</summary>
+        private readonly Dictionary<string, int> _used = new Dictionary<string, int>();
 
         private WeaponCommonProperties Current
         {
@@ -39,7 +42,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private void Start()
         {
-            grenade = DataManager.Instance.Gamedata.ammoCount.Contains(GrenadeName) ? DataManager.Instance.Gamedata.ammoCount[GrenadeName] : 0;
+            // The grenades this match allows: those the player owns, up to the limit that the item perks raise.
+            grenade = Mathf.Min(Owned(GrenadeName), MainMenuManager.Instance.fragGrenadeUsageLimit);
             if (HaveWeapons.Length == 0)
             {
                 HaveWeapons = new bool[weaponManager.weapons.Count];
@@ -75,24 +79,66 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             weaponManager.SendWeaponFireEvent();
         }
 
-        /// <summary>A launcher fired its projectile from that place; the others see the shot.</summary>
+        /// <summary>
+        /// A launcher fired its projectile from that place: the others' copies fire it from there too, through the
+        /// relay's one message with a place and a direction (WeaponManager.OnThrowGrenade).
+        /// </summary>
         public void FireWeapon(Vector3 position, Quaternion rotation)
         {
-            weaponManager.SendWeaponFireEvent();
+            weaponManager.SendThrowGrenadeEvent(position, rotation * Vector3.forward);
         }
 
-        /// <summary>One grenade is used up, in the save data too.</summary>
+        /// <summary>
+        /// A throw begins. The thrower first checks that there is a grenade, so the local player's grenade is used up
+        /// once it has left the hand; another player's throw uses none of this device's.
+        /// </summary>
         public void ThrowGrenade()
         {
-            grenade = Mathf.Max(0, grenade - 1);
-            DataManager.Instance.Gamedata.ammoCount[GrenadeName] = grenade;
-            DataManager.Instance.SaveGameData();
+            if (weaponManager.IsLocalPlayer())
+            {
+                Thrower.grenadeThrown += GrenadeThrown;
+            }
         }
 
-        /// <summary>The held weapon's animation trigger (the shield raised or lowered), for the others' copies.</summary>
+        private void GrenadeThrown()
+        {
+            Thrower.grenadeThrown -= GrenadeThrown;
+            grenade = Mathf.Max(0, grenade - 1);
+            UseEquipment(GrenadeName, MainMenuManager.Instance.fragGrenadeUsageLimit);
+        }
+
+        private throwgrenade Thrower
+        {
+            get { return weaponManager.weapons[GrenadeName].GetComponent<throwgrenade>(); }
+        }
+
+        /// <summary>
+        /// Uses up one of that equipment the player owns (a grenade, a remote C4, a medkit), in the save data too,
+        /// unless this match has used its limit of it; says whether one was used.
+        /// </summary>
+        public bool UseEquipment(string name, int usageLimit)
+        {
+            int used;
+            _used.TryGetValue(name, out used);
+            if (used >= usageLimit || Owned(name) <= 0)
+            {
+                return false;
+            }
+            _used[name] = used + 1;
+            DataManager.Instance.Gamedata.ammoCount[name] = Owned(name) - 1;
+            DataManager.Instance.SaveGameData();
+            return true;
+        }
+
+        private static int Owned(string name)
+        {
+            return DataManager.Instance.Gamedata.ammoCount.Contains(name) ? DataManager.Instance.Gamedata.ammoCount[name] : 0;
+        }
+
+        /// <summary>The held weapon's animation trigger (the shield raised or lowered), sent to the others' copies.</summary>
         public void StateChangeTrigger(string trigger)
         {
-            Current.OnAnimationTrigger(trigger);
+            weaponManager.playerManager.animationController.TriggerAnimation(trigger);
         }
 
         public void playSwithSound()
@@ -109,7 +155,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             ShowAmmo();
         }
 
-        private void ShowAmmo()
+        public void ShowAmmo()
         {
             if (weaponManager.IsLocalPlayer() && MainMenuManager.Instance != null)
             {

@@ -10,7 +10,7 @@ namespace torrelio.ui.mazemilitia
 {
     /// <summary>
     /// The match screen: the local player's health, armour and ammo, the round clock, the
-    /// notification line, the waiting-for-others sign and the chat button.
+    /// notification line, the waiting-for-others sign, the chat button and the medkit button.
     /// </summary>
     public class InGamePlayUI : MonoBehaviour
     {
@@ -30,6 +30,7 @@ namespace torrelio.ui.mazemilitia
         public GameObject optionMenuPanel;
 
         private const float DamageIndicatorTime = 0.5f;
+        private const string Medkit = "Medkit";
 
         private PlayerHealth _playerHealth;
         private CoroutineHandle _roundTimer;
@@ -75,6 +76,16 @@ namespace torrelio.ui.mazemilitia
         {
             MainMenuManager.Instance.scoreboardPanel.didNotClaimBonus = false;
             MainMenuManager.Instance.scoreboardPanel.PlayAgainButtonClicked();
+        }
+
+        /// <summary>The medkit button: one of the medkits the player owns heals it, within the match's medkit limit.</summary>
+        public void OnMedkitButton()
+        {
+            PlayerManager player = GameManager.Instance.LocalPlayer;
+            if (player.weaponManager.weaponselector.UseEquipment(Medkit, DataManager.Instance.medKitUsageLimit))
+            {
+                player.playerHealth.MedKitUsed();
+            }
         }
 
         public void StopRoundTimeCountDown()
