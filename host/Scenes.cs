@@ -201,6 +201,8 @@ namespace Host
             Button(menu.inGamePlayui.gameObject, "CameraButton", () => CameraManager.Instance.GotoNextCameraMode());
             Button(menu.inGamePlayui.gameObject, "LeaveButton", menu.inGamePlayui.OnDisconnectButton);
             Options(menu.inGamePlayui);
+            Button(menu.inGamePlayui.gameObject, "MedkitButton", menu.inGamePlayui.OnMedkitButton);
+            Button(menu.inGamePlayui.gameObject, "RemoteC4Button", () => Ixnenor.MazeMilitia.Gameplaycode.GameManager.Instance.LocalPlayer.weaponManager.UseRemoter());
             Button(menu.mainMenuUi, "StoreButton", Store(canvas, packs).EnableInUI);
             Customization(canvas, menu);
             Background(menu);
