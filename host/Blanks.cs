@@ -1,4 +1,5 @@
-// Fields of engine types that a scene would fill and the builder does not get blank objects of their type.
+// Fields of engine types that a scene would fill and the builder does not get blank objects of their type; a field the
+// engine does not serialize ([NonSerialized]) stays null, as in a scene.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -27,7 +28,7 @@ namespace Host
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
                     if (f.FieldType.Assembly != Engine || !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) continue;
                     if (f.GetValue(mb) as UnityEngine.Object != null) continue;
                     f.SetValue(mb, Blank(f.FieldType, f.Name, mb.transform));

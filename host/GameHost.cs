@@ -42,7 +42,7 @@ namespace Host
                         else CnControls.CnInputManager.SetButton(words[1], words[2] == "1");
                         Engine.RunFor(Time.deltaTime);
                         return "key " + words[1] + " " + words[2];
-                    case "lan-send": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerSends(words[1], words[2]); Engine.RunFor(Time.deltaTime); return "sent " + words[2] + " from " + words[1];
+                    case "lan-send": Prototype.NetworkLobby.LobbyManager.s_Singleton.RemotePlayerSends(words[1], words[2], Arguments(Prototype.NetworkLobby.LobbyManager.s_Singleton.gamePlayerPrefab, words[2], words.Skip(3).ToList())); Engine.RunFor(Time.deltaTime); return "sent " + words[2] + " from " + words[1];
                     case "push": Firebase.Messaging.FirebaseMessaging.Arrive(words.Skip(1).Select(w => w.Split('=', 2)).ToDictionary(w => w[0], w => w[1])); Engine.RunFor(Time.deltaTime); return "a push message arrived";
                     case "facebook-user": Facebook.Unity.FB.DialogUser = string.Join(" ", words.Skip(1)); return "the Facebook log-in dialog signs in " + Facebook.Unity.FB.DialogUser;
                     case "lan-host": Prototype.NetworkLobby.LobbyManager.s_Singleton.discovery.Hear(words[1], line.Trim().Substring(line.Trim().IndexOf(words[1], StringComparison.Ordinal) + words[1].Length).Trim()); Engine.RunFor(Time.deltaTime); return "heard a LAN host at " + words[1];
@@ -53,7 +53,7 @@ namespace Host
                     case "online-spawn": Spawn(PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return "spawned " + words[1];
                     case "online-chat": PhotonNetwork.ReceiveRpc(UnityEngine.Object.FindObjectOfType<torrelio.networking.mazemilitia.PhotonChatPeer>().photonView.viewID, "ReceiveBroadcastMessage", string.Join(" ", words.Skip(2)), PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return words[1] + " said it in the room";
                     case "online-move": PhotonNetwork.ReceiveRpc(ViewOf(PhotonNetwork.OtherPlayer(words[1])), "ReceiveTransformData", new Vector3(Number(words[2]), Number(words[3]), Number(words[4])), 0f, Number(words[5])); Engine.RunFor(Time.deltaTime); return words[1] + " moved";
-                    case "online-send": PhotonNetwork.ReceiveRpc(ViewOf(PhotonNetwork.OtherPlayer(words[1])), words[2], words.Skip(3).Cast<object>().ToArray()); Engine.RunFor(Time.deltaTime); return words[1] + "'s device sent " + words[2];
+                    case "online-send": PhotonNetwork.ReceiveRpc(ViewOf(PhotonNetwork.OtherPlayer(words[1])), words[2], Arguments(NetworkManager.Instance.onlinePlayerPrefab, words[2], words.Skip(3).ToList())); Engine.RunFor(Time.deltaTime); return words[1] + "'s device sent " + words[2];
                     case "online-master-sends": PhotonNetwork.ReceiveRpc(Find("MatchManager").GetComponent<PhotonView>().viewID, words[1], words.Skip(2).Select(int.Parse).Cast<object>().ToArray()); Engine.RunFor(Time.deltaTime); return "the master client sent " + words[1];
                     case "online-leave": PhotonNetwork.OtherPlayerLeaves(PhotonNetwork.OtherPlayer(words[1])); Engine.RunFor(Time.deltaTime); return words[1] + " left the room";
                     default: return "unknown command: " + words[0];
@@ -122,12 +122,23 @@ namespace Host
             MethodInfo method = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Count)
                 ?? throw new ArgumentException("no public " + methodName + " with " + args.Count + " arguments on " + typeName);
-            ParameterInfo[] parameters = method.GetParameters();
-            object[] values = new object[args.Count];
-            for (int i = 0; i < args.Count; i++) values[i] = Convert(args[i], parameters[i].ParameterType);
-            object result = method.Invoke(component, values);
+            object result = method.Invoke(component, Convert(method.GetParameters(), args));
             Engine.Step();
             return method.ReturnType == typeof(void) ? "called " + target : "called " + target + " -> " + result;
+        }
+
+        /// <summary>What another device sends: the arguments of the method of that name on the player object (the prefab's components), converted as a tap's.</summary>
+        static object[] Arguments(GameObject player, string method, List<string> args)
+        {
+            MethodInfo found = player.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Count)
+                ?? throw new ArgumentException("no " + method + " with " + args.Count + " arguments on the player");
+            return Convert(found.GetParameters(), args);
+        }
+
+        static object[] Convert(ParameterInfo[] parameters, List<string> args)
+        {
+            return args.Select((arg, i) => Convert(arg, parameters[i].ParameterType)).ToArray();
         }
 
         static object Convert(string value, Type type)

@@ -321,7 +321,8 @@ namespace Host
 
         /// <summary>
         /// An enemy patrolling four way points in the north-west corner, out of the way between spawn points: it sees a player
-        /// within 6 m and its field of view, chases and fires small rockets, and dies of the players' rockets.
+        /// within 6 m and its field of view, chases and fires small rockets, and dies of the players' rockets. The gun's
+        /// looping clip reloads it at its end, every 3 s.
         /// </summary>
         static void Enemies(GameObject maze)
         {
@@ -345,6 +346,8 @@ namespace Host
             ai.gun.muzzle = Object("Muzzle", null, ai.gun.gameObject).transform;
             ai.gun.muzzle.localPosition = new Vector3(0f, 0f, 1f);
             ai.gun.bullet = Projectile<rocket>("EnemyRocket");
+            ai.gun.gameObject.AddComponent<Animator>().runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/EnemyGun");
+            ai.gun.gameObject.AddComponent<Autoreloader>().gun = ai.gun;
             rocket bullet = ai.gun.bullet.GetComponent<rocket>();
             bullet.damage = 5f;
             bullet.radiusOfEffect = 1f;
@@ -369,8 +372,9 @@ namespace Host
         }
 
         /// <summary>
-        /// The player the lobby spawns: a capsule body on the floor, the first-person view (head pitch, camera, arms
-        /// animator), the third-person camera and model, the laser and one weapon for each gun of the weapon table.
+        /// The player the lobby spawns: a capsule body on the floor with the head's collider on top, the first-person view
+        /// (head pitch, camera, arms animator), the third-person camera and model, the laser and one weapon for each gun of
+        /// the weapon table.
         /// </summary>
         static GameObject Player(bool online = false)
         {
@@ -416,7 +420,8 @@ namespace Host
             player.miniMapItem = root.AddComponent<bl_MiniMapItem>();
             Wire(root.AddComponent<MinimapsItemsController>(), player);
             BoxCollider head = Add<BoxCollider>(model.rootBone.gameObject, "HeadBone");
-            head.transform.localPosition = new Vector3(0f, 1.7f, 0f);
+            head.tag = Constants.HeadTag;
+            head.transform.localPosition = new Vector3(0f, 2.1f, 0f);
             head.size = new Vector3(0.3f, 0.3f, 0.3f);
             player.playerBoneColliderManager.boneColliders.Add(head);
 

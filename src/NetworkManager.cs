@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// The game's Photon room side: whether the match is a quick join, the name of the room this
 /// client is in, joining or making a room of the chosen mode and maze or joining an invitation's
-/// room, the match scene once in it, and the move to another room once a quick-join room has
-/// played its rounds. A PunBehaviour, as the match sends PUN's callbacks only to those.
+/// room, the match scene once in it, and leaving a quick-join room that has played its rounds
+/// for another one. A PunBehaviour, as the match sends PUN's callbacks only to those.
 /// </summary>
 public class NetworkManager : Photon.PunBehaviour
 {
@@ -36,13 +36,12 @@ public class NetworkManager : Photon.PunBehaviour
     }
 
     /// <summary>
-    /// Leaves the room. Back on the master server, an open room other than the one left is
-    /// joined, or a new one made when there is none.
+    /// Leaves a quick-join room that has played its rounds; the match stays on its scoreboard,
+    /// and the next quick join passes over the room left for another open room or a new one.
     /// </summary>
     public void JoinAnotherRoom()
     {
         _leftRoomname = PhotonNetwork.room.Name;
-        _quickJoinRequested = true;
         PhotonNetwork.LeaveRoom();
     }
 

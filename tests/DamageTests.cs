@@ -69,13 +69,18 @@ namespace Tests
         }
 
         [Fact]
-        public void TheSawHurtsWhoeverTouchesItAndTheSeaDrownsWithoutCreditingAnyone()
+        public void TheSawHurtsAndKillsWhoeverTouchesItAndTheSeaDrownsWithoutCreditingAnyone()
         {
             (PlayerManager player, PlayerManager bob) = Match();
+            int errors = Debug.errorCount;
             player.transform.position = Maze("SawTrap").transform.position - Vector3.up;
             host.Execute("wait 1");
             Assert.InRange(player.playerHealth.Health, 75f, 85f);
+            host.Execute("wait 5");
+            Assert.False(player.IsAlive());
+            Assert.Equal((0, 1, errors), (bob.playerMissionProgress.NoOfKills, player.playerMissionProgress.NoOfDeaths, Debug.errorCount));
 
+            host.Execute("wait 5");
             player.transform.position = Maze("Sea").transform.position;
             host.Execute("wait 0.2");
             Assert.False(player.IsAlive());
@@ -89,16 +94,19 @@ namespace Tests
             {
                 data.UnlockedPlayerItems.Clear();
                 data.UnlockedPlayerItems.Add(new PlayerItemData { itemId = 7, isEquipped = true });
+                data.UnlockedPlayerItems.Add(new PlayerItemData { itemId = 8, isEquipped = true });
                 data.UnlockedPlayerItems.Add(new PlayerItemData { itemId = 15, isEquipped = true });
                 data.UnlockedPlayerItems.Add(new PlayerItemData { itemId = 26, isEquipped = true });
             });
             Assert.True(player.thirdPersonAnimationController.transform.Find("Item7").gameObject.activeSelf);
             Assert.Null(player.thirdPersonAnimationController.transform.Find("Item5"));
             Assert.Equal(5.5f, player.fpsController.speed, 3);
+            Assert.Equal(120f, player.playerHealth.maxHealth, 3);
 
+            // 10 % less damage, taken from a health of 120 that reads 100.
             BobFires(bob, player, 1);
-            float damage = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf("P26").defaultParameters.damage;
-            Assert.InRange(player.playerHealth.Health, 100f - damage * 0.9f, 100f - damage * 0.9f + 0.5f);
+            float damage = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf("P26").defaultParameters.damage * 0.9f / 1.2f;
+            Assert.InRange(player.playerHealth.Health, 100f - damage, 100f - damage + 0.5f);
         }
 
         [Fact]

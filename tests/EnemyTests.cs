@@ -25,7 +25,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheEnemySeesAPlayerOnlyInItsRangeAndFieldOfViewFiresAtItAndDiesOfThePlayersRockets()
+        public void TheEnemyFiresAtAPlayerItSeesAtOnceAgainAfterItsGunReloadsSeesOnlyInItsFieldOfViewAndDiesOfThePlayersRockets()
         {
             (PlayerManager player, PlayerManager _) = DamageTests.Match(alone: true);
             GameObject enemy = GameHost.Find(MatchManager.Instance.maze.name + "/Enemies/Enemy");
@@ -36,20 +36,28 @@ namespace Tests
             Assert.NotEqual(start, enemy.transform.position);
             Assert.False(sight.playerInRange);
 
-            // Behind it, within range: in range, not in sight.
+            // First seen in front of it: shot at until the clip is empty, then again once the gun's clip (of 3 s) reloads it.
+            player.transform.position = enemy.transform.position + enemy.transform.forward * 3f - Vector3.up;
+            DamageTests.host.Execute("wait 0.5");
+            Assert.True(sight.playerInSight);
+            Assert.True(ai.gun.currentAmmo < ai.gun.clipSize);
+            Assert.True(player.playerHealth.Health < 100f);
+            DamageTests.host.Execute("wait 1");
+            Assert.Equal(0, ai.gun.currentAmmo);
+            for (int i = 0; i < 30 && ai.gun.currentAmmo == 0; i++)
+                DamageTests.host.Execute("wait 0.1");
+            int reloaded = ai.gun.currentAmmo;
+            DamageTests.host.Execute("wait 0.1");
+            Assert.InRange(ai.gun.currentAmmo, 0, reloaded - 1);
+
+            // Out of its range, then behind it within range: in range, not in sight.
             ai.enabled = false;
+            player.transform.position = enemy.transform.position + Vector3.right * 20f;
+            DamageTests.host.Execute("wait 0.2");
             player.transform.position = enemy.transform.position - enemy.transform.forward * 3f - Vector3.up;
             DamageTests.host.Execute("wait 0.2");
             Assert.True(sight.playerInRange);
             Assert.False(sight.playerInSight);
-
-            // In front of it: seen, shot at.
-            ai.enabled = true;
-            player.transform.position = enemy.transform.position + enemy.transform.forward * 3f - Vector3.up;
-            DamageTests.host.Execute("wait 1");
-            Assert.True(sight.playerInSight);
-            Assert.True(ai.gun.currentAmmo < ai.gun.clipSize);
-            Assert.True(player.playerHealth.Health < 100f);
 
             // A player's rocket passing through it, then enough damage to kill it.
             EnemyHealth health = enemy.GetComponent<EnemyHealth>();

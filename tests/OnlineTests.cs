@@ -108,18 +108,34 @@ namespace Tests
         }
 
         [Fact]
-        public void AQuickPlayRoomThatPlayedItsRoundsIsLeftForAnotherOpenRoomOfTheMode()
+        public void TheLastQuickPlayRoundIsShownAndPaidPlayAgainWritesTheKillsToTheLeaderboardAndTheNextQuickPlayPassesOverTheRoomLeft()
         {
             // Bob stays in the room left, which is still open and listed before Cy's.
             QuickPlayWithBob();
             PhotonNetwork.OtherPlayerJoins("Cy", "DeathMatch_cy");
-            torrelio.ui.mazemilitia.DataManager.Instance.continousRoundsInQuickPlay = 1;
+            torrelio.ui.mazemilitia.GameData data = torrelio.ui.mazemilitia.DataManager.Instance.Gamedata;
+            (int cash, data.Kills) = (data.Cash, 7);
+            // The first round ends now, the next two take a minute each: the third is the room's last.
             DataManager.Instance.gameStartData.roundTime = 1;
-            // A new round of a minute, the room's last.
             MatchManager.Instance.RpcRestartGame();
-            host.Execute("wait 70");
+            host.Execute("wait 165");
+            Assert.False(PhotonNetwork.inRoom);
+            Assert.True(Shown("ScoreboardPanel"));
+            Assert.Equal(cash + 3 * 500, data.Cash);
+            Assert.False(Shown("ScoreboardPanel/PlayAgainButton"));
+
+            host.Execute("wait 10");
+            System.Text.Json.JsonElement row = System.Text.Json.JsonDocument.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "aws", "dynamodb", "leaderboard.json"))).RootElement[0];
+            Assert.Equal((SystemInfo.deviceUniqueIdentifier, "7"), (row.GetProperty("uid").GetProperty("S").GetString(), row.GetProperty("kills").GetProperty("N").GetString()));
+            Tap("ScoreboardPanel/PlayAgainButton");
+            Tap("ScoreboardPanel/DidNotClaimBonusPopup/OpportunityPopup/LeaveButton");
+            host.Execute("wait 2");
+            Assert.Equal(Constants.MainMenuSceneName, SceneManager.GetActiveScene().name);
+
+            Tap("MainMenuUi/OnlineButton");
+            Tap("OnlineCreateJoinPanel/QuickJoinButton");
+            host.Execute("wait 4");
             Assert.Equal("DeathMatch_cy", PhotonNetwork.room.Name);
-            Assert.Equal(Constants.OnlineMultiPlayerSceneName, SceneManager.GetActiveScene().name);
         }
 
         static void QuickJoinInto(string room)
@@ -163,6 +179,31 @@ namespace Tests
             host.Execute("wait 4");
             host.Execute("online-move Bob 14 0 10 90");
             Assert.True(bob.IsAlive());
+        }
+
+        [Fact]
+        public void AnotherPlayersDeathThatHisDeviceReportsCreditsTheLastShotSeenHereAndOneAtHisHeadIsAHeadshotKill()
+        {
+            PlayerManager bob = QuickPlayWithBob();
+            PlayerManager player = MatchManager.Instance.LocalPlayer;
+            // Dead of nothing seen here: nobody is credited.
+            host.Execute("online-send Bob SetHealth 0");
+            Assert.False(bob.IsAlive());
+            Assert.Equal(0, player.playerMissionProgress.NoOfKills);
+            host.Execute("wait 4");
+            host.Execute("online-send Bob SetHealth 100");
+            host.Execute("online-move Bob 10 0 10 0");
+            Assert.True(bob.IsAlive());
+
+            // Shot at the head from a step above him, then dead by his device's word: a headshot kill, with its banners.
+            player.transform.position = bob.transform.position + new Vector3(3f, 0.5f, 3f);
+            player.transform.LookAt(new Vector3(bob.transform.position.x, player.transform.position.y, bob.transform.position.z));
+            host.Execute("key CnFire 1");
+            host.Execute("key CnFire 0");
+            host.Execute("online-send Bob SetHealth 0");
+            Assert.Equal((1, 1), (player.playerMissionProgress.NoOfKills, player.playerMissionProgress.NoOfHeadShots));
+            Assert.Equal(new[] { "Head Shot" }, torrelio.ui.mazemilitia.InGameEvents.Instance.eventList);
+            Assert.Equal("FIRST BLOOD", GameHost.Find(Canvas + "InGamePlayUI/InGameEvents/Banner/Image/Name").GetComponent<Text>().text);
         }
 
         [Fact]

@@ -116,7 +116,7 @@ namespace Prototype.NetworkLobby
         }
 
         /// <summary>Another device's player sends a command of its object (e.g. "CmdSendWeaponFire"), as that device's client would.</summary>
-        public void RemotePlayerSends(string playerName, string command)
+        public void RemotePlayerSends(string playerName, string command, params object[] args)
         {
             LobbyPlayer player = _players.Find(p => !p.local && p.name == playerName && p.gamePlayer != null);
             if (player == null)
@@ -124,7 +124,7 @@ namespace Prototype.NetworkLobby
                 Debug.LogWarning("LobbyManager: no player " + playerName + " from another device in the match");
                 return;
             }
-            NetworkBehaviour.SendRemoteCommand(player.gamePlayer.GetComponent<NetworkIdentity>(), command);
+            NetworkBehaviour.SendRemoteCommand(player.gamePlayer.GetComponent<NetworkIdentity>(), command, args);
         }
 
         /// <summary>Joins the LAN game the host at that address runs, as its client: the lobby lists the host's player, ready, and this device's.</summary>

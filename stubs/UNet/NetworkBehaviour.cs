@@ -111,12 +111,12 @@ namespace UnityEngine.Networking
         }
 
         /// <summary>
-        /// What another device's client sends for its player's object: the command of that name (no arguments), under
+        /// What another device's client sends for its player's object: the command of that name with its arguments, under
         /// the weaver's hash "kCmd" + name, handed to this process's server.
         /// </summary>
-        internal static void SendRemoteCommand(NetworkIdentity identity, string command)
+        internal static void SendRemoteCommand(NetworkIdentity identity, string command, object[] args)
         {
-            SendRemote(identity, "kCmd", CommandMessage, command, new int[0], true);
+            SendRemote(identity, "kCmd", CommandMessage, command, args, true);
         }
 
         /// <summary>
@@ -125,11 +125,14 @@ namespace UnityEngine.Networking
         /// </summary>
         internal static void SendRemoteEvent(NetworkIdentity identity, string eventName, int[] args)
         {
-            SendRemote(identity, "kEvent", SyncEventMessage, eventName, args, false);
+            SendRemote(identity, "kEvent", SyncEventMessage, eventName, Array.ConvertAll(args, a => (object)a), false);
         }
 
-        /// <summary>Writes the message the weaver's code would for that name's hash on the object, and queues it.</summary>
-        static void SendRemote(NetworkIdentity identity, string hashPrefix, short type, string name, int[] args, bool toServer)
+        /// <summary>
+        /// Writes the message the weaver's code would for that name's hash on the object, and queues it: a Vector3 argument
+        /// as its three floats, a whole number packed.
+        /// </summary>
+        static void SendRemote(NetworkIdentity identity, string hashPrefix, short type, string name, object[] args, bool toServer)
         {
             foreach (NetworkBehaviour behaviour in identity.GetComponents<NetworkBehaviour>())
             {
@@ -140,7 +143,11 @@ namespace UnityEngine.Networking
                 writer.Write(type);
                 writer.WritePackedUInt32((uint)(int)hash.GetValue(null));
                 writer.Write(identity.netId);
-                foreach (int arg in args) writer.WritePackedUInt32((uint)arg);
+                foreach (object arg in args)
+                {
+                    if (arg is Vector3 vector) writer.Write(vector);
+                    else writer.WritePackedUInt32(unchecked((uint)Convert.ToInt32(arg)));
+                }
                 writer.FinishMessage();
                 LocalNetwork.Send(toServer, writer.ToArray());
                 return;

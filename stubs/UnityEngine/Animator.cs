@@ -9,9 +9,10 @@ namespace UnityEngine
     public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms }
 
     /// <summary>
-    /// States advance by their clip length and speed; transitions fire on their conditions and exit times and blend for
-    /// their duration; triggers are used up by the transition that takes them. Deactivating its object, Rebind or a new
-    /// controller put it back to the controller's default states and parameter values, as in Unity.
+    /// States advance by their clip length and speed, their clips' events sent to this object as they pass; transitions
+    /// fire on their conditions and exit times and blend for their duration; triggers are used up by the transition that
+    /// takes them. Deactivating its object, Rebind or a new controller put it back to the controller's default states and
+    /// parameter values, as in Unity.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -167,7 +168,9 @@ namespace UnityEngine
             {
                 Layer layer = _layers[i];
                 if (layer.state < 0) continue;
+                float before = layer.time;
                 layer.time += dt * StateSpeed(layer.data.states[layer.state]);
+                SendEvents(layer.data.states[layer.state], before, layer.time);
                 if (layer.next >= 0)
                 {
                     layer.nextTime += dt * StateSpeed(layer.data.states[layer.next]);
@@ -175,6 +178,17 @@ namespace UnityEngine
                     if (layer.elapsed >= layer.duration) Finish(i, layer);
                 }
                 else Transit(i, layer);
+            }
+        }
+
+        /// <summary>The events of the state's clip that its normalized time passed from before to now, on each loop when it loops.</summary>
+        void SendEvents(AnimatorStateData state, float before, float now)
+        {
+            foreach (AnimationEventData e in state.events)
+            {
+                float at = e.time / (state.length > 0f ? state.length : 1f);
+                if (state.loop ? MathF.Floor(before - at) < MathF.Floor(now - at) : before < at && at <= now)
+                    gameObject.SendMessage(e.functionName);
             }
         }
 

@@ -15,8 +15,10 @@ namespace UnityEngine
     ///   "transitions":[{"from":"trooperAim","to":"trooperFire","conditions":[{"parameter":"Fire","mode":"If"}]},
     ///                  {"from":"trooperFire","to":"trooperAim","hasExitTime":true,"exitTime":1,"duration":0.1}]}]}.
     /// A transition with no "from" leaves any state (but not into the state it is in); condition modes are If, IfNot,
-    /// Greater, Less, Equals, NotEqual; a state's "behaviours" names StateMachineBehaviour classes. A controller with
-    /// no file has no layers, and an animator with it stays in no state.
+    /// Greater, Less, Equals, NotEqual; a state's "behaviours" names StateMachineBehaviour classes; its clip's "events"
+    /// ({"time":seconds,"functionName":...}) are sent as messages to the animator's object when the clip passes them, on
+    /// each pass when the clip loops ("loop":true). A controller with no file has no layers, and an animator with it
+    /// stays in no state.
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
@@ -51,7 +53,17 @@ namespace UnityEngine
         public float length = 1f;
         public float speed = 1f;
         public string speedParameter;
+        public bool loop;
         public List<string> behaviours = new List<string>();
+        public List<AnimationEventData> events = new List<AnimationEventData>();
+    }
+
+    /// <summary>An animation event of a state's clip: the message sent, and when in the clip, in seconds.</summary>
+    [Serializable]
+    internal sealed class AnimationEventData
+    {
+        public float time;
+        public string functionName;
     }
 
     /// <summary>A transition: from a state (none: any state), when its conditions hold and, with an exit time, once

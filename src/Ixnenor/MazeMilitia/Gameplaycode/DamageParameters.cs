@@ -6,7 +6,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// One hit on a player: how much, from whom, what kind, and which body part was hit
     /// (accessory 3 is the head).
     /// </summary>
-    public class DamageParameters
+    public struct DamageParameters
     {
         public enum DamageType
         {
@@ -20,5 +20,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public DamageType damageType;
         public int detectedAccessoryNo;
         public byte sourceWeaponId = byte.MaxValue;   // The weapon that made the hit; none for a hazard.
+
+        public DamageParameters()
+        {
+        }
     }
 }

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Ixnenor.MazeMilitia.Gameplaycode
 {
     /// <summary>
-    /// Auto aim: while it is on, the player turns toward the nearest living player in front of it
-    /// and within range.
+    /// Auto aim: while it is on, this device's own player turns toward the nearest living player in
+    /// front of it and within range.
     /// </summary>
     public class PlayerDetector : MonoBehaviour
     {
@@ -16,7 +16,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private void Update()
         {
-            if (!isAutoAimEnabled || GameManager.Instance == null || !player.IsAlive())
+            if (!isAutoAimEnabled || GameManager.Instance == null || !player.IsLocalPlayer() || !player.IsAlive())
             {
                 return;
             }

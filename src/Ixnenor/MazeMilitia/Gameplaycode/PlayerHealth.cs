@@ -333,11 +333,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     _health = 0;
                     playerManager.MakePlayerDead(_damageParameters.detectedAccessoryNo == 3);
                     // The killer is looked up by GameObject name, which PlayerId sets to the
-                    // UniqueId.
+                    // UniqueId. A hazard's object is no player, so its death credits nobody.
                     if (GetLastAmmoShooter() && GetLastAmmoShooter() != gameObject) {
                         playerManager.playerObjectProvider
                             .GetPlayer(GetLastAmmoShooter().name)
-                            .YouKilledEnemy(transform, _damageParameters.detectedAccessoryNo == 3);
+                            ?.YouKilledEnemy(transform, _damageParameters.detectedAccessoryNo == 3);
                     }
                 }
             }

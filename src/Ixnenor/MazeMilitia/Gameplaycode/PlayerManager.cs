@@ -340,7 +340,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             thirdPersonAnimationController.Initialize();
             // A LAN player is named as the lobby spawned it: this device's own player by its
-            // profile, another device's player by the name it joined with.
+            // profile, another device's player by the name it joined with. As a name from the
+            // server would, it comes after every part's Start, so the item perks build on the
+            // health's maximum.
+            yield return null;
             if (GetComponent<NetworkIdentity>() != null)
             {
                 playerId.SetReceivedPlayerName(IsLocalPlayer() ? DataManager.Instance.Gamedata.playerProfile.playerName : gameObject.name);

@@ -44,7 +44,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 {
                     damage = damage,
                     originalSource = transform.root,
-                    damageType = DamageParameters.DamageType.bullet
+                    damageType = DamageParameters.DamageType.bullet,
+                    detectedAccessoryNo = (int)AccessoryInformation.GetAccesoryNo(hit.collider.tag)
                 }, SendMessageOptions.DontRequireReceiver);
             }
         }
