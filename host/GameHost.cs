@@ -146,6 +146,7 @@ namespace Host
             if (type == typeof(GameObject)) return Find(value);
             if (typeof(Component).IsAssignableFrom(type)) return Find(value).GetComponent(type);
             if (type.IsEnum) return Enum.Parse(type, value);
+            if (type == typeof(Vector3)) { string[] xyz = value.Split(','); return new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2])); }
             return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 

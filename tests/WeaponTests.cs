@@ -99,7 +99,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheLastGrenadeIsThrownAndUsedUpExplodesAfterItsFuseAndBobsThrowUsesNoneOfTheSavedOnes()
+        public void TheLastGrenadeIsThrownAndUsedUpExplodesAfterItsFuseAndBobsIsThrownHereFromHisPlaceNotFiredByHisLauncher()
         {
             (PlayerManager player, PlayerManager bob) = Match(save => save.ammoCount["FragGrenade"] = 1);
             Press("CnThrowGrenade");
@@ -111,10 +111,24 @@ namespace Tests
             Assert.False(thrown.gameObject.activeSelf);
             Assert.Single(Object.FindObjectsOfType<explosionForce>());
 
+            // Bob, his launcher in hand, throws a grenade from beside him: it is thrown here from there, and his launcher does not fire.
             torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.ammoCount["FragGrenade"] = 3;
-            host.Execute("lan-send Bob CmdThrowGreande");
+            host.Execute("lan-send Bob CmdSendWeaponChanged 16 255");
+            Vector3 origin = bob.transform.position + bob.transform.forward;
+            host.Execute("lan-send Bob CmdThrowGreandeParam " + Xyz(origin) + " " + Xyz(bob.transform.forward));
             host.Execute("wait 1.2");
             Assert.Equal(3, torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.ammoCount["FragGrenade"]);
+            Assert.Empty(Object.FindObjectsOfType<rocket>());
+            thrown = Object.FindObjectsOfType<grenade>().Single();
+            Assert.True(Vector3.Distance(origin, thrown.transform.position) < 2f);
+            host.Execute("wait 3.5");
+            Assert.False(thrown.gameObject.activeSelf);
+            Assert.Single(Object.FindObjectsOfType<explosionForce>());
+        }
+
+        static string Xyz(Vector3 v)
+        {
+            return System.FormattableString.Invariant($"{v.x},{v.y},{v.z}");
         }
 
         static int SavedAmmo(string item)
@@ -219,10 +233,11 @@ namespace Tests
             Assert.True(Vector3.Distance(origin, player.transform.position) < 2f);
             Assert.Equal(player.transform.forward, look);
 
-            // Bob's device fires his rocket from near him toward the local player: the server raises it for every device.
+            // Bob's device fires his rocket from near him toward the local player: its fire event, then its place and direction.
             host.Execute("wait 2");
             bob.weaponManager.OnWeaponChangedListener(bob.weaponManager.weapons["RPG7"].weaponId, 255);
-            bob.GetComponent<WeaponManagerUnet>().OnEventThrowGrenadeParam(bob.transform.position + Vector3.up, (player.transform.position - bob.transform.position).normalized);
+            host.Execute("lan-send Bob CmdSendWeaponFire");
+            host.Execute("lan-send Bob CmdThrowGreandeParam " + Xyz(bob.transform.position + Vector3.up) + " " + Xyz((player.transform.position - bob.transform.position).normalized));
             host.Execute("wait 1");
             Assert.True(player.playerHealth.Health < 100f);
             Assert.Equal(bob.gameObject, player.playerHealth.GetLastAmmoShooter());

@@ -28,6 +28,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         [SerializeField]
         private bool _isAi;
         private remotebomb _placedBomb;
+        private bool _launcherFired;
 
         public WeaponManagerMediator Mediator { get; set; }
 
@@ -219,8 +220,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             currentWeapon.OnAnimationTrigger(trigger);
         }
 
+        /// <summary>A launcher's shot is its fire event with its place and direction next (weaponselector.FireWeapon).</summary>
         public void OnWeaponFire()
         {
+            _launcherFired = currentWeapon.fireWithParams != null;
             currentWeapon.FireReceived();
         }
 
@@ -229,14 +232,30 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             currentWeapon.ReloadReceived();
         }
 
+        /// <summary>A throw without its place leaves the copy's hand as the local player's throw does.</summary>
         public void OnThrowGrenade()
         {
-            currentWeapon.ThrowgrenadeReceived();
+            ThrowGrenadeReceived(weaponselector.Thrower.transform.position + transform.forward, currentWeapon.transform.forward);
         }
 
+        /// <summary>The launcher that has just fired fires its projectile from that place; else the grenade is thrown from there.</summary>
         public void OnThrowGrenade(Vector3 origin, Vector3 lookDirection)
         {
-            currentWeapon.FireReceived(origin, Quaternion.LookRotation(lookDirection));
+            if (_launcherFired)
+            {
+                _launcherFired = false;
+                currentWeapon.FireReceived(origin, Quaternion.LookRotation(lookDirection));
+                return;
+            }
+            ThrowGrenadeReceived(origin, lookDirection);
+        }
+
+        /// <summary>The held weapon's throw, whose thrower throws another player's grenade from the place and direction received.</summary>
+        private void ThrowGrenadeReceived(Vector3 origin, Vector3 lookDirection)
+        {
+            weaponselector.Thrower.origin = origin;
+            weaponselector.Thrower.lookDirection = lookDirection;
+            currentWeapon.ThrowgrenadeReceived();
         }
 
         /// <summary>

@@ -80,11 +80,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         /// <summary>
-        /// A launcher fired its projectile from that place: the others' copies fire it from there too, through the
-        /// relay's one message with a place and a direction (WeaponManager.OnThrowGrenade).
+        /// A launcher fired its projectile from that place: the others' copies fire it from there too, through its fire
+        /// event and then the relay's one message with a place and a direction (WeaponManager.OnThrowGrenade), which
+        /// without the fire event before it is a grenade.
         /// </summary>
         public void FireWeapon(Vector3 position, Quaternion rotation)
         {
+            FireWeapon();
             weaponManager.SendThrowGrenadeEvent(position, rotation * Vector3.forward);
         }
 
@@ -107,7 +109,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             UseEquipment(GrenadeName, MainMenuManager.Instance.fragGrenadeUsageLimit);
         }
 
-        private throwgrenade Thrower
+        public throwgrenade Thrower
         {
             get { return weaponManager.weapons[GrenadeName].GetComponent<throwgrenade>(); }
         }
