@@ -277,7 +277,9 @@ namespace Host
         static ScoreboardPanel Scoreboard(GameObject canvas)
         {
             ScoreboardPanel board = Add<ScoreboardPanel>(canvas, "ScoreboardPanel", false);
-            board.containerTransform = Add<RectTransform>(board.gameObject, "Players");
+            board.containerTransform = (RectTransform)Panel(board.gameObject, "Players", true).transform;
+            // The rows' header: the container's first child, which emptying the rows keeps.
+            Panel(board.containerTransform.gameObject, "Header", true);
             board.scoreboardPlayerPrefab = Object("ScoreboardPlayer").AddComponent<ScoreboardPlayer>();
             Blanks.Fill(board.scoreboardPlayerPrefab);
             Engine.MakeAsset(board.scoreboardPlayerPrefab.gameObject);

@@ -121,6 +121,8 @@ namespace Tests
             host.Execute("wait 165");
             Assert.False(PhotonNetwork.inRoom);
             Assert.True(Shown("ScoreboardPanel"));
+            // The rows of the rounds before are gone: each player is listed once.
+            Assert.Equal(new[] { "Bob", "Player" }, BoardNames());
             Assert.Equal(cash + 3 * 500, data.Cash);
             Assert.False(Shown("ScoreboardPanel/PlayAgainButton"));
 
@@ -158,9 +160,15 @@ namespace Tests
             Assert.False(Shown("InGamePlayUI/waitingForOthers"));
 
             host.Execute("wait 60");
-            Assert.Equal(new[] { "Bob", "Player" }, GameHost.Find(Canvas + "ScoreboardPanel/Players").GetComponentsInChildren<ScoreboardPlayer>().Select(r => r.playerNameText.text).OrderBy(n => n));
+            Assert.Equal(new[] { "Bob", "Player" }, BoardNames());
             host.Execute("online-leave Bob");
             Assert.True(GameHost.Find(Canvas + "InGamePlayUI/waitingForOthers").activeSelf);
+        }
+
+        /// <summary>The names on the scoreboard's rows, in alphabetical order.</summary>
+        static System.Collections.Generic.IEnumerable<string> BoardNames()
+        {
+            return GameHost.Find(Canvas + "ScoreboardPanel/Players").GetComponentsInChildren<ScoreboardPlayer>().Select(r => r.playerNameText.text).OrderBy(n => n);
         }
 
         static void QuickJoinInto(string room)

@@ -20,7 +20,7 @@ namespace Tests
 
         static string[] Row(int index)
         {
-            Transform row = GameHost.Find(Board + "Players").transform.GetChild(index);
+            Transform row = GameHost.Find(Board + "Players").transform.GetChild(index + 1);
             return new[] { "rankText", "playerNameText", "killsText", "deathText", "doubleKill" }.Select(t => row.Find(t).GetComponent<Text>().text).ToArray();
         }
 
