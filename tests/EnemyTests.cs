@@ -36,19 +36,25 @@ namespace Tests
             Assert.NotEqual(start, enemy.transform.position);
             Assert.False(sight.playerInRange);
 
-            // First seen in front of it: shot at until the clip is empty, then again once the gun's clip (of 3 s) reloads it.
+            // First seen in front of it: shot at until the clip is empty, then again once the gun's clip (of 3 s) reloads it; each time
+            // more than three of its rockets (5 each) strike him. By then it stands where he stood (its patrol goes on), so he steps
+            // in front of it again.
             player.transform.position = enemy.transform.position + enemy.transform.forward * 3f - Vector3.up;
             DamageTests.host.Execute("wait 0.5");
             Assert.True(sight.playerInSight);
             Assert.True(ai.gun.currentAmmo < ai.gun.clipSize);
-            Assert.True(player.playerHealth.Health < 100f);
+            Assert.True(player.playerHealth.Health < 100f - 3 * 5f);
             DamageTests.host.Execute("wait 1");
             Assert.Equal(0, ai.gun.currentAmmo);
+            player.transform.position = enemy.transform.position + Vector3.Scale(enemy.transform.forward, new Vector3(1f, 0f, 1f)).normalized * 3f - Vector3.up;
+            float before = player.playerHealth.Health;
             for (int i = 0; i < 30 && ai.gun.currentAmmo == 0; i++)
                 DamageTests.host.Execute("wait 0.1");
             int reloaded = ai.gun.currentAmmo;
             DamageTests.host.Execute("wait 0.1");
             Assert.InRange(ai.gun.currentAmmo, 0, reloaded - 1);
+            DamageTests.host.Execute("wait 0.2");
+            Assert.True(player.playerHealth.Health < before - 3 * 5f);
 
             // Out of its range, then behind it within range: in range, not in sight.
             ai.enabled = false;

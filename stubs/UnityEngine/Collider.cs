@@ -14,6 +14,13 @@ namespace UnityEngine
         /// <summary>The world box this collider fills.</summary>
         internal abstract void GetBounds(out Vector3 min, out Vector3 max);
 
+        /// <summary>The point of the collider's box nearest the position (the position itself inside it).</summary>
+        public Vector3 ClosestPoint(Vector3 position)
+        {
+            GetBounds(out Vector3 min, out Vector3 max);
+            return Vector3.Max(min, Vector3.Min(max, position));
+        }
+
         /// <summary>The body that moves this collider: a Rigidbody on its object or on a parent.</summary>
         internal Rigidbody Body { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
 

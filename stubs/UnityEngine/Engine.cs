@@ -145,6 +145,7 @@ namespace UnityEngine
         internal static void ActiveChanged(GameObject go, bool nowActive)
         {
             if (_deferred != null || !_objects.Contains(go.transform.root.gameObject)) return;
+            if (!nowActive) Physics.Deactivated(go);
             foreach (Behaviour b in go.GetComponentsInChildren<Behaviour>(true))
             {
                 if (nowActive && b.gameObject.activeInHierarchy) Wake(b);

@@ -23,12 +23,17 @@ namespace UnityEngine
         }
 
         static Dictionary<long, Contact> _contacts = new Dictionary<long, Contact>();
+        // Colliders whose object went to sleep since the last step: their contacts ended there, so one woken again (a pooled
+        // object spawned anew) meets what it touches anew.
+        static HashSet<Collider> _slept = new HashSet<Collider>();
 
         static Physics()
         {
             Engine.FixedStep += Step;
-            Engine.Resetting += () => _contacts = new Dictionary<long, Contact>();
+            Engine.Resetting += () => { _contacts = new Dictionary<long, Contact>(); _slept = new HashSet<Collider>(); };
         }
+
+        internal static void Deactivated(GameObject go) { _slept.UnionWith(go.GetComponentsInChildren<Collider>(true)); }
 
         /// <summary>Makes sure the step is hooked to the frame loop; colliders and bodies call it when first made.</summary>
         internal static void Hook() { }
@@ -61,9 +66,7 @@ namespace UnityEngine
             List<Collider> found = new List<Collider>();
             foreach (Collider c in LiveColliders())
             {
-                c.GetBounds(out Vector3 min, out Vector3 max);
-                Vector3 nearest = Vector3.Max(min, Vector3.Min(max, position));
-                if ((nearest - position).sqrMagnitude <= radius * radius) found.Add(c);
+                if ((c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) found.Add(c);
             }
             return found.ToArray();
         }
@@ -136,9 +139,11 @@ namespace UnityEngine
 
             Dictionary<long, Contact> before = _contacts;
             _contacts = now;
+            HashSet<Collider> slept = _slept;
+            _slept = new HashSet<Collider>();
             foreach (KeyValuePair<long, Contact> pair in before)
             {
-                if (now.TryGetValue(pair.Key, out Contact still) && still.trigger == pair.Value.trigger) continue;
+                if (now.TryGetValue(pair.Key, out Contact still) && still.trigger == pair.Value.trigger && !Slept(pair.Value, slept)) continue;
                 Contact c = pair.Value;
                 if (c.trigger) BothSides(c, "OnTriggerExit");
                 else BothSides(c, "OnCollisionExit");
@@ -146,11 +151,13 @@ namespace UnityEngine
             foreach (KeyValuePair<long, Contact> pair in now)
             {
                 Contact c = pair.Value;
-                bool known = before.TryGetValue(pair.Key, out Contact old) && old.trigger == c.trigger;
+                bool known = before.TryGetValue(pair.Key, out Contact old) && old.trigger == c.trigger && !Slept(old, slept);
                 if (c.trigger) BothSides(c, known ? "OnTriggerStay" : "OnTriggerEnter");
                 else if (!known) BothSides(c, "OnCollisionEnter");
             }
         }
+
+        static bool Slept(Contact c, HashSet<Collider> slept) { return slept.Contains(c.a) || slept.Contains(c.b); }
 
         static bool Moving(Rigidbody body) { return body != null && !body.isKinematic; }
 

@@ -48,7 +48,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 PlayerHealth health = hit.GetComponentInParent<PlayerHealth>();
                 Rigidbody body = hit.GetComponentInParent<Rigidbody>();
-                float distance = Vector3.Distance(transform.position, hit.transform.position);
+                float distance = Vector3.Distance(transform.position, hit.ClosestPoint(transform.position));
                 if (health != null)
                 {
                     if (!struck.Add(health))
