@@ -98,8 +98,10 @@ namespace Tests
             GameHost host = Run.ToMainMenu();
             string calls = Path.Combine(Application.persistentDataPath, "webserver", "calls.json");
             host.Execute("push usertoken=tok1 handshake=7");
-            for (int i = 0; i < 100 && !File.Exists(calls); i++)
-                System.Threading.Thread.Sleep(20);
+            // The game's requests end once the web server has answered them (it keeps the call first), or once they failed.
+            System.Collections.IList inFlight = (System.Collections.IList)typeof(WWW).GetField("_inFlight", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            while (inFlight.Count > 0)
+                host.Execute("wait 0.1");
             Assert.Contains("\"token\":\"tok1\",\"handshake\":\"7\",\"isopen\":\"false\"", File.ReadAllText(calls));
         }
     }

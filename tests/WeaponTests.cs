@@ -99,19 +99,28 @@ namespace Tests
         }
 
         [Fact]
-        public void TheLastGrenadeIsThrownAndUsedUpExplodesAfterItsFuseAndBobsIsThrownHereFromHisPlaceNotFiredByHisLauncher()
+        public void TheLastGrenadeLeavesThePlayersHandWhereHeStandsAndCountsHisHitOnBobAndBobsThrownHereFromHisPlaceIsCreditedToHim()
         {
             (PlayerManager player, PlayerManager bob) = Match(save => save.ammoCount["FragGrenade"] = 1);
+            // The player walks away from where he spawned; his grenade leaves his hand there.
+            host.Execute("axis CnVertical 1");
+            host.Execute("wait 2");
+            host.Execute("axis CnVertical 0");
             Press("CnThrowGrenade");
-            host.Execute("wait 1.2");
+            host.Execute("wait 1.1");
             Assert.Equal(0, player.weaponManager.weaponselector.grenade);
             Assert.Equal(0, SavedAmmo("FragGrenade"));
             grenade thrown = Object.FindObjectsOfType<grenade>().Single();
-            host.Execute("wait 3.5");
+            Assert.True(Vector3.Distance(player.transform.position, thrown.transform.position) < 4f);
+            host.Execute("wait 2.5");
+            bob.transform.position = thrown.transform.position + player.transform.right;
+            host.Execute("wait 1");
             Assert.False(thrown.gameObject.activeSelf);
             Assert.Single(Object.FindObjectsOfType<explosionForce>());
+            Assert.Equal(player.transform, bob.playerHealth.GetLastAmmoShooter().transform);
 
-            // Bob, his launcher in hand, throws a grenade from beside him: it is thrown here from there, and his launcher does not fire.
+            // Bob, his launcher in hand, throws a grenade from beside him: it is thrown here from there, his launcher does
+            // not fire, and the player's wound from it is his.
             torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.ammoCount["FragGrenade"] = 3;
             host.Execute("lan-send Bob CmdSendWeaponChanged 16 255");
             Vector3 origin = bob.transform.position + bob.transform.forward;
@@ -121,9 +130,12 @@ namespace Tests
             Assert.Empty(Object.FindObjectsOfType<rocket>());
             thrown = Object.FindObjectsOfType<grenade>().Single();
             Assert.True(Vector3.Distance(origin, thrown.transform.position) < 2f);
-            host.Execute("wait 3.5");
+            host.Execute("wait 2.3");
+            player.transform.position = thrown.transform.position + player.transform.right;
+            host.Execute("wait 1");
             Assert.False(thrown.gameObject.activeSelf);
-            Assert.Single(Object.FindObjectsOfType<explosionForce>());
+            Assert.True(player.playerHealth.Health < 90f);
+            Assert.Equal(bob.transform, player.playerHealth.GetLastAmmoShooter().transform);
         }
 
         static string Xyz(Vector3 v)

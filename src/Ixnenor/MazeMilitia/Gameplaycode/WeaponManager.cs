@@ -67,19 +67,19 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             SwitchWeapon(DataManager.Instance.Gamedata.equipedPrimaryGunName);
         }
 
-        /// <summary>Holds the weapon of that name in the model's right hand; the others are put away.</summary>
+        /// <summary>Each weapon is in the model's right hand: the one of that name is held, the others are put away.</summary>
         public void SwitchWeapon(string weaponName)
         {
             foreach (WeaponCommonProperties weapon in weapons.Values)
             {
                 bool isCurrent = weapon.weaponName == weaponName;
                 weapon.gameObject.SetActive(isCurrent);
+                weapon.transform.SetParent(playerManager.thirdPersonAnimationController.rightHandWeapons, false);
+                weapon.transform.localPosition = Vector3.zero;
+                weapon.transform.localRotation = Quaternion.identity;
                 if (isCurrent)
                 {
                     currentWeapon = weapon;
-                    weapon.transform.SetParent(playerManager.thirdPersonAnimationController.rightHandWeapons, false);
-                    weapon.transform.localPosition = Vector3.zero;
-                    weapon.transform.localRotation = Quaternion.identity;
                 }
             }
             weaponselector.ShowAmmo();
