@@ -49,8 +49,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         /// <summary>
-        /// The local player's weapons are made ready, each handed the parts of its model, and the
-        /// equipped primary is taken.
+        /// The local player's weapons are made ready, each put back in the model's right hand and handed
+        /// the parts of its model, and the equipped primary is taken.
         /// </summary>
         public void Initialization()
         {
@@ -58,6 +58,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 Transform model = weapon.transform.Find(ModelName);
                 weapon.InitializeWeapon();
+                weapon.transform.SetParent(playerManager.thirdPersonAnimationController.rightHandWeapons, false);
+                weapon.transform.localPosition = Vector3.zero;
+                weapon.transform.localRotation = Quaternion.identity;
                 weapon.SetPlayerAuthorityStatus(IsLocalPlayer());
                 if (model != null)
                 {
@@ -67,16 +70,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             SwitchWeapon(DataManager.Instance.Gamedata.equipedPrimaryGunName);
         }
 
-        /// <summary>Each weapon is in the model's right hand: the one of that name is held, the others are put away.</summary>
+        /// <summary>Holds the weapon of that name in the model's right hand; the others are put away there.</summary>
         public void SwitchWeapon(string weaponName)
         {
             foreach (WeaponCommonProperties weapon in weapons.Values)
             {
                 bool isCurrent = weapon.weaponName == weaponName;
                 weapon.gameObject.SetActive(isCurrent);
-                weapon.transform.SetParent(playerManager.thirdPersonAnimationController.rightHandWeapons, false);
-                weapon.transform.localPosition = Vector3.zero;
-                weapon.transform.localRotation = Quaternion.identity;
                 if (isCurrent)
                 {
                     currentWeapon = weapon;
