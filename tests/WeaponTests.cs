@@ -72,6 +72,7 @@ namespace Tests
             Assert.Equal("P26", player.weaponManager.currentWeapon.weaponName);
             host.Execute("wait 2");
             Assert.Equal((30, 90 - (30 - left)), (gun.CurrentAmmo, gun.TotalAmmo));
+            Assert.True(player.weaponManager.weaponselector.aim.activeSelf);
 
             Press("CnCycleWeapons");
             Assert.Equal("Glock19", player.weaponManager.currentWeapon.weaponName);
@@ -149,10 +150,11 @@ namespace Tests
         }
 
         [Fact]
-        public void ARocketFliesUntilItHitsAndExplodesThere()
+        public void ARocketFliesUntilItHitsAndExplodesThereAndTheReloadButtonRefillsTheClip()
         {
-            (PlayerManager player, PlayerManager bob) = Match(save => save.equipedPrimaryGunName = "RPG7");
-            Assert.Equal("RPG7", player.weaponManager.currentWeapon.weaponName);
+            (PlayerManager player, PlayerManager bob) = Match(save => { save.equipedPrimaryGunName = "RPG7"; save.upgradeLevel["RPG7"] = 0; });
+            WeaponCommonProperties gun = player.weaponManager.currentWeapon;
+            Assert.Equal("RPG7", gun.weaponName);
             Press("CnFire");
             host.Execute("wait 0.2");
             rocket flying = Object.FindObjectsOfType<rocket>().Single();
@@ -160,6 +162,12 @@ namespace Tests
             host.Execute("wait 1");
             Assert.False(flying.gameObject.activeSelf);
             Assert.Single(Object.FindObjectsOfType<explosionForce>());
+
+            // Upgraded once, its clip holds two rockets.
+            Assert.Equal(1, gun.CurrentAmmo);
+            Press("CnReload");
+            host.Execute("wait 3");
+            Assert.Equal(2, gun.CurrentAmmo);
         }
 
         [Fact]
@@ -233,6 +241,24 @@ namespace Tests
             float rate = torrelio.ui.mazemilitia.WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf(name).defaultParameters.fireRate;
             Assert.InRange(before - gun.CurrentAmmo, rate * 3 / 4, rate + 1);
             Assert.Equal(player.gameObject, bob.playerHealth.GetLastAmmoShooter());
+            // Aim let go, the minigun's barrels wind down and their servo falls silent.
+            host.Execute("wait 3");
+            Assert.NotEqual(true, AudioManager.Instance.transform.Find("servosound")?.GetComponent<AudioSource>().isPlaying);
+        }
+
+        [Theory]
+        [InlineData("P26")]
+        [InlineData("TsKIBS00SVU")]
+        [InlineData("CompoundBow")]
+        public void AimingNarrowsTheSpreadOfTheGunsShots(string name)
+        {
+            (PlayerManager player, PlayerManager bob) = Match(save => save.equipedPrimaryGunName = name);
+            raycastfire shot = player.fpsCamera.transform.Find("Shot" + name).GetComponent<raycastfire>();
+            host.Execute("wait 0.2");
+            float spread = shot.Inaccuracy;
+            host.Execute("key CnAim 1");
+            host.Execute("wait 0.2");
+            Assert.True(shot.Inaccuracy < spread);
         }
 
         [Fact]

@@ -185,6 +185,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 return;
             }
+            // A manual reload needs a clip that is not full and a reserve above zero.
+            if (ReloadInput && currentammo != clipSize && ammo > 0)
+            {
+                reload();
+            }
             // Allows at most one grenade per second. The timestamp is kept on the inventory, so
             // the cooldown is shared rather than per weapon.
             if (ThrowGrenadeInput && inventory.grenade > 0 && Time.timeSinceLevelLoad > inventory.lastGrenade + 1f)

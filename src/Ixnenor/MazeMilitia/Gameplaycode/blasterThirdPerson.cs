@@ -268,6 +268,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 					inaccuracy = spreadNormal;    // No aiming = default inaccuracy
 				}
 			}
+			weaponfirer.Inaccuracy = inaccuracy;
 			// If the currentammo is not 0 during a reload, keep reloading (regulation).
 			if (currentammo == 0 || currentammo <= 0)
 			{
@@ -291,9 +292,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 					reload();
 				}
 			}
-			// If the weapon is not reloading, and can fire, allow the weapon to fire.
+			// If the weapon is not reloading, and can fire, show the aim image and allow the weapon to fire.
 			if (!isreloading && canfire)
 			{
+				inventory.ShowAim(true);
 				if (FireInput)
 				{
 					fire();
@@ -324,9 +326,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 		{
 			// Sets the other members like inaccuracy, damage, range, etc. from their defined variables.
 			weaponfirer.Inaccuracy = inaccuracy;
-			// These values are copied only when onstart runs. Later UpdateDamage calls or
-			// inaccuracy changes in Update do not reach weaponfirer until onstart or doNormal runs
-			// again.
+			// These values are copied only when onstart runs, except inaccuracy, which Update
+			// copies every frame. Later UpdateDamage calls do not reach weaponfirer until onstart
+			// or doNormal runs again.
 			weaponfirer.damage = damage;
 			weaponfirer.Range = range;
 			weaponfirer.force = force;

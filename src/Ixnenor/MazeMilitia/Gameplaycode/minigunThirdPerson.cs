@@ -231,6 +231,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 canfire = false;
                 // The barrels keep turning while the spin speed decays toward 0, which gives the
                 // wind-down.
+                wantedspeed = FastImplementations.Lerp(wantedspeed, barrelsrotatespeed, Time.deltaTime * 2);
+                wantedpitch = FastImplementations.Lerp(wantedpitch, pitchspeed, Time.deltaTime * 2);
                 barrels.Rotate(barrelrotatedirection * Time.deltaTime * wantedspeed);
                 inaccuracy = spreadNormal;
 

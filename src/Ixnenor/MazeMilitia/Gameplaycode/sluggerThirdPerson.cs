@@ -181,9 +181,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 canfire = true;
 
                 if (AimInput && canaim)
-                    inaccuracy = spreadNormal;
-                else
                     inaccuracy = spreadAim;
+                else
+                    inaccuracy = spreadNormal;
             }
             else
             {

@@ -238,6 +238,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     inaccuracy = spreadNormal;
                 }
             }
+            weaponfirer.Inaccuracy = inaccuracy;
 
             //Ammo control
             if (currentammo == 0 || currentammo <= 0)
@@ -287,8 +288,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         /// <summary>
-        /// The firing stats are copied to weaponfirer only here. Later changes reach it only when
-        /// onstart runs again through doNormal.
+        /// The firing stats are copied to weaponfirer here, and inaccuracy again every frame in
+        /// Update. Later changes to the others reach it only when onstart runs again through
+        /// doNormal.
         /// </summary>
         void onstart()
         {
@@ -350,7 +352,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 inventory.ReloadWeapon();
                 Timing.RunCoroutine(deactivateShell((myanimation[reloadAnim.name].length * 0.5f)*(1f+(1f-reloadAnimationStateSpeed))).CancelWithDestroy(gameObject));
-                Timing.RunCoroutine(setreload());
+                Timing.RunCoroutine(setreload().CancelWithDestroy(gameObject));
             }
         }
 
