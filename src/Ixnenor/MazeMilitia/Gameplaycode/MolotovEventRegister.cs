@@ -68,6 +68,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 if (pm.weaponManager.IsLocalPlayer())
                 {
                     pm.playerDied += OnPlayerDied;
+                    pm.playerRespawned += OnPlayerRespawned;
                     if (GameManager.Instance)
                         GameManager.Instance.roundLimitReached += OnRoundLimitReached;
                 }
@@ -106,6 +107,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 if (pm.weaponManager.IsLocalPlayer())
                 {
                     pm.playerDied -= OnPlayerDied;
+                    pm.playerRespawned -= OnPlayerRespawned;
                     if (GameManager.Instance)
                         GameManager.Instance.roundLimitReached -= OnRoundLimitReached;
                 }

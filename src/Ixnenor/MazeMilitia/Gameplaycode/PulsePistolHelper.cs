@@ -95,7 +95,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 {
                     GameManager.Instance.roundLimitReached -= OnRoundLimitReached;
                 }
-                if (isFps)
+                if (isFps && pulser)
                 {
 
                     if (pulser)

@@ -201,18 +201,14 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             else if (FireInput && !isreloading && canfire)
             {
                 useWeapon = true;
-                // With a usage limit, each accepted fire input is counted here. Once usageCount
-                // reaches usageLimit, further fire input is ignored until OnPlayerRespawned resets
-                // the count.
+                // With a usage limit, each throw that fire() starts is counted there. Once
+                // usageCount reaches usageLimit, further fire input is ignored until
+                // OnPlayerRespawned resets the count.
                 if (usageLimitApplied)
                 {
                     if (usageCount >= usageLimit)
                     {
                         useWeapon = false;
-                    }
-                    else
-                    {
-                        usageCount++;
                     }
                 }
 
@@ -284,6 +280,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 && _currentAnimtionStateInfo.fullPathHash != trooperReloadHash
                 || !this.HasAuthorityToUse))
             {
+                if (usageLimitApplied)
+                {
+                    usageCount++;
+                }
                 this.inventory.FireWeapon();
                 AudioManager.Instance.PlaySFX(fireSound, myTransform, 100.0f);
                 if (thirdPersonAnimationController != null)
@@ -344,7 +344,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             leftHandMolotov.gameObject.SetActive(false);
             // Ammo leaves the loaded count only when the bottle is released, not when fire input
             // arrives.
-            currentammo -= this.clipSize;
+            currentammo -= 1;
             this.inventory.CurrentAmmo = currentammo;
             this.inventory.UpdateCurrentWeaponAmmo(ammo);
 
@@ -394,11 +394,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 isreloading = true;
 
                 yield return Timing.WaitForSeconds(this.reloadWaitTime);
-                // Loads at most what is in reserve. clipSize 1 with ammo 5 leaves 1 loaded and 4
-                // in reserve; clipSize 3 with ammo 2 loads 2 and leaves 0.
-                this.currentammo = Mathf.Clamp(this.clipSize, 0, this.ammo);
+                // Loads the bottles the clip lacks, at most what is in reserve. clipSize 1 with
+                // ammo 5 leaves 1 loaded and 4 in reserve; clipSize 3 with 1 loaded and ammo 1
+                // loads 1 and leaves 0.
+                int addition = Mathf.Clamp(this.clipSize - this.currentammo, 0, this.ammo);
+                this.currentammo += addition;
                 this.inventory.CurrentAmmo = this.currentammo;
-                ammo -= Mathf.Clamp(this.clipSize, 0, this.ammo);
+                ammo -= addition;
                 this.inventory.UpdateCurrentWeaponAmmo(ammo);
 
                 yield return Timing.WaitForSeconds(this.reloadWaitTime);

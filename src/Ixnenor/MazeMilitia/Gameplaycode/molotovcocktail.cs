@@ -46,7 +46,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             EnableTrigger(true);
         }
 
-        private void update()
+        private void Update()
         {
             if (hitpoints <= 0f)
                 explode();

@@ -415,7 +415,7 @@ public partial class revolverThirdPerson : MonobehaviorBase, IWeaponFunctions {
 			if (canreload && !isreloading) {
 				// Example: clip 6, loaded 2, reserve 30 gives 4 rounds and 4 * 0.6 + 2.1 = 4.5 s.
 				// With reserve 3 the result is 3 rounds and 3.9 s.
-				int bulletsToBeReloaded = ammo >= clipSize ? (clipSize - currentammo):ammo; //bullets that has to be added back to the clip
+				int bulletsToBeReloaded = Mathf.Min(clipSize - currentammo, ammo); //bullets that has to be added back to the clip
 				GetComponent<WeaponCommonProperties> ().reloadTime = bulletsToBeReloaded * perBulletReloadTime + extraReloadTime;
 				inventory.ReloadWeapon ();
 				Timing.RunCoroutine (setreload().CancelWithDestroy(gameObject));

@@ -500,7 +500,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             shieldInLeftHand.gameObject.SetActive(false);
 
             yield return Timing.WaitForSeconds(0.5f);
-            shieldInLeftHand.gameObject.SetActive(false);
+            shieldInLeftHand.gameObject.SetActive(true);
             retract = false;
             canaim = true;
             grenadethrower.gameObject.SetActive(false);

@@ -353,10 +353,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 {
                     // Reload time is the shells to load times the per-shell time, plus the pump.
                     // With clipSize 20, currentammo 15 and ammo at least 20, that is 5 × 0.875 +
-                    // 1.2 = 5.575 s. With less reserve than a clip, the reserve count is used
-                    // instead.
+                    // 1.2 = 5.575 s. With less reserve than the missing shells, the reserve count
+                    // is used instead.
                     GetComponent<WeaponCommonProperties>().reloadTime =
-                        ((ammo >= clipSize ? clipSize - currentammo : ammo) * perBulletReloadTime) + pumpingTime;
+                        (Mathf.Min(clipSize - currentammo, ammo) * perBulletReloadTime) + pumpingTime;
 
                     inventory.ReloadWeapon();
 

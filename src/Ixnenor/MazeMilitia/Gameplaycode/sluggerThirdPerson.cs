@@ -263,7 +263,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         public void fire()
         {
-            _currentAnimtionStateInfo = thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
+            if (thirdPersonAnimationController != null)
+                _currentAnimtionStateInfo = thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
 
             // While layer 1 plays the fire or reload state, the local player's shot is dropped,
             // which ties the fire rate to the animation; remote copies still play every shot.
@@ -305,7 +306,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         public void reload()
         {          
-            _currentAnimtionStateInfo = thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
+            if (thirdPersonAnimationController != null)
+                _currentAnimtionStateInfo = thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
 
             if (_currentAnimtionStateInfo.fullPathHash == trooperFireHash || 
                 _currentAnimtionStateInfo.fullPathHash == trooperReloadHash) {
@@ -318,7 +320,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 inventory.ReloadWeapon();
 
-                // Wait scales with the inverse of the speed, e.g. a 2 s clip at speed 0.8 waits 2
+                // Wait stretches linearly as the speed drops, e.g. a 2 s clip at speed 0.8 waits 2
                 // * 1.2 = 2.4 s; at speed 1 it equals the clip length.
                 Timing.RunCoroutine(setreload(/*waitTime:*/myanimation[reloadAnim.name].length * (1f + (1f - reloadAnimationStateSpeed))).CancelWithDestroy(gameObject));
 

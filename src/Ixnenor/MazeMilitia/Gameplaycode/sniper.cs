@@ -534,7 +534,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             grenadethrower.throwstuff();
             yield return Timing.WaitForSeconds(0.5f);
             retract = false;
-            canaim  = true;
+            canaim  = !isreloading;
             grenadethrower.gameObject.SetActive(false);
         }
 

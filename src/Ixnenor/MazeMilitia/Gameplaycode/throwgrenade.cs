@@ -218,12 +218,15 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 ikSetter.SetAimTransform(_lastAimTransform);
             }
 
-            // The third-person weapon is always re-shown. The first-person weapon is re-shown only
-            // for the local player.
-            weaponManager.weaponsThirdPerson[weaponManager.currentWeapon.weaponName].gameObject.SetActive(true);
-            if (weaponManager.IsLocalPlayer())
+            // The held third-person weapon, if there is one, is re-shown. The first-person weapon
+            // is re-shown only for the local player.
+            if (weaponManager.currentWeapon)
             {
-                weaponManager.weapons[weaponManager.currentWeapon.weaponName].gameObject.SetActive(true);
+                weaponManager.weaponsThirdPerson[weaponManager.currentWeapon.weaponName].gameObject.SetActive(true);
+                if (weaponManager.IsLocalPlayer())
+                {
+                    weaponManager.weapons[weaponManager.currentWeapon.weaponName].gameObject.SetActive(true);
+                }
             }
 
             weaponProperties.OnPreDisableEvent();
