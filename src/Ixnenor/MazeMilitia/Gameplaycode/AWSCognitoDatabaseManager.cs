@@ -1,5 +1,4 @@
 using Amazon.CognitoSync.SyncManager;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using torrelio.ui.mazemilitia;
@@ -24,6 +23,7 @@ public class AWSCognitoDatabaseManager : MonoBehaviour
 
     void OnDestroy()
     {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
         UnRegisterMethods();
         AWSManager.Instance.firstTimeUserLoggedIn -= FirstTimeUserLoggedIn;
     }
@@ -57,16 +57,15 @@ public class AWSCognitoDatabaseManager : MonoBehaviour
             _propertyName = propName;
             _propertyValue = value;
 
-            // Every change starts its own thread, so several saves can run at the same time and
-            // finish in any order.
-            Thread cognitoSyncronizationThread = new Thread(() => SaveDataToDataSet(propName, value));
-            cognitoSyncronizationThread.Start();
+            // Each change is saved and synced here, one after the other in the order the changes
+            // come, so a later value is never overwritten by an earlier one.
+            SaveDataToDataSet(propName, value);
         }
     }
 
     private void SaveDataToDataSet(string propName, object value)
     {
-        // This runs on the worker thread. If value is null, ToString throws there.
+        // If value is null, ToString throws here.
         AWSManager.SaveDataToDataSet(propName, value.ToString());
         AWSManager.Instance.SynchronizeCognitoData();
     }

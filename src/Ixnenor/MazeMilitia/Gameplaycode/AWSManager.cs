@@ -208,7 +208,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 			request.KeyConditionExpression = "gametitle = :v_hash and kills > :v_range";
 			request.ExpressionAttributeValues = new Dictionary<string, AttributeValue>
 			{
-				{":v_hash",new AttributeValue() {S = "maze"}},
+				{":v_hash",new AttributeValue() {S = "m"}},
 				{":v_range",new AttributeValue() {N = "0"}}
 			};
 			request.ScanIndexForward = false;
@@ -216,7 +216,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
 			dynamoClient.QueryAsync(request, (result) =>
 			{
-
+				if (result.Exception != null)
+				{
+					DebugHelper.Log(result.Exception.Message);
+					return;
+				}
 				foreach (Dictionary<string, AttributeValue> attributes in result.Response.Items)
 
 				{
@@ -246,6 +250,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
 			dynamoClient.QueryAsync(request, (result) =>
 			{
+				if (result.Exception != null)
+				{
+					DebugHelper.Log(result.Exception.Message);
+					return;
+				}
 				DataManager.Instance.currentGlobalRank = result.Response.Count + 1;
 				DebugHelper.Log("My Rank" + result.Response.Count);
 			});
@@ -264,6 +273,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
 			dynamoClient.PutItemAsync(request, (result) =>
 			{
+				if (result.Exception != null)
+				{
+					DebugHelper.Log(result.Exception.Message);
+					return;
+				}
 				DebugHelper.Log("leaderboard data inserted");
 				DebugHelper.Log("http code " + result.Response.HttpStatusCode);
 			});
@@ -285,6 +299,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 			};
 			dynamoClient.PutItemAsync(request, (result) =>
 			{
+				if (result.Exception != null)
+				{
+					DebugHelper.Log(result.Exception.Message);
+					return;
+				}
 				if (result.Response.HttpStatusCode == System.Net.HttpStatusCode.OK)
 				{
 					Debug.Log("Stat data inserted");
@@ -829,6 +848,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 		void ResetCredentials()
 		{
 			DebugHelper.Log("Resetting Credentials of AWS");
+			// The dataset is deleted while its credentials and sync manager still stand.
+			if (playerData != null)
+			{
+				UnregisterDatasetEvents();
+				playerData.Delete();
+				playerData.Dispose();
+			}
 			if (_credentials != null)
 			{
 				_credentials.RemoveLogin("graph.facebook.com");
@@ -852,12 +878,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 				_lambdaClient = null;
 			}
 
-			if (playerData != null)
-			{
-				UnregisterDatasetEvents();
-				playerData.Dispose();
-				playerData.Delete();
-			}
 			playerData = syncManager.OpenOrCreateDataset("PlayerDatabase");
 			RegisterDatasetEvents();
 		}
