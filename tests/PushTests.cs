@@ -62,6 +62,8 @@ namespace Tests
         {
             GameHost host = Run.ToMainMenu();
             host.Execute("online-join Zed ClanWar_77");
+            // A friend's answer to an online-status probe, with its uid, came before.
+            host.Execute("push uid=U9 handshakenumber=5 isopen=true");
             host.Execute("push req=3 roomname=ClanWar_77");
             host.Execute("wait 4");
             Assert.Equal("ClanWar_77", PhotonNetwork.room.Name);
@@ -93,7 +95,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheOnlineStatusProbeIsAnsweredToTheGamesWebServer()
+        public void TheOnlineStatusProbeIsAnsweredToTheGamesWebServerAndAFailedTokenDeleteIsSentAgainOnlyAfterAWait()
         {
             GameHost host = Run.ToMainMenu();
             string calls = Path.Combine(Application.persistentDataPath, "webserver", "calls.json");
@@ -103,6 +105,18 @@ namespace Tests
             while (inFlight.Count > 0)
                 host.Execute("wait 0.1");
             Assert.Contains("\"token\":\"tok1\",\"handshake\":\"7\",\"isopen\":\"false\"", File.ReadAllText(calls));
+
+            // The signed-in player's push token is deleted from a server that cannot be reached: it is sent again only after a wait.
+            host.Execute("facebook-user 1001 Alice");
+            host.Execute("call MainMenuCanvas/ProfilePanel ProfilePanel.FBConnectButtonPressed");
+            host.Execute("wait 2");
+            Server.Instance.serverURL = "http://localhost:1/";
+            SendToDB.Instance.DeleteRequest();
+            WWW delete = (WWW)inFlight[inFlight.Count - 1];
+            while (delete.keepWaiting)
+                host.Execute("wait 0.1");
+            host.Execute("wait 1");
+            Assert.Empty(inFlight);
         }
     }
 }

@@ -113,6 +113,8 @@ namespace com.ixnenor.mazemilitia
         public void OnMessageReceived(object sender, MessageReceivedEventArgs e)
         {
             _isDataChanged = false;
+            // A quick fetch takes the uid of its own message only, never one a handshake answer left.
+            _uId = null;
             if (e.Message.Data.Count > 0)
             {
                 foreach (KeyValuePair<string, string> iter in e.Message.Data)

@@ -49,7 +49,7 @@ namespace com.ixnenor.mazemilitia
                         chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
                         chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                         chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan(0, 1, 0);
-                        chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                        chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
                         bool chainIsValid = chain.Build((X509Certificate2)certificate);
                         if (!chainIsValid)
                         {
@@ -71,7 +71,7 @@ namespace com.ixnenor.mazemilitia
 
             var data = new
             {
-                registration_ids = token,
+                registration_ids = new[] { token },
                 data = new
                 {
                     from = UserProfileInfo.Uid,
@@ -116,7 +116,7 @@ namespace com.ixnenor.mazemilitia
 
             var data = new
             {
-                registration_ids = token,
+                registration_ids = new[] { token },
                 data = new
                 {
                     from = UserProfileInfo.Uid,
@@ -161,7 +161,7 @@ namespace com.ixnenor.mazemilitia
 
             var data = new
             {
-                registration_ids = token,
+                registration_ids = new[] { token },
                 data = new
                 {
                     from = UserProfileInfo.Uid,

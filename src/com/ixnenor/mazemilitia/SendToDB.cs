@@ -20,6 +20,7 @@ namespace com.ixnenor.mazemilitia
         public List<string> GCMplayerList = new List<string>();
         public List<string> FBplayerList = new List<string>();
         public List<string> OnlinePlayerList = new List<string>();
+        const float DeleteRetryDelay = 10f;
 
         void Awake()
         {
@@ -213,6 +214,7 @@ namespace com.ixnenor.mazemilitia
             }
         }
 
+        /// <summary>A delete that failed is sent again after DeleteRetryDelay seconds, not at once.</summary>
         IEnumerator DeleteWaitForRequest(WWW www)
         {
             yield return www;
@@ -220,11 +222,13 @@ namespace com.ixnenor.mazemilitia
             {
                 if (www.text == "fail")
                 {
+                    yield return new WaitForSeconds(DeleteRetryDelay);
                     DeleteRequest();
                 }
             }
             else
             {
+                yield return new WaitForSeconds(DeleteRetryDelay);
                 DeleteRequest();
             }
         }
