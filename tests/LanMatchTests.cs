@@ -317,6 +317,10 @@ namespace Tests
             host.Execute("wait 2");
             HostData bob = join.GetComponentsInChildren<HostData>().Single();
             Assert.Equal(("Bob", "SurvivalMatch", "Joined : 2", "Available : 2"), (bob.hostName.text, bob.modeName.text, bob.joinedText.text, bob.availableText.text));
+            // Ann's slot is free again: five new hosts fill the six slots with Bob.
+            for (int i = 1; i <= 5; i++)
+                host.Execute("lan-host 192.168.1." + (20 + i) + " " + Broadcast("Host" + i, "DeathMatch", 3, 1));
+            Assert.Equal(6, join.GetComponentsInChildren<HostData>().Length);
 
             // Joined, Bob's card plays its own mode and maze, not those of Ann's, heard last.
             Tap("LANJoinGamePanel/HostList/SearchingArea/" + bob.transform.parent.name + "/HostCard(Clone)/JoinButton");

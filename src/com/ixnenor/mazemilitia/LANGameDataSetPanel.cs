@@ -231,10 +231,14 @@ namespace com.ixnenor.mazemilitia
 
         /// <summary>
         /// When isReceived is false, the name is built from the button label, e.g. "CANYON" becomes
-        /// "CanyonMaze". When it is true, the name is passed on as given.
+        /// "CanyonMaze". When it is true, the name is passed on as given, and its label is the name
+        /// without "Maze", e.g. "CanyonMaze" shows "CANYON".
         /// </summary>
         public void MapSelectButtons(string ClickedButton,bool isReceived)
         {
+            string mapName1 = ClickedButton;
+            if (isReceived && !string.IsNullOrEmpty(ClickedButton))
+                ClickedButton = ClickedButton.Substring(0, ClickedButton.Length - 4).ToUpper();
             // The sprite and label are set before the empty check, so an empty name still updates
             // them.
             MainMenuManager.Instance.UnloadResourceImage(SelectedMapImage);
@@ -244,15 +248,12 @@ namespace com.ixnenor.mazemilitia
 
             if (string.IsNullOrEmpty(ClickedButton))
                 return;
-            string mapName1 = ClickedButton;
             if (!isReceived)
             {
                 char[] buffer = ClickedButton.ToLower().ToCharArray();
                 buffer[0] = char.ToUpper(buffer[0]);
                 mapName1 = new string(buffer) + "Maze";
             }
-            else
-                ClickedButton = ClickedButton.Substring(0, ClickedButton.Length - 4).ToUpper();
 
             GameManager.Instance.Mazename = mapName1;
         }

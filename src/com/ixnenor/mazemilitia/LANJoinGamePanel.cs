@@ -133,6 +133,12 @@ namespace com.ixnenor.mazemilitia
                 broadcastResults.Remove(fromAddress);
                 var host = hosts[fromAddress];
                 hosts.Remove(fromAddress);
+                // Its slot can take a new host again.
+                for (int i = 0; i < searchingArea.childCount; i++)
+                {
+                    if (searchingArea.GetChild(i) == host.transform.parent)
+                        allreadyHaveHost.Remove(i);
+                }
                 Destroy(host.gameObject);
             }
         }
