@@ -288,7 +288,7 @@ namespace Tests
     
 
         [Fact]
-        public void FriendsInvitedFromTheWaitingRoomArePushedItsRoomAndComeFirstInTheListNextTime()
+        public void FriendsInvitedFromTheWaitingRoomArePushedItsRoomAndComeFirstInTheListNextTimeAndASearchsRowsCloseWithThePanel()
         {
             host = Run.ToMainMenu();
             Run.FacebookFriends("[{\"id\":\"2001\",\"name\":\"Bob\",\"plays\":\"true\"},{\"id\":\"2002\",\"name\":\"Carol\"},{\"id\":\"2003\",\"name\":\"Dan\",\"plays\":\"true\"}]");
@@ -316,6 +316,15 @@ namespace Tests
             Tap("OnlinePlayerListPanel/InviteButton");
             Tap("OnlineInviteFriendPanel/SyncButton");
             host.Execute("wait 1");
+            Assert.Equal(new[] { "Dan", "Bob", "Carol" }, rows.GetComponentsInChildren<com.ixnenor.mazemilitia.InvitableFriendToggle>().Select(r => r.nameText.text));
+
+            // A search's rows go with the panel: opened again, it lists each friend once.
+            host.Execute("call " + Canvas + "OnlineInviteFriendPanel/SerachBar InputField.set_text Ca");
+            Tap("OnlineInviteFriendPanel/SearchButton");
+            Assert.Equal(new[] { "Carol" }, rows.GetComponentsInChildren<com.ixnenor.mazemilitia.InvitableFriendToggle>().Select(r => r.nameText.text));
+            Tap("OnlineInviteFriendPanel/CancelButton");
+            host.Execute("wait 1");
+            Tap("OnlinePlayerListPanel/InviteButton");
             Assert.Equal(new[] { "Dan", "Bob", "Carol" }, rows.GetComponentsInChildren<com.ixnenor.mazemilitia.InvitableFriendToggle>().Select(r => r.nameText.text));
         }
     }

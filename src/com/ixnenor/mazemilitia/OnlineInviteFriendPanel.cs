@@ -98,8 +98,8 @@ namespace com.ixnenor.mazemilitia
         }
 
         /// <summary>
-        /// Releases atlases and destroys rows, then deactivates, which runs OnDisable. The second
-        /// OnDisableEventFired pass there finds the lists already empty.
+        /// Releases atlases and destroys rows, then deactivates, which runs OnDisable. That also
+        /// destroys the search rows, and its OnDisableEventFired pass finds the lists already empty.
         /// </summary>
         public void DisableInUi()
         {
@@ -134,7 +134,7 @@ namespace com.ixnenor.mazemilitia
             if(SerachBar != null)
                 SerachBar.text = null;
 
-            OnDisableEventFired();
+            ClearSearchBar();
             OnlineUserStatusFriend.Clear();
             RequestedPlayerList.Clear();
             CurrentSelectedFCMFriend.Clear();
@@ -306,7 +306,7 @@ namespace com.ixnenor.mazemilitia
 
                 if (UIManager.Instance.online_JoinGamePanel.gameObject.activeInHierarchy)
                 {
-                    if (playerOnlineStatus != null)
+                    if (playerOnlineStatus != null && !string.IsNullOrEmpty(playerOnlineStatus.Room))
                     {
                         // One card per room, so two friends in the same room produce one card.
                         if (roomNames.Contains(playerOnlineStatus.Room))
