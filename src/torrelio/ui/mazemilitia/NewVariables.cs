@@ -133,14 +133,15 @@ namespace torrelio.ui.mazemilitia
         // Saves the current values to data persistence
         public void SaveData()
         {
-            // Every field is written as it stands, so a property never read or set saves its
-            // unloaded state: -1 gems, or false for each flag.
-            DataManager.Instance.SaveData<int>(_diamond, "dia", true);
+            // The gems and reward flags are written through their properties, so one never read
+            // or set is loaded first and saved back as stored. The XP booster and ad-free flags
+            // are written as their fields stand: false when never read or set.
+            DataManager.Instance.SaveData<int>(Diamond, "dia", true);
             DataManager.Instance.SaveData<bool>(_purchased == 1, "XpBoosterPurchased", false);
             DataManager.Instance.SaveData<bool>(_adFree == 1, "adFree", true);
-            DataManager.Instance.SaveData<bool>(_fbLikeReward == 1, "fbLiR", true);
-            DataManager.Instance.SaveData<bool>(_fbLoginReward == 1, "fbLoR", true);
-            DataManager.Instance.SaveData<bool>(_defualtDiamond == 1, "dfoltDia", true);
+            DataManager.Instance.SaveData<bool>(FbLikeReward, "fbLiR", true);
+            DataManager.Instance.SaveData<bool>(FbLoginReward, "fbLoR", true);
+            DataManager.Instance.SaveData<bool>(DefualtDiamond, "dfoltDia", true);
         }
 
         // Loads the values from data persistence
