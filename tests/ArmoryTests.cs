@@ -230,6 +230,13 @@ namespace Tests
             Assert.Contains("P26", table.GetWeaponsAtLevel(1));
             Assert.DoesNotContain("AKM", table.GetWeaponsDownAtLevel(10));
             Assert.Contains("AKM", table.GetWeaponsDownAtLevel(11));
+
+            // A gun added to the table whose id is not set yet is found by its name only.
+            WeaponUpgradeDataHolder added = ScriptableObject.CreateInstance<WeaponUpgradeDataHolder>();
+            added.weaponUpgradeDataList.Add(new WeaponUpgradeData { name = "NewGun", weaponCategory = WeaponCategory.Melee });
+            added.weaponUpgradeDataList.Add(table.GetWeaponUpgradeDataOf("Glock19"));
+            Assert.Equal("Glock19", added.GetWeaponUpgradeDataOf("Glock19").name);
+            Assert.Equal(WeaponCategory.None, added.GetCategoryOfWeapon("NoSuchGun"));
         }
 
         [Fact]

@@ -25,9 +25,11 @@ namespace torrelio.ui.mazemilitia
                 {
                     return true;
                 }
+                // A name probe keeps weaponId 255, so its id must not match an entry whose id is
+                // still 255.
+                return false;
             }
-            // When names differ, ids still decide. A name probe keeps weaponId 255, so it also
-            // matches any entry whose id is still 255.
+            // Without a name, ids decide.
             if (other.weaponId == this.weaponId)
             {
                 return true;
