@@ -20,6 +20,7 @@ namespace torrelio.ui.mazemilitia
 		/// </summary>
 		private DateTime TimeLeftToOpenRentCrate = DateTime.Now;
 		public DateTime LastClaimRentCrateDateTime;
+		private CoroutineHandle timeWatch;
 		private void OnEnable()
 		{
 			
@@ -30,8 +31,13 @@ namespace torrelio.ui.mazemilitia
 			if (LastClaimRentCrateDateTime != DateTime.MinValue)
 			{
 				TimeLeftToOpenRentCrate = LastClaimRentCrateDateTime;
-				Timing.RunCoroutine(TimeWatch(InternetTime.CurrentUtcTime));
+				timeWatch = Timing.RunCoroutine(TimeWatch(InternetTime.CurrentUtcTime));
 			}
+		}
+		private void OnDisable()
+		{
+			// OnEnable starts the countdown again from the saved unlock time.
+			Timing.KillCoroutines(timeWatch);
 		}
 		private void Awake()
 		{
@@ -57,7 +63,8 @@ namespace torrelio.ui.mazemilitia
 			moneyObject.SetActive(false);
 			TimerObject.SetActive(true);
 			DataManager.Instance.SaveData(LastClaimRentCrateDateTime, "LastRentCrateTime", false);
-			Timing.RunCoroutine(TimeWatch(InternetTime.CurrentUtcTime));
+			Timing.KillCoroutines(timeWatch);
+			timeWatch = Timing.RunCoroutine(TimeWatch(InternetTime.CurrentUtcTime));
 			TimeSpan temp1 = TimeLeftToOpenRentCrate - InternetTime.CurrentUtcTime.ToLocalTime();
 		}
 
