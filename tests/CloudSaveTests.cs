@@ -116,7 +116,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheInviteScreenListsTheFacebookFriendsAndTheirInvitationPaysCashOnce()
+        public void TheInviteScreenListsTheFacebookFriendsItsSearchOnlyTheMatchesAndTheirInvitationPaysCashOnce()
         {
             host = Run.ToMainMenu();
             Run.FacebookFriends("[{\"id\":\"2001\",\"name\":\"Bob Brown\",\"picture\":\"\"},{\"id\":\"2002\",\"name\":\"Carol\",\"picture\":\"\"}]");
@@ -124,7 +124,17 @@ namespace Tests
             int cash = DataManager.Instance.Gamedata.Cash;
             Tap("MainMenuHeading/InviteButton");
             Transform rows = GameHost.Find("MainMenuCanvas/InviteFriendPanel/Content").transform;
-            Assert.Equal(new[] { "Bob Brown", "Carol" }, Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i).GetComponent<FreeFriendInvite>().friendName.text));
+            string[] Rows() { return Enumerable.Range(0, rows.childCount).Select(i => rows.GetChild(i).GetComponent<FreeFriendInvite>().friendName.text).ToArray(); }
+            Assert.Equal(new[] { "Bob Brown", "Carol" }, Rows());
+
+            // Each search lists only its own matches; a closed search and an empty one leave the full list once.
+            string[] Search(string text) { GameHost.Find("MainMenuCanvas/InviteFriendPanel/SerachBar").GetComponent<UnityEngine.UI.InputField>().text = text; Tap("InviteFriendPanel/SearchButton"); return Rows(); }
+            Assert.Equal(new[] { "Bob Brown" }, Search("b"));
+            Assert.Equal(new[] { "Carol" }, Search("C"));
+            Tap("InviteFriendPanel/CloseButton");
+            Tap("MainMenuHeading/InviteButton");
+            Assert.Equal(new[] { "Bob Brown", "Carol" }, Rows());
+            Assert.Equal(new[] { "Bob Brown", "Carol" }, Search(""));
 
             Tap("InviteFriendPanel/InviteAllButton");
             Tap("InviteFriendPanel/SendButton");

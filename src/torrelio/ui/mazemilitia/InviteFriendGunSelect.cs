@@ -50,7 +50,7 @@ namespace torrelio.ui.mazemilitia
 
         private void OnEnable()
         {
-            // Rows are rebuilt on every enable. OnDisable destroys the full-list rows.
+            // Rows are rebuilt on every enable. OnDisable destroys the full-list and search rows.
             InviteFriend();
             ClearSearch.gameObject.SetActive(false);
         }
@@ -58,6 +58,7 @@ namespace torrelio.ui.mazemilitia
         private void OnDisable()
         {
             clearAllFriendListObject();
+            ClearSearchBar();
         }
 
         public void InviteFriend()
@@ -169,8 +170,10 @@ namespace torrelio.ui.mazemilitia
                 {
                     ClearSearch.gameObject.SetActive(true);
                 }
-                // Full-list rows are destroyed before the matching rows are built.
+                // Full-list rows and an earlier search's rows are destroyed before the matching
+                // rows are built.
                 clearAllFriendListObject();
+                ClearSearchBar();
                 FBInvitableFriendsData friendIds = FBInvitableFriendsData.Load();
 
                 if (friendIds != null)
@@ -191,6 +194,7 @@ namespace torrelio.ui.mazemilitia
                 ClearSearch.gameObject.SetActive(false);
             }
             ClearSearchBar();
+            clearAllFriendListObject();
             InviteFriend();
         }
         private void ClearSearchBar()
