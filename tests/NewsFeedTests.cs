@@ -70,12 +70,14 @@ namespace Tests
             host = Run.ToMainMenu();
             MainMenuRecommendItem recommend = MainMenuRecommendItem.Instance;
             Assert.Equal("IWIX95", recommend.SetRecommendedItem(2));
-            // At level 1 the free guns are owned and the rest is equipment.
-            Assert.Equal("", recommend.SetRecommendedItem(1));
+            // At level 1 the free guns are owned and the rest is equipment: nothing, and its offer is hidden.
+            GameObject offer = new GameObject("Offer");
+            Assert.Equal("", recommend.SetRecommendedItem(1, offer));
+            Assert.False(offer.activeSelf);
             Assert.Equal("IWIX95", recommend.SetRecommendedItem(1, null, true));
 
             Data.Unlockgun.Add("IWIX95", true);
-            GameObject offer = new GameObject("Offer");
+            offer.SetActive(true);
             Assert.Equal("", recommend.SetRecommendedItem(2, offer));
             Assert.False(offer.activeSelf);
             offer.SetActive(true);

@@ -25,10 +25,11 @@ namespace torrelio.ui.mazemilitia
             }
         }
         /// <summary>
-        /// Recommends the first gun at gunLevel that is not already unlocked, not in specialGunName
-        /// and not equipped in either slot. Returns an empty string when it finds none. With repeat
-        /// set, it moves up one level at a time until maxLevelNoForBuyAllGun. When the search ends
-        /// with nothing, disableObject (if given) is hidden.
+        /// Recommends the first gun at gunLevel that is not already unlocked, not in specialGunName,
+        /// not equipped in either slot and not melee or explosive. Returns an empty string when it
+        /// finds none. With repeat set, it moves up one level at a time until
+        /// maxLevelNoForBuyAllGun. When the search ends with nothing, disableObject (if given) is
+        /// hidden.
         /// </summary>
         public string SetRecommendedItem(int gunLevel, GameObject disableObject = null, bool repeat = false)
         {
@@ -41,7 +42,9 @@ namespace torrelio.ui.mazemilitia
                 this.currentLevelGun = this.currentLevelGun.Except(DataManager.Instance.specialGunName).ToList();
                 for (int i = 0; i < this.currentLevelGun.Count; i++)
                 {
-                    if (DataManager.Instance.Gamedata.equipedPrimaryGunName == this.currentLevelGun[i] || DataManager.Instance.Gamedata.equipedSecondaryGunName == this.currentLevelGun[i])
+                    weaponCategory = WeaponUpgradeDataHolder.Instance.GetCategoryOfWeapon(this.currentLevelGun[i]);
+                    if (DataManager.Instance.Gamedata.equipedPrimaryGunName == this.currentLevelGun[i] || DataManager.Instance.Gamedata.equipedSecondaryGunName == this.currentLevelGun[i]
+                        || weaponCategory == WeaponCategory.Melee || weaponCategory == WeaponCategory.Explosive)
                     {
                         this.currentLevelGun.Remove(this.currentLevelGun[i]);
                         // Step back after Remove so the element that shifted into slot i is still
@@ -54,8 +57,8 @@ namespace torrelio.ui.mazemilitia
             {
                 WeaponUpgradeData weaponUpgradeData = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf(this.currentLevelGun[0]);
                 weaponCategory = weaponUpgradeData.weaponCategory;
-                // Melee and explosive weapons are never recommended, even when they come first at
-                // this level.
+                // Melee and explosive weapons are never recommended; the loop above has already
+                // dropped them, so another candidate at this level is not passed over.
                 if (weaponCategory == WeaponCategory.Melee || weaponCategory == WeaponCategory.Explosive)
                 {
                     if (repeat)
