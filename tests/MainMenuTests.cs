@@ -103,7 +103,7 @@ namespace Tests
         }
     
         [Fact]
-        public void ClaimDiamondOfferGivesADiamondAfterTheVideoOrOffersARetryWhenNoneIsAvailable()
+        public void ClaimDiamondOfferGivesADiamondAfterTheVideoOrOffersARetryCountingDownWhenNoneIsAvailable()
         {
             GameHost host = Run.ToMainMenu();
             host.Execute("call MainMenuCanvas/ClaimDiamondOffer ClaimDiamondOfferPopup.OpenClaimPopup");
@@ -118,6 +118,13 @@ namespace Tests
                 host.Execute("call MainMenuCanvas/ClaimDiamondOffer ClaimDiamondOfferPopup.OpenClaimPopup");
                 host.Execute("call MainMenuCanvas/ClaimDiamondOffer/ClaimDiamondPopup/WatchVideoButton Button.onClick");
                 Assert.True(GameHost.Find("MainMenuCanvas/VideoNotAvailablePopup").activeSelf);
+                // A retry that finds no video either counts five seconds down before offering another.
+                host.Execute("call MainMenuCanvas/VideoNotAvailablePopup/RetryButton Button.onClick");
+                host.Execute("wait 4");
+                Assert.Equal("00", TextOf("MainMenuCanvas/VideoNotAvailablePopup/timerText"));
+                Assert.False(GameHost.Find("MainMenuCanvas/VideoNotAvailablePopup/retryButtontext").activeSelf);
+                host.Execute("wait 1");
+                Assert.True(GameHost.Find("MainMenuCanvas/VideoNotAvailablePopup/retryButtontext").activeSelf);
                 Heyzap.HZIncentivizedAd.SimulateNotAvailable = false;
                 host.Execute("call MainMenuCanvas/VideoNotAvailablePopup/RetryButton Button.onClick");
                 Assert.Equal(2, DataManager.Instance.Gamedata.Diamond);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using com.ixnenor.mazemilitia;
@@ -43,22 +44,24 @@ public Text retryButtontext;
             
         },()=>
         {
-            RetryCounterStart(5f);
+            StartCoroutine(RetryCounterStart(5f));
         },false,"default");
     }
 
     /// <summary>
-    /// Hides the retry label while the timer text shows, then restores the retry label.
+    /// Hides the retry label while the timer text counts down timer seconds, a frame at a time,
+    /// then restores the retry label.
     /// </summary>
-    public void RetryCounterStart(float timer)
+    public IEnumerator RetryCounterStart(float timer)
     {
         retryButtontext.gameObject.SetActive(false);
         timerText.gameObject.SetActive(true);
         float counter = timer;
-        while(counter<=0)
+        while(counter>0)
         {
             counter -= Time.deltaTime;
             timerText.text = "0"+ (int)counter;
+            yield return null;
         }
 
         retryButtontext.gameObject.SetActive(true);
