@@ -78,6 +78,7 @@ namespace torrelio.ui.mazemilitia{
         /// <summary>
         /// Advances one level and saves it. Past the end, the increment is undone. With 3 upgrades
         /// and level 2, level 3 is out of range, so it stays at 2 and the last entry is returned.
+        /// With no upgrades it stays at -1 and the default parameters are returned.
         /// </summary>
         public WeaponUpgradeParameters GotoNextUpgrade(){
             upgradeLevel++;
@@ -98,7 +99,7 @@ namespace torrelio.ui.mazemilitia{
             {
 				upgradeLevel--;
 				DataManager.Instance.SaveGameData();
-				return weaponUpgardes[upgradeLevel];
+				return GetlastLevelUpgradeParameters();
             }
         }
 
@@ -127,13 +128,13 @@ namespace torrelio.ui.mazemilitia{
 
         public WeaponUpgradeParameters GetNextUpgradeParameters()
         {
-            // At or past the last level, this returns the current level's entry. From level -1 it
-            // returns the first entry.
+            // At or past the last level, this returns the last entry, or the default parameters
+            // when there is none. From level -1 it returns the first entry.
             if (weaponUpgardes.Count > upgradeLevel + 1) {
 				return weaponUpgardes[upgradeLevel + 1];
 			}
 			else {
-				return weaponUpgardes[upgradeLevel];
+				return GetlastLevelUpgradeParameters();
 			}
 		}
 
