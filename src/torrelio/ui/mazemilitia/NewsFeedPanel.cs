@@ -21,8 +21,8 @@ namespace torrelio.ui.mazemilitia
         public Image[] panelSlider;
         public Image selecterSliderImage;
         /// <summary>
-        /// These caps are reset to 2 in OnEnable because cases 3 and 8 lower them to the number of
-        /// guns found.
+        /// These caps are reset to 2 on every refresh because cases 3 and 8 lower them to the
+        /// number of guns found.
         /// </summary>
         public int unlockGuns = 2;
         public int rentGuns = 2;
@@ -40,10 +40,6 @@ namespace torrelio.ui.mazemilitia
             Analytics.LogScreenView("NewsFeed");
             newsFeedAtlas = AtlasManager.Instance.LoadAtlasAtPath("GUI/NewsFeed");
             _sliderNo = 0;
-            // Restores the caps that an earlier refresh may have lowered. Without this, a smaller
-            // count would persist between openings.
-            rentGuns = 2;
-            unlockGuns = 2;
             this.SlideMovement(_sliderNo);
             onRefreshConditions();
         }
@@ -62,6 +58,10 @@ namespace torrelio.ui.mazemilitia
         /// </summary>
         private void onRefreshConditions()
         {
+            // Restores the caps that an earlier refresh may have lowered. Without this, a smaller
+            // count would persist between refreshes and openings.
+            rentGuns = 2;
+            unlockGuns = 2;
             //Destroy all News item and Re instantiate
             for (int i = 0; i < content.childCount; i++)
             {
@@ -277,7 +277,9 @@ namespace torrelio.ui.mazemilitia
                     break;
                 case 4:
                     // Tries the equipped primary, then the equipped secondary, then unlocked guns
-                    // from the last one back. Only the first upgradable gun gets an item.
+                    // from the last one back. Only the first upgradable gun gets an item. An earlier
+                    // refresh's gun is forgotten first, so it is checked again.
+                    upgradeGun = string.Empty;
                     FindUpgradeItem(DataManager.Instance.Gamedata.equipedPrimaryGunName);
                     if (!string.IsNullOrEmpty(upgradeGun))
                     {
