@@ -630,11 +630,11 @@ namespace torrelio.ui.mazemilitia
 
         public void CheckAdAvailable()
         {
-            // Inside a Photon room or while hosting a server, the button depends on interstitial
-            // availability. Offline, it depends on reward video availability.
+            // The button depends on the availability of the ad its click shows: an interstitial
+            // while hosting a server, a reward video inside a Photon room or offline.
             if (PhotonNetwork.connected && PhotonNetwork.inRoom)
             {
-                twoXClaimButton.gameObject.SetActive(HeyzapAdManager.Instance.IsInterstitialAvailable());
+                twoXClaimButton.gameObject.SetActive(HeyzapAdManager.Instance.IsRewardVideoAvailable());
             }
             else if (NetworkServer.active)
             {
