@@ -54,8 +54,13 @@ namespace Tests
         public void BobsShotsKillTheLocalPlayerBobIsCreditedAndTheNextLifeStartsFarFromHim()
         {
             (PlayerManager player, PlayerManager bob) = Match();
+            // Spectating the second living player, Bob, who is still the one spectated once the list of the living is shorter.
+            CameraManager.Instance.GotoNextSpectatorTarget();
+            CameraManager.Instance.GotoNextSpectatorTarget();
             BobFires(bob, player, 6);
             Assert.False(player.IsAlive());
+            Assert.Equal(bob, CameraManager.Instance.GetNextSpectatorTarget());
+            Assert.Equal(bob, CameraManager.Instance.GetSpectatorTarget());
             Assert.Equal(1, bob.playerMissionProgress.NoOfKills);
             Assert.Equal(1, player.playerMissionProgress.NoOfDeaths);
             Assert.Equal(1, torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.Deaths);

@@ -105,7 +105,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         public void OnGameRestart()
         {
-            _spectatorTargetIndex = 0;
+            _spectatorTargetIndex = -1;
             _spectatorTargetList.Clear();
 
         }
@@ -156,7 +156,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         /// <summary>
-        /// Reads the cached list without refreshing it.
+        /// Reads the cached list without refreshing it. An index past the end of a list rebuilt
+        /// shorter wraps to the first entry.
         /// </summary>
         public PlayerManager GetSpectatorTarget()
         {
@@ -164,7 +165,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 return GameManager.Instance.LocalPlayer;
             }
-            return _spectatorTargetList[_spectatorTargetIndex];
+            return _spectatorTargetList[GetCorrectSpectatorTargetIndex(_spectatorTargetIndex, _spectatorTargetList.Count)];
         }
 
         public PlayerManager GetNextSpectatorTarget()
