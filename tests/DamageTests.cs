@@ -129,6 +129,10 @@ namespace Tests
             BobFires(bob, player, 1);
             Assert.Equal(82f, player.playerHealth.KevlarHealth);
             Assert.InRange(player.playerHealth.Health, 100f - 18f * player.playerHealth.kevlarFactorOnHealthReduction, 100f);
+            // Armour raised by a quarter reads 100 again and takes the next hit in its own measure, as health does.
+            new ArmourLifeIncreaseEffect().Initialize(player, 25f);
+            BobFires(bob, player, 1);
+            Assert.Equal(100f - 18f / 1.25f, player.playerHealth.KevlarHealth, 3);
         }
 
         [Fact]

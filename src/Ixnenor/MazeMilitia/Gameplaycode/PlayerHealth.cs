@@ -246,7 +246,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     // kevlarFactorOnHealthReduction, so 30 damage with 0.4 leaves 12.
                     if (playerManager.propackEffector.IsProPackAvailable() && KevlarHealth > 0.5f && damageParameters.detectedAccessoryNo != 3)
                     {
-                        KevlarHealth -= damageParameters.damage;
+                        KevlarHealth = _kevlarHealth - damageParameters.damage;
                         SendPlayerKevlarHealthData(KevlarHealth <= 0.5f ? 0 : KevlarHealth);
                         damageParameters.damage *= kevlarFactorOnHealthReduction;
                     }
