@@ -155,6 +155,17 @@ namespace Tests
                 Assert.True(Vector3.Distance(at, bob.transform.position) >= UpdateChecker.Instance.SpawnDistance);
             }
 
+            // A round's reset, with Ann and Cid in, counts each of the four points it hands out once: the next four are the four others.
+            host.Execute("lan-join Ann");
+            host.Execute("lan-join Cid");
+            host.Execute("wait 2");
+            Match.Instance.ResetAllPlayersPosition();
+            host.Execute("wait 0.1");
+            Vector3[] others = Match.Instance.playerList.Values.Where(p => p != player).Select(p => p.transform.position).ToArray();
+            int[] next = Enumerable.Range(0, 4).Select(i => Match.Instance.GetNextSpawnPositionIndex()).ToArray();
+            Assert.Equal(4, next.Distinct().Count());
+            Assert.DoesNotContain(next, i => others.Any(at => Vector3.Distance(Match.Instance.GetSpawnPositionAt(i), at) < 0.01f));
+
             // From a fresh table, the eight points are handed out once each before any comes again.
             Match.Instance.ResetAllData();
             Match.Instance.InitializeMazeData();

@@ -754,8 +754,6 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
                 index = GetNextSpawnPositionIndex();
 
-                _positionIndexes.Add(index);
-
                 RpcSetPlayersPosition(tempPlayerM.playerId.Id, index);
             }
         }
