@@ -364,7 +364,7 @@ namespace Host
             SphereCollider range = enemy.AddComponent<SphereCollider>();
             range.isTrigger = true;
             range.radius = 6f;
-            enemy.AddComponent<UnityEngine.AI.NavMeshAgent>();
+            enemy.AddComponent<UnityEngine.AI.NavMeshAgent>().stoppingDistance = 0.5f;
             EnemySight sight = enemy.AddComponent<EnemySight>();
             EnemyAI ai = enemy.AddComponent<EnemyAI>();
             Wire(sight, ai);

@@ -32,6 +32,19 @@ namespace Tests
             EnemySight sight = enemy.GetComponent<EnemySight>();
             EnemyAI ai = enemy.GetComponent<EnemyAI>();
             Vector3 start = enemy.transform.position;
+            // It keeps each way point of its patrol until it gets there, then goes on to another.
+            UnityEngine.AI.NavMeshAgent agent = enemy.GetComponent<UnityEngine.AI.NavMeshAgent>();
+            int turns = 0;
+            for (int i = 0; i < 90; i++)
+            {
+                (Vector3 heading, bool there) = (agent.destination, agent.remainingDistance < agent.stoppingDistance);
+                DamageTests.host.Execute("wait 0.1");
+                if (agent.destination == heading)
+                    continue;
+                Assert.True(there);
+                turns++;
+            }
+            Assert.True(turns > 1);
             DamageTests.host.Execute("wait 2");
             Assert.NotEqual(start, enemy.transform.position);
             Assert.False(sight.playerInRange);
@@ -63,6 +76,15 @@ namespace Tests
             player.transform.position = enemy.transform.position - enemy.transform.forward * 3f - Vector3.up;
             DamageTests.host.Execute("wait 0.2");
             Assert.True(sight.playerInRange);
+            Assert.False(sight.playerInSight);
+            // Seen in front of it, then not once a block stands between them, though he is still in its field of view.
+            Vector3 flat = new Vector3(1f, 0f, 1f);
+            player.transform.position = Vector3.Scale(enemy.transform.position + Vector3.Scale(enemy.transform.forward, flat).normalized * 3f, flat);
+            DamageTests.host.Execute("wait 0.2");
+            Assert.True(sight.playerInSight);
+            new GameObject("Block").AddComponent<BoxCollider>().transform.position = (enemy.transform.position + player.transform.position) / 2f;
+            player.transform.position += enemy.transform.right * 0.3f;
+            DamageTests.host.Execute("wait 0.2");
             Assert.False(sight.playerInSight);
 
             // A player's rocket passing through it, then enough damage to kill it.

@@ -1,6 +1,6 @@
 // Engine stand-in for UnityEngine.AI.NavMeshAgent and NavMeshPath: there is no navigation mesh here; an agent moves
-// straight to its destination at its speed each frame (after Update), facing the way it goes, and stops when it is
-// within its stopping distance. A path is the straight line: its corners are the agent's position and the target.
+// straight to its destination at its speed each frame (after Update), facing the way it goes, and stops once a step
+// has taken it within its stopping distance. A path is the straight line: its corners are the agent's position and the target.
 namespace UnityEngine.AI
 {
     public sealed class NavMeshAgent : Behaviour
@@ -61,7 +61,8 @@ namespace UnityEngine.AI
         {
             Vector3 position = transform.position;
             Vector3 toTarget = _destination - position;
-            float step = Mathf.Min(speed * dt, toTarget.magnitude - stoppingDistance);
+            if (toTarget.magnitude < stoppingDistance) return;
+            float step = Mathf.Min(speed * dt, toTarget.magnitude);
             if (step <= 0f) return;
             Vector3 way = toTarget.normalized;
             transform.position = position + way * step;

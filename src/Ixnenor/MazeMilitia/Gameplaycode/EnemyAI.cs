@@ -112,10 +112,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         void Patrolling()
         {
 
-            // Waits patrolWaitTime after arriving, or while there is no sighting, before picking a
-            // waypoint. The int Random.Range excludes its upper bound and can repeat the same
-            // waypoint.
-            if (_enemySight.personalLastSighting == _enemySight.resetLastSightingPosition || _navMeshAgent.remainingDistance < _navMeshAgent.stoppingDistance)
+            // Waits patrolWaitTime after arriving, or while heading for the no-sighting sentinel,
+            // before picking a waypoint. The int Random.Range excludes its upper bound and can
+            // repeat the same waypoint.
+            if (_navMeshAgent.destination == _enemySight.resetLastSightingPosition || _navMeshAgent.remainingDistance < _navMeshAgent.stoppingDistance)
             {
                 _patrolTimer += Time.deltaTime;
                 if (_patrolTimer >= patrolWaitTime)

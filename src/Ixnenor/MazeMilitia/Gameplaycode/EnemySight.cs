@@ -109,7 +109,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     if (_angle < fieldOfViewAngle * 0.5f)
                     {
                         // The ray length is the detector sphere's radius. The first hit must be a
-                        // Player, so any collider in between blocks sight.
+                        // Player, so any collider in between blocks sight and clears it.
+                        playerInSight = false;
                         if (Physics.Raycast(this.transform.position, _direction.normalized, out _hit, _playerDetectorColllider.radius))
                         {
                             if (_hit.collider.CompareTag("Player"))
