@@ -296,6 +296,10 @@ namespace Tests
             host.Execute("axis CnVertical 0");
             host.Execute("wait 0.5");
             Assert.True(InState(arms, "LegsLayer.Idle"));
+            // At a fifth of the stick he walks a metre a second, which his model's forward blend reads as such (1.5 m/s is 1).
+            host.Execute("axis CnVertical 0.2");
+            host.Execute("wait 3");
+            Assert.InRange(player.thirdPersonAnimationController.animator.GetFloat(Constants.YFloatId), 0.65f, 0.68f);
         }
 
         static string Broadcast(string name, string mode, int available, int joined, string maze = "WarehouseMaze")

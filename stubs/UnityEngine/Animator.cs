@@ -71,6 +71,8 @@ namespace UnityEngine
 
         public void SetFloat(int id, float value) { Set(id, value, false); }
 
+        public float GetFloat(int id) { Build(); return _parameters.TryGetValue(id, out Parameter p) ? p.value : 0f; }
+
         public void SetBool(string name, bool value) { Set(StringToHash(name), value ? 1f : 0f, false); }
 
         public void SetBool(int id, bool value) { Set(id, value ? 1f : 0f, false); }

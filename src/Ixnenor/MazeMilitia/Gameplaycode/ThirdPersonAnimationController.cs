@@ -314,9 +314,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 				if (player.IsAlive() && animator.enabled)
 				{
 					// At most one pass per updateTime after the last animator write, which is
-					// about 30 per second with the default.
+					// about 30 per second with the default. A skipped frame still records the
+					// position, so a pass measures one frame's movement.
 					if (Time.time - _lastUpdateTime < updateTime)
 					{
+						_lastPosition = player.transform.position;
 						return;
 					}
 					 
@@ -380,7 +382,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 							SetAnimationParams();
 						}
 					}
-					// Advances only on passes that get past the throttle.
+					// A pass advances it, as a skipped frame does.
 					_lastPosition = _playerPosition;
 				}
 			}
