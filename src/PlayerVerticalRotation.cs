@@ -36,6 +36,11 @@ public class PlayerVerticalRotation : MonobehaviorBase
 	{
 		_currentLocalRotation = Constants.quaternionIdentity;
 		_cummulativeAngle = myTransform.localEulerAngles.x;
+		// Euler X reads 0 to 360, so a view tilted up (near 360) counts as a negative angle.
+		if (_cummulativeAngle > 180f)
+		{
+			_cummulativeAngle -= 360f;
+		}
 		_targetLocalRotation = Constants.quaternionIdentity;
 	}
 
