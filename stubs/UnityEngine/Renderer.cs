@@ -15,6 +15,7 @@ namespace UnityEngine
 
         Material[] _sharedMaterials = new Material[0];
         [NonSerialized] Material _instance;
+        [NonSerialized] Material[] _instances;
 
         static Renderer()
         {
@@ -55,6 +56,27 @@ namespace UnityEngine
                 _instance.name = shared.name + " (Instance)";
                 sharedMaterial = _instance;
                 return _instance;
+            }
+        }
+
+        /// <summary>This renderer's own copies of all its materials, made on first use and then kept as its shared ones.</summary>
+        public Material[] materials
+        {
+            get
+            {
+                if (_instances == null)
+                {
+                    _instances = sharedMaterials;
+                    for (int i = 0; i < _instances.Length; i++)
+                    {
+                        if (_instances[i] == null || ReferenceEquals(_instances[i], _instance)) continue;
+                        string name = _instances[i].name;
+                        _instances[i] = Instantiate(_instances[i]);
+                        _instances[i].name = name + " (Instance)";
+                    }
+                    sharedMaterials = _instances;
+                }
+                return (Material[])_instances.Clone();
             }
         }
 

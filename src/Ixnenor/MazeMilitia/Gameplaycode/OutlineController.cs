@@ -13,6 +13,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         void OnCameraModeChanged()
         {
+            if (!isCollided)
+            {
+                return;
+            }
             SetOutlineWidth(CameraManager.Instance.cameraMode == CameraMode.TopView ? DataManager.Instance.remoterOutlineOrhoSize : DataManager.Instance.remoterOutlinePerspecSize);
         }
 
@@ -33,9 +37,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (outlineMaterial == null)
             {
-                // Needs at least two shared materials. Changing a shared material affects every
-                // renderer that uses it.
-                outlineMaterial = this.GetComponent<Renderer>().sharedMaterials[1];
+                // Needs at least two materials. This renderer's own copy is taken, so its outline
+                // does not show on every renderer that shares the material.
+                outlineMaterial = this.GetComponent<Renderer>().materials[1];
             }
         }
 
