@@ -151,10 +151,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 		private IEnumerator<float> DeadEffect( Transform target, float totaltime ) {
 			playerDead = true;
 			float t = Time.time;
-			// Both tweens start from the current local position. They pull 4 units back and 4 up
-			// over 2 s.
-			LeanTween.moveLocal( myTransform.gameObject, myTransform.localPosition - myTransform.forward.GetNormalize() * 4.0f, 2.0f ).setEase( LeanTweenType.easeOutQuad );
-			LeanTween.moveLocal( myTransform.gameObject, myTransform.localPosition + myTransform.up.GetNormalize() * 4.0f, 2.0f ).setEase( LeanTweenType.easeOutQuad );
+			// One tween from the current local position, as two on the same position would
+			// override each other. It pulls 4 units back and 4 up over 2 s.
+			LeanTween.moveLocal( myTransform.gameObject, myTransform.localPosition - myTransform.forward.GetNormalize() * 4.0f + myTransform.up.GetNormalize() * 4.0f, 2.0f ).setEase( LeanTweenType.easeOutQuad );
 			// Runs for totaltime seconds, drifting right 1 unit/s while looking 3 units above the
 			// target.
 			while( totaltime > ( Time.time - t ) ) {

@@ -140,6 +140,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 LerpCameraPosition("CnCamNavHorizontal", "CnCamNavVertical", navigationSpeed);
                 return;
             }
+            // Like Start, it waits for the game manager.
+            if (GameManager.Instance == null)
+            {
+                return;
+            }
             if (GameManager.Instance.LocalPlayer.IsAlive() || _isSpectatorMode)
             {
                 if (target != null && CameraManager.Instance.cameraMode == CameraMode.TopView)

@@ -45,7 +45,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                    }
                 ).setOnComplete(() =>
                 {
-                    Timing.RunCoroutine(RotateAroundMaze());
+                    Timing.RunCoroutine(RotateAroundMaze(), "mazeOrbit");
 
                 });
             }
@@ -72,7 +72,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 // Faces the parent before orbiting, because the orbit turns the parent rather than
                 // this transform.
                 myTransform.LookAt(myTransform.parent);
-                Timing.RunCoroutine(RotateAroundMaze());
+                Timing.RunCoroutine(RotateAroundMaze(), "mazeOrbit");
 
             });
         }
@@ -106,9 +106,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         void OnDestroy()
         {
-            // KillCoroutines with no arguments stops every coroutine run through Timing, including
-            // the endless orbit.
-            Timing.KillCoroutines();
+            // Stops only the endless orbit, by its tag; the other coroutines run through Timing go
+            // on.
+            Timing.KillCoroutines("mazeOrbit");
         }
 
         /// <summary>
