@@ -54,8 +54,13 @@ namespace Tests
         public void BobsShotsKillTheLocalPlayerBobIsCreditedAndTheNextLifeStartsFarFromHim()
         {
             (PlayerManager player, PlayerManager bob) = Match();
+            // Spectating the second living player, Bob, who is still the one spectated once the list of the living is shorter.
+            CameraManager.Instance.GotoNextSpectatorTarget();
+            CameraManager.Instance.GotoNextSpectatorTarget();
             BobFires(bob, player, 6);
             Assert.False(player.IsAlive());
+            Assert.Equal(bob, CameraManager.Instance.GetNextSpectatorTarget());
+            Assert.Equal(bob, CameraManager.Instance.GetSpectatorTarget());
             Assert.Equal(1, bob.playerMissionProgress.NoOfKills);
             Assert.Equal(1, player.playerMissionProgress.NoOfDeaths);
             Assert.Equal(1, torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.Deaths);
@@ -124,6 +129,10 @@ namespace Tests
             BobFires(bob, player, 1);
             Assert.Equal(82f, player.playerHealth.KevlarHealth);
             Assert.InRange(player.playerHealth.Health, 100f - 18f * player.playerHealth.kevlarFactorOnHealthReduction, 100f);
+            // Armour raised by a quarter reads 100 again and takes the next hit in its own measure, as health does.
+            new ArmourLifeIncreaseEffect().Initialize(player, 25f);
+            BobFires(bob, player, 1);
+            Assert.Equal(100f - 18f / 1.25f, player.playerHealth.KevlarHealth, 3);
         }
 
         [Fact]

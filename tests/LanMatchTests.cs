@@ -155,6 +155,17 @@ namespace Tests
                 Assert.True(Vector3.Distance(at, bob.transform.position) >= UpdateChecker.Instance.SpawnDistance);
             }
 
+            // A round's reset, with Ann and Cid in, counts each of the four points it hands out once: the next four are the four others.
+            host.Execute("lan-join Ann");
+            host.Execute("lan-join Cid");
+            host.Execute("wait 2");
+            Match.Instance.ResetAllPlayersPosition();
+            host.Execute("wait 0.1");
+            Vector3[] others = Match.Instance.playerList.Values.Where(p => p != player).Select(p => p.transform.position).ToArray();
+            int[] next = Enumerable.Range(0, 4).Select(i => Match.Instance.GetNextSpawnPositionIndex()).ToArray();
+            Assert.Equal(4, next.Distinct().Count());
+            Assert.DoesNotContain(next, i => others.Any(at => Vector3.Distance(Match.Instance.GetSpawnPositionAt(i), at) < 0.01f));
+
             // From a fresh table, the eight points are handed out once each before any comes again.
             Match.Instance.ResetAllData();
             Match.Instance.InitializeMazeData();
@@ -285,6 +296,10 @@ namespace Tests
             host.Execute("axis CnVertical 0");
             host.Execute("wait 0.5");
             Assert.True(InState(arms, "LegsLayer.Idle"));
+            // At a fifth of the stick he walks a metre a second, which his model's forward blend reads as such (1.5 m/s is 1).
+            host.Execute("axis CnVertical 0.2");
+            host.Execute("wait 3");
+            Assert.InRange(player.thirdPersonAnimationController.animator.GetFloat(Constants.YFloatId), 0.65f, 0.68f);
         }
 
         static string Broadcast(string name, string mode, int available, int joined, string maze = "WarehouseMaze")
