@@ -230,8 +230,9 @@ namespace Tests
             host.Execute("online-move Bob 10 0 10 0");
             Assert.True(bob.IsAlive());
 
-            // Shot at the head from a step above him, then dead by his device's word: a headshot kill, with its banners.
-            player.transform.position = bob.transform.position + new Vector3(3f, 0.5f, 3f);
+            // Shot at the head from a step above him, close enough that the rifle's spread keeps to the head, then dead by
+            // his device's word: a headshot kill, with its banners.
+            player.transform.position = bob.transform.position + new Vector3(1f, 0.5f, 1f);
             player.transform.LookAt(new Vector3(bob.transform.position.x, player.transform.position.y, bob.transform.position.z));
             host.Execute("key CnFire 1");
             host.Execute("key CnFire 0");
