@@ -651,9 +651,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 						DataManager.Instance.SaveData(System.DateTime.Now.ToBinary().ToString(), "lastSyncTime");
 						return !UnityEngine.Networking.NetworkServer.active && !UnityEngine.Networking.NetworkClient.active;
 					}
-					long currentdatetimeonlongtype = System.Convert.ToInt64(lastsynctime);
+					long lastSyncTimeBinary = System.Convert.ToInt64(lastsynctime);
 					// This is the last sync time
-					System.DateTime sessionDateTime = System.DateTime.FromBinary(currentdatetimeonlongtype);
+					System.DateTime sessionDateTime = System.DateTime.FromBinary(lastSyncTimeBinary);
 					System.TimeSpan deltatime = System.DateTime.Now.Subtract(sessionDateTime);
 
 					int timeDifferenceInMinutes = deltatime.Hours * 60 + deltatime.Days * 24 * 60 + deltatime.Minutes;

@@ -54,11 +54,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public CameraManager()
         {
             _canChangeView = true;
-            List<CameraMode> list = new List<CameraMode>();
-            list.Add(CameraMode.FPS);
-            list.Add(CameraMode.ThirdPerson);
-            list.Add(CameraMode.TopView);
-            _cameraModes = list;
+            List<CameraMode> cameraModes = new List<CameraMode>();
+            cameraModes.Add(CameraMode.FPS);
+            cameraModes.Add(CameraMode.ThirdPerson);
+            cameraModes.Add(CameraMode.TopView);
+            _cameraModes = cameraModes;
             _spectatorTargetIndex = -1;
             _spectatorTargetList = new List<PlayerManager>();
         }
@@ -212,13 +212,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         public CameraMode GetNextPossibleCameraModeFromCurrentMode()
         {
-            int tempCameraModeIndex = _currentCameraModeIndex;
-            tempCameraModeIndex++;
-            if (tempCameraModeIndex >= _cameraModes.Count)
+            int nextCameraModeIndex = _currentCameraModeIndex;
+            nextCameraModeIndex++;
+            if (nextCameraModeIndex >= _cameraModes.Count)
             {
-                tempCameraModeIndex = 0;
+                nextCameraModeIndex = 0;
             }
-            return _cameraModes[tempCameraModeIndex];
+            return _cameraModes[nextCameraModeIndex];
         }
 
         public void SetUndoCommand(ICommand command)

@@ -62,27 +62,27 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 
 			// Hand offsets are taken in gun space so they can be re-applied around gunTarget,
 			// keeping the grip.
-			Vector3 localGun = currentGun.InverseTransformPoint( fbbIk.solver.leftHandEffector.bone.position );
-			Vector3 localGun2 = currentGun.InverseTransformPoint( fbbIk.solver.rightHandEffector.bone.position );
+			Vector3 localLeftHandPosition = currentGun.InverseTransformPoint( fbbIk.solver.leftHandEffector.bone.position );
+			Vector3 localRightHandPosition = currentGun.InverseTransformPoint( fbbIk.solver.rightHandEffector.bone.position );
 
 
 			DebugHelper.Log( "LeftHandEffector : "+fbbIk.solver.leftHandEffector.bone.name );
 			DebugHelper.Log( "RightHandEffector : "+ fbbIk.solver.rightHandEffector.bone.name );
 
-			Quaternion localRot = Quaternion.Inverse( currentGun.rotation ) * fbbIk.solver.leftHandEffector.bone.rotation;
-			Quaternion localRot2 = Quaternion.Inverse( currentGun.rotation ) * fbbIk.solver.rightHandEffector.bone.rotation;
+			Quaternion localLeftHandRotation = Quaternion.Inverse( currentGun.rotation ) * fbbIk.solver.leftHandEffector.bone.rotation;
+			Quaternion localRightHandRotation = Quaternion.Inverse( currentGun.rotation ) * fbbIk.solver.rightHandEffector.bone.rotation;
 
 
-			fbbIk.solver.leftHandEffector.position = gunTarget.TransformPoint( localGun );
-			fbbIk.solver.rightHandEffector.position = gunTarget.TransformPoint( localGun2 );
+			fbbIk.solver.leftHandEffector.position = gunTarget.TransformPoint( localLeftHandPosition );
+			fbbIk.solver.rightHandEffector.position = gunTarget.TransformPoint( localRightHandPosition );
 
 			// Boost spine rotation weight so that the gun can point straight down.
 			fbbIk.solver.headMapping.maintainRotationWeight = 1f;
 			// Hand rotations are set after the solve so the grip holds in the final pose.
 			fbbIk.solver.Update();
 
-			fbbIk.references.leftHand.rotation = gunTarget.rotation * localRot;
-			fbbIk.references.rightHand.rotation = gunTarget.rotation * localRot2;
+			fbbIk.references.leftHand.rotation = gunTarget.rotation * localLeftHandRotation;
+			fbbIk.references.rightHand.rotation = gunTarget.rotation * localRightHandRotation;
 
 			// Aim the camera at the gun.
 			currentCamera.transform.position = Vector3.Lerp( currentCamera.transform.position, currentGun.transform.TransformPoint( camRelativeToGunTarget ), weight );
@@ -99,21 +99,21 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 				return;
 			}
 
-			Vector3 f = transform.InverseTransformDirection( currentCamera.transform.forward );
+			Vector3 localForward = transform.InverseTransformDirection( currentCamera.transform.forward );
 			// Signed yaw of the camera relative to the body, in -180..180.
-			float angle = Mathf.Atan2( f.x, f.z ) * Mathf.Rad2Deg;
+			float angle = Mathf.Atan2( localForward.x, localForward.z ) * Mathf.Rad2Deg;
 
 			DebugHelper.Log( "angle"+ angle, GetType().Name );
 
 			if( Mathf.Abs( angle ) > Mathf.Abs( maxAngle ) ) {
 				// Turns only by the excess over maxAngle. With 80, an angle of 100 turns 20 and
 				// -100 turns -20, leaving the camera at the cone's edge.
-				float a = angle - maxAngle;
+				float turn = angle - maxAngle;
 				if( angle < 0.0f ) {
-					a = angle + maxAngle;
+					turn = angle + maxAngle;
 				}
 				DebugHelper.Log( "Rotating Player", GetType().Name );
-				transform.rotation = Quaternion.AngleAxis( a, transform.up ) * transform.rotation;
+				transform.rotation = Quaternion.AngleAxis( turn, transform.up ) * transform.rotation;
 			}
 		}
 

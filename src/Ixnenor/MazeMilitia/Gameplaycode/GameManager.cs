@@ -187,11 +187,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         public Action freezeTimeStart;
 
-        protected virtual void OnWinMission(bool obj)
+        protected virtual void OnWinMission(bool won)
         {
             if (this.winMission != null)
             {
-                this.winMission(obj);
+                this.winMission(won);
             }
         }
 
@@ -750,11 +750,11 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
             for (int i = 0; i < tempPlayers.Count; i++)
             {
-                var tempPlayerM = tempPlayers[i];
+                var player = tempPlayers[i];
 
                 index = GetNextSpawnPositionIndex();
 
-                RpcSetPlayersPosition(tempPlayerM.playerId.Id, index);
+                RpcSetPlayersPosition(player.playerId.Id, index);
             }
         }
         #endregion
@@ -1063,12 +1063,12 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
             if (PhotonNetwork.connected && UpdateChecker.Instance.UpdateRoundStatisticsAllowed && PlayerPrefs.HasKey("firstTime") && PlayerPrefs.GetInt("firstTime") == 1)
             {
-                GameData tempData = torrelio.ui.mazemilitia.DataManager.Instance.Gamedata;
+                GameData gameData = torrelio.ui.mazemilitia.DataManager.Instance.Gamedata;
                 if (LocalPlayer != null)
                 {
                     // Stats are uploaded before GamesPlayed is incremented below, so a player at 9
                     // games sends "9" and is stored as 10 afterwards.
-                    AWSManager.Instance.UpdateStats(tempData.GamesPlayed.ToString(), LocalPlayer.playerMissionProgress.NoOfKills.ToString(), tempData.Level.ToString(), tempData.Cash.ToString(), tempData.Gold.ToString(), tempData.Diamond.ToString(), tempData.equipedPrimaryGunName);
+                    AWSManager.Instance.UpdateStats(gameData.GamesPlayed.ToString(), LocalPlayer.playerMissionProgress.NoOfKills.ToString(), gameData.Level.ToString(), gameData.Cash.ToString(), gameData.Gold.ToString(), gameData.Diamond.ToString(), gameData.equipedPrimaryGunName);
                 }
             }
 
