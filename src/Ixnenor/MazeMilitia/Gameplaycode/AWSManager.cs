@@ -679,8 +679,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
 		private void SynchronizeCognitoData(bool isLoggedIn, Action<Dataset> callback = null,bool isCompulsary = false)
 		{
-			bool allow = false;
-			allow = isCompulsary;
+			bool allow = isCompulsary;
 			// Do we allow this to happen?
 			// If its user auth or time stamp allowed...Allow it
 			if (!allow)

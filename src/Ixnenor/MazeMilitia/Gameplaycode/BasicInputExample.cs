@@ -15,7 +15,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private void Start()
         {
-            _launcherWeapon = (LauncherWeaponBase)GetComponent<LauncherWeaponBase>();
+            _launcherWeapon = GetComponent<LauncherWeaponBase>();
         }
 
         // Update is called once per frame

@@ -45,8 +45,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             // locally as "Me : ...".
             if (!sender.IsLocal)
             {
-                string messageToSent = sender.NickName + " : " + message;
-                AddMessageToMessageLog(messageToSent);
+                AddMessageToMessageLog(sender.NickName + " : " + message);
             }
         }
 
@@ -54,8 +53,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         {
             if (!sender.IsLocal)
             {
-                string messageToSent = sender.NickName + " : " + message;
-                AddMessageToMessageLog(messageToSent);
+                AddMessageToMessageLog(sender.NickName + " : " + message);
             }
         }
 

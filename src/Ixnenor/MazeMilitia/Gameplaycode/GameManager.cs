@@ -1222,8 +1222,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
         float GetFreezeTime()
         {
-            float freezeTime = DataManager.Instance.gameStartData.freezeTime;
-            return freezeTime;
+            return DataManager.Instance.gameStartData.freezeTime;
         }
 
         private void StartRound()
