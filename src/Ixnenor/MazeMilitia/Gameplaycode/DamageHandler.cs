@@ -10,7 +10,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
     /// </summary>
     public class DamageHandler
     {
-        public const int HeadAccessory = 3;
+        public const int HeadAccessory = (int)AccessoryInformation.Accessory.Head;
 
         public Func<float, float> onDamageOccured;
         public Func<float, float> headShotOccured;
