@@ -38,7 +38,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 		}
 
 		[PunRPC]
-		private void SpawnOnNetwork(Vector3 pos, Quaternion rot, int id1, string playerName, PhotonPlayer photonPlayer)
+		private void SpawnOnNetwork(Vector3 pos, Quaternion rot, int viewId, string playerName, PhotonPlayer photonPlayer)
 		{
 			DebugHelper.Log("Photon Player count : " + photonPlayers.Count);
 			// Duplicate or null senders are ignored, so the host can rebroadcast every spawn to
@@ -49,22 +49,22 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 			}
 
 			DebugHelper.Log("Photon Player spawn needed");
-			Transform transform = Instantiate(playerPrefab, pos, rot);
-			PhotonView component = transform.GetComponent<PhotonView>();
-			if (component != null)
+			Transform playerTransform = Instantiate(playerPrefab, pos, rot);
+			PhotonView view = playerTransform.GetComponent<PhotonView>();
+			if (view != null)
 			{
-				PlayerManager component2 = transform.GetComponent<PlayerManager>();
+				PlayerManager player = playerTransform.GetComponent<PlayerManager>();
 				// The view ID comes from the sender's allocation, so every client's copy shares
 				// one network identity.
-				component.viewID = id1;
-				players.Add(component2);
+				view.viewID = viewId;
+				players.Add(player);
 				playerNames.Add(playerName);
 				// All three lists must grow together, or the index lookups in the resend and
 				// disconnect paths point at the wrong player.
 				photonPlayers.Add(photonPlayer);
 				if (photonPlayer.IsLocal)
 				{
-					_localPlayer = component2;
+					_localPlayer = player;
 					// Mono message targets are cleared here and re-cached two seconds later, after
 					// the new character's behaviours exist.
 					PhotonNetwork.SendMonoMessageTargets = null;
