@@ -27,7 +27,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 			_myTransform = GetComponentInChildren<Camera>().transform;
 			targetPosition = _myTransform.localPosition;
 			// Kept so OnDisable can return the camera to its starting local position.
-			_startingLocalRotation = targetPosition;
+			_startingLocalPosition = targetPosition;
         }
 
 		private void LateUpdate() {
@@ -45,7 +45,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
 		}
 
 		private void OnDisable() {
-			_myTransform.localPosition = _startingLocalRotation;
+			_myTransform.localPosition = _startingLocalPosition;
 		}
 		#endregion MonobehaviourCallbacks
 	}

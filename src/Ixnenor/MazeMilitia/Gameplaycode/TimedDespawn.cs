@@ -14,7 +14,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
     public string poolName = Constants.BulletPoolName;
 
     private CoroutineHandle despawnCoroutine;
-    private float t;
+    private float elapsed;
 
     private void DespawnAfterTimeMethod()
     {
@@ -26,14 +26,14 @@ namespace Ixnenor.MazeMilitia.Gameplaycode {
     {
         // Pooled objects are re-enabled rather than created again, so the timer is reset on every
         // spawn.
-        t = 0;
+        elapsed = 0;
     }
 
     private void Update()
     {
-        t += Time.deltaTime;
+        elapsed += Time.deltaTime;
         // The timer uses scaled time, so slowing or pausing time also stretches the delay.
-        if (t >= delayTime)
+        if (elapsed >= delayTime)
         {
             DespawnAfterTimeMethod();
         }
