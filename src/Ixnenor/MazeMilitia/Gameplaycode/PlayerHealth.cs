@@ -331,13 +331,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 _onceHealthGotZero = _health <= 0.5f;
                 if (_onceHealthGotZero) {
                     _health = 0;
-                    playerManager.MakePlayerDead(_damageParameters.detectedAccessoryNo == 3);
+                    playerManager.MakePlayerDead(_damageParameters.detectedAccessoryNo == DamageHandler.HeadAccessory);
                     // The killer is looked up by GameObject name, which PlayerId sets to the
                     // UniqueId. A hazard's object is no player, so its death credits nobody.
                     if (GetLastAmmoShooter() && GetLastAmmoShooter() != gameObject) {
                         playerManager.playerObjectProvider
                             .GetPlayer(GetLastAmmoShooter().name)
-                            ?.YouKilledEnemy(transform, _damageParameters.detectedAccessoryNo == 3);
+                            ?.YouKilledEnemy(transform, _damageParameters.detectedAccessoryNo == DamageHandler.HeadAccessory);
                     }
                 }
             }
