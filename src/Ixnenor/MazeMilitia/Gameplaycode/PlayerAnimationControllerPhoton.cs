@@ -19,25 +19,25 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         [PunRPC]
         public void ChangeAnimation(string trigger){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;         //	If it we don't need this from us
             }
 
-            ((IPlayerAnimationControllerParticipant)this).Mediator.ChangeAnimation(trigger);
+            Mediator.ChangeAnimation(trigger);
         }
 
         string setParametersMethodName = "SetReceivedAnimationParameterValues";
         [PunRPC]
         public void SetReceivedAnimationParameterValues(float horizontal, float vertical){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
             
-            ((IPlayerAnimationControllerParticipant)this).Mediator.SetReceivedAnimationParameterValues(horizontal, vertical);
+            Mediator.SetReceivedAnimationParameterValues(horizontal, vertical);
         }
 
         public void ChangeAnimationClientMethod(string trigger){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(changeAnimationMethodName, PhotonTargets.All, trigger);
             }
         }
@@ -47,7 +47,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         public void SendAnimationParametersClientMethod(float horizontal, float vertical){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(setParametersMethodName, PhotonTargets.All, horizontal, vertical);
             }
         }

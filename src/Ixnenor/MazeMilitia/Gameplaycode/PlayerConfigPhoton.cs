@@ -32,29 +32,29 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         [PunRPC]
         public void ReceivePlayerAvatarId(byte playerId){
-            if(!((IPlayerParticipant)this).IsLocalPlayer()){
-                ((IPlayerConfigParticipant)this).Mediator.ReceivePlayerAvatarId(playerId);
+            if(!IsLocalPlayer()){
+                Mediator.ReceivePlayerAvatarId(playerId);
             }
         }
 
         string _receiveEquippedItemsMethodName = "ReceiveEquippedItems";
 
         public void SendPlayerAvatarId(byte playerId){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(_receivePlayerAvatarIdMethodName, PhotonTargets.All, playerId);
             }
         }
 
         public void SendEquippedItems(string pItems){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(_receiveEquippedItemsMethodName, PhotonTargets.All, pItems);
             }
         }
 
         [PunRPC]
         public void ReceiveEquippedItems(string pItems){
-            if(!((IPlayerParticipant)this).IsLocalPlayer()){
-                ((IPlayerConfigParticipant)this).Mediator.ReceiveEquippedItems(pItems);
+            if(!IsLocalPlayer()){
+                Mediator.ReceiveEquippedItems(pItems);
             }
         }
 

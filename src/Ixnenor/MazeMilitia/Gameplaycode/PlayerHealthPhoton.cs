@@ -34,47 +34,47 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         string setKevlarHealthMethodName = "SetKevlarHealth";
 
         public void SendLastShooterName(int lastAmooShooterId){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(setAmmoShooterMethodName, PhotonTargets.All, lastAmooShooterId);
             }
         }
 
         public void SendPlayerHealthData(float health){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(setHealthMethodName, PhotonTargets.All, health);
             }
         }
 
         public void SendPlayerKevlarHealthData(float health){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(setKevlarHealthMethodName, PhotonTargets.All, health);
             }
         }
 
         [PunRPC]
         public void SetHealth(float health){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerHealthParticipant)this).Mediator.SetHealth(health);
+            Mediator.SetHealth(health);
         }
 
         [PunRPC]
         public void SetKevlarHealth(float health){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerHealthParticipant)this).Mediator.SetKevlarHealth(health);
+            Mediator.SetKevlarHealth(health);
         }
 
         [PunRPC]
         public void SetLastAmmoShooter(int lastShooterId){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
-            ((IPlayerHealthParticipant)this).Mediator.SetLastAmmoShooter(lastShooterId);
+            Mediator.SetLastAmmoShooter(lastShooterId);
         }
 
         void Awake(){

@@ -48,7 +48,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         string setPlayerNameMethodName = "SetReceivedPlayerName";
 
         public void SendPlayerAvatarNameClientMethod(string playerAvatarName){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(setPlayerAvatarNameMethodName, PhotonTargets.AllBuffered, playerAvatarName);
             }
         }
@@ -56,55 +56,55 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         public void SendPlayerColorClientMethod(Color playerColor){}
 
         public void SendPlayerFbId(string fbId){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(setPlayerFbIdMethodName, PhotonTargets.AllBuffered, fbId);
             }
         }
 
         public void SendPlayerIdClientMethod(int playerId){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(setPlayerIdMethodName, PhotonTargets.AllBuffered, playerId);
             }
         }
 
         public void SendPlayerNameClientMethod(string playerName){
-            if(((IPlayerParticipant)this).IsLocalPlayer() || IsServer()){
+            if(IsLocalPlayer() || IsServer()){
                 photonView.RPC(setPlayerNameMethodName, PhotonTargets.AllBuffered, playerName);
             }
         }
 
         [PunRPC]
         public void SetReceivedPlayerAvatarName(string playerAvatarName){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
             
-            ((IPlayerIdParticipant)this).Mediator.SetReceivedPlayerAvatarName(playerAvatarName);
+            Mediator.SetReceivedPlayerAvatarName(playerAvatarName);
         }
 
         public void SetReceivedPlayerColor(Color playerColor){}
 
         [PunRPC]
         public void SetReceivedPlayerFbId(string fbId){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerIdParticipant)this).Mediator.SetReceivedPlayerFbId(fbId);
+            Mediator.SetReceivedPlayerFbId(fbId);
         }
 
         [PunRPC]
         public void SetReceivedPlayerId(int playerId){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerIdParticipant)this).Mediator.SetReceivedPlayerId(playerId);
+            Mediator.SetReceivedPlayerId(playerId);
         }
 
         [PunRPC]
         public void SetReceivedPlayerName(string playerName){
-            ((IPlayerIdParticipant)this).Mediator.SetReceivedPlayerName(playerName);
+            Mediator.SetReceivedPlayerName(playerName);
         }
 
         void Awake(){

@@ -37,17 +37,17 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         string respawnRpcMethodName = "RespawnPlayerRpc";
         public void RespawnPlayer(){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(respawnRpcMethodName, PhotonTargets.All);
             }
         }
 
         public void RespawnPlayerReceived(){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerManagerParticipant)this).Mediator.RespawnPlayerReceived();
+            Mediator.RespawnPlayerReceived();
         }
 
 
@@ -62,87 +62,87 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
 
         public void SendKillCount(int killCount){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(receiveKillCountMethodName, PhotonTargets.All, killCount);
             }
         }
 
         public void SendDeathCount(int deathCount){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(receiveDeathCountMethodName, PhotonTargets.All, deathCount);
             }
         }
 
         public void SendHeadShotCount(int headshotCount){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(receiveHeadShotCountMethodName, PhotonTargets.All, headshotCount);
             }
         }
 
         public void RestartGame(){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(restartGameRpcMethodName, PhotonTargets.MasterClient);
             }
         }
 
         public void SendAvailabilityMessage(){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(sendAvailabilityMessageMethod, PhotonTargets.All);
             }
         }
 
         [PunRPC]
         public void ReceivedAvailabilityMessage(){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerManagerParticipant)this).Mediator.ReceivedAvailabilityMessage();
+            Mediator.ReceivedAvailabilityMessage();
         }
 
         public void Crouching(bool start){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(crouchingMethod, PhotonTargets.All, start);
             }
         }
 
         public void Jump() {
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(jumpMethod, PhotonTargets.All);
             }
         }
 
         public void Climbing(bool start){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 photonView.RPC(climbingMethod, PhotonTargets.All, start);
             }
         }
 
         [PunRPC]
         public void CrouchingReceived(bool start){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerManagerParticipant)this).Mediator.CrouchingReceived(start);
+            Mediator.CrouchingReceived(start);
         }
 
         [PunRPC]
         public void JumpReceived(){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerManagerParticipant)this).Mediator.JumpReceived();
+            Mediator.JumpReceived();
         }
 
         [PunRPC]
         public void ClimbingReceived(bool start){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerManagerParticipant)this).Mediator.ClimbingReceived(start);
+            Mediator.ClimbingReceived(start);
         }
 
         [PunRPC]
@@ -154,32 +154,32 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         [PunRPC]
         public void RespawnPlayerRpc(){
-            ((IPlayerManagerParticipant)this).RespawnPlayerReceived();
+            RespawnPlayerReceived();
         }
 
         [PunRPC]
         public void ReceiveDeathCount(int deathCount){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
 
-            ((IPlayerManagerParticipant)this).Mediator.ReceiveDeathCount(deathCount);
+            Mediator.ReceiveDeathCount(deathCount);
         }
 
         [PunRPC]
         public void ReceiveHeadShotCount(int headshotCount){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
-            ((IPlayerManagerParticipant)this).Mediator.ReceiveHeadShotCount(headshotCount);
+            Mediator.ReceiveHeadShotCount(headshotCount);
         }
 
         [PunRPC]
         public void ReceiveKillCount(int killCount){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 return;
             }
-            ((IPlayerManagerParticipant)this).Mediator.ReceiveKillCount(killCount);
+            Mediator.ReceiveKillCount(killCount);
         }//	ReceiveKillCount fn()
 
         void Awake(){

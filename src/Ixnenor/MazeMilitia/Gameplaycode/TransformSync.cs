@@ -43,9 +43,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 _rotationCompressed = value;
 
-                if (((ITransformSyncParticipant)this).Mediator != null)
+                if (Mediator != null)
                 {
-                    ((ITransformSyncParticipant)this).Mediator.RotationCompressed = value;
+                    Mediator.RotationCompressed = value;
                 }
             }
         }
@@ -57,29 +57,29 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         public bool IsLocalPlayer(){
-            return ((ITransformSyncParticipant)this).Mediator.IsLocalPlayer();
+            return Mediator.IsLocalPlayer();
         }
 
         public void StartTransformDataTransmission(){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 _dataSenderCoroutine = Timing.RunCoroutine(TransformDataTransmiterCoroutine().CancelWithDestroy(gameObject),Segment.LateUpdate);
             }
         }
 
         public void StartReceivingTransformSync(){
-            if(!((IPlayerParticipant)this).IsLocalPlayer()){
+            if(!IsLocalPlayer()){
                 this.enabled = true;
             }
         }
 
         public void StopReceivingTransformSync(){
-            if(!((IPlayerParticipant)this).IsLocalPlayer()){
+            if(!IsLocalPlayer()){
                 this.enabled = false;
             }
         }
 
         public void StopTransformDataTransmission(){
-            if(((IPlayerParticipant)this).IsLocalPlayer()){
+            if(IsLocalPlayer()){
                 Timing.KillCoroutines(_dataSenderCoroutine);
             }
         }
@@ -130,27 +130,27 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         public void SetTargetTransformData(Vector3 pos, float xRot, float yRot){
-            ((ITransformSyncParticipant)this).SetTargetTransformData(pos,yRot);
+            SetTargetTransformData(pos,yRot);
 
             playerManager.SetVerticalRotationForThirdPersonPlayer(xRot);
         }
 
         public void SendSyncData(){
-            ((ITransformSyncParticipant)this).Mediator.SendSyncData();
+            Mediator.SendSyncData();
         }
 
         public void SendSyncData(float verticalRotation){
-            ((ITransformSyncParticipant)this).Mediator.SendSyncData(verticalRotation);
+            Mediator.SendSyncData(verticalRotation);
         }
 
         void Awake(){
             myTransform = GetComponent<Transform>();
-            TransformSyncMediator.CreateInstance(this, ((ITransformSyncParticipant)this).RotationCompressed);
+            TransformSyncMediator.CreateInstance(this, RotationCompressed);
         }
 
         IEnumerator<float> TransformDataTransmiterCoroutine(){
             while(true){
-                ((ITransformSyncParticipant)this).SendSyncData(playerManager.playerVerticalRotation.myTransform.localEulerAngles.x);
+                SendSyncData(playerManager.playerVerticalRotation.myTransform.localEulerAngles.x);
                 yield return Timing.WaitForSeconds(sendInterval);
             }
         }
@@ -180,7 +180,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         void Update(){
-            if(((IPlayerParticipant)this).IsLocalPlayer() || !_receivedOnce){
+            if(IsLocalPlayer() || !_receivedOnce){
                 return;
             }
 
@@ -192,7 +192,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         }
 
         void OnDestroy(){
-            ((ITransformSyncParticipant)this).StopTransformDataTransmission();
+            StopTransformDataTransmission();
         }
 
         float reciprocalOfSendInterval;
