@@ -86,8 +86,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 			{
 				DebugHelper.Log(string.Concat("Total players : ", players.Count, " ---- Total readyplayers : ",
 					NetworkManager.Instance.totalReadyPlayers));
-				for (int i = 0; i < players.Count; i = i + 1
-				)
+				for (int i = 0; i < players.Count; i++)
 				{
 					photonView.RPC("SpawnOnNetwork", PhotonTargets.All,
 						players[i].transform.position, players[i].transform.rotation, players[i].playerId.Id,
@@ -124,8 +123,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 		{
 			yield return Timing.WaitForSeconds(2f);
 			DebugHelper.Log("Sending player names to " + players.Count + " players");
-			for (int i = 0; i < players.Count; i = i + 1
-			)
+			for (int i = 0; i < players.Count; i++)
 			{
 				if (players[i] != null)
 				{
