@@ -38,7 +38,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 		}
 
 		[PunRPC]
-		private void SpawnOnNetwork(Vector3 pos, Quaternion rot, int id1, string playerName, PhotonPlayer photonPlayer)
+		private void SpawnOnNetwork(Vector3 pos, Quaternion rot, int viewId, string playerName, PhotonPlayer photonPlayer)
 		{
 			DebugHelper.Log("Photon Player count : " + photonPlayers.Count);
 			// Duplicate or null senders are ignored, so the host can rebroadcast every spawn to
@@ -49,22 +49,22 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 			}
 
 			DebugHelper.Log("Photon Player spawn needed");
-			Transform transform = Instantiate(playerPrefab, pos, rot);
-			PhotonView component = transform.GetComponent<PhotonView>();
-			if (component != null)
+			Transform playerTransform = Instantiate(playerPrefab, pos, rot);
+			PhotonView view = playerTransform.GetComponent<PhotonView>();
+			if (view != null)
 			{
-				PlayerManager component2 = transform.GetComponent<PlayerManager>();
+				PlayerManager player = playerTransform.GetComponent<PlayerManager>();
 				// The view ID comes from the sender's allocation, so every client's copy shares
 				// one network identity.
-				component.viewID = id1;
-				players.Add(component2);
+				view.viewID = viewId;
+				players.Add(player);
 				playerNames.Add(playerName);
 				// All three lists must grow together, or the index lookups in the resend and
 				// disconnect paths point at the wrong player.
 				photonPlayers.Add(photonPlayer);
 				if (photonPlayer.IsLocal)
 				{
-					_localPlayer = component2;
+					_localPlayer = player;
 					// Mono message targets are cleared here and re-cached two seconds later, after
 					// the new character's behaviours exist.
 					PhotonNetwork.SendMonoMessageTargets = null;
@@ -86,8 +86,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 			{
 				DebugHelper.Log(string.Concat("Total players : ", players.Count, " ---- Total readyplayers : ",
 					NetworkManager.Instance.totalReadyPlayers));
-				for (int i = 0; i < players.Count; i = i + 1
-				)
+				for (int i = 0; i < players.Count; i++)
 				{
 					photonView.RPC("SpawnOnNetwork", PhotonTargets.All,
 						players[i].transform.position, players[i].transform.rotation, players[i].playerId.Id,
@@ -124,8 +123,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 		{
 			yield return Timing.WaitForSeconds(2f);
 			DebugHelper.Log("Sending player names to " + players.Count + " players");
-			for (int i = 0; i < players.Count; i = i + 1
-			)
+			for (int i = 0; i < players.Count; i++)
 			{
 				if (players[i] != null)
 				{
