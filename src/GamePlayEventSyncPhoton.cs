@@ -21,15 +21,15 @@ public class GamePlayEventSyncPhoton : Photon.PunBehaviour, IGamePlayEventSyncPa
     string receiveEventMethod = "ReceiveGameEventCount";
     [PunRPC]
     public void ReceiveGameEventCount(string eventName, int count){
-        if(((IPlayerParticipant)this).IsLocalPlayer()){
+        if(IsLocalPlayer()){
             return;
         }
 
-        ((IGamePlayEventSyncParticipant)this).Mediator.ReceiveGameEventCount(eventName, count);
+        Mediator.ReceiveGameEventCount(eventName, count);
     }
 
     public void SendGameEventCount(string eventName, int count){
-        if(((IPlayerParticipant)this).IsLocalPlayer()){
+        if(IsLocalPlayer()){
             photonView.RPC(receiveEventMethod, PhotonTargets.All, eventName, count);
         }
     }   
