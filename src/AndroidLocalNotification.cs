@@ -2,8 +2,8 @@ using Assets.SimpleAndroidNotifications;
 
 /// <summary>
 /// Each scheduler cancels before it sends, so a repeat call replaces the pending reminder instead
-/// of adding another. Cancel casts the enum to int, so each TypedNotification value must equal the
-/// literal id used in its send.
+/// of adding another. Each send takes its TypedNotification value as the id, and Cancel casts the
+/// enum to int, so a cancel removes that notification.
 /// </summary>
 public class AndroidLocalNotification
 {
@@ -22,13 +22,13 @@ public class AndroidLocalNotification
         // These fire at 24, 48, 72, 96, 240 and 480 hours, which is 1, 2, 3, 4, 10 and 20 days
         // after this call. Text is translated at scheduling time, so a later language switch does
         // not change reminders already pending.
-        NotificationManager.SendWithAppIcon(12, System.TimeSpan.FromHours(24), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
-        NotificationManager.SendWithAppIcon(2, System.TimeSpan.FromHours(48), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
-        NotificationManager.SendWithAppIcon(3, System.TimeSpan.FromHours(72), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.NonPlaying24Hours, System.TimeSpan.FromHours(24), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.NonPlaying48Hours, System.TimeSpan.FromHours(48), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.NonPlaying72Hours, System.TimeSpan.FromHours(72), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
 
-        NotificationManager.SendWithAppIcon(4, System.TimeSpan.FromHours(96), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
-        NotificationManager.SendWithAppIcon(5, System.TimeSpan.FromHours(240), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
-        NotificationManager.SendWithAppIcon(6, System.TimeSpan.FromHours(480), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.NonPlaying96Hours, System.TimeSpan.FromHours(96), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.NonPlaying240Hours, System.TimeSpan.FromHours(240), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.NonPlaying480Hours, System.TimeSpan.FromHours(480), @I2.Loc.LocalizationManager.GetTranslation("localN1", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimBonus", true, 0, true, false, null, null), new UnityEngine.Color(0, 0.6f, 1), NotificationIcon.Clock, "sound");
 
     }
 
@@ -43,21 +43,21 @@ public class AndroidLocalNotification
         CancelNotification(TypedNotification.NonPlaying48Hours);
         CancelNotification(TypedNotification.NonPlaying72Hours);
 
-        NotificationManager.SendWithAppIcon(13, delay, @I2.Loc.LocalizationManager.GetTranslation("localN2", true, 0, true, false, null, null),  @I2.Loc.LocalizationManager.GetTranslation("localN3", true, 0, true, false, null, null),UnityEngine.Color.red, NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.RemindMe, delay, @I2.Loc.LocalizationManager.GetTranslation("localN2", true, 0, true, false, null, null),  @I2.Loc.LocalizationManager.GetTranslation("localN3", true, 0, true, false, null, null),UnityEngine.Color.red, NotificationIcon.Clock, "sound");
     }
 
     public static void ScheduleWeaponUpdgradeNotification(System.TimeSpan delay, string gunName)
     {
         CancelNotification(TypedNotification.WeaponUpdgradation);
         // A null gunName concatenates as empty, so the title then starts with the space.
-        NotificationManager.SendWithAppIcon(1, delay, string.Empty + gunName + " " + @I2.Loc.LocalizationManager.GetTranslation("Upgraded", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("localN4", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Star, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.WeaponUpdgradation, delay, string.Empty + gunName + " " + @I2.Loc.LocalizationManager.GetTranslation("Upgraded", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("localN4", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Star, "sound");
     }
 
     public static void ScheduleWeaponRentNotification(System.TimeSpan delay, string weaponName)
     {
         CancelNotification(TypedNotification.RendPeriodExpired);
         // A null weaponName likewise yields a title starting with a space.
-        NotificationManager.SendWithAppIcon(11, delay, weaponName + " " + @I2.Loc.LocalizationManager.GetTranslation("RentPeriodExpired", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("RentAgain", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Star, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.RendPeriodExpired, delay, weaponName + " " + @I2.Loc.LocalizationManager.GetTranslation("RentPeriodExpired", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("RentAgain", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Star, "sound");
     }
 
     public static void ScheduleCrateUnlockNotification(System.TimeSpan delay)
@@ -65,7 +65,7 @@ public class AndroidLocalNotification
         //Cancel Crate notifications
         CancelNotification(TypedNotification.CrateUnlockable);
 
-        NotificationManager.SendWithAppIcon(7, delay, @I2.Loc.LocalizationManager.GetTranslation("localN5", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimFreebees", true, 0, true, false, null, null), UnityEngine.Color.blue, NotificationIcon.Bell, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.CrateUnlockable, delay, @I2.Loc.LocalizationManager.GetTranslation("localN5", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClaimFreebees", true, 0, true, false, null, null), UnityEngine.Color.blue, NotificationIcon.Bell, "sound");
     }
 
     public static void ScheduleDailyBonus()
@@ -80,8 +80,8 @@ public class AndroidLocalNotification
         CancelNotification(TypedNotification.ClanWar15Minutes);
         CancelNotification(TypedNotification.ClanWar5Minutes);
 
-        NotificationManager.SendWithAppIcon(9, delay15Minutes, @I2.Loc.LocalizationManager.GetTranslation("ClanWar", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClanWarIn15Minutes", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Clock, "sound");
-        NotificationManager.SendWithAppIcon(10, delay5Minutes, @I2.Loc.LocalizationManager.GetTranslation("ClanWar", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClanWarIn5Minutes", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.ClanWar15Minutes, delay15Minutes, @I2.Loc.LocalizationManager.GetTranslation("ClanWar", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClanWarIn15Minutes", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Clock, "sound");
+        NotificationManager.SendWithAppIcon((int)TypedNotification.ClanWar5Minutes, delay5Minutes, @I2.Loc.LocalizationManager.GetTranslation("ClanWar", true, 0, true, false, null, null), @I2.Loc.LocalizationManager.GetTranslation("ClanWarIn5Minutes", true, 0, true, false, null, null), UnityEngine.Color.red, NotificationIcon.Clock, "sound");
     }
 
     public static void CancelNotification(TypedNotification id)
