@@ -24,7 +24,7 @@ namespace com.ixnenor.mazemilitia
 
         public string mapName;
 
-        private Atlas gameDataLoad;
+        private Atlas commonUiAtlas;
         int _minroundtime = 5;
         int _maxroundtime = 10;
         int _currentroundtime = 5;
@@ -39,12 +39,12 @@ namespace com.ixnenor.mazemilitia
         private void OnEnable()
         {
             Analytics.LogScreenView ("LanCreate");
-            gameDataLoad = AtlasManager.Instance.LoadAtlasAtPath("GUI/MultiPlayer/CommonUI");
+            commonUiAtlas = AtlasManager.Instance.LoadAtlasAtPath("GUI/MultiPlayer/CommonUI");
             // Paired with the removal in OnDisable. OnHostStarted disables this panel, which also
             // unsubscribes it.
             Prototype.NetworkLobby.LobbyManager.s_Singleton.startHostEvent += OnHostStarted;
             SelectedModeText.text = " " + UIManager.Instance.lan_ModeSelectPanel.CurrentGamemode;
-            gameDataLoad.AssignSprite(ModeImage, UIManager.Instance.lan_ModeSelectPanel.CurrentGamemode);
+            commonUiAtlas.AssignSprite(ModeImage, UIManager.Instance.lan_ModeSelectPanel.CurrentGamemode);
             FillDefaultValues();
         }
 
@@ -236,7 +236,7 @@ namespace com.ixnenor.mazemilitia
         /// </summary>
         public void MapSelectButtons(string ClickedButton,bool isReceived)
         {
-            string mapName1 = ClickedButton;
+            string mazeName = ClickedButton;
             if (isReceived && !string.IsNullOrEmpty(ClickedButton))
                 ClickedButton = ClickedButton.Substring(0, ClickedButton.Length - 4).ToUpper();
             // The sprite and label are set before the empty check, so an empty name still updates
@@ -252,10 +252,10 @@ namespace com.ixnenor.mazemilitia
             {
                 char[] buffer = ClickedButton.ToLower().ToCharArray();
                 buffer[0] = char.ToUpper(buffer[0]);
-                mapName1 = new string(buffer) + "Maze";
+                mazeName = new string(buffer) + "Maze";
             }
 
-            GameManager.Instance.Mazename = mapName1;
+            GameManager.Instance.Mazename = mazeName;
         }
 
 
@@ -282,8 +282,8 @@ namespace com.ixnenor.mazemilitia
         {
             // Split() breaks on whitespace, and only the first word is used: "ace pilot" gives
             // "ACE's Host".
-            string[] n = torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.playerProfile.playerName.Split();
-            hostname.text = n[0].ToUpper() + "'s Host";
+            string[] nameWords = torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.playerProfile.playerName.Split();
+            hostname.text = nameWords[0].ToUpper() + "'s Host";
             MapSelectButtons(_mapValue);
         }
 

@@ -47,7 +47,7 @@ namespace com.ixnenor.mazemilitia
             gameObject.SetActive(false);
         }
 
-        Transform DisplayLocalCorners()
+        Transform PlaceHostCard()
         {
             // Retries until it finds an unused slot. This ends only because OnServerDetected
             // returns once every slot is taken.
@@ -58,9 +58,9 @@ namespace com.ixnenor.mazemilitia
             }
 
             allreadyHaveHost.Add(childNo);
-            Transform parentTransform = Instantiate(hostPrefab.gameObject, searchingArea.GetChild(childNo).transform, false).transform;
-            parentTransform.GetComponent<RectTransform>().anchoredPosition = Constants.vector3Zero;
-            return parentTransform;
+            Transform card = Instantiate(hostPrefab.gameObject, searchingArea.GetChild(childNo).transform, false).transform;
+            card.GetComponent<RectTransform>().anchoredPosition = Constants.vector3Zero;
+            return card;
         }
 
 
@@ -76,9 +76,9 @@ namespace com.ixnenor.mazemilitia
             if (!broadcastResults.ContainsKey(fromAddress))
             {
                 data = data.Trim();
-                BroadcastData data1 = BroadcastData.DeserializeBroadcastData(data);
+                BroadcastData received = BroadcastData.DeserializeBroadcastData(data);
                 broadcastResults.Add(fromAddress, BroadcastData.DeserializeBroadcastData(data));
-                // The values are written onto the prefab before DisplayLocalCorners clones it, so
+                // The values are written onto the prefab before PlaceHostCard clones it, so
                 // the new card starts with them.
                 hostPrefab.ipAddress = fromAddress;
                 hostPrefab.hostName.text = broadcastResults[fromAddress].gameName;
@@ -87,40 +87,40 @@ namespace com.ixnenor.mazemilitia
                 hostPrefab.availableText.text = "Available : " + broadcastResults[fromAddress].AvailablePlayerCount;
                 hostPrefab.joinedText.text = "Joined : " + broadcastResults[fromAddress].JoinedPlayerCount;
 
-                Transform parentTransform = DisplayLocalCorners();
+                Transform card = PlaceHostCard();
 
-                broadcastResults[fromAddress].joinedValueChanged += parentTransform.GetComponent<HostData>().OnJoinedValueChanged;
-                broadcastResults[fromAddress].availbleValueChanged += parentTransform.GetComponent<HostData>().OnAvailableValueChanged;
+                broadcastResults[fromAddress].joinedValueChanged += card.GetComponent<HostData>().OnJoinedValueChanged;
+                broadcastResults[fromAddress].availbleValueChanged += card.GetComponent<HostData>().OnAvailableValueChanged;
 
-                hosts.Add(fromAddress, parentTransform.GetComponent<HostData>());
+                hosts.Add(fromAddress, card.GetComponent<HostData>());
              
 
-                parentTransform.SetAsLastSibling();
-                parentTransform.localScale = Constants.vector3One;
+                card.SetAsLastSibling();
+                card.localScale = Constants.vector3One;
 
                 // The most recently discovered host's mode and map overwrite the shared panel
                 // state.
                 UIManager.Instance.lan_ModeSelectPanel.CurrentGamemode = broadcastResults[fromAddress].gameMode;
-                int index = data1.mazeName.IndexOf(MapConstants.MAZE_EXTENSION);
+                int index = received.mazeName.IndexOf(MapConstants.MAZE_EXTENSION);
 
                 // When the name contains MAZE_EXTENSION, its last four characters are cut off
                 // before the name is upper-cased.
-                string mapName = index < 0 ? data1.mazeName.ToUpper() : data1.mazeName.Remove(data1.mazeName.Length - 4, 4).ToUpper();
+                string mapName = index < 0 ? received.mazeName.ToUpper() : received.mazeName.Remove(received.mazeName.Length - 4, 4).ToUpper();
                 UIManager.Instance.lan_GameDataSetPanel.mapName = mapName;
                 
-                UIManager.Instance.lan_GameDataSetPanel.MapSelectButtons(data1.mazeName, true);
+                UIManager.Instance.lan_GameDataSetPanel.MapSelectButtons(received.mazeName, true);
                 // Only mapName and GameManager.Mazename are needed here, so the preview sprite
                 // loaded just above is released again.
                 MainMenuManager.Instance.UnloadResourceImage(UIManager.Instance.lan_GameDataSetPanel.SelectedMapImage);
             }
             else
             {
-                BroadcastData data1 = BroadcastData.DeserializeBroadcastData(data);
+                BroadcastData received = BroadcastData.DeserializeBroadcastData(data);
                 // For a known host, only the counts are updated, and only when they differ.
-                if (broadcastResults[fromAddress].AvailablePlayerCount != data1.AvailablePlayerCount)
-                    broadcastResults[fromAddress].AvailablePlayerCount = data1.AvailablePlayerCount;
-                if (broadcastResults[fromAddress].JoinedPlayerCount != data1.JoinedPlayerCount)
-                    broadcastResults[fromAddress].JoinedPlayerCount = data1.JoinedPlayerCount;
+                if (broadcastResults[fromAddress].AvailablePlayerCount != received.AvailablePlayerCount)
+                    broadcastResults[fromAddress].AvailablePlayerCount = received.AvailablePlayerCount;
+                if (broadcastResults[fromAddress].JoinedPlayerCount != received.JoinedPlayerCount)
+                    broadcastResults[fromAddress].JoinedPlayerCount = received.JoinedPlayerCount;
                 // Marks the host as still broadcasting.
                 hosts[fromAddress].isSignalGetting = true;
             }
