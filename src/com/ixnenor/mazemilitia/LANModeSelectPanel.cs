@@ -27,10 +27,10 @@ namespace com.ixnenor.mazemilitia
         /// The two lists are read at the same index, 0..2. Index 1 belongs to the deathmatch
         /// description.
         /// </summary>
-        List<string> Description = new List<string> {  MatchDataConstants.SURVIVAL_MODE_DESCRIPTION_1,
+        List<string> firstLineTerms = new List<string> {  MatchDataConstants.SURVIVAL_MODE_DESCRIPTION_1,
                                                        MatchDataConstants.DEATHMATCH_MODE_DESCRIPTION_1,
                                                         MatchDataConstants.HARDCORE_MODE_DESCRIPTION_1 };
-        List<string> Description1 = new List<string> {MatchDataConstants.SURVIVAL_MODE_DESCRIPTION_2,
+        List<string> secondLineTerms = new List<string> {MatchDataConstants.SURVIVAL_MODE_DESCRIPTION_2,
                                                       MatchDataConstants.DEATHMATCH_MODE_DESCRIPTION_2,
                                                       MatchDataConstants.DEATHMATCH_MODE_DESCRIPTION_2};
 
@@ -93,10 +93,10 @@ namespace com.ixnenor.mazemilitia
         /// <summary>
         /// The index is stored so ResetLanguage can rebuild the same text after a language change.
         /// </summary>
-        public void DescriptionModeWise(int description)
+        public void DescriptionModeWise(int index)
         {
-            descriptionNo = description;
-            descriptionText.text = I2.Loc.LocalizationManager.GetTranslation(Description[description]) + "\n" + I2.Loc.LocalizationManager.GetTranslation(Description1[description]);
+            descriptionNo = index;
+            descriptionText.text = I2.Loc.LocalizationManager.GetTranslation(firstLineTerms[index]) + "\n" + I2.Loc.LocalizationManager.GetTranslation(secondLineTerms[index]);
         }
 
         /// <summary>

@@ -21,16 +21,16 @@ namespace com.ixnenor.mazemilitia
         public string CurrentGamemode;
         private int descriptionNo;
         /// <summary>
-        /// Description and Description1 are indexed together by DescriptionModeWise, so valid
+        /// firstLineTerms and secondLineTerms are indexed together by DescriptionModeWise, so valid
         /// indexes are 0 to 2. At index 2 the second line reuses "DeathMatch2".
         /// </summary>
-        List<string> Description = new List<string>()
+        List<string> firstLineTerms = new List<string>()
         {
             "SurvivalMode1",
             "DeathMatch1",
             "HardcoreMode1"
         };
-        List<string> Description1 = new List<string>()
+        List<string> secondLineTerms = new List<string>()
         {
             "SurvivalMode2",
             "DeathMatch2",
@@ -92,10 +92,10 @@ namespace com.ixnenor.mazemilitia
             this.gameObject.SetActive(false);
         }
 
-        public void DescriptionModeWise(int description)
+        public void DescriptionModeWise(int index)
         {
-            descriptionNo = description;
-            descriptionText.text = I2.Loc.LocalizationManager.GetTranslation(Description[description], true, 0, true, false, null, null) + '\n' + I2.Loc.LocalizationManager.GetTranslation(Description1[description], true, 0, true, false, null, null);
+            descriptionNo = index;
+            descriptionText.text = I2.Loc.LocalizationManager.GetTranslation(firstLineTerms[index], true, 0, true, false, null, null) + '\n' + I2.Loc.LocalizationManager.GetTranslation(secondLineTerms[index], true, 0, true, false, null, null);
         }
 
         public void OnGamemodeButtonClicked(string onClickButton)
