@@ -29,8 +29,8 @@ namespace com.ixnenor.mazemilitia
 
         public int handshakenumber;
         private int childNo;
-        private GameObject InitObject;
-        private Atlas gameDataLoad;
+        private GameObject rowPrefab;
+        private Atlas playerListAtlas;
         private Atlas commonUI;
         private string input;
 
@@ -39,9 +39,9 @@ namespace com.ixnenor.mazemilitia
         public List<string> OnlineUserStatusFriend = new List<string>();
         List<string> RequestedPlayerList = new List<string>();
 
-        private List<GameObject> CustomFriendList = new List<GameObject>();
+        private List<GameObject> friendRows = new List<GameObject>();
         public Dictionary<string, string> waitingFriends = new Dictionary<string, string>();
-        private List<int> allreadyHaveHost = new List<int>();
+        private List<int> takenSlots = new List<int>();
         private List<string> roomNames = new List<string>();
         private List<GameObject> searchFriendList = new List<GameObject>();
         private List<string> searchFriendID = new List<string>();
@@ -58,7 +58,7 @@ namespace com.ixnenor.mazemilitia
             
             if (selectedMode != null)
             {
-                gameDataLoad = AtlasManager.Instance.LoadAtlasAtPath("GUI/MultiPlayer/PlayerList");
+                playerListAtlas = AtlasManager.Instance.LoadAtlasAtPath("GUI/MultiPlayer/PlayerList");
                 commonUI = AtlasManager.Instance.LoadAtlasAtPath("GUI/MultiPlayer/CommonUI");
 
                 string mode = GameModeManager.Instance.GameMode.ToString();
@@ -72,8 +72,8 @@ namespace com.ixnenor.mazemilitia
                 // Whenever "Maze" occurs anywhere in the name, the last four characters are
                 // dropped. For example, "ForestMaze" becomes "FOREST", which is also the sprite
                 // name looked up below.
-                int n = mapName.IndexOf("Maze");
-                if (n > -1)
+                int mazeIndex = mapName.IndexOf("Maze");
+                if (mazeIndex > -1)
                 {
                     mapName = mapName.Remove(mapName.Length - "Maze".Length, "Maze".Length).ToUpper();
                 }
@@ -83,7 +83,7 @@ namespace com.ixnenor.mazemilitia
                 }
                 selectedMapName.text = string.Empty + mapName;
 
-                gameDataLoad.AssignSprite(selectedMap, mapName);
+                playerListAtlas.AssignSprite(selectedMap, mapName);
             }
 
             if(ClearSearch != null)
@@ -99,7 +99,7 @@ namespace com.ixnenor.mazemilitia
 
         /// <summary>
         /// Releases atlases and destroys rows, then deactivates, which runs OnDisable. That also
-        /// destroys the search rows, and its OnDisableEventFired pass finds the lists already empty.
+        /// destroys the search rows, and its DestroyFriendRows pass finds the lists already empty.
         /// </summary>
         public void DisableInUi()
         {
@@ -108,7 +108,7 @@ namespace com.ixnenor.mazemilitia
                 AtlasManager.Instance.RemoveAtlas("GUI/MultiPlayer/PlayerList");
                 AtlasManager.Instance.RemoveAtlas("GUI/MultiPlayer/CommonUI");
             }
-            OnDisableEventFired();
+            DestroyFriendRows();
             MainMenuManager.Instance.EnableBackButton(true);
             this.gameObject.SetActive(false);
         }
@@ -138,71 +138,71 @@ namespace com.ixnenor.mazemilitia
             OnlineUserStatusFriend.Clear();
             RequestedPlayerList.Clear();
             CurrentSelectedFCMFriend.Clear();
-            CustomFriendList.Clear();
-            allreadyHaveHost.Clear();            
+            friendRows.Clear();
+            takenSlots.Clear();            
             roomNames.Clear();
         }
 
         /// <summary>
         /// Must run before any row is instantiated, including search rows in ProcessFriendList,
-        /// because InitObject decides the prefab.
+        /// because it sets rowPrefab, the prefab each row is made from.
         /// </summary>
-        void SetInitGameobject()
+        void SetRowPrefab()
         {
             bool isJoinGamePanelScreen = UIManager.Instance.online_JoinGamePanel.gameObject.activeInHierarchy;
             if (isJoinGamePanelScreen)
             {
-                InitObject = PlayWithFriend;
+                rowPrefab = PlayWithFriend;
             }
             else
             {
-                InitObject = InvitableFriendPrefab;
+                rowPrefab = InvitableFriendPrefab;
             }
         }
 
         void SetFriendList()
         {
-            SetInitGameobject();
+            SetRowPrefab();
             SetGameFriend();
             SetInvitableFriend();
         }
 
         /// <summary>
         /// Shows the guest picture at once and swaps in the fetched picture when the callback
-        /// arrives. The callback rechecks f because the row may be destroyed first. Only playing
+        /// arrives. The callback rechecks row because the row may be destroyed first. Only playing
         /// friends get Photon status, and only those with a status record are added to
         /// OnlineUserStatusFriend.
         /// </summary>
-        void SetFriendData(InvitableFriendToggle f, Friend friend, FriendType friendType)
+        void SetFriendData(InvitableFriendToggle row, Friend friend, FriendType friendType)
         {
             FriendInfo playerOnlineStatus = null;
-            f.fid = friend.FId;
-            f.fname = friend.FName;
-            f.isGameInstalled = friendType == FriendType.Playing;
+            row.fid = friend.FId;
+            row.fname = friend.FName;
+            row.isGameInstalled = friendType == FriendType.Playing;
 
-            if (f.profilePic != null)
+            if (row.profilePic != null)
             {
-                f.profilePic.texture = UserProfileInfo.GuestPicture;
+                row.profilePic.texture = UserProfileInfo.GuestPicture;
             }
             if (friendType == FriendType.Playing)
             {
-                f.url = MyFB.Instance.GetPictureQuery(friend.FId, 16, 16);
+                row.url = MyFB.Instance.GetPictureQuery(friend.FId, 16, 16);
                 playerOnlineStatus = GetFriendOnlineStatus(friend.FId);
                 if (playerOnlineStatus != null)
                 {
                     DebugHelper.Log("Status Not Null For : " + playerOnlineStatus.Name);
                 }
-                f.fpriority = friend.FPriority;
-                f.iWantToJoinMyFriend = UIManager.Instance.online_JoinGamePanel.gameObject.activeInHierarchy;
-                FBProfilePicture.GetProfilePictureByGraphUrl(f.url, (pic) => 
+                row.fpriority = friend.FPriority;
+                row.iWantToJoinMyFriend = UIManager.Instance.online_JoinGamePanel.gameObject.activeInHierarchy;
+                FBProfilePicture.GetProfilePictureByGraphUrl(row.url, (pic) => 
                 {
-                    if (f != null && f.profilePic != null)
+                    if (row != null && row.profilePic != null)
                     {
                         if (pic != null) {
-                            f.profilePic.texture = pic;
+                            row.profilePic.texture = pic;
                         }
                         else{
-                            f.profilePic.texture = UserProfileInfo.GuestPicture;
+                            row.profilePic.texture = UserProfileInfo.GuestPicture;
                         }
                             
                     }
@@ -211,46 +211,46 @@ namespace com.ixnenor.mazemilitia
 
                 if (playerOnlineStatus != null)
                 {
-                    if (f.statusText != null)
+                    if (row.statusText != null)
                     {
-                        f.StatusString = playerOnlineStatus.IsOnline ? "ONLINE" : "OFFLINE";
+                        row.StatusString = playerOnlineStatus.IsOnline ? "ONLINE" : "OFFLINE";
                     }
                     if (playerOnlineStatus.IsInRoom && !string.IsNullOrEmpty(playerOnlineStatus.Room))
                     {
                         DebugHelper.Log("Received room :" + playerOnlineStatus.Room);
-                        f.roomName = playerOnlineStatus.Room;
-                        f.gameType = NetworkManager.Instance.GetGameModeFromRoomName(playerOnlineStatus.Room);
+                        row.roomName = playerOnlineStatus.Room;
+                        row.gameType = NetworkManager.Instance.GetGameModeFromRoomName(playerOnlineStatus.Room);
                     }
-                    OnlineUserStatusFriend.Add(f.fid);
+                    OnlineUserStatusFriend.Add(row.fid);
                 }
                 else{
-                    if (f.statusText != null)
+                    if (row.statusText != null)
                     {
-                        f.StatusString = "OFFLINE";
+                        row.StatusString = "OFFLINE";
                     }
                 }
             }
             else
             {
-                f.url = friend.FPicURL;
-                FBProfilePicture.GetProfilePictureByWebUrl(f.url, (pic) =>
+                row.url = friend.FPicURL;
+                FBProfilePicture.GetProfilePictureByWebUrl(row.url, (pic) =>
                 {
-                    if (f != null && f.profilePic != null)
+                    if (row != null && row.profilePic != null)
                     {
                         if (pic != null)
-                            f.profilePic.texture = pic;
+                            row.profilePic.texture = pic;
                         else
-                            f.profilePic.texture = UserProfileInfo.GuestPicture;
+                            row.profilePic.texture = UserProfileInfo.GuestPicture;
                     }
                 });
-                if (f.statusText != null)
+                if (row.statusText != null)
                 {
-                    f.StatusString = "INVITE";
+                    row.StatusString = "INVITE";
                 }
             }
 
             
-            f.StartSetData();
+            row.StartSetData();
         }
 
         /// <summary>
@@ -302,7 +302,7 @@ namespace com.ixnenor.mazemilitia
                         }
                     }
                 }
-                GameObject goFriends;
+                GameObject rowObject;
 
                 if (UIManager.Instance.online_JoinGamePanel.gameObject.activeInHierarchy)
                 {
@@ -316,27 +316,27 @@ namespace com.ixnenor.mazemilitia
                     }
 
                     // Picks an unused slot at random. content needs at least as many children as
-                    // cards placed across both lists, because allreadyHaveHost is only cleared in
-                    // OnDisableEventFired.
+                    // cards placed across both lists, because takenSlots is only cleared in
+                    // DestroyFriendRows.
                     childNo = UnityEngine.Random.Range(0, content.childCount);
-                    while (allreadyHaveHost.Contains(childNo))
+                    while (takenSlots.Contains(childNo))
                     {
                         childNo = UnityEngine.Random.Range(0, content.childCount);
                     }
-                    allreadyHaveHost.Add(childNo);
-                    goFriends = Instantiate(InitObject, content.GetChild(childNo), false);
-                    goFriends.GetComponent<RectTransform>().anchoredPosition = Constants.vector3Zero;
+                    takenSlots.Add(childNo);
+                    rowObject = Instantiate(rowPrefab, content.GetChild(childNo), false);
+                    rowObject.GetComponent<RectTransform>().anchoredPosition = Constants.vector3Zero;
 
                 }
                 else
                 {
-                    goFriends = Instantiate(InitObject, this.content.transform, false);
-                    goFriends.transform.SetParent(this.content.transform, false);
+                    rowObject = Instantiate(rowPrefab, this.content.transform, false);
+                    rowObject.transform.SetParent(this.content.transform, false);
                 }
 
-                CustomFriendList.Add(goFriends);
-                InvitableFriendToggle _customFriendPrefab = goFriends.GetComponent<InvitableFriendToggle>();
-                SetFriendData(_customFriendPrefab, Friends[i], friendType);
+                friendRows.Add(rowObject);
+                InvitableFriendToggle row = rowObject.GetComponent<InvitableFriendToggle>();
+                SetFriendData(row, Friends[i], friendType);
             }
         }
 
@@ -390,16 +390,16 @@ namespace com.ixnenor.mazemilitia
         /// <summary>
         /// When disabling in panel, remove all friend object
         /// </summary>
-        private void OnDisableEventFired()
+        private void DestroyFriendRows()
         {
-            for (int i = 0; i < CustomFriendList.Count; i++)
+            for (int i = 0; i < friendRows.Count; i++)
             {
-                Destroy(CustomFriendList[i].gameObject);
+                Destroy(friendRows[i].gameObject);
             }
-            CustomFriendList.Clear();
+            friendRows.Clear();
             // Slot and room bookkeeping are reset together with the rows, so the next build can
             // reuse every slot and room.
-            allreadyHaveHost.Clear();
+            takenSlots.Clear();
             roomNames.Clear();
             content.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         }
@@ -558,7 +558,7 @@ namespace com.ixnenor.mazemilitia
         /// <summary>
         /// Case-insensitive prefix search on friend names over both saved lists. ClearSearchBar
         /// first removes earlier search rows and the normal list. Search rows live in
-        /// searchFriendList, so the OnDisableEventFired call after it leaves them in place.
+        /// searchFriendList, so the DestroyFriendRows call after it leaves them in place.
         /// </summary>
         public void OnSearch()
         {
@@ -576,7 +576,7 @@ namespace com.ixnenor.mazemilitia
                 ProcessFriendList(friendList.Friends, FriendType.Playing);
                 FBInvitableFriendsData inviteFriendList = FBInvitableFriendsData.Load();
                 ProcessFriendList(inviteFriendList.Friends, FriendType.Invitable);
-                OnDisableEventFired();
+                DestroyFriendRows();
             }
             else
             {
@@ -603,7 +603,7 @@ namespace com.ixnenor.mazemilitia
             }
             searchFriendList.Clear();
             searchFriendID.Clear();
-            OnDisableEventFired();
+            DestroyFriendRows();
         }
 
         void ProcessFriendList(Friend[] Friends, FriendType friendType)
@@ -617,11 +617,11 @@ namespace com.ixnenor.mazemilitia
                     if (!searchFriendID.Contains(Friends[i].FId))
                     {
                         searchFriendID.Add(Friends[i].FId);
-                        GameObject goFriends = Instantiate(InitObject, this.content.transform, false);
-                        searchFriendList.Add(goFriends);
-                        goFriends.transform.SetParent(this.content.transform, false);
-                        InvitableFriendToggle _customFriendPrefab = goFriends.GetComponent<InvitableFriendToggle>();
-                        SetFriendData(_customFriendPrefab, Friends[i], friendType);
+                        GameObject rowObject = Instantiate(rowPrefab, this.content.transform, false);
+                        searchFriendList.Add(rowObject);
+                        rowObject.transform.SetParent(this.content.transform, false);
+                        InvitableFriendToggle row = rowObject.GetComponent<InvitableFriendToggle>();
+                        SetFriendData(row, Friends[i], friendType);
                     }
                 }
             }
