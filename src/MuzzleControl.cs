@@ -6,17 +6,17 @@ using UnityEngine;
 public class MuzzleControl : MonoBehaviour
 {
     public float timeToDisable = 0.05f;
-    private float t;
+    private float elapsed;
 
     void OnEnable()
     {
-        t = 0.0f;
+        elapsed = 0.0f;
     }
 
     void Update()
     {
-        t += Time.deltaTime;
-        if (t >= this.timeToDisable)
+        elapsed += Time.deltaTime;
+        if (elapsed >= this.timeToDisable)
             gameObject.SetActive(false);
     }
 }

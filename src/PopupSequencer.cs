@@ -54,12 +54,12 @@ public class PopupSequencer : MonoBehaviour
             int sequenceLowest = int.MaxValue;
             for (int i = 0; i < popups.Count; i++)
             {
-                PopupDetails temp = GetPopupOfName(popups[i]);
+                PopupDetails queued = GetPopupOfName(popups[i]);
                 // Names missing from Sequences come back with a null name and are skipped.
-                if (temp.sequenceNo < sequenceLowest && !string.IsNullOrEmpty(temp.popupName))
+                if (queued.sequenceNo < sequenceLowest && !string.IsNullOrEmpty(queued.popupName))
                 {
-                    sequenceLowest = temp.sequenceNo;
-                    popup = temp;
+                    sequenceLowest = queued.sequenceNo;
+                    popup = queued;
                 }
             }
 
