@@ -29,7 +29,7 @@ namespace com.ixnenor.mazemilitia
         private string iostopic= "ios";
         private string _requestType;
         private string _clanId;
-        private string _uId;
+        private string _quickFetchUid;
         private string _roomName;
         private string _clanTimer;
         private string _kickme;
@@ -48,7 +48,7 @@ namespace com.ixnenor.mazemilitia
         private string roomname;
         private string username;
         private string playmode;
-        private string data;
+        private string roomRegion;
         private string region;
         private string gold;
         private string cash;
@@ -114,28 +114,28 @@ namespace com.ixnenor.mazemilitia
         {
             _isDataChanged = false;
             // A quick fetch takes the uid of its own message only, never one a handshake answer left.
-            _uId = null;
+            _quickFetchUid = null;
             if (e.Message.Data.Count > 0)
             {
-                foreach (KeyValuePair<string, string> iter in e.Message.Data)
+                foreach (KeyValuePair<string, string> entry in e.Message.Data)
                 {
-                    DebugHelper.Log("  " + iter.Key + ": " + iter.Value);
+                    DebugHelper.Log("  " + entry.Key + ": " + entry.Value);
                     //game play request
-                    if (iter.Key == "roomregion")
+                    if (entry.Key == "roomregion")
                     {
-                        data = iter.Value;
-                        if (!string.IsNullOrEmpty(data))
+                        roomRegion = entry.Value;
+                        if (!string.IsNullOrEmpty(roomRegion))
                         {
-                            string[] pieces = data.Split(',');
+                            string[] pieces = roomRegion.Split(',');
                             roomname = pieces[0];
                             playmode = NetworkManager.Instance.GetGameModeFromRoomName(roomname);
                             region = pieces[1];
                             DebugHelper.Log("Retrieved region in FCM Request : " + region);
                         }
                     }
-                    if (iter.Key == "username")
+                    if (entry.Key == "username")
                     {
-                        username = iter.Value;
+                        username = entry.Value;
                     }
                     if (!string.IsNullOrEmpty(roomname) && !string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(playmode) && !string.IsNullOrEmpty(region))
                     {
@@ -147,13 +147,13 @@ namespace com.ixnenor.mazemilitia
                     }
 
                     //Quick Join
-                    if (iter.Key == "req")
+                    if (entry.Key == "req")
                     {
-                        _requestType = iter.Value;
+                        _requestType = entry.Value;
                     }
-                    if (iter.Key == "clanid")
+                    if (entry.Key == "clanid")
                     {
-                        _clanId = iter.Value;
+                        _clanId = entry.Value;
                     }
                     if (!string.IsNullOrEmpty(_requestType) && !string.IsNullOrEmpty(_clanId) && ClanManager.Instance != null)
                     {
@@ -168,23 +168,23 @@ namespace com.ixnenor.mazemilitia
                     }
 
                     //Quick Fetch
-                    if (iter.Key == "uid")
+                    if (entry.Key == "uid")
                     {
-                        _uId = iter.Value;
+                        _quickFetchUid = entry.Value;
                     }
-                    if (!string.IsNullOrEmpty(_requestType) && !string.IsNullOrEmpty(_uId) && ClanManager.Instance != null)
+                    if (!string.IsNullOrEmpty(_requestType) && !string.IsNullOrEmpty(_quickFetchUid) && ClanManager.Instance != null)
                     {
-                        UIManager.Instance.clanPanel.myClanWarPanel.CheckForMemberWhenQuickFetchingPlayer(_uId);
-                        _uId = null;
+                        UIManager.Instance.clanPanel.myClanWarPanel.CheckForMemberWhenQuickFetchingPlayer(_quickFetchUid);
+                        _quickFetchUid = null;
                         uid = null;
                         _requestType = null;
                         DebugHelper.Log("Quick Fetch Success From Notification");
                     }
 
                     //Clan War Start
-                    if (iter.Key == "roomname")
+                    if (entry.Key == "roomname")
                     {
-                        _roomName = iter.Value;
+                        _roomName = entry.Value;
                     }
                     if (!string.IsNullOrEmpty(_requestType) && !string.IsNullOrEmpty(_roomName) && ClanManager.Instance != null)
                     {
@@ -196,9 +196,9 @@ namespace com.ixnenor.mazemilitia
                     }
 
                     //Set Clan War Timer
-                    if (iter.Key == "clantime")
+                    if (entry.Key == "clantime")
                     {
-                        _clanTimer = iter.Value;
+                        _clanTimer = entry.Value;
                     }
                     if (!string.IsNullOrEmpty(_requestType) && !string.IsNullOrEmpty(_clanTimer) && ClanManager.Instance != null)
                     {
@@ -209,9 +209,9 @@ namespace com.ixnenor.mazemilitia
                     }
 
                     //Kick From Clan
-                    if (iter.Key == "kickme")
+                    if (entry.Key == "kickme")
                     {
-                        _kickme = iter.Value;
+                        _kickme = entry.Value;
                     }
                     if (!string.IsNullOrEmpty(_requestType) && !string.IsNullOrEmpty(_kickme) && ClanManager.Instance != null)
                     {
@@ -224,13 +224,13 @@ namespace com.ixnenor.mazemilitia
                     }
 
                     //User Status
-                    if (iter.Key == "usertoken")
+                    if (entry.Key == "usertoken")
                     {
-                        usertoken = iter.Value;
+                        usertoken = entry.Value;
                     }
-                    if (iter.Key == "handshake")
+                    if (entry.Key == "handshake")
                     {
-                        handshakeValue = iter.Value;
+                        handshakeValue = entry.Value;
                     }
                     if (!string.IsNullOrEmpty(usertoken) && !string.IsNullOrEmpty(handshakeValue))
                     {
@@ -241,51 +241,51 @@ namespace com.ixnenor.mazemilitia
                     }
 
                     //handshake response
-                    if (iter.Key == "uid")
+                    if (entry.Key == "uid")
                     {
-                        uid = iter.Value;
+                        uid = entry.Value;
                     }
-                    if (iter.Key == "handshakenumber")
+                    if (entry.Key == "handshakenumber")
                     {
-                        handshakenumber = iter.Value;
+                        handshakenumber = entry.Value;
                     }
-                    if (iter.Key == "isopen")
+                    if (entry.Key == "isopen")
                     {
-                        isopen = iter.Value;
+                        isopen = entry.Value;
                     }
-                    if (iter.Key == "room")
+                    if (entry.Key == "room")
                     {
-                        photonRoomName = iter.Value;
+                        photonRoomName = entry.Value;
                     }
-                    if (iter.Key == "players")
+                    if (entry.Key == "players")
                     {
-                        playersCount = iter.Value;
+                        playersCount = entry.Value;
                     }
-                    if (iter.Key == "mapid")
+                    if (entry.Key == "mapid")
                     {
-                        mapName = iter.Value;
+                        mapName = entry.Value;
                     }
 
                     //Claim Reward
-                    if (iter.Key == "gold")
+                    if (entry.Key == "gold")
                     {
-                        gold = iter.Value;
+                        gold = entry.Value;
                     }
-                    if (iter.Key == "cash")
+                    if (entry.Key == "cash")
                     {
-                        cash = iter.Value;
+                        cash = entry.Value;
                     }
-                    if (iter.Key == "diamond")
+                    if (entry.Key == "diamond")
                     {
-                        diamond = iter.Value;
+                        diamond = entry.Value;
                     }
-                    if (iter.Key == "title")
+                    if (entry.Key == "title")
                     {
-                        title = iter.Value;
+                        title = entry.Value;
                     }
-                    if (iter.Key == "subtitle")
+                    if (entry.Key == "subtitle")
                     {
-                        subtitle = iter.Value;
+                        subtitle = entry.Value;
                     }
                 }
 
@@ -313,10 +313,10 @@ namespace com.ixnenor.mazemilitia
 
             if (!string.IsNullOrEmpty(cash) || !string.IsNullOrEmpty(gold) || !string.IsNullOrEmpty(diamond))
             {
-                int _cash = (!string.IsNullOrEmpty(cash)) ? int.Parse(cash) : -1;
-                int _gold = (!string.IsNullOrEmpty(gold)) ? int.Parse(gold) : -1;
-                int _diamond = (!string.IsNullOrEmpty(diamond)) ? int.Parse(diamond) : -1;
-                MainMenuManager.Instance.rewardFromServerPopup.OpenRewardFromServerPopup(title, subtitle, _cash, _gold, _diamond);
+                int cashReward = (!string.IsNullOrEmpty(cash)) ? int.Parse(cash) : -1;
+                int goldReward = (!string.IsNullOrEmpty(gold)) ? int.Parse(gold) : -1;
+                int diamondReward = (!string.IsNullOrEmpty(diamond)) ? int.Parse(diamond) : -1;
+                MainMenuManager.Instance.rewardFromServerPopup.OpenRewardFromServerPopup(title, subtitle, cashReward, goldReward, diamondReward);
             }
 
             gold = string.Empty;

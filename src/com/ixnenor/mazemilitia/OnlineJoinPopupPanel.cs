@@ -106,18 +106,18 @@ namespace com.ixnenor.mazemilitia
                 {
                     if (!currentRequestList.ContainsKey(root.apprequests.data[i].id))
                     {
-                        GameObject g = Instantiate(InvitedFriendPrefab, content, false);
-                        JoinButton thisRequest = g.transform.GetComponent<JoinButton>();
+                        GameObject rowObject = Instantiate(InvitedFriendPrefab, content, false);
+                        JoinButton thisRequest = rowObject.transform.GetComponent<JoinButton>();
                         currentRequestList.Add(root.apprequests.data[i].id, thisRequest);
 
-                        g.transform.GetChild(0).GetComponent<Text>().text = root.apprequests.data[i].from.name;
+                        rowObject.transform.GetChild(0).GetComponent<Text>().text = root.apprequests.data[i].from.name;
 
                         thisRequest.username = root.apprequests.data[i].from.name;
                         // The request data must hold at least "room,mode", since index 1 is read.
                         string[] requestContent = root.apprequests.data[i].data.Split(',');
                         thisRequest.roomname = requestContent[0];
                         thisRequest.playmode = requestContent[1];
-                        g.transform.GetChild(1).GetComponent<Text>().text = requestContent[1];
+                        rowObject.transform.GetChild(1).GetComponent<Text>().text = requestContent[1];
                         thisRequest.id = root.apprequests.data[i].id;
                         thisRequest.isFBRequest = true;
                     }
@@ -148,11 +148,11 @@ namespace com.ixnenor.mazemilitia
             {
                 if (!currentRequestList.ContainsKey(FBAppRequestReader.Instance.usernameList[i]))
                 {
-                    GameObject g = Instantiate(InvitedFriendPrefab, content, false);
-                    g.SetActive(true);
-                    JoinButton thisRequest = g.GetComponent<JoinButton>();
+                    GameObject rowObject = Instantiate(InvitedFriendPrefab, content, false);
+                    rowObject.SetActive(true);
+                    JoinButton thisRequest = rowObject.GetComponent<JoinButton>();
                     currentRequestList.Add(FBAppRequestReader.Instance.usernameList[i], thisRequest);
-                    g.transform.GetChild(0).GetComponent<Text>().text = FBAppRequestReader.Instance.usernameList[i];
+                    rowObject.transform.GetChild(0).GetComponent<Text>().text = FBAppRequestReader.Instance.usernameList[i];
 
                     thisRequest.username = FBAppRequestReader.Instance.usernameList[i];
                     thisRequest.roomname = FBAppRequestReader.Instance.roomnameList[i];
@@ -161,7 +161,7 @@ namespace com.ixnenor.mazemilitia
                     DebugHelper.Log("region code in Invitepanel : " + FBAppRequestReader.Instance.regionList[i]);
 
                     thisRequest.regionCode = FBAppRequestReader.Instance.regionList[i];
-                    g.transform.GetChild(1).GetComponent<Text>().text = FBAppRequestReader.Instance.playmodeList[i];
+                    rowObject.transform.GetChild(1).GetComponent<Text>().text = FBAppRequestReader.Instance.playmodeList[i];
                     thisRequest.id = null;
                     thisRequest.isFBRequest = false;
                 }

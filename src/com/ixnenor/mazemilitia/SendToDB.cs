@@ -55,27 +55,27 @@ namespace com.ixnenor.mazemilitia
 
         public void OnPlayerRequest()
         {
-            string _player = null;
+            string playerIds = null;
             for (int i = 0; i < GCMplayerList.Count; i++)
             {
                 if (i < GCMplayerList.Count - 1)
                 {
-                    _player += (GCMplayerList[i] + ",");
+                    playerIds += (GCMplayerList[i] + ",");
                 }
 
                 if (i == GCMplayerList.Count - 1)
                 {
-                    _player += GCMplayerList[i];
+                    playerIds += GCMplayerList[i];
                 }
             }
 
-            if (!string.IsNullOrEmpty(_player) && !string.IsNullOrEmpty(NetworkManager.Instance.Roomname))
+            if (!string.IsNullOrEmpty(playerIds) && !string.IsNullOrEmpty(NetworkManager.Instance.Roomname))
             {
-                AWSManager.Instance.FCMRequestViaLambda(_player, UserProfileInfo.UserName, NetworkManager.Instance.Roomname + "," + torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.gameSettings.regionCode.ToString(),
+                AWSManager.Instance.FCMRequestViaLambda(playerIds, UserProfileInfo.UserName, NetworkManager.Instance.Roomname + "," + torrelio.ui.mazemilitia.DataManager.Instance.Gamedata.gameSettings.regionCode.ToString(),
                     UserProfileInfo.UserName +" "+ LocalizationManager.GetTranslation("sent you a play request"), LocalizationManager.GetTranslation("Challenge you to Play!"));
             }
             GCMplayerList.Clear();
-            _player = null;
+            playerIds = null;
         }
 
         public void DeleteRequest()
@@ -101,21 +101,21 @@ namespace com.ixnenor.mazemilitia
             form.AddField("me_uid", UserProfileInfo.Uid);
             form.AddField("me_token", fcmToken);
             form.AddField("handshake", handshakenumber.ToString());
-            string _player = null;
+            string playerIds = null;
             for (int i = 0; i < OnlinePlayerList.Count; i++)
             {
                 if (i < OnlinePlayerList.Count - 1)
                 {
-                    _player += (OnlinePlayerList[i] + ",");
+                    playerIds += (OnlinePlayerList[i] + ",");
                 }
 
                 if (i == OnlinePlayerList.Count - 1)
                 {
-                    _player += OnlinePlayerList[i];
+                    playerIds += OnlinePlayerList[i];
                 }
             }
 
-            form.AddField("all_uid", _player);
+            form.AddField("all_uid", playerIds);
 
             WWW webrequest = new WWW(Server.Instance.serverURL + UserStatusRequestURL, form);
 
@@ -187,13 +187,13 @@ namespace com.ixnenor.mazemilitia
                 {
                     DebugHelper.Log("Fail || Null Called from player request...");
                     string[] pieces = www.text.Split(',');
-                    foreach (string iter in pieces)
+                    foreach (string piece in pieces)
                     {
-                        string items = iter.Trim();
-                        if (items != "fail" && items != "null" && items != "success")
+                        string playerId = piece.Trim();
+                        if (playerId != "fail" && playerId != "null" && playerId != "success")
                         {
-                            DebugHelper.Log("Player Id to send Facebook Request : " + items);
-                            FBplayerList.Add(items);
+                            DebugHelper.Log("Player Id to send Facebook Request : " + playerId);
+                            FBplayerList.Add(playerId);
                         }
                     }
                     FBRequest.RequestFriend();
