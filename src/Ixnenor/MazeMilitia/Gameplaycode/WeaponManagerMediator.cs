@@ -21,13 +21,13 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         private WeaponManagerMediator(IWeaponManagerParticipant weaponManager)
         {
             _weaponManager = weaponManager;
-            IList<IWeaponManagerParticipant> weaponManagerParticipant = InterfaceHelper.GetInterfaceComponents<IWeaponManagerParticipant>((WeaponManager)weaponManager, false);
-            for (int i = 0; i < weaponManagerParticipant.Count; i++)
+            IList<IWeaponManagerParticipant> participants = InterfaceHelper.GetInterfaceComponents<IWeaponManagerParticipant>((WeaponManager)weaponManager, false);
+            for (int i = 0; i < participants.Count; i++)
             {
-                weaponManagerParticipant[i].Mediator = this;
-                if (weaponManagerParticipant[i] != weaponManager)
+                participants[i].Mediator = this;
+                if (participants[i] != weaponManager)
                 {
-                    _weaponManagerNetworked = weaponManagerParticipant[i];
+                    _weaponManagerNetworked = participants[i];
                 }
             }
         }

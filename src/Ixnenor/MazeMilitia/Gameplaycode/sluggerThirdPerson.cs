@@ -392,9 +392,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         IEnumerator<float> ejectshell(float waitTime)
         {
             yield return Timing.WaitForSeconds(waitTime);
-            GameObject sh = PoolManager.Pools["Bullet"].Spawn(shell, shellPos.position, shellPos.rotation).gameObject;
-            sh.GetComponent<Rigidbody>().AddRelativeForce(20f, 80f, 0f);
-            sh.GetComponent<Rigidbody>().AddRelativeTorque(35f, 45f, 0f);
+            GameObject shellObj = PoolManager.Pools["Bullet"].Spawn(shell, shellPos.position, shellPos.rotation).gameObject;
+            shellObj.GetComponent<Rigidbody>().AddRelativeForce(20f, 80f, 0f);
+            shellObj.GetComponent<Rigidbody>().AddRelativeTorque(35f, 45f, 0f);
         }
 
         IEnumerator<float> deactivateShell(float waitTime)
@@ -494,10 +494,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             // wrong order makes the casts throw.
             myanimation = (Animation)references[0];
             defaultGunClipTransform = (Transform)references[1];
-            GameObject gunClipTransformCached = references[references.Count-1].gameObject;
-            gunClipTransformCached.transform.SetParent(gunClipTransform, false);
-            gunClipTransformCached.transform.localPosition = Constants.vector3Zero;
-            gunClipTransformCached.transform.localRotation = Constants.quaternionIdentity;
+            GameObject gunClipObj = references[references.Count-1].gameObject;
+            gunClipObj.transform.SetParent(gunClipTransform, false);
+            gunClipObj.transform.localPosition = Constants.vector3Zero;
+            gunClipObj.transform.localRotation = Constants.quaternionIdentity;
         }
 
         #endregion

@@ -641,10 +641,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             defaultGunClipTransform = (Transform)references[1];
 
             
-            GameObject obj = references[references.Count - 1].gameObject;
-            obj.transform.SetParent(gunClipTransform, false);
-            obj.transform.localPosition = Constants.vector3Zero;
-            obj.transform.localRotation = Constants.quaternionIdentity;
+            GameObject gunClipObj = references[references.Count - 1].gameObject;
+            gunClipObj.transform.SetParent(gunClipTransform, false);
+            gunClipObj.transform.localPosition = Constants.vector3Zero;
+            gunClipObj.transform.localRotation = Constants.quaternionIdentity;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
 
         private PlayerHealth playerHealth;
 
-        private Transform lastGameObject;
+        private Transform lastRoot;
 
         // Use this for initialization
         private void Start()
@@ -82,10 +82,10 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                     }
 
                     // The health lookup repeats only when a different root enters.
-                    if (other.transform.root != lastGameObject)
+                    if (other.transform.root != lastRoot)
                     {
                         playerHealth = other.transform.root.GetComponent<PlayerHealth>();
-                        lastGameObject = other.transform.root;
+                        lastRoot = other.transform.root;
                     }
 
                     var bloodsystems = bloodparticles.GetComponentsInChildren<ParticleSystem>();
