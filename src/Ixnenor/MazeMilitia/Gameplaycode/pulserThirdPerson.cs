@@ -289,7 +289,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 flashthemuzzleMethod();
 				// The projectile prefab must be registered in the "Bullet" pool and have a rocket
 				// component. The root owner lets hits be credited to the player.
-				var bullet = ((Transform)PoolManager.Pools ["Bullet"].Spawn (projectile, projectilePos.transform.position, projectilePos.transform.rotation)).GetComponent<rocket>();
+				var bullet = PoolManager.Pools ["Bullet"].Spawn (projectile, projectilePos.transform.position, projectilePos.transform.rotation).GetComponent<rocket>();
                 bullet.owner = myTransform.root.gameObject;
                 bullet.sourceWeaponId = weaponProperties.weaponId;
                 bullet.damage = weaponProperties.Damage;
