@@ -33,11 +33,9 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 inventory.PickAmmo(weaponNumber, ammo);
                 inventory.playSwithSound();
 
-                var pool = PoolManager.Pools["Bullet"];
-
                 // The pickup goes back to the "Bullet" pool, so it must have been spawned from
                 // that pool.
-                pool.Despawn(transform);
+                PoolManager.Pools["Bullet"].Despawn(transform);
             }
         }
     }

@@ -37,7 +37,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         /// </summary>
         public static void CreateInstance(IWeaponManagerParticipant weaponManager)
         {
-            var mediator = new WeaponManagerMediator(weaponManager);
+            new WeaponManagerMediator(weaponManager);
         }
 
         public bool IsServer()

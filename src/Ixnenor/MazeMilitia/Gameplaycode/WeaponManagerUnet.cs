@@ -950,8 +950,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
         #region Serialization
         public override bool OnSerialize(NetworkWriter writer, bool forceAll)
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
         public override void OnDeserialize(NetworkReader reader, bool initialState)

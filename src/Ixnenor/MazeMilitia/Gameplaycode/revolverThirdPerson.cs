@@ -174,8 +174,7 @@ public partial class revolverThirdPerson : MonobehaviorBase, IWeaponFunctions {
 		{
 			// Only captures the default and swaps when the revolver controller is not already
 			// active.
-			var isController = thirdPersonAnimationController.animator.runtimeAnimatorController != revolverRuntimeAnimatorController;
-			if(isController)
+			if(thirdPersonAnimationController.animator.runtimeAnimatorController != revolverRuntimeAnimatorController)
 			{
 				GetDefaultRunTimeAnimatorController();
 				thirdPersonAnimationController.SetRuntimeAnimatorController(revolverRuntimeAnimatorController);
@@ -372,8 +371,7 @@ public partial class revolverThirdPerson : MonobehaviorBase, IWeaponFunctions {
 
 		// Blocks a shot while chest layer 1 is in the fire or reload state. Players without
 		// authority always pass, so their replicated shots still play.
-		var canFire = ((_currentAnimtionStateInfo.fullPathHash != trooperFireHash &&  _currentAnimtionStateInfo.fullPathHash != trooperReloadHash) || !this.HasAuthorityToUse);
-		if(canFire)
+		if((_currentAnimtionStateInfo.fullPathHash != trooperFireHash &&  _currentAnimtionStateInfo.fullPathHash != trooperReloadHash) || !this.HasAuthorityToUse)
         {
 			if (currentammo <= 0 && this.HasAuthorityToUse) {
 				reload ();
@@ -409,8 +407,7 @@ public partial class revolverThirdPerson : MonobehaviorBase, IWeaponFunctions {
 	{
 		_currentAnimtionStateInfo = this.thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
 
-		var canReload = ((_currentAnimtionStateInfo.fullPathHash != trooperFireHash &&  _currentAnimtionStateInfo.fullPathHash != trooperReloadHash) || !this.HasAuthorityToUse);
-		if(canReload)
+		if((_currentAnimtionStateInfo.fullPathHash != trooperFireHash &&  _currentAnimtionStateInfo.fullPathHash != trooperReloadHash) || !this.HasAuthorityToUse)
         {
 			if (canreload && !isreloading) {
 				// Example: clip 6, loaded 2, reserve 30 gives 4 rounds and 4 * 0.6 + 2.1 = 4.5 s.

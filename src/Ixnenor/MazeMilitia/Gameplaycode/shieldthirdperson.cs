@@ -168,8 +168,7 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
                 // The current override controller is captured just before swapping, so OnDisable
                 // can restore it. Skipping the swap when the shield controller is already set
                 // keeps that saved default from being overwritten.
-                bool change = thirdPersonAnimationController.animator.runtimeAnimatorController != shieldAnimatorController;
-                if (change)
+                if (thirdPersonAnimationController.animator.runtimeAnimatorController != shieldAnimatorController)
                 {
                     GetDefaultRunTimeAnimatorController();
                     thirdPersonAnimationController.SetRuntimeAnimatorController(shieldAnimatorController);

@@ -166,11 +166,8 @@ namespace Ixnenor.MazeMilitia.Gameplaycode
             {
                 // Swaps only if the shotgun controller isn't already active. The current override
                 // is stored first so OnDisable can restore it.
-                bool animationOverriden =
-                    thirdPersonAnimationController.animator.runtimeAnimatorController !=
-                    shotgunRuntimeAnimatorController;
-
-                if (animationOverriden)
+                if (thirdPersonAnimationController.animator.runtimeAnimatorController !=
+                    shotgunRuntimeAnimatorController)
                 {
                     GetDefaultRunTimeAnimatorController();
                     thirdPersonAnimationController.SetRuntimeAnimatorController(shotgunRuntimeAnimatorController);
