@@ -371,7 +371,8 @@ public partial class revolverThirdPerson : MonobehaviorBase, IWeaponFunctions {
 
 		// Blocks a shot while chest layer 1 is in the fire or reload state. Players without
 		// authority always pass, so their replicated shots still play.
-		if((_currentAnimtionStateInfo.fullPathHash != trooperFireHash &&  _currentAnimtionStateInfo.fullPathHash != trooperReloadHash) || !this.HasAuthorityToUse)
+		var canFire = ((_currentAnimtionStateInfo.fullPathHash != trooperFireHash &&  _currentAnimtionStateInfo.fullPathHash != trooperReloadHash) || !this.HasAuthorityToUse);
+		if(canFire)
         {
 			if (currentammo <= 0 && this.HasAuthorityToUse) {
 				reload ();
@@ -407,7 +408,8 @@ public partial class revolverThirdPerson : MonobehaviorBase, IWeaponFunctions {
 	{
 		_currentAnimtionStateInfo = this.thirdPersonAnimationController.animator.GetCurrentAnimatorStateInfo(1);
 
-		if((_currentAnimtionStateInfo.fullPathHash != trooperFireHash &&  _currentAnimtionStateInfo.fullPathHash != trooperReloadHash) || !this.HasAuthorityToUse)
+		var canReload = ((_currentAnimtionStateInfo.fullPathHash != trooperFireHash &&  _currentAnimtionStateInfo.fullPathHash != trooperReloadHash) || !this.HasAuthorityToUse);
+		if(canReload)
         {
 			if (canreload && !isreloading) {
 				// Example: clip 6, loaded 2, reserve 30 gives 4 rounds and 4 * 0.6 + 2.1 = 4.5 s.
