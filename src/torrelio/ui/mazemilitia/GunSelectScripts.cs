@@ -621,7 +621,7 @@ namespace torrelio.ui.mazemilitia
         public void EndGunUpgradeTimer(string gunName)
         {
             gunWeaponUpgraders[gunName].LoadData();
-            if((gameObject as GameObject).activeInHierarchy)
+            if(gameObject.activeInHierarchy)
             {
                 gunUpgradePopup.SetUpgradeValueValues(gunName);
                 gunUpgradePopup.GunUpgardedSuceesfully(gunName);

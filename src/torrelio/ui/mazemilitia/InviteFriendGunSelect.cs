@@ -79,7 +79,7 @@ namespace torrelio.ui.mazemilitia
         {
             for (var i = 0; i < Friends.Length; i++)
             {
-                GameObject instant = (GameObject)Instantiate(InitObject, content.transform, false);
+                GameObject instant = Instantiate(InitObject, content.transform, false);
                 listOfFriens.Add(instant);
                 SetFriendDetailsList(instant, Friends, i);
             }
@@ -95,7 +95,7 @@ namespace torrelio.ui.mazemilitia
                     if (!searchFriendID.Contains(Friends[i].FId))
                     {
                         searchFriendID.Add(Friends[i].FId);
-                        GameObject instant = (GameObject)Instantiate(InitObject, content.transform, false);
+                        GameObject instant = Instantiate(InitObject, content.transform, false);
                         searchFriendList.Add(instant);
                         instant.transform.SetParent(content.transform, worldPositionStays: false);
                         SetFriendDetailsList(instant, Friends, i);

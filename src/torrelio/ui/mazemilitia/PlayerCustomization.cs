@@ -698,9 +698,8 @@ namespace torrelio.ui.mazemilitia
             else
             {
                 bodyBuyBtn.gameObject.SetActive(true);
-                // The catalogue price is cast to int. bodyValue is what OnBodyBuyButtonClicked
-                // charges.
-                bodyValue = (int) PlayerCustomizableItemsHolder.Instance
+                // bodyValue is what OnBodyBuyButtonClicked charges.
+                bodyValue = PlayerCustomizableItemsHolder.Instance
                     .GetCustomizableItemDataOf(itemData.itemId).price;
                 bodyPriceText.text = string.Empty + bodyValue;
             }
@@ -727,7 +726,7 @@ namespace torrelio.ui.mazemilitia
             else
             {
                 headBuyBtn.gameObject.SetActive(true);
-                headValue = (int) PlayerCustomizableItemsHolder.Instance
+                headValue = PlayerCustomizableItemsHolder.Instance
                     .GetCustomizableItemDataOf(itemData.itemId).price;
                 headPriceText.text = string.Empty + headValue;
             }
@@ -754,7 +753,7 @@ namespace torrelio.ui.mazemilitia
             else
             {
                 pantBuyBtn.gameObject.SetActive(true);
-                pantValue = (int) PlayerCustomizableItemsHolder.Instance
+                pantValue = PlayerCustomizableItemsHolder.Instance
                     .GetCustomizableItemDataOf(itemData.itemId).price;
                 pantPriceText.text = string.Empty + pantValue;
             }

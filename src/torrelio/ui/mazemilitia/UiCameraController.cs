@@ -35,7 +35,7 @@ namespace torrelio.ui.mazemilitia
         {
             // The orbiter is turned off first so it cannot fight the one-second return tweens.
             EnableCameraOrbiter(false);
-            LeanTween.rotateLocal(transform.parent.gameObject.gameObject, cameraPivotRotation, 1f);
+            LeanTween.rotateLocal(transform.parent.gameObject, cameraPivotRotation, 1f);
             LeanTween.moveLocal(gameObject, startingLocalPosition, 1f);
             LeanTween.rotateLocal(gameObject, startingLocalRotation, 1f);
         }
@@ -45,7 +45,7 @@ namespace torrelio.ui.mazemilitia
             LeanTween.moveLocal(gameObject, characterScreenPosition, 1f);
                 // The orbiter comes back only after the pivot tween finishes, and its values are
                 // reset once it is enabled.
-                LeanTween.rotateLocal(transform.parent.gameObject.gameObject, cameraPivotRotation, 1f).setOnComplete(() =>
+                LeanTween.rotateLocal(transform.parent.gameObject, cameraPivotRotation, 1f).setOnComplete(() =>
                 {
                     EnableCameraOrbiter(true);
                     cameraOrbiter.ResetAllValues();
