@@ -267,14 +267,12 @@ namespace torrelio.ui.mazemilitia
                 case "PrimaryWeapon":
                     // The index is one past the current gun, or 0 when _gunName is not in the
                     // list.
-                    int pGunNameNo = currentPrimaryGunNoInList();
-                    PrimaryNextGun(pGunNameNo);
+                    PrimaryNextGun(currentPrimaryGunNoInList());
 
                     break;
 
                 case "SecondaryWeapon":
-                    int sGunNameNo = currentSecondaryGunNoInList();
-                    SecondaryNextGun(sGunNameNo);
+                    SecondaryNextGun(currentSecondaryGunNoInList());
                    
                     break;
 
@@ -352,14 +350,12 @@ namespace torrelio.ui.mazemilitia
                 case "PrimaryWeapon":
                     // false asks for the index before the current gun. A gun not in the list gives
                     // 0, so Previous then lands on the first entry.
-                    int pGunNameNo = currentPrimaryGunNoInList(false);
-                    PrimaryPreviousGun(pGunNameNo);
+                    PrimaryPreviousGun(currentPrimaryGunNoInList(false));
 
                     break;
 
                 case "SecondaryWeapon":
-                    int sGunNameNo = currentSecondaryGunNoInList(false);
-                    SecondaryPreviousGun(sGunNameNo);
+                    SecondaryPreviousGun(currentSecondaryGunNoInList(false));
 
                     break;
 

@@ -55,8 +55,7 @@ namespace torrelio.ui.mazemilitia
             }
             if (this.currentLevelGun.Count > 0)
             {
-                WeaponUpgradeData weaponUpgradeData = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf(this.currentLevelGun[0]);
-                weaponCategory = weaponUpgradeData.weaponCategory;
+                weaponCategory = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf(this.currentLevelGun[0]).weaponCategory;
                 // Melee and explosive weapons are never recommended; the loop above has already
                 // dropped them, so another candidate at this level is not passed over.
                 if (weaponCategory == WeaponCategory.Melee || weaponCategory == WeaponCategory.Explosive)

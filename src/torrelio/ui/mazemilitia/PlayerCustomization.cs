@@ -529,8 +529,7 @@ namespace torrelio.ui.mazemilitia
         /// </summary>
         public void OnClickedItem(int itemID)
         {
-            var data = PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf((byte) itemID);
-            switch (data.category)
+            switch (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf((byte) itemID).category)
             {
                 case ItemCategory.body:
                     // Picking the current item again does nothing, so its panel and textures are

@@ -130,18 +130,16 @@ namespace torrelio.ui.mazemilitia
             AudioManager.Instance.PlaySFX("Gold & Cash");
             // Counts from the currently shown number to the new one over one second. cashText.text
             // must hold an integer, as set in OnEnable.
-            LTDescr ltDescr = LeanTween.value(cashText.gameObject, Convert.ToInt32(cashText.text), float.Parse(cash), 1f).setOnUpdate((float val) => {
-                int temp = (int)val;
-                cashText.text = temp.ToString();
+            LeanTween.value(cashText.gameObject, Convert.ToInt32(cashText.text), float.Parse(cash), 1f).setOnUpdate((float val) => {
+                cashText.text = ((int)val).ToString();
             });
         }
 
         public void ChangeGoldText(string gold)
         {
             AudioManager.Instance.PlaySFX("Gold & Cash");
-            LTDescr ltDescr = LeanTween.value(goldText.gameObject, Convert.ToInt32(goldText.text), float.Parse(gold), 1f).setOnUpdate((float val) => {
-                int temp = (int)val;
-                goldText.text = temp.ToString();
+            LeanTween.value(goldText.gameObject, Convert.ToInt32(goldText.text), float.Parse(gold), 1f).setOnUpdate((float val) => {
+                goldText.text = ((int)val).ToString();
             });
         }
 
@@ -394,8 +392,7 @@ namespace torrelio.ui.mazemilitia
                 scoreboardPlayerPrefab.godLike.text = sortedPlayerList[i].gamePlayEventSync.NoOfGodLike.ToString();
                 // Passing false keeps the prefab's local layout values instead of preserving world
                 // position under the container.
-                Transform trasnformObj = Instantiate(scoreboardPlayerPrefab.gameObject, containerTransform.transform, false).transform;
-                trasnformObj.localScale = Constants.vector3One;
+                Instantiate(scoreboardPlayerPrefab.gameObject, containerTransform.transform, false).transform.localScale = Constants.vector3One;
 
             }
         }
