@@ -31,7 +31,7 @@ namespace torrelio.ui.mazemilitia
         private float updateClip;
         private float updateReload;
 
-        private string gName;
+        private string upgradedGunName;
 
 		public float completeAnimationTime = 1.0f;
 		public float completeSliderTime = 1.0f;
@@ -114,7 +114,7 @@ namespace torrelio.ui.mazemilitia
             gameObject.SetActive(true);
             MainMenuManager.Instance.LoadSprite(gunImage, "GunImage/" + gunName);
             // ChangePopup compares this name with the equipped guns.
-            gName = gunName;
+            upgradedGunName = gunName;
 			MainMenuManager.Instance.PanelScaleOne(transform.GetChild(0).gameObject);
         }
 
@@ -165,7 +165,7 @@ namespace torrelio.ui.mazemilitia
         void ChangePopup()
         {
             // Equip is offered only for a gun in neither the primary nor the secondary slot.
-            if(DataManager.Instance.Gamedata.equipedPrimaryGunName == gName || DataManager.Instance.Gamedata.equipedSecondaryGunName == gName)
+            if(DataManager.Instance.Gamedata.equipedPrimaryGunName == upgradedGunName || DataManager.Instance.Gamedata.equipedSecondaryGunName == upgradedGunName)
             {
                 equipedButton.gameObject.SetActive(false);
             }

@@ -63,15 +63,15 @@ namespace torrelio.ui.mazemilitia
 
         public void InviteFriend()
         {
-            FBInvitableFriendsData friendIds = null;
+            FBInvitableFriendsData invitableFriends = null;
             // With no file, or a failed load, the list stays empty.
             if (FBInvitableFriendsData.isFileExists())
             {
-                friendIds = FBInvitableFriendsData.Load();
+                invitableFriends = FBInvitableFriendsData.Load();
             }
-            if (friendIds != null)
+            if (invitableFriends != null)
             {
-                SetFriendList(friendIds.Friends);
+                SetFriendList(invitableFriends.Friends);
             }
         }
 
@@ -79,9 +79,9 @@ namespace torrelio.ui.mazemilitia
         {
             for (var i = 0; i < Friends.Length; i++)
             {
-                GameObject instant = Instantiate(InitObject, content.transform, false);
-                listOfFriens.Add(instant);
-                SetFriendDetailsList(instant, Friends, i);
+                GameObject row = Instantiate(InitObject, content.transform, false);
+                listOfFriens.Add(row);
+                SetFriendDetailsList(row, Friends, i);
             }
         }
 
@@ -95,19 +95,19 @@ namespace torrelio.ui.mazemilitia
                     if (!searchFriendID.Contains(Friends[i].FId))
                     {
                         searchFriendID.Add(Friends[i].FId);
-                        GameObject instant = Instantiate(InitObject, content.transform, false);
-                        searchFriendList.Add(instant);
-                        instant.transform.SetParent(content.transform, worldPositionStays: false);
-                        SetFriendDetailsList(instant, Friends, i);
+                        GameObject row = Instantiate(InitObject, content.transform, false);
+                        searchFriendList.Add(row);
+                        row.transform.SetParent(content.transform, worldPositionStays: false);
+                        SetFriendDetailsList(row, Friends, i);
                     }
 
                 }
             }
         }
 
-        private void SetFriendDetailsList(GameObject obj, Friend[] Friends, int i)
+        private void SetFriendDetailsList(GameObject row, Friend[] Friends, int i)
         {
-            var ffInfo = obj.GetComponent<FreeFriendInvite>();
+            var ffInfo = row.GetComponent<FreeFriendInvite>();
             // The guest picture shows until the web image arrives, or stays if none does.
             if(ffInfo.profilePicture!=null)
 			    ffInfo.profilePicture.texture = UserProfileInfo.GuestPicture;
@@ -174,11 +174,11 @@ namespace torrelio.ui.mazemilitia
                 // rows are built.
                 clearAllFriendListObject();
                 ClearSearchBar();
-                FBInvitableFriendsData friendIds = FBInvitableFriendsData.Load();
+                FBInvitableFriendsData invitableFriends = FBInvitableFriendsData.Load();
 
-                if (friendIds != null)
+                if (invitableFriends != null)
                 {
-                    ProcessFriendList(friendIds.Friends);
+                    ProcessFriendList(invitableFriends.Friends);
                 }
             }
             else

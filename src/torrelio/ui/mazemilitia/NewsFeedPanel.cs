@@ -265,11 +265,11 @@ namespace torrelio.ui.mazemilitia
                         {
                             // Copies i so each button keeps its own index instead of the final
                             // loop value.
-                            int temp = i;
+                            int index = i;
                             NotificationInstantiat(LocalizationManager.GetTranslation("Unlock") + " " + unlockGun[unlockGun.Count - (i + 1)], LocalizationManager.GetTranslation("Not7"), delegate
                             {
                                 Analytics.LogFeedItemClick("UnlockGun");
-                                goToDirectGunSelect(unlockGun[unlockGun.Count - (temp + 1)]);
+                                goToDirectGunSelect(unlockGun[unlockGun.Count - (index + 1)]);
                             },  "GunUnlock", false, true);
 
                         }
@@ -379,11 +379,11 @@ namespace torrelio.ui.mazemilitia
                         // Shows the first rentGuns candidates, in level order.
                         for (int i = 0; i < rentGuns; i++)
                         {
-                            int temp = i;
+                            int index = i;
                             NotificationInstantiat(LocalizationManager.GetTranslation("Rent")+" " + rentGun[i], LocalizationManager.GetTranslation("Not15"), delegate
                             {
                                 Analytics.LogFeedItemClick("RentGun");
-                                goToDirectGunSelect(rentGun[temp]);
+                                goToDirectGunSelect(rentGun[index]);
                             }, "GunRent", false, true);
                         }
                     }
@@ -427,15 +427,15 @@ namespace torrelio.ui.mazemilitia
             if (unlockGun.Count > 0)
             {
                 // Iterates over a copy because unlockGun is modified inside the loop.
-                List<string> tempgun = unlockGun.ToList();
+                List<string> candidates = unlockGun.ToList();
 
-                for (int i = 0; i < tempgun.Count; i++)
+                for (int i = 0; i < candidates.Count; i++)
                 {
-                    WeaponUpgradeData weaponData = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf(tempgun[i]);
+                    WeaponUpgradeData weaponData = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf(candidates[i]);
                     weaponCategory = weaponData.weaponCategory;
                     if (weaponCategory == WeaponCategory.Melee || weaponCategory == WeaponCategory.Explosive || DataManager.Instance.Gamedata.Cash < weaponData.weaponUnlockParameters.price)
                     {
-                        unlockGun.Remove(tempgun[i]);
+                        unlockGun.Remove(candidates[i]);
                     }
                 }
             }
@@ -479,15 +479,15 @@ namespace torrelio.ui.mazemilitia
             }
             if (rentGun.Count > 0)
             {
-                List<string> tempgun = rentGun.ToList();
+                List<string> candidates = rentGun.ToList();
 
-                for (int i = 0; i < tempgun.Count; i++)
+                for (int i = 0; i < candidates.Count; i++)
                 {
-                    WeaponUpgradeData weaponData = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf(tempgun[i]);
+                    WeaponUpgradeData weaponData = WeaponUpgradeDataHolder.Instance.GetWeaponUpgradeDataOf(candidates[i]);
                     weaponCategory = weaponData.weaponCategory;
                     if (weaponCategory == WeaponCategory.Melee || weaponCategory == WeaponCategory.Explosive || DataManager.Instance.Gamedata.Cash < weaponData.weaponUnlockParameters.rentPrice)
                     {
-                        rentGun.Remove(tempgun[i]);
+                        rentGun.Remove(candidates[i]);
                     }
                 }
             }

@@ -952,9 +952,9 @@ namespace torrelio.ui.mazemilitia
         {
             for (int i = 0; i < informationCanvasGroup.transform.childCount; i++)
             {
-                Text tempT = informationCanvasGroup.transform.GetChild(i).GetComponent<Text>();
-                tempT.text = string.Empty;
-                tempT.gameObject.SetActive(false);
+                Text line = informationCanvasGroup.transform.GetChild(i).GetComponent<Text>();
+                line.text = string.Empty;
+                line.gameObject.SetActive(false);
             }
 
             informationPanel.SetActive(false);
@@ -969,10 +969,10 @@ namespace torrelio.ui.mazemilitia
             List<Text> informationText = new List<Text>();
             for (int i = 0; i < informationCanvasGroup.transform.childCount; i++)
             {
-                Text tempT = informationCanvasGroup.transform.GetChild(i).GetComponent<Text>();
-                tempT.text = string.Empty;
-                informationText.Add(tempT);
-                tempT.gameObject.SetActive(false);
+                Text line = informationCanvasGroup.transform.GetChild(i).GetComponent<Text>();
+                line.text = string.Empty;
+                informationText.Add(line);
+                line.gameObject.SetActive(false);
             }
 
             PlayerCustomizableItem cItem = PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf(itemID);

@@ -61,7 +61,7 @@ namespace torrelio.ui.mazemilitia
         private LTDescr restartLtDescr;
         private LTDescr scoreToBonusLtDescr;
         private List<PlayerManager> sortedPlayerList = new List<PlayerManager>();
-        private bool oldsave;
+        private bool oldLevelSaved;
         private int _myRank;
         private static System.Action cfp;
 
@@ -186,9 +186,9 @@ namespace torrelio.ui.mazemilitia
             while (DataManager.Instance.Gamedata.Experience >= DataManager.Instance.requiredXpForLevelUp[DataManager.Instance.Gamedata.Level])
             {
                 // Records the starting level only once, on the first level-up of this pass.
-                if (!oldsave)
+                if (!oldLevelSaved)
                 {
-                    oldsave = true;
+                    oldLevelSaved = true;
                     PlayerPrefs.SetInt("OldLevel", DataManager.Instance.Gamedata.Level);
                 }
                 DataManager.Instance.Gamedata.Experience = DataManager.Instance.Gamedata.Experience - DataManager.Instance.requiredXpForLevelUp[DataManager.Instance.Gamedata.Level];
@@ -197,15 +197,15 @@ namespace torrelio.ui.mazemilitia
                     DataManager.Instance.Gamedata.Level++;
                 }
             }
-            if (oldsave)
+            if (oldLevelSaved)
             {
                 PlayerPrefs.SetInt("NewLevel", DataManager.Instance.Gamedata.Level);
             }
             // The popup, cloud sync and analytics run only when the level actually changed in this
             // pass. Otherwise only the top bar is refreshed.
-            if (PlayerPrefs.GetInt("OldLevel") != PlayerPrefs.GetInt("NewLevel") && oldsave)
+            if (PlayerPrefs.GetInt("OldLevel") != PlayerPrefs.GetInt("NewLevel") && oldLevelSaved)
             {
-                oldsave = false;
+                oldLevelSaved = false;
                 MainMenuManager.Instance.LoadSprite(levelUpLevelImage, "LevelMedals/" + DataManager.Instance.Gamedata.Level);
                 TopBarValues();
                 LevelUpPopupEnable();
