@@ -267,14 +267,12 @@ namespace torrelio.ui.mazemilitia
                 case "PrimaryWeapon":
                     // The index is one past the current gun, or 0 when _gunName is not in the
                     // list.
-                    int pGunNameNo = currentPrimaryGunNoInList();
-                    PrimaryNextGun(pGunNameNo);
+                    PrimaryNextGun(currentPrimaryGunNoInList());
 
                     break;
 
                 case "SecondaryWeapon":
-                    int sGunNameNo = currentSecondaryGunNoInList();
-                    SecondaryNextGun(sGunNameNo);
+                    SecondaryNextGun(currentSecondaryGunNoInList());
                    
                     break;
 
@@ -352,14 +350,12 @@ namespace torrelio.ui.mazemilitia
                 case "PrimaryWeapon":
                     // false asks for the index before the current gun. A gun not in the list gives
                     // 0, so Previous then lands on the first entry.
-                    int pGunNameNo = currentPrimaryGunNoInList(false);
-                    PrimaryPreviousGun(pGunNameNo);
+                    PrimaryPreviousGun(currentPrimaryGunNoInList(false));
 
                     break;
 
                 case "SecondaryWeapon":
-                    int sGunNameNo = currentSecondaryGunNoInList(false);
-                    SecondaryPreviousGun(sGunNameNo);
+                    SecondaryPreviousGun(currentSecondaryGunNoInList(false));
 
                     break;
 
@@ -621,7 +617,7 @@ namespace torrelio.ui.mazemilitia
         public void EndGunUpgradeTimer(string gunName)
         {
             gunWeaponUpgraders[gunName].LoadData();
-            if((gameObject as GameObject).activeInHierarchy)
+            if(gameObject.activeInHierarchy)
             {
                 gunUpgradePopup.SetUpgradeValueValues(gunName);
                 gunUpgradePopup.GunUpgardedSuceesfully(gunName);

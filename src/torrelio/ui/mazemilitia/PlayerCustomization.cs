@@ -529,8 +529,7 @@ namespace torrelio.ui.mazemilitia
         /// </summary>
         public void OnClickedItem(int itemID)
         {
-            var data = PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf((byte) itemID);
-            switch (data.category)
+            switch (PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf((byte) itemID).category)
             {
                 case ItemCategory.body:
                     // Picking the current item again does nothing, so its panel and textures are
@@ -698,9 +697,8 @@ namespace torrelio.ui.mazemilitia
             else
             {
                 bodyBuyBtn.gameObject.SetActive(true);
-                // The catalogue price is cast to int. bodyValue is what OnBodyBuyButtonClicked
-                // charges.
-                bodyValue = (int) PlayerCustomizableItemsHolder.Instance
+                // bodyValue is what OnBodyBuyButtonClicked charges.
+                bodyValue = PlayerCustomizableItemsHolder.Instance
                     .GetCustomizableItemDataOf(itemData.itemId).price;
                 bodyPriceText.text = string.Empty + bodyValue;
             }
@@ -727,7 +725,7 @@ namespace torrelio.ui.mazemilitia
             else
             {
                 headBuyBtn.gameObject.SetActive(true);
-                headValue = (int) PlayerCustomizableItemsHolder.Instance
+                headValue = PlayerCustomizableItemsHolder.Instance
                     .GetCustomizableItemDataOf(itemData.itemId).price;
                 headPriceText.text = string.Empty + headValue;
             }
@@ -754,7 +752,7 @@ namespace torrelio.ui.mazemilitia
             else
             {
                 pantBuyBtn.gameObject.SetActive(true);
-                pantValue = (int) PlayerCustomizableItemsHolder.Instance
+                pantValue = PlayerCustomizableItemsHolder.Instance
                     .GetCustomizableItemDataOf(itemData.itemId).price;
                 pantPriceText.text = string.Empty + pantValue;
             }
@@ -954,9 +952,9 @@ namespace torrelio.ui.mazemilitia
         {
             for (int i = 0; i < informationCanvasGroup.transform.childCount; i++)
             {
-                Text tempT = informationCanvasGroup.transform.GetChild(i).GetComponent<Text>();
-                tempT.text = string.Empty;
-                tempT.gameObject.SetActive(false);
+                Text line = informationCanvasGroup.transform.GetChild(i).GetComponent<Text>();
+                line.text = string.Empty;
+                line.gameObject.SetActive(false);
             }
 
             informationPanel.SetActive(false);
@@ -971,10 +969,10 @@ namespace torrelio.ui.mazemilitia
             List<Text> informationText = new List<Text>();
             for (int i = 0; i < informationCanvasGroup.transform.childCount; i++)
             {
-                Text tempT = informationCanvasGroup.transform.GetChild(i).GetComponent<Text>();
-                tempT.text = string.Empty;
-                informationText.Add(tempT);
-                tempT.gameObject.SetActive(false);
+                Text line = informationCanvasGroup.transform.GetChild(i).GetComponent<Text>();
+                line.text = string.Empty;
+                informationText.Add(line);
+                line.gameObject.SetActive(false);
             }
 
             PlayerCustomizableItem cItem = PlayerCustomizableItemsHolder.Instance.GetCustomizableItemDataOf(itemID);

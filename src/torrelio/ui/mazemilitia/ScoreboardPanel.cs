@@ -61,7 +61,7 @@ namespace torrelio.ui.mazemilitia
         private LTDescr restartLtDescr;
         private LTDescr scoreToBonusLtDescr;
         private List<PlayerManager> sortedPlayerList = new List<PlayerManager>();
-        private bool oldsave;
+        private bool oldLevelSaved;
         private int _myRank;
         private static System.Action cfp;
 
@@ -130,18 +130,16 @@ namespace torrelio.ui.mazemilitia
             AudioManager.Instance.PlaySFX("Gold & Cash");
             // Counts from the currently shown number to the new one over one second. cashText.text
             // must hold an integer, as set in OnEnable.
-            LTDescr ltDescr = LeanTween.value(cashText.gameObject, Convert.ToInt32(cashText.text), float.Parse(cash), 1f).setOnUpdate((float val) => {
-                int temp = (int)val;
-                cashText.text = temp.ToString();
+            LeanTween.value(cashText.gameObject, Convert.ToInt32(cashText.text), float.Parse(cash), 1f).setOnUpdate((float val) => {
+                cashText.text = ((int)val).ToString();
             });
         }
 
         public void ChangeGoldText(string gold)
         {
             AudioManager.Instance.PlaySFX("Gold & Cash");
-            LTDescr ltDescr = LeanTween.value(goldText.gameObject, Convert.ToInt32(goldText.text), float.Parse(gold), 1f).setOnUpdate((float val) => {
-                int temp = (int)val;
-                goldText.text = temp.ToString();
+            LeanTween.value(goldText.gameObject, Convert.ToInt32(goldText.text), float.Parse(gold), 1f).setOnUpdate((float val) => {
+                goldText.text = ((int)val).ToString();
             });
         }
 
@@ -188,9 +186,9 @@ namespace torrelio.ui.mazemilitia
             while (DataManager.Instance.Gamedata.Experience >= DataManager.Instance.requiredXpForLevelUp[DataManager.Instance.Gamedata.Level])
             {
                 // Records the starting level only once, on the first level-up of this pass.
-                if (!oldsave)
+                if (!oldLevelSaved)
                 {
-                    oldsave = true;
+                    oldLevelSaved = true;
                     PlayerPrefs.SetInt("OldLevel", DataManager.Instance.Gamedata.Level);
                 }
                 DataManager.Instance.Gamedata.Experience = DataManager.Instance.Gamedata.Experience - DataManager.Instance.requiredXpForLevelUp[DataManager.Instance.Gamedata.Level];
@@ -199,15 +197,15 @@ namespace torrelio.ui.mazemilitia
                     DataManager.Instance.Gamedata.Level++;
                 }
             }
-            if (oldsave)
+            if (oldLevelSaved)
             {
                 PlayerPrefs.SetInt("NewLevel", DataManager.Instance.Gamedata.Level);
             }
             // The popup, cloud sync and analytics run only when the level actually changed in this
             // pass. Otherwise only the top bar is refreshed.
-            if (PlayerPrefs.GetInt("OldLevel") != PlayerPrefs.GetInt("NewLevel") && oldsave)
+            if (PlayerPrefs.GetInt("OldLevel") != PlayerPrefs.GetInt("NewLevel") && oldLevelSaved)
             {
-                oldsave = false;
+                oldLevelSaved = false;
                 MainMenuManager.Instance.LoadSprite(levelUpLevelImage, "LevelMedals/" + DataManager.Instance.Gamedata.Level);
                 TopBarValues();
                 LevelUpPopupEnable();
@@ -394,8 +392,7 @@ namespace torrelio.ui.mazemilitia
                 scoreboardPlayerPrefab.godLike.text = sortedPlayerList[i].gamePlayEventSync.NoOfGodLike.ToString();
                 // Passing false keeps the prefab's local layout values instead of preserving world
                 // position under the container.
-                Transform trasnformObj = Instantiate(scoreboardPlayerPrefab.gameObject, containerTransform.transform, false).transform;
-                trasnformObj.localScale = Constants.vector3One;
+                Instantiate(scoreboardPlayerPrefab.gameObject, containerTransform.transform, false).transform.localScale = Constants.vector3One;
 
             }
         }
